@@ -1,0 +1,31 @@
+using System.ComponentModel.DataAnnotations;
+using Galrivan.Mobile.Common.Attributes;
+
+namespace Galrivan.Mobile.Common.Enumerations
+{
+    /// <summary>
+    /// Unknown is 0 and hidden, so an unset status never appears in choice lists.
+    /// For_Test_Do_Not_Use is pinned to 4096 and also hidden.
+    /// </summary>
+    public enum StatusType
+    {
+        [EnumVisible(IsHidden = true)]
+        Unknown,
+        [Display(Description = "All")]
+        All,
+        [Display(Description = "Missed")]
+        Missed,
+        [Display(Description = "No Read")]
+        No_Read,
+        [Display(Description = "Skipped")]
+        Skipped,
+        [Display(Description = "Done")]
+        Done,
+        [Display(Description = "Alerts")]
+        Alert,
+        [Display(Description = "Not Mapped")]
+        Not_Mapped,
+        [EnumVisible(IsHidden = true)]
+        For_Test_Do_Not_Use = 4096
+    }
+}

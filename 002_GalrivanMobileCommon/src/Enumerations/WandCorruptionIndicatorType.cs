@@ -1,0 +1,12 @@
+namespace Galrivan.Mobile.Common.Enumerations
+{
+    /// <summary>
+    /// None is 0 and is the default.
+    /// </summary>
+    public enum WandCorruptionIndicatorType
+    {
+        None,
+        DeviceID,
+        Reading
+    }
+}

@@ -1,0 +1,27 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls.ChangeMeter
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChangeCustomerMessageControl : ContentView, ISimpleNavigationControl
+    {
+        #region ISimpleNavigationControl
+
+        /// <summary>
+        /// Gets the binding context of this control.
+        /// </summary>
+        /// <returns>Binding Context</returns>
+        object ISimpleNavigationControl.BindingContext {
+            get {
+                return base.BindingContext;
+            }
+            set {
+                // Explicit interface members aren't reachable through this, so this sets the
+                // inherited Xamarin.Forms property without recursion, rebinding the view.
+                this.BindingContext = value;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+using Galrivan.Mobile.Common.Enumerations;
+
+namespace Galrivan.Mobile.Field.Common.CoreApplication.Events
+{
+    public class KeyPressEvent 
+    {
+        public KeyPressEvent(Key key)
+        {
+            this.Key = key;
+        }
+
+        /// <summary>
+        /// Set by a receiver to mark the key press as consumed.
+        /// </summary>
+        public bool Handled { get; set; }
+
+        public bool CtrlModifier { get; set; }
+
+        public Key Key { get; private set; }
+    }
+}

@@ -1,0 +1,205 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using Galrivan.Mobile.Radio.Communication.SRead.Interfaces;
+using Galrivan.Mobile.Radio.SRead;
+
+namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
+{
+    /// <summary>
+    /// Allows accessing the data from a Table Read Channel Intervals response from an endpoint.
+    /// </summary>
+    public class TableReadChannelIntervalsCentronBridgeResponse : TwoWayResponse, IIntervalResponseCentronBridge
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Create a new instance of the <see cref="TableReadChannelIntervalsCentronBridgeResponse"/> class.
+        /// </summary>
+        /// <param name="packet">The <see cref="SReadPacket"/> that contains the response.</param>
+        internal TableReadChannelIntervalsCentronBridgeResponse(SReadPacket packet)
+            : base(packet)
+        {
+            // Null if the packet is of another type; the code below then throws.
+            Response = packet as TableReadChannelIntervalsResponsePacket;
+
+            List<IntervalReadCentronBridge> intervals = new List<IntervalReadCentronBridge>();
+            // Intervals are newest first, stepped back by the interval length from the requested
+            // reading time.
+            DateTime currentTime = Response.RequestedReadingDateTime;
+
+            // Only the 15-minute length gets a 15-minute step; every other value steps by one
+            // hour.
+            var timeDelta = Response.IntervalLength == IntervalType.Centron15Minute
+                                ? new TimeSpan(0, 0, 15, 0)
+                                : new TimeSpan(0, 1, 0, 0);
+
+            // Nullable so a null count turns all later sums null.
+            int? previousSum = 0;
+            // An empty interval array throws here, since index 0 is read unconditionally.
+            intervals.Add(new IntervalReadCentronBridge(this, (int)Response.Intervals[0], previousSum, 0, currentTime));
+            currentTime = currentTime.Subtract(timeDelta);
+
+            for (int i = 1; i < Response.Intervals.Length; i++)
+            {
+                // Sum of all newer intervals: counts 1, 1, 3 give sums 0, 1, 2.
+                previousSum = intervals[i - 1].SumOfPreviousIntervals + intervals[i - 1].PulseCount;
+                intervals.Add(new IntervalReadCentronBridge(this, (int)Response.Intervals[i], previousSum, i, currentTime));
+                currentTime = currentTime.Subtract(timeDelta);
+            }
+
+            Intervals = new ReadOnlyCollection<IntervalReadCentronBridge>(intervals);
+        }
+        #endregion
+
+        #region Private properties
+
+        /// <summary>
+        /// The table read channel intervals packet
+        /// </summary>
+        private TableReadChannelIntervalsResponsePacket Response { get; set; }
+
+        #endregion
+
+        /// <summary>
+        /// IsPhase1
+        /// </summary>
+        public bool IsPhase1
+        {
+            get
+            {
+                return ((EndpointCentronBridgeSubtype)this.Response.EndpointSubtype).IsPhase1();
+            }
+        }
+        /// <summary>
+        /// The initial consumption value from the endpoint.
+        /// </summary>
+        public uint HistoricReading
+        {
+            // This response uses the consumption taken before the partial interval as its reading.
+            get { return Response.PrePartialConsumption; }
+        }
+
+        /// <summary>
+        /// The <see cref="DateTime"/> when the initial consumption was recorded.
+        /// </summary>
+        public DateTime HistoricReadingDateTime
+        {
+            get { return Response.RequestedReadingDateTime; }
+        }
+
+        /// <summary>
+        /// The consumption multiplier divided by 100.
+        /// </summary>
+        public decimal ActualConsumptionMultiplier
+        {
+            // Pulse constant divided by 100, so 100 gives 1.
+            get { return ConsumptionMultiplier / 100m; }
+        }
+
+        /// <summary>
+        /// The amount to multiply the consumption value by to get kWh.
+        /// </summary>
+        public decimal ConsumptionMultiplier
+        {
+            get { return PulseConstant; }
+        }
+
+        /// <summary>
+        /// Multiplier Code
+        /// </summary>
+        public CBMultiplierCode MultiplierCode { get { return CBMultiplierCode.X1; } }
+
+        /// <summary>
+        /// The rollover code used by the endpoint.
+        /// </summary>
+        public RolloverCode RolloverCode
+        {
+            get { return Response.RolloverCode; }
+        }
+
+        /// <summary>
+        /// The type of units that are used for measuring energy in this meter.
+        /// </summary>
+        public CBEnergyType EnergyType
+        {
+            get { return Response.EnergyUnitCode; }
+        }
+
+        /// <summary>
+        /// The number of flashes of the building guage light that represents 1 kWh.
+        /// </summary>
+        public ushort PulseConstant
+        {
+            get { return Response.PulseConstant; }
+        }
+
+        /// <summary>
+        /// If time change occurred, provides the time change
+        /// </summary>
+        public short MostRecentIntervalWithTimeChange
+        {
+            get { return -1; }
+        }
+
+        /// <summary>
+        /// Is this endpoint using signed interval consumption records?
+        /// </summary>
+        public bool IsIntervalDataSigned
+        {
+            get { return Response.IsIntervalDataSigned; }
+        }
+
+        /// <summary>
+        /// The channel that this response was received from.
+        /// </summary>
+        public byte Channel
+        {
+            get { return Response.Channel; }
+        }
+
+        /// <summary>
+        /// The sequence number of the response.
+        /// </summary>
+        public override byte SequenceNumber
+        {
+            get { return Response.CommandSeqNum; }
+        }
+
+
+        /// <summary>
+        /// The <see cref="IntervalRead"/> objects that were retrieved from the endpoint.
+        /// </summary>
+        public ReadOnlyCollection<IntervalReadCentronBridge> Intervals { get; private set; }
+
+        /// <summary>
+        /// The interval size for this response.
+        /// </summary>
+        public IntervalType IntervalType
+        {
+            get
+            {
+                // Exactly 959 intervals means hourly; any other count means 15-minute, whatever
+                // the packet's IntervalLength says.
+                if (Intervals.Count == 959)
+                {
+                    return IntervalType.Centron1Hourly;
+                }
+
+                return IntervalType.Centron15Minute;
+            }
+        }
+
+        /// <summary>
+        /// Get enumerator for interval reads
+        /// </summary>
+        /// <returns></returns>
+        public IEnumerator GetEnumerator()
+        {
+            // Non-generic enumerator over Intervals.
+            return this.Intervals.GetEnumerator();
+        }
+
+    }
+}

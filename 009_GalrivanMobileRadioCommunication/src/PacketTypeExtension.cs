@@ -1,0 +1,14 @@
+using Galrivan.Mobile.Radio;
+
+namespace Galrivan.Mobile.Radio.Communication.SRead
+{
+	public static class PacketTypeExtension
+	{
+		public static bool HasExtendedTampers(this PacketType packetType)
+		{
+			// Only these two types have separate tamper bytes. The other types pack their tampers
+			// into a shared byte.
+			return packetType == PacketType.SecureSCMPlus || packetType == PacketType.SCMPlus;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace Galrivan.Mobile.Radio.SRead
+{
+    public enum CosemRequestType : int
+    {
+        /// <summary>
+        /// Unknown = 0 is the default value of an unset field.
+        /// </summary>
+        Unknown = 0,
+        UnixTime = 1,
+        SignedAuthorization = 2,
+        Consumption = 3,
+    }
+}

@@ -1,0 +1,18 @@
+namespace Galrivan.Mobile.Radio.SRead
+{
+    /// <summary>
+    /// Represents a Device Class which is class of Device Hardware
+    /// </summary>
+    public enum DeviceClass : int
+    {
+        /// <summary>
+        /// Values 4-7 are not assigned.
+        /// </summary>
+        None = 0,
+        GGRD = 1,
+        CP = 2,
+        HON_EVC = 3,
+        CB2_SinglePhase = 8,
+        CB2_PolyPhase = 9,
+    }
+}
