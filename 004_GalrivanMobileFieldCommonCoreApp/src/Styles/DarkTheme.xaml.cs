@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Styles
 {
-    [XamlFilePath("Styles/DarkTheme.xaml")]
     public partial class DarkTheme : Xamarin.Forms.ResourceDictionary
     {
         /// <summary>

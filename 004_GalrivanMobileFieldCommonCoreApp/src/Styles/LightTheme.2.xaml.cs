@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Styles
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LightTheme : ResourceDictionary
     {
     }
