@@ -1,0 +1,30 @@
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Views;
+using Xamarin.Forms;
+
+namespace Galrivan.Mobile.Field.Common.CoreApplication
+{
+    /// <summary>
+    /// The navigation part of the composition root: the one navigation service and its page keys.
+    /// </summary>
+    public partial class FieldApplication
+    {
+        private NavigationService m_NavigationService;
+
+        partial void ConfigurePages()
+        {
+            m_NavigationService = new NavigationService();
+            SimpleIoc.Default.Register<IMobileNavigationService>(() => m_NavigationService);
+
+            // Key = class name, as the view models navigate.
+            m_NavigationService.Configure(ViewConstants.LogonView, typeof(LogonView));
+        }
+
+        partial void InitializeNavigation(NavigationPage navigationPage)
+        {
+            m_NavigationService.Initialize(navigationPage);
+        }
+    }
+}

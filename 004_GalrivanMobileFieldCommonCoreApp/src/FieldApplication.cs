@@ -1,0 +1,149 @@
+using System;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
+using Galrivan.Mobile.Field.Common.CoreApplication.Views;
+using Xamarin.Forms;
+
+namespace Galrivan.Mobile.Field.Common.CoreApplication
+{
+    /// <summary>
+    /// The field app (the Xamarin.Forms Application the platform head loads): its resources, the
+    /// composition root of services and view models, and the first page, LogonView.
+    /// </summary>
+    public partial class FieldApplication : Application
+    {
+        /// <summary>
+        /// Hands each page its view model.
+        /// </summary>
+        public static ViewModelLocator Locator { get; } = new ViewModelLocator();
+
+        /// <summary>
+        /// The platform's telemetry, set when the app is built.
+        /// </summary>
+        public static ITelemetryManager TelemetryHelper { get; private set; }
+
+        /// <summary>
+        /// The colour theme; read when the app is built, which loads its style dictionary.
+        /// </summary>
+        public static Theme AppTheme { get; set; } = Theme.Light;
+
+        /// <summary>
+        /// Builds the app on the platform's services (the head passes its IApplicationObjects).
+        /// </summary>
+        public FieldApplication(IApplicationObjects applicationObjects)
+        {
+            TelemetryHelper = applicationObjects.TelemetryManager;
+
+            // One container per app: a head that builds the app again starts from a clean one.
+            SimpleIoc.Default.Reset();
+            RegisterPlatformServices(applicationObjects);
+            RegisterServices();
+            RegisterViewModels();
+
+            LoadResources();
+            ConfigurePages();
+
+            ShowLogonPage();
+        }
+
+        /// <summary>
+        /// Records an exception that was caught and handled.
+        /// </summary>
+        public static void TrackException(Exception exception)
+        {
+            TelemetryHelper?.TrackManagedException(exception, true);
+        }
+
+        /// <summary>
+        /// Returns to the log-on page (UserManager.LogOut calls this after clearing the user).
+        /// </summary>
+        public Task LogOutAsync()
+        {
+            return Device.InvokeOnMainThreadAsync(ShowLogonPage);
+        }
+
+        /// <summary>
+        /// The platform services, each registered as the one instance the head built.
+        /// </summary>
+        private static void RegisterPlatformServices(IApplicationObjects applicationObjects)
+        {
+            SimpleIoc.Default.Register(() => applicationObjects);
+            SimpleIoc.Default.Register(() => applicationObjects.OperatingSystemSettings);
+            SimpleIoc.Default.Register(() => applicationObjects.Notificationaudio);
+            SimpleIoc.Default.Register(() => applicationObjects.SettingsNavigator);
+            SimpleIoc.Default.Register(() => applicationObjects.Vibrate);
+            SimpleIoc.Default.Register(() => applicationObjects.GetGeoLocator());
+            SimpleIoc.Default.Register(() => applicationObjects.RadioRegistrar);
+            SimpleIoc.Default.Register(() => applicationObjects.ImageResizer);
+            SimpleIoc.Default.Register(() => applicationObjects.TelemetryManager);
+            SimpleIoc.Default.Register(() => applicationObjects.KeyboardManager);
+            SimpleIoc.Default.Register(() => applicationObjects.SystemIO);
+            SimpleIoc.Default.Register(() => applicationObjects.Dialogs);
+            SimpleIoc.Default.Register(() => applicationObjects.SecureSettings);
+            SimpleIoc.Default.Register(() => applicationObjects.Cryptography);
+            SimpleIoc.Default.Register(() => applicationObjects.CookieHelper);
+            SimpleIoc.Default.Register(() => applicationObjects.DisplayManager);
+            SimpleIoc.Default.Register(() => applicationObjects.Localize);
+            SimpleIoc.Default.Register(() => applicationObjects.Bluetooth);
+            SimpleIoc.Default.Register(() => applicationObjects.BluetoothSocket);
+        }
+
+        /// <summary>
+        /// The app's own services that are in the build.
+        /// </summary>
+        private static void RegisterServices()
+        {
+            SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
+        }
+
+        /// <summary>
+        /// The view models of the pages that are in the build.
+        /// </summary>
+        private static void RegisterViewModels()
+        {
+            SimpleIoc.Default.Register<LogonViewModel>();
+        }
+
+        /// <summary>
+        /// The theme's styles and the converters the pages look up by key.
+        /// </summary>
+        private void LoadResources()
+        {
+            Resources.MergedDictionaries.Add(AppTheme == Theme.Dark ? (ResourceDictionary)new DarkTheme() : new LightTheme());
+            Resources.Add(nameof(NegativeBooleanConverter), new NegativeBooleanConverter());
+            Resources.Add(nameof(BooleanToOpacityConverter), new BooleanToOpacityConverter());
+            Resources.Add(nameof(ObjectToElementIdentifierConverter), new ObjectToElementIdentifierConverter());
+            Resources.Add(nameof(ProgressColorConverter), new ProgressColorConverter());
+            Resources.Add(nameof(RouteSelectedBoolToImageConverter), new RouteSelectedBoolToImageConverter());
+            Resources.Add(nameof(MultiRouteBoolToTextConverter), new MultiRouteBoolToTextConverter());
+            Resources.Add(nameof(StatusToColorConverter), new StatusToColorConverter());
+        }
+
+        /// <summary>
+        /// Shows the log-on page as the root of a new navigation stack.
+        /// </summary>
+        private void ShowLogonPage()
+        {
+            var navigationPage = new NavigationPage(new LogonView());
+            InitializeNavigation(navigationPage);
+            MainPage = navigationPage;
+        }
+
+        /// <summary>
+        /// Gives each page key its page type (FieldApplication.Navigation.cs, with the navigation
+        /// service).
+        /// </summary>
+        partial void ConfigurePages();
+
+        /// <summary>
+        /// Makes the given stack the one the navigation service pushes on.
+        /// </summary>
+        partial void InitializeNavigation(NavigationPage navigationPage);
+    }
+}

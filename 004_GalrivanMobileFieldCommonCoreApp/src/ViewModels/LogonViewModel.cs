@@ -1,0 +1,162 @@
+namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
+{
+    using System;
+    using System.Threading.Tasks;
+    using System.Windows.Input;
+    using GalaSoft.MvvmLight.Command;
+    using GalaSoft.MvvmLight.Ioc;
+    using GalaSoft.MvvmLight.Messaging;
+    using Galrivan.Mobile.Common.Repository;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Events;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Properties;
+    using Xamarin.Forms;
+
+    /// <summary>
+    /// View model of LogonView, the first page: the user name, sign-on, refresh, settings and the
+    /// version text.
+    /// </summary>
+    public class LogonViewModel : ViewModelBase
+    {
+        /// <summary>
+        /// The repository that holds the users known on this device.
+        /// </summary>
+        private readonly IRepository m_Repository;
+
+        private string m_UserName;
+        private string m_ErrorMessage;
+
+        #region Constructors
+
+        [PreferredConstructor]
+        public LogonViewModel(IMobileNavigationService navigationService,
+                              ITelemetryManager telemetryManager,
+                              IDialogs dialog,
+                              IRepository repository,
+                              IApplicationVersion appVersion) : base(navigationService, telemetryManager, dialog)
+        {
+            m_Repository = repository;
+            AppVersion = appVersion;
+            SignOnCommand = new RelayCommand(async () => await SignOnAsync());
+            RefreshCommand = new RelayCommand(Refresh);
+            SettingsCommand = new RelayCommand(ShowSettings);
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// The user name typed on the page.
+        /// </summary>
+        public string UserName
+        {
+            get => m_UserName;
+            set => Set(ref m_UserName, value);
+        }
+
+        /// <summary>
+        /// Why the last sign-on, refresh or settings step failed; empty when it did not.
+        /// </summary>
+        public string ErrorMessage
+        {
+            get => m_ErrorMessage;
+            set => Set(ref m_ErrorMessage, value);
+        }
+
+        /// <summary>
+        /// The app's version, shown at the foot of the page.
+        /// </summary>
+        public IApplicationVersion AppVersion { get; }
+
+        public ICommand SignOnCommand { get; }
+
+        public ICommand RefreshCommand { get; }
+
+        public ImageSource RefreshIcon => ImageSourceHelper.FromFile("Refresh.png");
+
+        public ICommand SettingsCommand { get; }
+
+        public ImageSource SettingsIcon => ImageSourceHelper.FromFile("Settings.png");
+
+        #endregion
+
+        #region Commands
+
+        /// <summary>
+        /// Signs the user on with the typed user name: an empty name and a user this device does
+        /// not know are refused with their messages; a known user's log-on is announced to the
+        /// log-on listeners.
+        /// </summary>
+        private async Task SignOnAsync()
+        {
+            ErrorMessage = string.Empty;
+            if (string.IsNullOrWhiteSpace(UserName))
+            {
+                ErrorMessage = Resources.LogonView_UserNameRequired;
+                return;
+            }
+
+            IsLoading = true;
+            try
+            {
+                var userName = UserName.Trim();
+                var user = await Task.Run(() => m_Repository.GetUser(userName));
+                if (user == null)
+                {
+                    ErrorMessage = string.Format(Resources.LogonView_UnknownUser, userName);
+                    return;
+                }
+
+                m_TelemetryManager.TrackEvent("Offline logon");
+                Messenger.Default.Send<ILogonSuccessfulEvent>(new OfflineLogonSuccessfulEvent(user.UserName));
+            }
+            catch (Exception ex)
+            {
+                m_TelemetryManager.TrackManagedException(ex, true);
+                ErrorMessage = ex.Message;
+            }
+            finally
+            {
+                IsLoading = false;
+            }
+        }
+
+        /// <summary>
+        /// Reloads the data the page works from (the users among it).
+        /// </summary>
+        private void Refresh()
+        {
+            ErrorMessage = string.Empty;
+            try
+            {
+                RefreshData(m_Repository);
+            }
+            catch (Exception ex)
+            {
+                m_TelemetryManager.TrackManagedException(ex, true);
+                ErrorMessage = ex.Message;
+            }
+        }
+
+        /// <summary>
+        /// Opens the settings page.
+        /// </summary>
+        private void ShowSettings()
+        {
+            ErrorMessage = string.Empty;
+            try
+            {
+                m_NavigationService.NavigateTo(ViewConstants.SettingsView);
+            }
+            catch (Exception ex)
+            {
+                m_TelemetryManager.TrackManagedException(ex, true);
+                ErrorMessage = ex.Message;
+            }
+        }
+
+        #endregion
+    }
+}
