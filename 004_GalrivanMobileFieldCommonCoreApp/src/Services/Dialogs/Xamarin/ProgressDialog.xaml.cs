@@ -20,7 +20,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Dialogs.Xamarin
         public ProgressDialog()
         {
             this.InitializeComponent();
-            this.Message.Text = Resources.Please_Wait;
+            this.Message.Text = Properties.Resources.Please_Wait;
             this.Cancel.Clicked += this.CancelClicked;
             // With animation off the popup appears and disappears at once, and tapping the dimmed
             // background cannot dismiss it.
