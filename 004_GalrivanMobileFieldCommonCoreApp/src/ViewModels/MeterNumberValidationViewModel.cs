@@ -12,7 +12,6 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
-using Plugin.Settings;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels

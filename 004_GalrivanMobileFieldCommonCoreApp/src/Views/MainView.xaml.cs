@@ -9,7 +9,6 @@ using static Xamarin.Forms.PlatformConfiguration.WindowsSpecific.MasterDetailPag
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 
 using GalaSoft.MvvmLight.Messaging;
-using Plugin.Connectivity.Abstractions;
 using Xamarin.Essentials;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views

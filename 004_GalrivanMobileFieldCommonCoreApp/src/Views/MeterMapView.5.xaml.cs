@@ -18,7 +18,6 @@ using Galrivan.Mobile.Radio.Communication.Messages.Disco2;
 using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.State;
 using Galrivan.Mobile.Field.Common.CoreApplication.Messaging;
-using Plugin.Connectivity;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
