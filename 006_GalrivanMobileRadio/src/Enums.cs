@@ -53,7 +53,24 @@ namespace Galrivan.Mobile.Radio
         [Description("PacketType_Secure_T25")]
         Secure_T25 = 0x98,
         [Description("PacketType_Unauthenticated_T25")]
-        Unauthenticated_T25 = 0x9C
+        Unauthenticated_T25 = 0x9C,
+        /// <summary>
+        /// ERT v3 and the IP radio packet families; their codes follow the bubble-up codes.
+        /// </summary>
+        [Description("PacketType_ERTv3")]
+        ERTv3 = 0xB0,
+        [Description("PacketType_RawIP")]
+        RawIP = 0xB1,
+        [Description("PacketType_SecureRawIP")]
+        SecureRawIP = 0xB2,
+        [Description("PacketType_BadAuthorizationRawIP")]
+        BadAuthorizationRawIP = 0xB3,
+        [Description("PacketType_OptionsConfigurationRadioIP")]
+        OptionsConfigurationRadioIP = 0xB4,
+        [Description("PacketType_SecureOptionsConfigurationRadioIP")]
+        SecureOptionsConfigurationRadioIP = 0xB5,
+        [Description("PacketType_BadAuthorizationOptionsConfigurationRadioIP")]
+        BadAuthorizationOptionsConfigurationRadioIP = 0xB6
     }
 
     public enum Protocol

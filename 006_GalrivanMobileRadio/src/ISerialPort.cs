@@ -112,6 +112,8 @@ namespace Galrivan.Mobile.Radio
         Unknown,
         PC,
         Android,
-        iOS
+        iOS,
+        Mrt,
+        Xr
     }
 }

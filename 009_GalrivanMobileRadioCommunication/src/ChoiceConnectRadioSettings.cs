@@ -22,18 +22,18 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 
             // Bluetooth is the default for every platform not matched below, so the Xr branch only
             // restates it.
-            CommunicationType = CommunicationType.Bluetooth;
+            CommunicationType = CommunicationType.BlueToothClassic;
             Platform = platform;
 
             // MRT settings
             if (platform.PlatformId == PlatformId.Mrt)
             {
                 // Mrt devices always use a direct serial link, never Bluetooth.
-                CommunicationType = CommunicationType.DirectSerial;
+                CommunicationType = CommunicationType.RS232;
             }
             else if (platform.PlatformId == PlatformId.Xr)
             {
-                CommunicationType = CommunicationType.Bluetooth;
+                CommunicationType = CommunicationType.BlueToothClassic;
             }
 
             // Built in a lambda so the string is only formatted when information logging asks for

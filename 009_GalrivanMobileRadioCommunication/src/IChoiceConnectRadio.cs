@@ -76,7 +76,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
         /// <summary>
         /// Occurs when a Bluetooth LE device is discovered
         /// </summary>
-        event EventHandler<EventArgs<Communication.SRead.BleDeviceInfo>> BleDeviceDiscovered;
+        event EventHandler<EventArgs<Communication.BleDeviceInfo>> BleDeviceDiscovered;
 
         /// <summary>
         /// Occurs when Bluetooth LE scan is started

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 
 namespace Galrivan.Mobile.Radio.Communication.SRead
 {

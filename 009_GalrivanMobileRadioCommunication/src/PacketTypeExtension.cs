@@ -8,7 +8,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 		{
 			// Only these two types have separate tamper bytes. The other types pack their tampers
 			// into a shared byte.
-			return packetType == PacketType.SecureSCMPlus || packetType == PacketType.SCMPlus;
+			return packetType == PacketType.Secure_Scm_Plus || packetType == PacketType.Scm_Plus;
 		}
 	}
 }

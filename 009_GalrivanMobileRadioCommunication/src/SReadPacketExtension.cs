@@ -16,13 +16,13 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 			switch (packet.PacketType)
 			{
 				
-				case PacketType.RawSCM:
+				case PacketType.Scm:
 					{
 						OnSCMValidation(packet);
 						break;
                     }
 
-                case PacketType.SCMPlus:
+                case PacketType.Scm_Plus:
                     {
                         OnSCMPlusValidation(packet);
                         break;
@@ -30,8 +30,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 
                 // Bad-authorization packets use the same lengths as Secure SCM+, and only the
                 // error text differs.
-                case PacketType.SecureSCMPlus:
-                case PacketType.BadAuthorizationSCMPlus:
+                case PacketType.Secure_Scm_Plus:
+                case PacketType.Unauthenticated_Scm_Plus:
                     {
                         OnSCMPlusValidation2(packet);
                         break;
@@ -69,7 +69,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
             if (packet.Data.Length != 26 && packet.Data.Length != 38)
             {
                 var msg = "Invalid Secure SCM+ packet length; total length: {0}";
-                if(packet.PacketType == PacketType.BadAuthorizationSCMPlus)
+                if(packet.PacketType == PacketType.Unauthenticated_Scm_Plus)
                 {
                     msg = "Invalid Bad Auth SCM+ packet length; total length: {0}";
                 }
@@ -84,7 +84,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
         {
             switch (packet.PacketType)
             {
-                case PacketType.RawSCM:
+                case PacketType.Scm:
                     {
                         // Bits 1 and 2 of byte 3 move up to bits 24 and 25, above the 24-bit ID
                         // held in bytes 8 to 10. For example, byte 3 = 0x06 and bytes 8 to 10 = 01
@@ -95,7 +95,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
                                      packet.Data[10]);
                     }
 
-                case PacketType.SCMPlus:
+                case PacketType.Scm_Plus:
                     {
                         // This is a big-endian 32-bit ID in bytes 5 to 8. A top byte of 0x80 or
                         // more makes a negative int, but the cast back to uint keeps the same
@@ -106,7 +106,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
                                         packet.Data[8]);
                     }
 
-                case PacketType.SecureSCMPlus:
+                case PacketType.Secure_Scm_Plus:
                     {
                         return (uint)((packet.Data[5] << 24) |
                                        (packet.Data[6] << 16) |
@@ -148,7 +148,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
         {
             switch (packet.PacketType)
             {
-                case PacketType.RawSCM:
+                case PacketType.Scm:
                     {
                         // SCM carries a 24-bit consumption value in bytes 5 to 7, so the result is
                         // never above 16,777,215.
@@ -157,7 +157,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
                                         packet.Data[7]);
                     }
 
-                case PacketType.SCMPlus:
+                case PacketType.Scm_Plus:
                     {
                         return (uint)((packet.Data[9] << 24) |
                                         (packet.Data[10] << 16) |
@@ -165,7 +165,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
                                         (packet.Data[12]));
                     }
 
-                case PacketType.SecureSCMPlus:
+                case PacketType.Secure_Scm_Plus:
                     {
                         // The Secure SCM+ reading is at offset 16, not 9 as in plain SCM+.
                         return (uint)((packet.Data[16] << 24) |
@@ -176,7 +176,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 
                 // These types carry no consumption in this decoder and return 0, while an unlisted
                 // type throws an exception.
-                case PacketType.BadAuthorizationSCMPlus:
+                case PacketType.Unauthenticated_Scm_Plus:
                 case PacketType.ERTv3:
                 case PacketType.RawIP:
                 case PacketType.OptionsConfigurationRadioIP:
@@ -197,7 +197,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 		{
 			switch (packet.PacketType)
 			{
-			case PacketType.RawSCM:
+			case PacketType.Scm:
 				{
 					// Base type 11 keeps bits 7, 6, 1 and 0 as encoder tamper. Other base types
 					// keep only bits 1 and 0, because bits 7 and 6 are the physical tamper there.
@@ -211,13 +211,13 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 					}
                 }
 
-                case PacketType.SCMPlus:
+                case PacketType.Scm_Plus:
 					{
 						// Unlike SCM, the whole byte is returned without any mask.
 						return (byte)packet.Data[14];
 					}
 
-                case PacketType.SecureSCMPlus:
+                case PacketType.Secure_Scm_Plus:
 					{
 						return (byte)packet.Data[15];
 					}
@@ -229,7 +229,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 					{
 						return (byte)packet.Data[18];
 					}
-				case PacketType.BadAuthorizationSCMPlus:
+				case PacketType.Unauthenticated_Scm_Plus:
 				case PacketType.ERTv3:
 				case PacketType.BadAuthorizationRawIP:
 					{
@@ -246,7 +246,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 		{
 			switch (packet.PacketType)
 			{
-				case PacketType.RawSCM:
+				case PacketType.Scm:
 					{
 						if (packet.EndpointBaseType == 11)
 						{
@@ -261,12 +261,12 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
                         }
 	    	        }
 
-	            case PacketType.SCMPlus:
+	            case PacketType.Scm_Plus:
 				{
 					return (byte)packet.Data[13];
 				}
 
-			    case PacketType.SecureSCMPlus:
+			    case PacketType.Secure_Scm_Plus:
 				{
 					return (byte)packet.Data[14];
 				}
@@ -278,7 +278,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
 					{
 						return (byte)packet.Data[17];
 				    }
-				case PacketType.BadAuthorizationSCMPlus:
+				case PacketType.Unauthenticated_Scm_Plus:
 				case PacketType.BadAuthorizationRawIP:
 				case PacketType.ERTv3:
 				    {

@@ -13,6 +13,11 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
         [Description("WakeupTone_None")]
         None = 0,
         /// <summary>
+        /// A tone code the radio does not know
+        /// </summary>
+        [Description("WakeupTone_Invalid")]
+        Invalid = 0xFF,
+        /// <summary>
         /// WAKEUP_TONE_2
         /// </summary>
         [Description("WakeupTone_Tone2")]

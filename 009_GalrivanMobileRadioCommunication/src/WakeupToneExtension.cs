@@ -6,7 +6,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead
         /// Maps a raw tone byte to its enum value; codes 0x01, 0x03, 0x05 and anything above 0x0e
         /// are not listed.
         /// </summary>
-        public static WakeupTone getWakeupTone(byte tone)
+        public static WakeupTone getWakeupTone(this byte tone)
         {
             switch (tone)
             {

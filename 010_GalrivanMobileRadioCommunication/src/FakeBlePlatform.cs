@@ -235,7 +235,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                     // queued nor written to the document.
                     switch (read.PacketType)
                     {
-                        case PacketType.SCM_BUBBLE_UP:
+                        case PacketType.Scm:
                             FakeSerialPort.AddExpectedReading(new ScmPacketBuilder(read.EndpointType)
                             {
                                 EndpointId = read.EndpointId,
@@ -245,7 +245,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                             }, (int)delayd, (byte)0, true);
                             AddBubbleUpReading(readings, read, (int)delayd);
                             break;
-                        case PacketType.SCM_PLUS_BUBBLE_UP:
+                        case PacketType.Scm_Plus:
                             FakeSerialPort.AddExpectedReading(new ScmPlusPacketBuilder(read.EndpointType)
                             {
                                 EndpointId = read.EndpointId,
@@ -257,7 +257,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                             break;
                         // The secure variant is stamped with the current UTC time at load time,
                         // not the time of the logged read.
-                        case PacketType.SSCM_PLUS_BUBBLE_UP:
+                        case PacketType.Secure_Scm_Plus:
                             FakeSerialPort.AddExpectedReading(new ScmPlusPacketBuilder(read.EndpointType)
                             {
                                 IsSecureFormat = true,
@@ -411,7 +411,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                         // Bubble-up packet types not listed below are parsed but not queued.
                         switch (packetType)
                         {
-                            case PacketType.SCM_BUBBLE_UP:
+                            case PacketType.Scm:
                                 FakeSerialPort.AddExpectedReading(new ScmPacketBuilder(endpointType)
                                 {
                                     EndpointId = uid,
@@ -421,7 +421,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                     Rssi = rssi
                                 }, delay, listenTone, true);
                                 break;
-                            case PacketType.SCM_PLUS_BUBBLE_UP:
+                            case PacketType.Scm_Plus:
                                 byte subType = byte.Parse(xStep.Attribute("Subtype").Value);
 
                                 FakeSerialPort.AddExpectedReading(new ScmPlusPacketBuilder(endpointType, subType)
@@ -433,7 +433,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                     Rssi = rssi
                                 }, delay, listenTone, true);
                                 break;
-                            case PacketType.SSCM_PLUS_BUBBLE_UP:
+                            case PacketType.Secure_Scm_Plus:
                                 subType = byte.Parse(xStep.Attribute("Subtype").Value);
 
                                 FakeSerialPort.AddExpectedReading(new ScmPlusPacketBuilder(endpointType, subType)
@@ -447,7 +447,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                     Rssi = rssi
                                 }, delay, listenTone, true);
                                 break;
-                            case PacketType.TBUP_PLUS_BUBBLE_UP:
+                            case PacketType.T_BUP:
                                 FakeSerialPort.AddExpectedReading(new TBupPacketBuilder(endpointType, deviceClass)
                                     {
                                         EndpointId = uid,
@@ -459,7 +459,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                         Rssi = rssi
                                     }, delay, listenTone, true);
                                 break;
-                            case PacketType.TBUP_PLUS_SECURE_BUBBLE_UP:
+                            case PacketType.Secure_T_BUP:
                                 FakeSerialPort.AddExpectedReading(new TBupPacketBuilder(endpointType, deviceClass)
                                 {
                                     IsSecureFormat = true,
@@ -1021,7 +1021,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                 subcommand = 0;
                                 // SubCommand is required only when the uplink message is a demand
                                 // reset. Otherwise 0 is sent.
-                                if (uplinkMsgnum == (byte)MessageType.DEMAND_RESET)
+                                if (uplinkMsgnum == (byte)UplinkMessageType.ExtendedIntervalData)
                                 {
                                     subcommand = byte.Parse(xStep.Attribute("SubCommand").Value);
                                 }
@@ -1029,7 +1029,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                 errorInfoData = null;
                                 // Error info bytes are read only for ERROR_INFO uplinks. An empty
                                 // attribute leaves the data null rather than an empty array.
-                                if (uplinkMsgnum == (byte)MessageType.ERROR_INFO)
+                                if (uplinkMsgnum == (byte)UplinkMessageType.CommandResponse)
                                 {
                                     String errorInfoDataText = xStep.Attribute("ErrorInfoData").Value;
                                     if (errorInfoDataText != "")

@@ -170,7 +170,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
             BytesToRead = 0;
             IsOpen = true;
-            connection_state = ConnectionState.Open;
+            connection_state = ConnectionState.Connected;
 
 
             FirmwareRevision = "00.70";

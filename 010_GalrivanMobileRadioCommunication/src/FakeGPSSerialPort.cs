@@ -42,9 +42,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
         public void Close()
         {
-            connection_state = ConnectionState.Closing;
+            connection_state = ConnectionState.Disconnecting;
             IsOpen = false;
-            connection_state = ConnectionState.Closed;
+            connection_state = ConnectionState.Disconnected;
         }
 
         public void DiscardInBuffer()
@@ -59,12 +59,12 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
         public void Open()
         {
             // A second Open on an open port does nothing, so it never starts a second replay task.
-            if (connection_state != ConnectionState.Open)
+            if (connection_state != ConnectionState.Connected)
             {
                 connection_state = ConnectionState.Connecting;
                 BytesToRead = 0;
                 IsOpen = true;
-                connection_state = ConnectionState.Open;
+                connection_state = ConnectionState.Connected;
 
                 // Start processing raw data in a separate task
                 Task.Run(() => PacketProcessorCallback());

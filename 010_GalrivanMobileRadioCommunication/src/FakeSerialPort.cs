@@ -109,7 +109,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
         protected bool zeroBlockReceived;
 
-        protected RadioType RadioType = RadioType.SRead;
+        protected RadioType RadioType = RadioType.MC3;
 
         /// <summary>
         /// These queues are static, so they are shared by every instance and persist across Open
@@ -516,10 +516,10 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
             Task.Delay(OpenDelayMilliSec).Wait();
 
             passThruMode = false;
-            connection_state = ConnectionState.opening;
+            connection_state = ConnectionState.Connecting;
             BytesToRead = 0;
             IsOpen = true;
-            connection_state = ConnectionState.opened;
+            connection_state = ConnectionState.Connected;
             FirmwareRevision = "00.70";
 
             // The text banner is queued before the ACK, so a reader sees the banner first and the
@@ -534,9 +534,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
         public virtual void Close()
         {
-            connection_state = ConnectionState.closing;
+            connection_state = ConnectionState.Disconnecting;
             IsOpen = false;
-            connection_state = ConnectionState.closed;
+            connection_state = ConnectionState.Disconnected;
         }
 
         public void Dispose()

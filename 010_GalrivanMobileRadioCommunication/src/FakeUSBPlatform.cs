@@ -7,7 +7,6 @@ using Galrivan.Mobile.Radio.SRead.NMEASentences;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
-using Galrivan.Mobile.Radio.Diagnostics.Loggers;
 using System.Xml.Linq;
 
 namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
@@ -16,7 +15,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
     {
         #region Fields
 
-        public override PlatformId PlatformId => PlatformId.Default;
+        public override PlatformId PlatformId => PlatformId.PC;
       
         /// <summary>
         /// Cached for the life of the process: the first configuration passed to GetSpeedFactor
@@ -205,7 +204,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                     // XML entry.
                     switch (logread.PacketType)
                     {
-                        case PacketType.ScmBubbleUp:
+                        case PacketType.Scm:
                             // Each case queues the packet on the fake radio and also writes the
                             // same read and delay into the Readings element. The two must stay in
                             // step so a saved configuration describes what was replayed.
@@ -222,7 +221,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                             AddBubbleUpReading(xElementReadings, logread, (int)timeDelta);
                             break;
 
-                        case PacketType.ScmPlusBubbleUp:
+                        case PacketType.Scm_Plus:
                             // Subtype 0 is passed here to match the Subtype of 0 that
                             // AddBubbleUpReading writes to the XML.
                             FakeSerialPort.AddExpectedReading(
@@ -238,7 +237,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                             AddBubbleUpReading(xElementReadings, logread, (int)timeDelta);
                             break;
 
-                        case PacketType.ScmSlSecureBubbleUp:
+                        case PacketType.Secure_Scm_Plus:
                             FakeSerialPort.AddExpectedReading(
                                 new ScmPlusPacketBuilder(logread.EndpointType, 0)
                                 {
@@ -355,7 +354,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                             // A BubbleUp with any other packet type is parsed but not queued.
                             switch (packetType)
                             {
-                                case PacketType.ScmBubbleUp:
+                                case PacketType.Scm:
                                     FakeSerialPort.AddExpectedReading(new ScmPacketBuilder(endpointType)
                                     {
                                         EndpointId = endpointId,
@@ -365,7 +364,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                     }, delay, listenAction);
                                     break;
 
-                                case PacketType.ScmPlusBubbleUp:
+                                case PacketType.Scm_Plus:
                                     // Updating subType here also changes the value seen by later
                                     // elements in the same group.
                                     subType = Byte.Parse(xmlElementRead.Attribute("Subtype").Value);
@@ -378,7 +377,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                     }, delay, listenAction);
                                     break;
 
-                                case PacketType.ScmSlSecureBubbleUp:
+                                case PacketType.Secure_Scm_Plus:
                                     subType = Byte.Parse(xmlElementRead.Attribute("Subtype").Value);
                                     FakeSerialPort.AddExpectedReading(new ScmPlusPacketBuilder(endpointType, subType)
                                     {
@@ -543,7 +542,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                     // for sixty-minute intervals and 96 for any other type. Fewer
                                     // values in IntervalData throw IndexOutOfRangeException, and
                                     // extra values are ignored.
-                                    intervals = new int[intervalLength == IntervalType.SixtyMinutes ? 24 : 96];
+                                    intervals = new int[intervalLength == IntervalType.Hourly ? 24 : 96];
 
                                     for (int i = 0; i < intervals.Length; i++)
                                     {

@@ -274,7 +274,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                     mc3LogRead.RawReading = Convert.ToInt64(ERTData.SCMConsumption);
                 }
              
-                mc3LogRead.PacketType = PacketType.ERTBasicRead;
+                mc3LogRead.PacketType = PacketType.Scm;
 
                 // RSSI is only set when correlator data is present. Otherwise it stays 0.
                 if (bytes.Length == 23)
@@ -376,13 +376,13 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                 switch (ERTData.MessageId)
                 {
                     case 0x8A:
-                        mc3LogRead.PacketType = PacketType.ERTSCMplusRead_v1;
+                        mc3LogRead.PacketType = PacketType.Scm_Plus;
                         break;
                     case 0x94:
-                        mc3LogRead.PacketType = PacketType.ERTSCMplusRead_v2;
+                        mc3LogRead.PacketType = PacketType.Secure_Scm_Plus;
                         break;
                     case 0x9A:
-                        mc3LogRead.PacketType = PacketType.ERTSCMplusRead_v3;
+                        mc3LogRead.PacketType = PacketType.Unauthenticated_Scm_Plus;
                         break;
                 }
 
@@ -507,7 +507,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                 switch(ERTData.MessageId)
                 {
                     case (0xA5):
-                        mc3LogRead.PacketType = PacketType.ERT100TRead_v1;
+                        mc3LogRead.PacketType = PacketType.T_BUP;
                         break;
                     case (0xA6):
                         // Unsolicited

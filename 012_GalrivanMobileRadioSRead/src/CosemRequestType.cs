@@ -6,6 +6,7 @@ namespace Galrivan.Mobile.Radio.SRead
         /// Unknown = 0 is the default value of an unset field.
         /// </summary>
         Unknown = 0,
+        GET_Request_Normal = 0xC001,
         UnixTime = 1,
         SignedAuthorization = 2,
         Consumption = 3,

@@ -208,7 +208,7 @@ namespace Galrivan.Mobile.Radio.SRead
             {
                 if (this.CommPort == null)
                 {
-                    return ConnectionState.closed;
+                    return ConnectionState.Disconnected;
                 }
                 else
                 {

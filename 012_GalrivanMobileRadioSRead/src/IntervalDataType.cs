@@ -10,6 +10,8 @@ namespace Galrivan.Mobile.Radio.SRead
         /// <summary>UInt24 (3 byte) Daily Interval Data.</summary>
         TwentyFourBitDaily = 46, //0x2E
         /// <summary>Uint32 (4 byte) Daily Leak Sensor Data.</summary>
-        LeakSensorDaily = 49
+        LeakSensorDaily = 49,
+        /// <summary>Group 45 interrupt logging (long format only).</summary>
+        Group45InterruptLogging = 0x45
     }
 }

@@ -36,11 +36,11 @@ namespace Galrivan.Mobile.Radio.SRead
                                                                      // if reset is going to be needed
 
         public bool IsMCReceiver = false;                            // true if this is a MC3 snap-in receiver
-        private MC3LogSource MC3LogSourceFromRcvr = MC3LogSource.PrimaryRcvrToApp;
-        private MC3LogSource MC3LogSourceToRcvr = MC3LogSource.AppToPrimaryRcvr;
+        private MC3LogSource MC3LogSourceFromRcvr = MC3LogSource.MsgFromPrimary;
+        private MC3LogSource MC3LogSourceToRcvr = MC3LogSource.MsgToPrimary;
         public byte BoardType = 0;                                   // 0 = unknown, 1 = 347 board, 2 = 320
         private bool RedBootParsed = false;                          // true once we've determined the CPU type
-        private CommunicationType commType = CommunicationType.Local;
+        private CommunicationType commType = CommunicationType.RS232;
 
         public enum ResetState { Unknown, Resetting, RedBootCaptured, ResetOK, ResetFailed }
 
@@ -725,7 +725,7 @@ namespace Galrivan.Mobile.Radio.SRead
                 Log.Error(LogSourcePrefix + "_GetVersions", err, false);
                 if (IsMCReceiver)
                 {
-                    MC3Log.WriteMC3LogMessage(MC3LogSource.Error, err);
+                    MC3Log.WriteMC3LogMessage(MC3LogSource.ErrorMsg, err);
                 }
             }
 
@@ -733,12 +733,12 @@ namespace Galrivan.Mobile.Radio.SRead
             {
                 if (this.receiverPosition == ReceiverPosition.Primary)
                 {
-                    MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Primary receiver firmware versions:  ARM " + armverstr + "  DSP " + dspverstr +
+                    MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Primary receiver firmware versions:  ARM " + armverstr + "  DSP " + dspverstr +
                         "  FPGA " + fpgaverstr + "  TX " + txverstr + "  PSoC " + psocverstr + "  DL Enabled: 1");
                 }
                 else
                 {
-                    MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Receiver " + ((int)this.receiverPosition).ToString() + " firmware versions:  ARM " + armverstr + "  DSP " + dspverstr +
+                    MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Receiver " + ((int)this.receiverPosition).ToString() + " firmware versions:  ARM " + armverstr + "  DSP " + dspverstr +
                         "  FPGA " + fpgaverstr + "  DL Enabled: 1");
                 }
             }
@@ -890,14 +890,14 @@ namespace Galrivan.Mobile.Radio.SRead
                                     {
                                         if (this.receiverPosition == ReceiverPosition.Primary)
                                         {
-                                            MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Primary receiver reset");
+                                            MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Primary receiver reset");
                                         }
                                         else if (this.receiverPosition == ReceiverPosition.MC3Right)
                                         {
-                                            MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Right receiver reset"); }
+                                            MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Right receiver reset"); }
                                             else if (this.receiverPosition == ReceiverPosition.MC3Left)
                                             {
-                                                MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Left receiver reset");
+                                                MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Left receiver reset");
                                             }
                                     }
                                 }
@@ -1420,14 +1420,14 @@ namespace Galrivan.Mobile.Radio.SRead
                 HasBattery = true;
                 IsMCReceiver = false;
                 receiverPosition = ReceiverPosition.Primary;
-                MC3LogSourceFromRcvr = MC3LogSource.PrimaryRcvrToApp;
-                MC3LogSourceToRcvr = MC3LogSource.AppToPrimaryRcvr;
+                MC3LogSourceFromRcvr = MC3LogSource.MsgFromPrimary;
+                MC3LogSourceToRcvr = MC3LogSource.MsgToPrimary;
                 MC3ReceiverName = "Primary";
                 // Per-connection MC state is reset first, so reusing the handler for another port
                 // does not keep the earlier receiver's role.
                 SendT25pkts = true;
                 // restricted to the SRHH main - CE.NET needs to keep sending cwxr until it confirms 900 MHz MC3 port is ready
-                if (commType == CommunicationType.Local)
+                if (commType == CommunicationType.RS232)
                 {
                     // Only local ports with these name prefixes are treated as mains-powered. A
                     // "Super Raptor" port becomes an MC receiver, and its exact name picks right,
@@ -1446,25 +1446,25 @@ namespace Galrivan.Mobile.Radio.SRead
                         if (PortName == "Super Raptor2")
                         {
                             this.receiverPosition = ReceiverPosition.MC3Right;
-                            this.MC3LogSourceFromRcvr = MC3LogSource.RightRcvrToApp;
-                            this.MC3LogSourceToRcvr = MC3LogSource.AppToRightRcvr;
+                            this.MC3LogSourceFromRcvr = MC3LogSource.MsgFromRight;
+                            this.MC3LogSourceToRcvr = MC3LogSource.MsgToRight;
                             this.MC3ReceiverName = "Right";
                             LogSourcePrefix = "RightSerialPortHandler";
-                            MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Opening comm port for right receiver");
+                            MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Opening comm port for right receiver");
                         }
                         else if (PortName == "Super Raptor3")
                         {
                             this.receiverPosition = ReceiverPosition.MC3Left;
-                            this.MC3LogSourceFromRcvr = MC3LogSource.LeftRcvrToApp;
-                            this.MC3LogSourceToRcvr = MC3LogSource.AppToLeftRcvr;
+                            this.MC3LogSourceFromRcvr = MC3LogSource.MsgFromLeft;
+                            this.MC3LogSourceToRcvr = MC3LogSource.MsgToLeft;
                             this.MC3ReceiverName = "Left";
                             LogSourcePrefix = "LeftSerialPortHandler";
-                            MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Opening comm port for left receiver");
+                            MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Opening comm port for left receiver");
                         }
                         else
                         {
                             // primary receiver already set accordingly by above code.
-                            MC3Log.WriteMC3LogMessage(MC3LogSource.AppInfo, "Opening comm port for primary receiver");
+                            MC3Log.WriteMC3LogMessage(MC3LogSource.InfoMsg, "Opening comm port for primary receiver");
                         }
                     }
 

@@ -74,7 +74,7 @@ namespace Galrivan.Mobile.Radio.SRead
         /// <param name="bytedata">The input data</param>
         /// <param name="start_ndx">Where to begin reading from</param>
         /// <returns>Returns Big-Endian Int represented through 32bits/4bytes</returns>
-        internal static UInt32 UInt32FromBigEndianBytes(Byte[] bytedata, int start_ndx)
+        internal static UInt32 UInt32FromBigEndianBytes(this Byte[] bytedata, int start_ndx)
         {
             return (UInt32)(bytedata[start_ndx] << 24 |
                             bytedata[start_ndx + 1] << 16 |
@@ -105,7 +105,7 @@ namespace Galrivan.Mobile.Radio.SRead
         /// <param name="bytedata">The input data</param>
         /// <param name="start_ndx">Where to begin reading from</param>
         /// <returns>Returns Big-Endian Int represented through 32bits/4bytes assuming no value in 1st byte</returns>
-        internal static UInt32 TwentyFourBitUInt32FromBigEndianBytes(Byte[] bytedata, int start_ndx)
+        internal static UInt32 TwentyFourBitUInt32FromBigEndianBytes(this Byte[] bytedata, int start_ndx)
         {
             // Reads exactly 3 bytes starting at start_ndx; no leading byte is skipped.
             return (UInt32)(0x00000000 |

@@ -237,7 +237,7 @@ namespace Galrivan.Mobile.Radio.SRead
             }
 
             int intervalHistoricalTimeSecondsTotal = (int)
-                (packetChannelEndpointTimeTotalSec + (intervalHistoricalOffset - 1) * OneHourTotalSeconds);
+                (packetChannelEndpointTimeTotalSec + (intervalHistoricalOffset - 1) * ChannelIntervalsResponsePacketBase.OneHourTotalSeconds);
 
             DateTime historicalCalc1 = Now.AddSeconds(intervalHistoricalTimeSecondsTotal * -1);
 

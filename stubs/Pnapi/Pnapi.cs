@@ -26,4 +26,14 @@ namespace Galrivan.Mobile.Pnapi
         public object PerifRecord { get; set; }
         public object GeoModeInfo { get; set; }
     }
+
+    /// <summary>The index (register) record of an Intelis gas endpoint.</summary>
+    public class PNAPI_INDEXES_INTELISGAS_REC
+    {
+    }
+
+    /// <summary>The peripheral record of an Intelis gas endpoint.</summary>
+    public class PNAPI_PERIPH_INTELISGAS_REC
+    {
+    }
 }

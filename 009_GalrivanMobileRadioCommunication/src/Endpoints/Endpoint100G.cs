@@ -130,4 +130,20 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         }
 
     }
+
+    /// <summary>
+    /// <seealso cref="EndpointReading"/>
+    /// </summary>
+    public class EndpointReading100G : EndpointReading
+    {
+        /// <summary>
+        /// Instantiates a new instance of the <see cref="EndpointReading100G"/> class.
+        /// </summary>
+        /// <param name="packet">The packet.</param>
+        /// <param name="collectionTime">The UTC collection time of the packet.</param>
+        public EndpointReading100G(SReadPacket packet, DateTime? collectionTime)
+            : base(packet, collectionTime)
+        {
+        }
+    }
 }

@@ -63,10 +63,10 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             // decoder. Any other class falls back to the plain 100T reading.
             switch (packet.DeviceClass)
             {
-                case DeviceClass.Gas:
+                case DeviceClass.GGRD:
                     Reading = new EndpointReading100TGGRD(packet, collectionTime);
                     break;
-                case DeviceClass.Electric:
+                case DeviceClass.CP:
                     Reading = new EndpointReading100TCP(packet, collectionTime);
                     break;
                 default:

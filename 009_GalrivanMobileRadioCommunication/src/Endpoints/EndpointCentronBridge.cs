@@ -86,17 +86,17 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
 	public class EndpointReadingCentronBridge : EndpointReading
 	{
 		/// <summary>
-		/// Diagnostics packets carry a 4-byte endpoint time at bytes 9 to 12, which pushes both
+		/// Diagnostics packets (the secure SCM+ layout) carry a 4-byte endpoint time at bytes 9 to 12, which pushes both
 		/// tamper bytes one place later than in other packets.
 		/// </summary>
-		private int tamper1Index => PacketType == (byte)PacketCategory.DiagnosticsCentronBridge ? 14 : 13;
-		private int tamper2Index => (PacketType == (byte)PacketCategory.DiagnosticsCentronBridge ? 15 : 14);
+		private int tamper1Index => PacketType == PacketType.Secure_Scm_Plus ? 14 : 13;
+		private int tamper2Index => (PacketType == PacketType.Secure_Scm_Plus ? 15 : 14);
 
 		public override DateTime? EndpointTime
 		{
 			get
 			{
-				if (PacketType == (byte)PacketCategory.DiagnosticsCentronBridge)
+				if (PacketType == PacketType.Secure_Scm_Plus)
 				{
 					// Big-endian 32-bit relative time, for example bytes 00 00 01 00 give 256.
 					return ((uint)RawRead.Data[9] << 24 | (uint)RawRead.Data[10] << 16 | (uint)RawRead.Data[11] << 8 | RawRead.Data[12]).FromRelativeTimeReference32ToDateTime();

@@ -27,7 +27,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             {
                 // In T131 packets the endpoint time is a 32-bit big-endian relative time held in
                 // data bytes 11 to 14.
-                if (PacketType == PacketType.T131)
+                if (PacketType == PacketType.Secure_T_BUP)
                 {
                     return ((uint)RawRead.Data[11] << 24 | (uint)RawRead.Data[12] << 16 | (uint)RawRead.Data[13] << 8 | RawRead.Data[14]).FromRelativeTimeReference32ToDateTime();
                 }

@@ -20,14 +20,14 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             // T130, bytes 24 and 26 in T131.
             switch (RawRead.PacketType)
             {
-                case PacketType.T130:
+                case PacketType.T_BUP:
                     var t130DC = T25ParsingMethods.UInt16FromBigEndianBytes(RawRead.Data, 19);
                     var t130AC = T25ParsingMethods.UInt16FromBigEndianBytes(RawRead.Data, 21);
 
                     // Without a collection time, the reading is stamped with the current UTC time.
                     Reading = new VoltageReading100TCP(t130DC, t130AC, collectionTime ?? DateTime.UtcNow);
                     break;
-                case PacketType.T131:
+                case PacketType.Secure_T_BUP:
                     var t131DC = T25ParsingMethods.UInt16FromBigEndianBytes(RawRead.Data, 24);
                     var t131AC = T25ParsingMethods.UInt16FromBigEndianBytes(RawRead.Data, 26);
 
@@ -51,7 +51,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         {
             get
             {
-                if (PacketType == PacketType.T131)
+                if (PacketType == PacketType.Secure_T_BUP)
                 {
                     return ((uint)RawRead.Data[11] << 24 | (uint)RawRead.Data[12] << 16 | (uint)RawRead.Data[13] << 8 | RawRead.Data[14]).FromRelativeTimeReference32ToDateTime();
                 }
@@ -71,9 +71,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
                 // types give 0.
                 switch (RawRead.PacketType)
                 {
-                    case PacketType.T130:
+                    case PacketType.T_BUP:
                         return RawRead.Data[14];
-                    case PacketType.T131:
+                    case PacketType.Secure_T_BUP:
                         return RawRead.Data[19];
                     default:
                         return 0;
@@ -90,9 +90,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             {
                 switch (RawRead.PacketType)
                 {
-                    case PacketType.T130:
+                    case PacketType.T_BUP:
                         return T25ParsingMethods.UInt32FromBigEndianBytes(RawRead.Data, 15);
-                    case PacketType.T131:
+                    case PacketType.Secure_T_BUP:
                         return T25ParsingMethods.UInt32FromBigEndianBytes(RawRead.Data, 20);
                     default:
                         return 0;
@@ -103,31 +103,31 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// <summary>
         /// The Low Battery Tamper
         /// </summary>
-        public byte LowBatteryTamper => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.Electric)[TamperType.LowBattery];
+        public byte LowBatteryTamper => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.CP)[TamperType.LowBattery];
 
         /// <summary>
         /// The Power Outage Count
         /// </summary>
-        public int PowerOutageCount => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.Electric)[TamperType.PowerOutageCount];
+        public int PowerOutageCount => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.CP)[TamperType.PowerOutageCount];
 
         /// <summary>
         /// The Cut Cable Tamper
         /// </summary>
-        public int CutCableTamper => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.Electric)[TamperType.CutCable];
+        public int CutCableTamper => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.CP)[TamperType.CutCable];
 
         /// <summary>
         /// The Tilt Tamper
         /// </summary>
-        public int TiltTamper => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.Electric)[TamperType.TiltTamper];
+        public int TiltTamper => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.CP)[TamperType.TiltTamper];
 
         /// <summary>
         /// The Metrology Program Counter
         /// </summary>
-        public int MetrologyProgramCounter => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.Electric)[TamperType.MetrologyProgramCounter];
+        public int MetrologyProgramCounter => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.CP)[TamperType.MetrologyProgramCounter];
 
         /// <summary>
         /// The Non Metrology Program Counter
         /// </summary>
-        public int NonMetrologyProgramCounter => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.Electric)[TamperType.NonMetrologyProgramCounter];
+        public int NonMetrologyProgramCounter => ChoiceConnectEndpoint.DecodeBubbleUpTampers(EndpointType.ChoiceConnect100TCP, RawRead.PacketType, PhysicalTamper, EncoderTamper, DeviceClass.CP)[TamperType.NonMetrologyProgramCounter];
     }
 }

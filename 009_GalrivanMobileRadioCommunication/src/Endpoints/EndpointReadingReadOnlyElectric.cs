@@ -8,8 +8,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
 		/// Where the tamper byte sits depends on the packet type: 14 and 15 for Secure SCM+, 13 and
 		/// 14 for SCM+, and byte 4 for everything else.
 		/// </summary>
-		int tamper1Index { get { return this.PacketType == PacketType.SecureSCMPlus ? 14 : this.PacketType == PacketType.SCMPlus ? 13 : 4; } }
-		int tamper2Index { get { return this.PacketType == PacketType.SecureSCMPlus ? 15 : this.PacketType == PacketType.SCMPlus ? 14 : 4; } }
+		int tamper1Index { get { return this.PacketType == PacketType.Secure_Scm_Plus ? 14 : this.PacketType == PacketType.Scm_Plus ? 13 : 4; } }
+		int tamper2Index { get { return this.PacketType == PacketType.Secure_Scm_Plus ? 15 : this.PacketType == PacketType.Scm_Plus ? 14 : 4; } }
 
 		internal EndpointReadingReadOnlyElectric(SReadPacket packet, System.DateTime? collectionTime) : base(packet, collectionTime)
 		{

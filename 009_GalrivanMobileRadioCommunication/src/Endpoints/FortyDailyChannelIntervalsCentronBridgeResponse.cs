@@ -107,7 +107,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// <summary>
         /// Multiplier Code
         /// </summary>
-        public CBMultiplierCode MultiplierCode { get { return CBMultiplierCode.X1; } }
+        public CBMultiplierCode MultiplierCode { get { return CBMultiplierCode.One; } }
 
         /// <summary>
         /// The rollover code used by the endpoint.
@@ -177,7 +177,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         public IntervalType IntervalType
         {
             // Always daily, to match the one-day step used above.
-            get { return IntervalType.Centron24Hour; }
+            get { return IntervalType.Daily; }
         }
 
         /// <summary>

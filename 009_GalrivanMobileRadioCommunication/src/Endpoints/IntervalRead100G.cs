@@ -26,12 +26,12 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// <param name="index">The position of this interval in the array of interval reads parsed from the response packet that contains this read</param>
         /// <param name="readDateTime">The interval read date time of this read</param>
         /// <param name="readIs40Daily">Defines whether this is a 40 Daily read or not</param>
-        public IntervalRead100G(IIntervalResponse parent, EndpointType endpointType, UInt16 rawRead,
+        public IntervalRead100G(IIntervalResponse parent, byte endpointType, int rawRead,
             int? sumOfPreviousIntervals,
             int index, DateTime readDateTime, bool readIs40Daily = false)
             : base(parent, rawRead, index, readDateTime)
         {
-            EndpointType = endpointType;
+            EndpointType = (EndpointType)endpointType;
             is40D = readIs40Daily;
 
             // The running sum is dropped when the historic reading is UInt32.MaxValue, or when the
@@ -91,7 +91,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
                     if (value > Parent.HistoricReading)
                     {
                         reading = (uint)((value - Parent.HistoricReading) % (Parent.RolloverCode.GetTranslatedRolloverCode()));
-                        reading = Parent.RolloverCode.GetTranslatedRolloverCode() - reading;
+                        reading = (uint)Parent.RolloverCode.GetTranslatedRolloverCode() - reading;
                     }
                     else
                         reading = (uint)(Parent.HistoricReading - value);
@@ -118,7 +118,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
                     if (value > Parent.HistoricReading)
                     {
                         reading = (uint)((value - Parent.HistoricReading) % (Parent.RolloverCode.GetTranslatedRolloverCode()));
-                        reading = Parent.RolloverCode.GetTranslatedRolloverCode() - reading;
+                        reading = (uint)Parent.RolloverCode.GetTranslatedRolloverCode() - reading;
                     }
                     else
                         reading = (uint)(Parent.HistoricReading - value);

@@ -41,7 +41,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             // PacketData returns the data associated with the packet.
             // This is only returns a value for an unparsed packet type - SecuredCmdResponsePacket,
             // returns null for all other packet types
-            get { return Response.PacketType == 156 ? this.Packet.Data : null; }
+            get { return (int)Response.PacketType == 156 ? this.Packet.Data : null; }
         }
 
         /// <summary>

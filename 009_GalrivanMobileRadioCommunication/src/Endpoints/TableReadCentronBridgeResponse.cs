@@ -203,7 +203,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             get
             {
                 // Always hourly, consistent with the one-hour step used when stamping intervals.
-                return IntervalType.Centron1Hourly;
+                return IntervalType.Hourly;
             }
         }
 

@@ -31,7 +31,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
 
             // Only the 15-minute length gets a 15-minute step; every other value steps by one
             // hour.
-            var timeDelta = Response.IntervalLength == IntervalType.Centron15Minute
+            var timeDelta = Response.IntervalLength == IntervalType.FifteenMinute
                                 ? new TimeSpan(0, 0, 15, 0)
                                 : new TimeSpan(0, 1, 0, 0);
 
@@ -109,7 +109,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// <summary>
         /// Multiplier Code
         /// </summary>
-        public CBMultiplierCode MultiplierCode { get { return CBMultiplierCode.X1; } }
+        public CBMultiplierCode MultiplierCode { get { return CBMultiplierCode.One; } }
 
         /// <summary>
         /// The rollover code used by the endpoint.
@@ -184,10 +184,10 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
                 // the packet's IntervalLength says.
                 if (Intervals.Count == 959)
                 {
-                    return IntervalType.Centron1Hourly;
+                    return IntervalType.Hourly;
                 }
 
-                return IntervalType.Centron15Minute;
+                return IntervalType.FifteenMinute;
             }
         }
 

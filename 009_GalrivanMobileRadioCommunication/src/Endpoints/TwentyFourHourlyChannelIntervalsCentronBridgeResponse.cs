@@ -31,7 +31,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             DateTime currentTime = Response.RequestedReadingDateTime;
             
             // Any length other than 15 minutes is treated as one hour.
-            var timeDelta = Response.IntervalLength == IntervalType.Centron15Minute
+            var timeDelta = Response.IntervalLength == IntervalType.FifteenMinute
                                 ? new TimeSpan(0, 0, 15, 0)
                                 : new TimeSpan(0, 1, 0, 0);
 
@@ -110,7 +110,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// <summary>
         /// Multiplier Code
         /// </summary>
-        public CBMultiplierCode MultiplierCode { get { return CBMultiplierCode.X1; } }
+        public CBMultiplierCode MultiplierCode { get { return CBMultiplierCode.One; } }
 
         /// <summary>
         /// The rollover code used by the endpoint.
@@ -186,10 +186,10 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
                 // means 15-minute, even if the packet's IntervalLength says otherwise.
                 if (Intervals.Count == 24)
                 {
-                    return IntervalType.Centron1Hourly;
+                    return IntervalType.Hourly;
                 }
 
-                return IntervalType.Centron15Minute;
+                return IntervalType.FifteenMinute;
             }
         }
 

@@ -92,7 +92,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             get
             {
                 // If this is a TwoWayResponsePacket, return raw data for reprocessing
-                if (Packet.PacketType == 156)
+                if ((int)Packet.PacketType == 156)
                     return Packet.Data;
                 else
                     return null;

@@ -339,8 +339,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
                 // slot holds anything else, and all-empty or zero-length data reports
                 // LeakSensorNotEnabled.
                 return Response.LeakSensorData.Any(item => item != uint.MaxValue)
-                    ? PassFailErrorCode.ReadSuccessful
-                    : PassFailErrorCode.LeakSensorNotEnabled;
+                    ? PassFailErrorCode.Success
+                    : PassFailErrorCode.NoLeakSensorReadings;
             }
         }
         
@@ -374,7 +374,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             {
                 // Null when the sensor is not enabled. Otherwise the collection time is truncated
                 // to midnight UTC, so 14:37 on some day becomes 00:00 of that same day.
-                return PassFailCode == PassFailErrorCode.LeakSensorNotEnabled
+                return PassFailCode == PassFailErrorCode.NoLeakSensorReadings
                     ? (DateTime?)null
                     : new DateTime(Response.CollectionTimeUTC.Year, Response.CollectionTimeUTC.Month, Response.CollectionTimeUTC.Day, 0, 0, 0, DateTimeKind.Utc);
             }
@@ -423,8 +423,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
                 // Counts as successful if at least one interval is not the all-ones bad marker. No
                 // intervals at all reports LeakSensorNotEnabled.
                 return LeakSensorData.Any(item => !item.IsBadInterval)
-                    ? PassFailErrorCode.ReadSuccessful
-                    : PassFailErrorCode.LeakSensorNotEnabled;
+                    ? PassFailErrorCode.Success
+                    : PassFailErrorCode.NoLeakSensorReadings;
             }
         }
 
@@ -437,7 +437,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             {
                 // Null when no good interval exists. Otherwise this is the packet's requested
                 // reading time, not a truncated date.
-                return PassFailCode == PassFailErrorCode.LeakSensorNotEnabled
+                return PassFailCode == PassFailErrorCode.NoLeakSensorReadings
                     ? (DateTime?)null
                     : Response.RequestedReadingDateTime;
             }

@@ -84,12 +84,12 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
             }
 
             var demandDataCount = TOUDemandData.Length;
-            // Example for short plain format, TOU_Only, one record: 29 + 0 + 70 + 6 + 12 = 117.
+            // Example for short plain format, TimeOfUseDemandDataAndEnergyData, one record: 29 + 0 + 70 + 6 + 12 = 117.
             // The 65-byte block is a type byte, a 4-byte time and fifteen 4-byte values.
             var byteCount =
                 (IsLongFormat? 31 : 29) +
                 (IsSecureFormat ? 9 : 0) + // secure header adds 9 bytes
-                (demandDataCount * (SubCommand == CB2AdvanceDemandResetSubCommand.TOU_Only ?
+                (demandDataCount * (SubCommand == CB2AdvanceDemandResetSubCommand.TimeOfUseDemandDataAndEnergyData ?
                       70 : //  Extended DD# Block includes 21-byte energy record
                       65)) + //  Regular DD# Block format
                 6 + // Size of resets substructure 
@@ -199,9 +199,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
                     .Append((uint)data.RateD_MaxDemandValue)
                     .Append((uint)data.RateD_CumulativeDemandValue)
                     .Append((uint)data.RateD_ContinuousDemandValue);
-                // TOU_Only blocks add a type byte and a 32-bit energy value, which takes 65 bytes
+                // TimeOfUseDemandDataAndEnergyData blocks add a type byte and a 32-bit energy value, which takes 65 bytes
                 // to 70. Both nullable values must be set here.
-                if(SubCommand == CB2AdvanceDemandResetSubCommand.TOU_Only)
+                if(SubCommand == CB2AdvanceDemandResetSubCommand.TimeOfUseDemandDataAndEnergyData)
                 {
                     builder.Append((byte)data.EnergyType.Value)
                         .Append((uint)data.TotalEnergyData.Value);

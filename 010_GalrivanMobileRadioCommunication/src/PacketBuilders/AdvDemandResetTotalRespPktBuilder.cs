@@ -87,12 +87,12 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
 
 
             var demandDataCount = TotalDemandData.Length;
-            // Example for short plain format, Total_TOU, two records: 36 + 11 + 2 * 22 = 91. The
+            // Example for short plain format, TotalDemandDataAndEnergyData, two records: 36 + 11 + 2 * 22 = 91. The
             // count is written as a single byte, so totals above 255 wrap.
             var byteCount =
                 (IsLongFormat ? 38 : 36) +
                 11 +
-                (demandDataCount * (SubCommand == CB2AdvanceDemandResetSubCommand.Total_TOU ? //  DD# Block is 22; all other block formats are 17 bytes
+                (demandDataCount * (SubCommand == CB2AdvanceDemandResetSubCommand.TotalDemandDataAndEnergyData ? //  DD# Block is 22; all other block formats are 17 bytes
                       22 : 17));
             // The count is adjusted before anything is appended because the first byte written is
             // the count itself. The secure header also carries the endpoint time and a two-byte
@@ -148,9 +148,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
                     .Append((uint)data.CumulativeDemandValue)
                     .Append((uint)data.ContinuousDemandValue);
 
-                // Total_TOU blocks add a type byte and a 32-bit energy value, which takes 17 bytes
+                // TotalDemandDataAndEnergyData blocks add a type byte and a 32-bit energy value, which takes 17 bytes
                 // to 22. EnergyType and TotalEnergyData must have values here, or .Value throws.
-                if (SubCommand == CB2AdvanceDemandResetSubCommand.Total_TOU)
+                if (SubCommand == CB2AdvanceDemandResetSubCommand.TotalDemandDataAndEnergyData)
                 {
                     builder.Append((byte)(data.EnergyType.Value))
                         .Append((uint)data.TotalEnergyData.Value);

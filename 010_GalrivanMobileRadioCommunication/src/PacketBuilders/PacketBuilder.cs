@@ -99,6 +99,12 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
             return this;
         }
 
+        public PacketBuilder<T> Append(params Byte[] packetData)
+        {
+            this.PacketData.AddRange(packetData);
+            return this;
+        }
+
         public PacketBuilder<T> Append(IEnumerable<Byte> packetData)
         {
             this.PacketData.AddRange(packetData);

@@ -11,7 +11,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
         {
         }
 
-        public ScmPlusPacketBuilder(EndpointType endpointType, byte subtype) : base(endpointType, subtype)
+        public ScmPlusPacketBuilder(EndpointType endpointType, byte subtype = 0) : base(endpointType, subtype)
         {
         }
 

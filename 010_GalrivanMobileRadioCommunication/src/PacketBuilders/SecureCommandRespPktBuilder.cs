@@ -1,7 +1,6 @@
 using System;
 
 using Galrivan.Mobile.Radio.SRead;
-using Galrivan.Mobile.Radio.Communication.SRead.CommandBuilders;
 using Galrivan.Mobile.Pnapi;
 
 namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders

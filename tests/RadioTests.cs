@@ -1,0 +1,140 @@
+using System;
+using System.Linq;
+using Galrivan.Mobile.Radio;
+using Galrivan.Mobile.Radio.Communication.SRead;
+using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
+using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
+using Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders;
+using Galrivan.Mobile.Radio.SRead;
+using Xunit;
+
+namespace Galrivan.Tests
+{
+    public class RadioTests
+    {
+        [Fact]
+        public void ScmBubbleUpDecodesIntoA40GReadingWithItsTampers()
+        {
+            var builder = new ScmPacketBuilder(EndpointType.Endpoint40G)
+            {
+                EndpointId = 0x02ABCDEF, Reading = 0x123456, MostSignificantByteTamper = 2, LeastSignificantByteTamper = 1,
+            };
+
+            var endpoint = Assert.IsType<Endpoint40G>(ChoiceConnectEndpointFactory.BuildEndpoint(builder));
+            var reading = Assert.IsType<EndpointReading40G>(endpoint.Reading);
+
+            Assert.Equal(0x02ABCDEFu, endpoint.EndpointId);
+            Assert.Equal(MarketType.Gas, endpoint.MarketType);
+            Assert.Equal(0x123456u, reading.Read);
+            Assert.Equal(2, reading.TiltTamper);
+            Assert.Equal(1, reading.MagneticTamper);
+            reading.RawRead.Validate();
+        }
+
+        [Theory]
+        [InlineData(false, (byte)Endpoint100WSubtype.Phase3, EndpointType.Endpoint100WPhase3)]
+        [InlineData(true, (byte)Endpoint100WSubtype.Phase4, EndpointType.Endpoint100WPhase4)]
+        public void ScmPlusBubbleUpDecodesIntoA100WReading(bool secure, byte subtype, EndpointType expectedType)
+        {
+            var endpointTime = new DateTime(2026, 3, 4, 5, 6, 8, DateTimeKind.Utc);
+            var builder = new ScmPlusPacketBuilder(EndpointType.Endpoint100W, subtype)
+            {
+                EndpointId = 87654321, Reading = 4567890, IsSecureFormat = secure, EndpointTime = endpointTime,
+                MostSignificantByteTamper = 0x21, LeastSignificantByteTamper = 0x43,
+            };
+
+            var endpoint = Assert.IsType<Endpoint100W>(ChoiceConnectEndpointFactory.BuildEndpoint(builder));
+
+            Assert.Equal(expectedType, endpoint.EndpointType);
+            Assert.Equal(MarketType.Water, endpoint.MarketType);
+            Assert.Equal(87654321u, endpoint.EndpointId);
+            Assert.Equal(4567890u, endpoint.Reading.Read);
+            Assert.Equal(0x21, endpoint.Reading.PhysicalTamper);
+            Assert.Equal(0x43, endpoint.Reading.EncoderTamper);
+            Assert.Equal(secure ? endpointTime : (DateTime?)null, endpoint.Reading.EndpointTime);
+            endpoint.Reading.RawRead.Validate();
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TBupBubbleUpDecodesIntoA100TValveReading(bool secure)
+        {
+            var builder = new TBupPacketBuilder(EndpointType.ChoiceConnect100T, DeviceClass.GGRD)
+            {
+                EndpointId = 5550001, IsSecureFormat = secure,
+                MostSignificantByteTamper = 0x42, LeastSignificantByteTamper = 0x0C,
+            };
+
+            var endpoint = Assert.IsType<Endpoint100T>(ChoiceConnectEndpointFactory.BuildEndpoint(builder));
+            var reading = Assert.IsType<EndpointReading100TGGRD>(endpoint.Reading);
+
+            Assert.Equal(5550001u, endpoint.EndpointId);
+            Assert.Equal(DeviceClass.GGRD, endpoint.DeviceClass);
+            Assert.Equal(Endpoint100TSubtype.Phase1, endpoint.Subtype);
+            Assert.Equal(2, reading.TiltTamper);
+            Assert.Equal(1, reading.NonMetrologyProgrammingCounter);
+            Assert.Equal(1, reading.LowBatteryTamper);
+            Assert.Equal(GGRDValveStatus.ValveArmedCanBeOpened, reading.ValveStatus);
+        }
+
+        [Theory]
+        [InlineData(EndpointType.Endpoint500G, typeof(Endpoint500G))]
+        [InlineData(EndpointType.Endpoint500W, typeof(Endpoint500W))]
+        public void Beacon500SDecodesIntoThe500SeriesEndpoint(EndpointType type, Type expected)
+        {
+            var endpoint = ChoiceConnectEndpointFactory.BuildEndpoint(new Beacon500SPacketBuilder(type, 1) { EndpointId = 1234567 });
+
+            Assert.IsType(expected, endpoint);
+            Assert.Equal(1234567u, endpoint.EndpointId);
+            Assert.Contains("\"Data\":[104,22,170,", endpoint.ToJson());
+        }
+
+        [Fact]
+        public void TwentyFourHourlyResponseIsDecodedIntoHourlyIntervals()
+        {
+            var endpoint = ChoiceConnectEndpointFactory.BuildEndpoint(new ScmPlusPacketBuilder(EndpointType.Endpoint100W) { EndpointId = 777 });
+            DateTime now = DateTime.UtcNow;
+            DateTime requested = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0).AddHours(-3);
+            var request = new TwentyFourHourlyRequest(777, EndpointType.Endpoint100W, 9, requested, false);
+            int[] counts = Enumerable.Range(1, 24).Select(i => i * 10).ToArray();
+            var builder = new TwentyFourHourlyPacketBuilder(EndpointType.Endpoint100W, 0)
+            {
+                EndpointId = 777, HistoricReading = 100000, CountRate = CountRate.One0, RolloverCode = RolloverCode.SixDials,
+                PressureCompensationFactor = 10000, IntervalCountData = counts, SequenceNumber = 9,
+                EndpointTime = now, TransmitTime = now,
+            };
+
+            var response = Assert.IsType<TwentyFourHourly100WResponse>(ChoiceConnectEndpointFactory.BuildTwoWayResponse(endpoint, builder, request));
+
+            Assert.Same(request, response.Request);
+            Assert.Equal(9, response.SequenceNumber);
+            Assert.Equal(777u, response.EndpointID);
+            Assert.Equal(100000u, response.HistoricReading);
+            Assert.Equal(requested, response.HistoricReadingDateTime);
+            Assert.Equal(24, response.Intervals.Count);
+            Assert.Equal(10, response.Intervals[0].PulseCount);
+            Assert.Equal(requested.AddHours(-2), response.Intervals[2].ReadDateTime);
+            // The reading at the end of interval 2 is the historic reading less the newer intervals.
+            Assert.Equal(100000u - 10 - 20, response.Intervals[2].Read);
+        }
+
+        [Theory]
+        [InlineData(PassFailErrorCode.Success)]
+        [InlineData(PassFailErrorCode.ParameterOutOfRange)]
+        public void PassFailResponseCarriesTheEndpointsVerdict(PassFailErrorCode code)
+        {
+            var endpoint = ChoiceConnectEndpointFactory.BuildEndpoint(new ScmPlusPacketBuilder(EndpointType.Gas, 2) { EndpointId = 4242 });
+            var request = new TimeSyncRequest(4242, EndpointType.Gas, 3, true);
+            var builder = new PassFailPacketBuilder(EndpointType.Gas, 2) { EndpointId = 4242, PassFailCode = code, DownlinkMessageNum = 0x21, SequenceNumber = 3 };
+
+            Assert.IsType<Endpoint100G>(endpoint);
+            var response = Assert.IsType<PassFailResponse>(ChoiceConnectEndpointFactory.BuildTwoWayResponse(endpoint, builder, request));
+
+            Assert.Equal(code, response.PassFailCode);
+            Assert.Equal(0x21, response.DownlinkMessageNum);
+            Assert.Equal(3, response.SequenceNumber);
+            Assert.Equal(4242u, response.EndpointID);
+        }
+    }
+}
