@@ -26,6 +26,11 @@ namespace Galrivan.Mobile.Radio
         Unknown = 0x00,
         [Description("PacketType_Scm")]
         Scm = 0x80,
+        /// <summary>
+        /// High-power SCM, as the endpoint check reports the SCM kind it sends.
+        /// </summary>
+        [Description("PacketType_HighPower_Scm")]
+        HighPower_Scm = 0x81,
         [Description("PacketType_Scm_Plus")]
         Scm_Plus = 0x8A,
         [Description("PacketType_T_BUP")]

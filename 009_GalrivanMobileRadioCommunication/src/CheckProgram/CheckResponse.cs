@@ -65,7 +65,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.CheckProgram
         public int? EmimoStatusFlags { get => _emimoStatusFlags; set => _emimoStatusFlags = value; }
         /// <summary>
         /// Maps between the endpoint packet enum and the radio-side ERTPKT enum. The getter never
-        /// returns null: any ERTPKT other than the three mapped kinds reads back as PKT_NULL.
+        /// returns null: any ERTPKT other than the three mapped kinds reads back as Unknown.
         /// </summary>
         public PacketType? ScmPktType
         {
@@ -74,30 +74,30 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.CheckProgram
                 PacketType type;
                 switch (pnapiRsp.ScmPktType)
                 {
-                    // Plain SCM maps to PKT_GAS, and the setter maps PKT_GAS back to SCM, so these
+                    // Plain SCM maps to Scm, and the setter maps Scm back to SCM, so these
                     // two values round-trip.
                     case ERTPKT.SCM:
-                        type = PacketType.PKT_GAS;
+                        type = PacketType.Scm;
                         break;
 
                     case ERTPKT.HPSCM:
-                        type = PacketType.PKT_HPSCM;
+                        type = PacketType.HighPower_Scm;
                         break;
 
                     case ERTPKT.SCM_PLUS:
-                        type = PacketType.PKT_SCM_PLUS;
+                        type = PacketType.Scm_Plus;
                         break;
 
-                    // Unrecognised ERTPKT values read as PKT_NULL instead of failing, so an
+                    // Unrecognised ERTPKT values read as Unknown instead of failing, so an
                     // unmapped packet kind is not reported as an error on read.
                     default:
-                        type = PacketType.PKT_NULL;
+                        type = PacketType.Unknown;
                         break;
                 }
                 return type;
             }
-            // Only PKT_GAS, PKT_HPSCM and PKT_SCM_PLUS can be written; null and every other value,
-            // including the PKT_NULL the getter can return, throw. Reading this property and
+            // Only Scm, HighPower_Scm and Scm_Plus can be written; null and every other value,
+            // including the Unknown the getter can return, throw. Reading this property and
             // writing the result back can therefore throw.
             set
             {
@@ -105,15 +105,15 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.CheckProgram
                 {
                     switch (value.Value)
                     {
-                        case PacketType.PKT_GAS:
+                        case PacketType.Scm:
                             pnapiRsp.ScmPktType = ERTPKT.SCM;
                             break;
 
-                        case PacketType.PKT_HPSCM:
+                        case PacketType.HighPower_Scm:
                             pnapiRsp.ScmPktType = ERTPKT.HPSCM;
                             break;
 
-                        case PacketType.PKT_SCM_PLUS:
+                        case PacketType.Scm_Plus:
                             pnapiRsp.ScmPktType = ERTPKT.SCM_PLUS;
                             break;
                         default:

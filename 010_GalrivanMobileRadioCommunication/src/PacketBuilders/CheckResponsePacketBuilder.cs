@@ -1,4 +1,3 @@
-using Galrivan.Mobile.Radio.Communication.SRead.Simulator.Memories124;
 using Galrivan.Mobile.Radio.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.CheckProgram;
 using Galrivan.Mobile.Pnapi;

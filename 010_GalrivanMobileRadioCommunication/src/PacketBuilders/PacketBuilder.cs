@@ -42,7 +42,11 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
         PacketBuilder
         where T : SReadPacket
     {
-        protected abstract void BuildPacketData(PacketBuilder<T> builder);
+        /// <summary>
+        /// Appends the packet after its start byte; a builder without a layout of its own sends the
+        /// start byte only.
+        /// </summary>
+        protected virtual void BuildPacketData(PacketBuilder<T> builder) { }
 
         protected abstract T BuildPacket(Byte[] packetData);
 
