@@ -8,12 +8,12 @@ using Xunit;
 
 namespace Galrivan.Tests
 {
-    [CollectionDefinition("LocalApplicationData", DisableParallelization = true)]
-    public class LocalApplicationDataCollection
+    [CollectionDefinition("RadioProcessState", DisableParallelization = true)]
+    public class RadioProcessStateCollection
     {
     }
 
-    [Collection("LocalApplicationData")]
+    [Collection("RadioProcessState")]
     public class RadioLicenseTests
     {
         private const string LicenseXml =

@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
@@ -135,6 +138,72 @@ namespace Galrivan.Tests
             Assert.Equal(0x21, response.DownlinkMessageNum);
             Assert.Equal(3, response.SequenceNumber);
             Assert.Equal(4242u, response.EndpointID);
+        }
+    }
+
+    [Collection("RadioProcessState")]
+    public class RadioSimulatorTests
+    {
+        private static ChoiceConnectRadio SimulatedRadio()
+        {
+            PlatformHost.SetPlatform(new FakeBlePlatform());
+            FakeSerialPort.ClearExpectedReadings();
+            return new ChoiceConnectRadio(new ChoiceConnectRadioSettings(PlatformHost.Platform, "MC3 Simulator", "Fake01"));
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public async Task BubbleUpsFromTheSimulatedRadioArriveAsEndpointReads()
+        {
+            var radio = SimulatedRadio();
+            var reads = new ConcurrentQueue<ChoiceConnectEndpoint>();
+            radio.EndpointRead += (s, e) => reads.Enqueue(e.Data);
+            FakeSerialPort.AddExpectedReading(new ScmPacketBuilder(EndpointType.Endpoint40G) { EndpointId = 3100001, Reading = 4321 }.ToPacket(), 10);
+            FakeSerialPort.AddExpectedReading(new ScmPlusPacketBuilder(EndpointType.Endpoint100W) { EndpointId = 3100002, Reading = 98765 }.ToPacket(), 20);
+
+            await radio.Connect();
+            Assert.Equal(ConnectionState.Connected, radio.RadioStatistics.ConnectionState);
+            await radio.StartRead();
+            WaitFor(() => reads.Count >= 2);
+            await radio.StopRead();
+            await radio.Disconnect();
+
+            Assert.Equal(new uint[] { 4321, 98765 }, reads.Select(r => ((ISupportConsumption)r).Reading.Read).OrderBy(x => x));
+            Assert.Contains(reads, r => r is Endpoint40G && r.EndpointId == 3100001);
+            Assert.Contains(reads, r => r is Endpoint100W && r.EndpointId == 3100002);
+        }
+
+        [Fact]
+        public async Task TwoWayRequestIsAnsweredByTheSimulatedEndpoint()
+        {
+            var radio = SimulatedRadio();
+            var responses = new ConcurrentQueue<TwoWayResponseReceivedEventArgs>();
+            radio.TwoWayResponseReceived += (s, e) => responses.Enqueue(e);
+            var request = new TimeSyncRequest(3200001, EndpointType.Endpoint100W, 5, true);
+            radio.Add(request);
+            FakeSerialPort.AddExpectedResponse(new PassFailPacketBuilder(EndpointType.Endpoint100W, 0)
+            {
+                EndpointId = 3200001, PassFailCode = PassFailErrorCode.Success, SequenceNumber = 5,
+            }.ToPacket(), 10);
+
+            await radio.Connect();
+            await radio.StartRead();
+            WaitFor(() => responses.Count >= 1);
+            await radio.Disconnect();
+
+            var answer = Assert.Single(responses);
+            var passFail = Assert.IsType<PassFailResponse>(answer.TwoWayResponse);
+            Assert.Same(request, passFail.Request);
+            Assert.Equal(PassFailErrorCode.Success, passFail.PassFailCode);
+            Assert.Equal(3200001u, answer.Endpoint.EndpointId);
         }
     }
 }

@@ -69,6 +69,9 @@ namespace Galrivan.Mobile.Radio.SRead
 
         public byte? BatteryLevel => handler?.BatteryLevel;
 
+        /// <summary>False for the mains-powered receivers (SRHH/HHSR main, Super Raptor); null before a connect.</summary>
+        public bool? HasBattery => handler?.HasBattery;
+
         public WakeupTransmitterConfiguration WakeupConfiguration { get; } = new WakeupTransmitterConfiguration();
 
         public uint WakeupCarrierFreqHz => WakeupConfiguration.CarrierFreqHz;
@@ -135,8 +138,19 @@ namespace Galrivan.Mobile.Radio.SRead
             }
             dataProvider = provider ?? throw new ArgumentNullException(nameof(provider));
             RadioMode = mode;
-            SendCommand(StartReadCmd, "start read");
+            BupDuplicateElim.ClearQueue();
+            // Reading is on before the command goes out: the radio may send its first packet
+            // before the acknowledgement is processed.
             IsReading = true;
+            try
+            {
+                SendCommand(StartReadCmd, "start read");
+            }
+            catch
+            {
+                IsReading = false;
+                throw;
+            }
         }
 
         public void StopRead()
@@ -196,6 +210,15 @@ namespace Galrivan.Mobile.Radio.SRead
             }
         }
 
+        /// <summary>
+        /// Endpoints (keys of HashUtilities.GetKeyHelper) whose bubble-ups are passed on every few
+        /// seconds instead of once a minute.
+        /// </summary>
+        public void LoadBupDupEliminationExclusions(HashSet<ulong> endpointKeys)
+        {
+            BupDuplicateElim.LoadDupElimExclusions(endpointKeys);
+        }
+
         public void StartBLEScan(string macAddress, int duration, Action<string, string> deviceDiscovered, Action scanStopped)
         {
             if (handler == null)
@@ -232,6 +255,11 @@ namespace Galrivan.Mobile.Radio.SRead
             {
                 SReadPacket packet = CreatePacket(data);
                 packet.CollectionTimeUTC = DateTime.UtcNow;
+                // An endpoint repeats its bubble-up; a repeat within the elimination window is dropped.
+                if (packet.PacketType.IsBubbleUpPacket() && BupDuplicateElim.EndpointWasRecentlyReceived(packet.EndpointID, packet.EndpointType))
+                {
+                    return;
+                }
                 provider.PacketReceived(packet);
             }
             catch (Exception ex)
