@@ -20,6 +20,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
 
             // Key = class name, as the view models navigate.
             m_NavigationService.Configure(ViewConstants.LogonView, typeof(LogonView));
+            m_NavigationService.Configure(ViewConstants.BlankView, typeof(BlankView));
+            m_NavigationService.Configure(nameof(BlankViewWithMessage), typeof(BlankViewWithMessage));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -17,7 +17,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
     /// <summary>
     /// Meter Read Keyboard
     /// </summary>
-    [XamlFilePath("Controls/MeterReadKeyboard.xaml")]
     public partial class MeterReadKeyboard : Grid, IMeterReadKeyboard
     {
         #region Bindable Properties

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Input;
 using Galrivan.Mobile.Common;
+using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -29,13 +30,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         {
             // With no command bound, a tap does nothing.
             if (PreviousKeyCommand != null)
-                PreviousKeyCommand.Execute(Enumerations.PageChangeType.Back);
+                PreviousKeyCommand.Execute(PageChangeType.Previous);
         }
 
         void NextKeyClicked(object sender, EventArgs e)
         {
             if (NextKeyCommand != null)
-                NextKeyCommand.Execute(Enumerations.PageChangeType.Next);
+                NextKeyCommand.Execute(PageChangeType.Next);
         }
         
         void NextMissedKeyClicked(object sender, EventArgs e)
