@@ -8,7 +8,7 @@ namespace Galrivan.Mobile.Field.Droid
 {
     /// <summary>
     /// Keeps RSA key pairs as Base64 CSP blobs in secure settings under the "SYSTEM" section, one
-    /// entry per alias. Only CryptographyKeyType.RSAPrivate is handled; every other key type
+    /// entry per alias. Only CryptographyKeyType.RSA is handled; every other key type
     /// throws.
     /// </summary>
     public class AndroidCryptography : ICryptography
@@ -29,7 +29,7 @@ namespace Galrivan.Mobile.Field.Droid
                 throw new ArgumentOutOfRangeException("alias", "Key already exists");
             }
 
-            if (keyType == CryptographyKeyType.RSAPrivate)
+            if (keyType == CryptographyKeyType.RSA)
             {
                 //RSA Key Generation
                 var rsa = new RSACryptoServiceProvider(2048);
@@ -49,7 +49,7 @@ namespace Galrivan.Mobile.Field.Droid
         public PublicKeyInfo GetPublicKey(CryptographyKeyType keyType, string alias, bool createIfMissing)
         {
           
-                if (keyType == CryptographyKeyType.RSAPrivate)
+                if (keyType == CryptographyKeyType.RSA)
                 {
                         //create key if missing
                         if (!KeyExists(keyType, alias))
@@ -82,7 +82,7 @@ namespace Galrivan.Mobile.Field.Droid
                         var publicKey = new PublicKeyInfo()
                             {
                                 Key = Convert.ToBase64String(rsa.ExportCspBlob(false)),
-                                KeyType = PublicKeyType.X509EncodedRsaPublicKey
+                                KeyType = PublicKeyType.RSABLOB
                             };
 
                     return publicKey;
@@ -105,7 +105,7 @@ namespace Galrivan.Mobile.Field.Droid
 
         public byte[] Decrypt(CryptographyKeyType keyType, string alias, byte[] cipherBytes)
         {
-            if (keyType == CryptographyKeyType.RSAPrivate)
+            if (keyType == CryptographyKeyType.RSA)
             {
                 if (!KeyExists(keyType, alias))
                 {

@@ -96,7 +96,7 @@ namespace Galrivan.Mobile.Radio.SRead
 
             PortName = "00:00:00:00:00:00";
 
-            conn_state = ConnectionState.Closed;
+            conn_state = ConnectionState.Disconnected;
 
             BluetoothManager bt_mgr = (BluetoothManager)AndroidApp.Context.GetSystemService("bluetooth");
             BtAdapter = bt_mgr.Adapter;
@@ -361,11 +361,11 @@ namespace Galrivan.Mobile.Radio.SRead
             while (true)
             {
                 System.Threading.Thread.Sleep(30);
-                if (conn_state == ConnectionState.Closed) break;
+                if (conn_state == ConnectionState.Disconnected) break;
                 if (SystemClock.ElapsedRealtime() - t0 > 10000)
                 {
                     Console.WriteLine("Timeout waiting for BT socket disconnect");
-                    conn_state = ConnectionState.Closed;
+                    conn_state = ConnectionState.Disconnected;
                     break;
                 }
             }
@@ -514,9 +514,9 @@ namespace Galrivan.Mobile.Radio.SRead
                     {
                         // Requested is true when Close started the disconnect, and false when the
                         // link dropped by itself.
-                        bool requested = (Port.conn_state == ConnectionState.Disconnecting || Port.conn_state == ConnectionState.Closed);
+                        bool requested = (Port.conn_state == ConnectionState.Disconnecting || Port.conn_state == ConnectionState.Disconnected);
 
-                        Port.conn_state = ConnectionState.Closed;
+                        Port.conn_state = ConnectionState.Disconnected;
 
                         if (Port.BLEDisconnected != null)
                             Port.BLEDisconnected(requested);

@@ -1,5 +1,4 @@
 using Android.Views;
-using Galrivan.Mobile.Common.Constants;
 using Galrivan.Mobile.Common.Enumerations;
 
 namespace Galrivan.Mobile.Field.Droid.Extensions
@@ -14,102 +13,102 @@ namespace Galrivan.Mobile.Field.Droid.Extensions
             {
                 case Keycode.Num0:
                     {
-                        returnKey = Key.D0;
+                        returnKey = Key.Number0;
                         break;
                     }
                 case Keycode.Num1:
                     {
-                        returnKey = Key.D1;
+                        returnKey = Key.Number1;
                         break;
                     }
                 case Keycode.Num2:
                     {
-                        returnKey = Key.D2;
+                        returnKey = Key.Number2;
                         break;
                     }
                 case Keycode.Num3:
                     {
-                        returnKey = Key.D3;
+                        returnKey = Key.Number3;
                         break;
                     }
                 case Keycode.Num4:
                     {
-                        returnKey = Key.D4;
+                        returnKey = Key.Number4;
                         break;
                     }
                 case Keycode.Num5:
                     {
-                        returnKey = Key.D5;
+                        returnKey = Key.Number5;
                         break;
                     }
                 case Keycode.Num6:
                     {
-                        returnKey = Key.D6;
+                        returnKey = Key.Number6;
                         break;
                     }
                 case Keycode.Num7:
                     {
-                        returnKey = Key.D7;
+                        returnKey = Key.Number7;
                         break;
                     }
                 case Keycode.Num8:
                     {
-                        returnKey = Key.D8;
+                        returnKey = Key.Number8;
                         break;
                     }
                 case Keycode.Num9:
                     {
-                        returnKey = Key.D9;
+                        returnKey = Key.Number9;
                         break;
                     }
                 case Keycode.Numpad0:
                     {
-                        returnKey = Key.NumPad0;
+                        returnKey = Key.NumberPad0;
                         break;
                     }
                 case Keycode.Numpad1:
                     {
-                        returnKey = Key.NumPad1;
+                        returnKey = Key.NumberPad1;
                         break;
                     }
                 case Keycode.Numpad2:
                     {
-                        returnKey = Key.NumPad2;
+                        returnKey = Key.NumberPad2;
                         break;
                     }
                 case Keycode.Numpad3:
                     {
-                        returnKey = Key.NumPad3;
+                        returnKey = Key.NumberPad3;
                         break;
                     }
                 case Keycode.Numpad4:
                     {
-                        returnKey = Key.NumPad4;
+                        returnKey = Key.NumberPad4;
                         break;
                     }
                 case Keycode.Numpad5:
                     {
-                        returnKey = Key.NumPad5;
+                        returnKey = Key.NumberPad5;
                         break;
                     }
                 case Keycode.Numpad6:
                     {
-                        returnKey = Key.NumPad6;
+                        returnKey = Key.NumberPad6;
                         break;
                     }
                 case Keycode.Numpad7:
                     {
-                        returnKey = Key.NumPad7;
+                        returnKey = Key.NumberPad7;
                         break;
                     }
                 case Keycode.Numpad8:
                     {
-                        returnKey = Key.NumPad8;
+                        returnKey = Key.NumberPad8;
                         break;
                     }
                 case Keycode.Numpad9:
                     {
-                        returnKey = Key.NumPad9;
+                        returnKey = Key.NumberPad9;
                         break;
                     }
                 case Keycode.Enter:
@@ -119,7 +118,7 @@ namespace Galrivan.Mobile.Field.Droid.Extensions
                     }
                 case Keycode.Del:
                     {
-                        returnKey = Key.Backspace;
+                        returnKey = Key.Back;
                         break;
                     }
                 case Keycode.DpadDown:
@@ -199,132 +198,132 @@ namespace Galrivan.Mobile.Field.Droid.Extensions
                     }
                 case Keycode.A:
                     {
-                        returnKey = Key.A;
+                        returnKey = Key.AKey;
                         break;
                     }
                 case Keycode.B:
                     {
-                        returnKey = Key.B;
+                        returnKey = Key.BKey;
                         break;
                     }
                 case Keycode.C:
                     {
-                        returnKey = Key.C;
+                        returnKey = Key.CKey;
                         break;
                     }
                 case Keycode.D:
                     {
-                        returnKey = Key.D;
+                        returnKey = Key.DKey;
                         break;
                     }
                 case Keycode.E:
                     {
-                        returnKey = Key.E;
+                        returnKey = Key.EKey;
                         break;
                     }
                 case Keycode.F:
                     {
-                        returnKey = Key.F;
+                        returnKey = Key.FKey;
                         break;
                     }
                 case Keycode.G:
                     {
-                        returnKey = Key.G;
+                        returnKey = Key.GKey;
                         break;
                     }
                 case Keycode.H:
                     {
-                        returnKey = Key.H;
+                        returnKey = Key.HKey;
                         break;
                     }
                 case Keycode.I:
                     {
-                        returnKey = Key.I;
+                        returnKey = Key.IKey;
                         break;
                     }
                 case Keycode.J:
                     {
-                        returnKey = Key.J;
+                        returnKey = Key.JKey;
                         break;
                     }
                 case Keycode.K:
                     {
-                        returnKey = Key.K;
+                        returnKey = Key.KKey;
                         break;
                     }
                 case Keycode.L:
                     {
-                        returnKey = Key.L;
+                        returnKey = Key.LKey;
                         break;
                     }
                 case Keycode.M:
                     {
-                        returnKey = Key.M;
+                        returnKey = Key.MKey;
                         break;
                     }
                 case Keycode.N:
                     {
-                        returnKey = Key.N;
+                        returnKey = Key.NKey;
                         break;
                     }
                 case Keycode.O:
                     {
-                        returnKey = Key.O;
+                        returnKey = Key.OKey;
                         break;
                     }
                 case Keycode.P:
                     {
-                        returnKey = Key.P;
+                        returnKey = Key.PKey;
                         break;
                     }
                 case Keycode.Q:
                     {
-                        returnKey = Key.Q;
+                        returnKey = Key.QKey;
                         break;
                     }
                 case Keycode.R:
                     {
-                        returnKey = Key.R;
+                        returnKey = Key.RKey;
                         break;
                     }
                 case Keycode.S:
                     {
-                        returnKey = Key.S;
+                        returnKey = Key.SKey;
                         break;
                     }
                 case Keycode.T:
                     {
-                        returnKey = Key.T;
+                        returnKey = Key.TKey;
                         break;
                     }
                 case Keycode.U:
                     {
-                        returnKey = Key.U;
+                        returnKey = Key.UKey;
                         break;
                     }
                 case Keycode.V:
                     {
-                        returnKey = Key.V;
+                        returnKey = Key.VKey;
                         break;
                     }
                 case Keycode.W:
                     {
-                        returnKey = Key.W;
+                        returnKey = Key.WKey;
                         break;
                     }
                 case Keycode.X:
                     {
-                        returnKey = Key.X;
+                        returnKey = Key.XKey;
                         break;
                     }
                 case Keycode.Y:
                     {
-                        returnKey = Key.Y;
+                        returnKey = Key.YKey;
                         break;
                     }
                 case Keycode.Z:
                     {
-                        returnKey = Key.Z;
+                        returnKey = Key.ZKey;
                         break;
                     }
                 case Keycode.Space:
@@ -334,17 +333,17 @@ namespace Galrivan.Mobile.Field.Droid.Extensions
                     }
                 case Keycode.NumpadAdd:
                     {
-                        returnKey = Key.LeftAlt;
+                        returnKey = Key.NumpadAdd;
                         break;
                     }
                 case Keycode.ShiftLeft:
                     {
-                        returnKey = Key.LeftShift;
+                        returnKey = Key.ShiftLeft;
                         break;
                     }
                 case Keycode.Period:
                     {
-                        returnKey = Key.RightAlt;
+                        returnKey = Key.Period;
                         break;
                     }
                 case Keycode.Tab:

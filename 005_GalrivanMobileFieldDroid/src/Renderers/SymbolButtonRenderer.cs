@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Graphics;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
-using Galrivan.Mobile.Field.Common.Platform.Constants;
 using System.ComponentModel;
 using Xamarin.Forms.Platform.Android;
 using AWidget = Android.Widget;

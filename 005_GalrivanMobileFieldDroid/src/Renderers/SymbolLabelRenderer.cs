@@ -1,6 +1,5 @@
 using Android.Content;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
-using Galrivan.Mobile.Field.Common.Platform.Constants;
 using Xamarin.Forms.Platform.Android;
 using AWidget = Android.Widget;
 

@@ -21,9 +21,9 @@ namespace Galrivan.Mobile.Radio.SRead.Droid
         /// <remarks>
         /// PlatformId Value: PlatformId.Droid
         /// </remarks>
-        public override Platform.PlatformId PlatformId 
+        public override PlatformId PlatformId 
         {
-            get { return Platform.PlatformId.Droid;}
+            get { return PlatformId.Android;}
         }
       #endregion
 
@@ -37,7 +37,7 @@ namespace Galrivan.Mobile.Radio.SRead.Droid
         public override ISerialPort GetSReadDriver(CommunicationType comm_type)
         {
             // Any type other than Bluetooth gets the BLE driver.
-            if (comm_type == CommunicationType.Bluetooth) return new AndroidBTSerialPort();
+            if (comm_type == CommunicationType.BlueToothClassic) return new AndroidBTSerialPort();
             else return new AndroidBLESerialPort();
         }
 

@@ -1,0 +1,443 @@
+// The host's screen: prints what the top activity shows (a Xamarin.Forms page with its toolbar, menu, views,
+// list rows, popups, alerts and toasts, or a native view tree) and finds what `tap` and `type` name.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Android.App;
+using AndroidStandIn;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using AView = Android.Views.View;
+using AWidget = Android.Widget;
+
+namespace PhoneHost
+{
+    public class Screen
+    {
+        class Target
+        {
+            public string[] Names;
+            public Action<string> Act;
+        }
+
+        readonly List<string> m_Lines = new List<string>();
+        readonly List<Target> m_Taps = new List<Target>();
+        readonly List<Target> m_Entries = new List<Target>();
+        int m_Indent;
+        List<string> m_Row;
+
+        public void Print()
+        {
+            Walk();
+            foreach (var line in m_Lines) Console.WriteLine(line);
+            Console.WriteLine();
+        }
+
+        /// <summary>Taps the button, toolbar item, menu or list row, switch, tab or dialog button named text.</summary>
+        public string Tap(string text)
+        {
+            Walk();
+            var target = Find(m_Taps, text);
+            if (target == null) return "nothing to tap named '" + text + "'";
+            target.Act(null);
+            return null;
+        }
+
+        /// <summary>"entry text": types into the entry named by its placeholder, automation id or x:Name.</summary>
+        public string Type(string args)
+        {
+            Walk();
+            string name, text;
+            if (args.StartsWith("\""))
+            {
+                int close = args.IndexOf('"', 1);
+                if (close < 0) return "type \"<entry>\" <text>";
+                name = args.Substring(1, close - 1);
+                text = args.Substring(close + 1).TrimStart();
+            }
+            else
+            {
+                var best = m_Entries.SelectMany(t => t.Names).Where(n => !string.IsNullOrEmpty(n) &&
+                    args.StartsWith(n + " ", StringComparison.OrdinalIgnoreCase)).OrderByDescending(n => n.Length).FirstOrDefault();
+                if (best == null)
+                {
+                    int space = args.IndexOf(' ');
+                    best = space < 0 ? args : args.Substring(0, space);
+                }
+                name = best;
+                text = args.Length > name.Length ? args.Substring(name.Length + 1) : "";
+            }
+            var target = Find(m_Entries, name);
+            if (target == null) return "no entry named '" + name + "'";
+            target.Act(text);
+            return null;
+        }
+
+        public void Back() => Phone.CurrentActivity?.OnBackPressed();
+
+        static Target Find(List<Target> targets, string name)
+        {
+            name = name.Trim();
+            return targets.FirstOrDefault(t => t.Names.Any(n => string.Equals(n?.Trim(), name, StringComparison.OrdinalIgnoreCase)))
+                ?? targets.FirstOrDefault(t => t.Names.Any(n => n != null && n.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0));
+        }
+
+        void Line(string text)
+        {
+            if (m_Row != null) { m_Row.Add(text); return; }
+            m_Lines.Add(new string(' ', 2 * m_Indent) + text);
+        }
+
+        void AddTap(Action act, params string[] names) => m_Taps.Add(new Target { Names = names.Where(n => !string.IsNullOrWhiteSpace(n)).ToArray(), Act = _ => act() });
+        void AddEntry(Action<string> act, params string[] names) => m_Entries.Add(new Target { Names = names.Where(n => !string.IsNullOrWhiteSpace(n)).ToArray(), Act = act });
+
+        void Walk()
+        {
+            m_Lines.Clear(); m_Taps.Clear(); m_Entries.Clear(); m_Indent = 0; m_Row = null;
+            var activity = Phone.CurrentActivity;
+            if (activity == null) { Line("(the app has ended)"); return; }
+            string label = activity.GetType().GetCustomAttribute<ActivityAttribute>()?.Label;
+            if (label != null && label.StartsWith("@string/")) label = Phone.GetString(label.Substring(8));
+            Line("[" + (label ?? Phone.PackageName) + "] " + activity.GetType().Name);
+            if (activity is FormsAppCompatActivity forms && forms.Application != null) WalkForms(forms.Application);
+            else if (activity.ContentView != null) WalkNative(activity.ContentView);
+            foreach (var toast in AWidget.Toast.Showing) Line("toast: " + toast.Text);
+        }
+
+        // ---- native views ----
+
+        void WalkNative(AView view)
+        {
+            if (view.Visibility != Android.Views.ViewStates.Visible) return;
+            switch (view)
+            {
+                case AWidget.EditText edit:
+                    Line("entry: " + edit.Text);
+                    AddEntry(t => edit.Text = t, "entry");
+                    return;
+                case AWidget.Button button:
+                    Line("button: [" + button.Text + "]");
+                    return;
+                case AWidget.TextView text:
+                    foreach (var l in (text.Text ?? "").Split('\n')) Line("label: " + l);
+                    return;
+            }
+            foreach (var child in view.ChildViews) WalkNative(child);
+        }
+
+        // ---- Xamarin.Forms ----
+
+        void WalkForms(Xamarin.Forms.Application app)
+        {
+            var main = app.MainPage;
+            if (main == null) { Line("(no page)"); return; }
+            var modals = main.Navigation.ModalStack;
+            var dialogs = FormsAppCompatActivity.Dialogs;
+            WalkPage(main, new List<ToolbarItem>());
+            foreach (var modal in modals)
+            {
+                m_Taps.Clear(); m_Entries.Clear();
+                Line("popup:");
+                m_Indent++;
+                WalkPage(modal, new List<ToolbarItem>());
+                m_Indent--;
+            }
+            if (dialogs.Count > 0)
+            {
+                m_Taps.Clear(); m_Entries.Clear();
+                foreach (var d in dialogs) WalkDialog(d);
+            }
+        }
+
+        void WalkDialog(PendingDialog d)
+        {
+            Line((d.IsPrompt ? "prompt: " : d.Message == null ? "action sheet: " : "alert: ") + d.Title);
+            m_Indent++;
+            if (!string.IsNullOrEmpty(d.Message)) foreach (var l in d.Message.Split('\n')) Line(l);
+            if (d.IsPrompt)
+            {
+                Line("entry '" + d.Placeholder + "': " + d.Text);
+                AddEntry(t => d.Text = t, d.Placeholder, "prompt", d.Title);
+            }
+            Line(string.Join(" ", d.Buttons.Select(b => "[" + b + "]")));
+            foreach (var b in d.Buttons) AddTap(() => d.Answer(b), b);
+            m_Indent--;
+        }
+
+        void WalkPage(Page page, List<ToolbarItem> toolbar)
+        {
+            switch (page)
+            {
+                case NavigationPage nav:
+                    WalkPage(nav.CurrentPage, toolbar.Concat(nav.ToolbarItems).ToList());
+                    return;
+#pragma warning disable CS0618
+                case MasterDetailPage md:
+                    Menu(md.Master);
+                    WalkPage(md.Detail, toolbar.Concat(md.ToolbarItems).ToList());
+                    return;
+#pragma warning restore CS0618
+                case FlyoutPage fp:
+                    Menu(fp.Flyout);
+                    WalkPage(fp.Detail, toolbar.Concat(fp.ToolbarItems).ToList());
+                    return;
+                case TabbedPage tabs:
+                    Line("tabs: " + string.Join(" ", tabs.Children.Select(c => c == tabs.CurrentPage ? "<" + c.Title + ">" : "[" + c.Title + "]")));
+                    foreach (var child in tabs.Children) { var c = child; AddTap(() => tabs.CurrentPage = c, c.Title); }
+                    WalkPage(tabs.CurrentPage, toolbar.Concat(tabs.ToolbarItems).ToList());
+                    return;
+            }
+            if (!string.IsNullOrEmpty(page.Title)) Line("title: " + page.Title);
+            var items = toolbar.Concat(page.ToolbarItems).Where(t => !string.IsNullOrEmpty(t.Text) || !string.IsNullOrEmpty(t.AutomationId)).ToList();
+            if (items.Count > 0)
+            {
+                Line("toolbar: " + string.Join(" ", items.Select(t => "[" + (t.Text ?? t.AutomationId) + "]" + (t.IsEnabled ? "" : "(off)"))));
+                foreach (var t in items) { var item = t; AddTap(() => ((IMenuItemController)item).Activate(), item.Text, item.AutomationId, item.StyleId); }
+            }
+            if (page.IsBusy) Line("(busy)");
+            if (page is ContentPage content) WalkElement(content.Content);
+            else foreach (var child in ((IElementController)page).LogicalChildren) WalkElement(child);
+        }
+
+        void Menu(Page master)
+        {
+            if (master == null) return;
+            Line("menu:");
+            m_Indent++;
+            if (master is ContentPage c) WalkElement(c.Content); else WalkPage(master, new List<ToolbarItem>());
+            m_Indent--;
+        }
+
+        static string LabelText(Label label)
+        {
+            if (label.FormattedText != null) return string.Concat(label.FormattedText.Spans.Select(s => s.Text));
+            return label.Text;
+        }
+
+        /// <summary>The nearest tap gesture on the element or a parent, up to the list row.</summary>
+        static Action GestureOf(Element e)
+        {
+            for (; e != null && !(e is Page) && !(e is Cell); e = e.Parent)
+                if (e is View v)
+                {
+                    var tap = v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                    if (tap != null) return () => tap.SendTapped(v);
+                }
+            return null;
+        }
+
+        void WalkElement(Element element)
+        {
+            if (element == null) return;
+            if (element is VisualElement ve && !ve.IsVisible) return;
+            switch (element)
+            {
+                case Label label:
+                {
+                    string text = LabelText(label);
+                    if (string.IsNullOrEmpty(text)) return;
+                    Line(m_Row != null ? text : "label: " + text.Replace("\n", " / "));
+                    var gesture = GestureOf(label);
+                    if (gesture != null) AddTap(gesture, text, label.AutomationId, label.StyleId);
+                    return;
+                }
+                case Entry entry:
+                    Line("entry '" + entry.Placeholder + "'" + Id(entry) + ": " + (entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text));
+                    AddEntry(t => entry.Text = t, entry.Placeholder, entry.AutomationId, entry.StyleId);
+                    AddTap(() => entry.SendCompleted(), entry.Placeholder, entry.AutomationId, entry.StyleId);
+                    return;
+                case Editor editor:
+                    Line("editor '" + editor.Placeholder + "'" + Id(editor) + ": " + editor.Text);
+                    AddEntry(t => editor.Text = t, editor.Placeholder, editor.AutomationId, editor.StyleId);
+                    return;
+                case SearchBar search:
+                    Line("search '" + search.Placeholder + "'" + Id(search) + ": " + search.Text);
+                    AddEntry(t => search.Text = t, search.Placeholder, search.AutomationId, search.StyleId, "search");
+                    AddTap(() => search.OnSearchButtonPressed(), search.Placeholder, search.AutomationId, search.StyleId, "search");
+                    return;
+                case Button button:
+                    Line("button: [" + (button.Text ?? button.AutomationId ?? button.StyleId) + "]" + (button.IsEnabled ? "" : "(off)"));
+                    if (button.IsEnabled) AddTap(() => button.SendClicked(), button.Text, button.AutomationId, button.StyleId);
+                    return;
+                case ImageButton image:
+                    Line("button: [" + (image.AutomationId ?? image.StyleId ?? "image") + "]");
+                    if (image.IsEnabled) AddTap(() => image.SendClicked(), image.AutomationId, image.StyleId);
+                    return;
+                case Switch sw:
+                    Line("switch" + Id(sw) + ": " + (sw.IsToggled ? "on" : "off"));
+                    if (sw.IsEnabled) AddTap(() => sw.IsToggled = !sw.IsToggled, sw.AutomationId, sw.StyleId, PreviousLabel());
+                    return;
+                case CheckBox box:
+                    Line("check box" + Id(box) + ": " + (box.IsChecked ? "[x]" : "[ ]"));
+                    if (box.IsEnabled) AddTap(() => box.IsChecked = !box.IsChecked, box.AutomationId, box.StyleId, PreviousLabel());
+                    return;
+                case Picker picker:
+                    Line("picker '" + picker.Title + "'" + Id(picker) + ": " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : ""));
+                    AddEntry(t => picker.SelectedIndex = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, t, StringComparison.OrdinalIgnoreCase))),
+                        picker.Title, picker.AutomationId, picker.StyleId);
+                    return;
+                case DatePicker date:
+                    Line("date" + Id(date) + ": " + date.Date.ToString(date.Format ?? "d"));
+                    AddEntry(t => date.Date = DateTime.Parse(t), date.AutomationId, date.StyleId);
+                    return;
+                case ProgressBar bar:
+                    Line("progress: " + (int)Math.Round(bar.Progress * 100) + "%");
+                    return;
+                case ActivityIndicator busy:
+                    if (busy.IsRunning) Line("(busy)");
+                    return;
+                case ListView list:
+                    WalkList(list);
+                    return;
+                case ItemsView items:
+                    WalkItems(items);
+                    return;
+                case TableView table:
+                    WalkTable(table);
+                    return;
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren) WalkElement(child);
+        }
+
+        string PreviousLabel()
+        {
+            var last = m_Lines.LastOrDefault(l => l.TrimStart().StartsWith("label: "));
+            return last?.TrimStart().Substring(7);
+        }
+
+        static string Id(Element e)
+        {
+            string id = e.AutomationId ?? e.StyleId;
+            return string.IsNullOrEmpty(id) ? "" : " (" + id + ")";
+        }
+
+        /// <summary>One line per row: the texts of the row's cell through the item template.</summary>
+        void Row(Cell cell, Action tapped)
+        {
+            var texts = new List<string>();
+            var outer = m_Row;
+            m_Row = texts;
+            int taps = m_Taps.Count;
+            switch (cell)
+            {
+                case TextCell text:
+                    if (!string.IsNullOrEmpty(text.Text)) texts.Add(text.Text);
+                    if (!string.IsNullOrEmpty(text.Detail)) texts.Add(text.Detail);
+                    break;
+                case SwitchCell sw:
+                    texts.Add(sw.Text + ": " + (sw.On ? "on" : "off"));
+                    AddTap(() => sw.On = !sw.On, sw.Text);
+                    break;
+                case EntryCell entry:
+                    texts.Add(entry.Label + ": " + entry.Text);
+                    AddEntry(t => entry.Text = t, entry.Label, entry.Placeholder);
+                    break;
+                case ViewCell view:
+                    WalkElement(view.View);
+                    break;
+            }
+            m_Row = outer;
+            if (texts.Count == 0) return;
+            Line("- " + string.Join(" | ", texts));
+            // Buttons and gestures inside the row come first; the row itself answers to any of its texts.
+            m_Taps.Add(new Target { Names = texts.ToArray(), Act = _ => tapped() });
+        }
+
+        void WalkList(ListView list)
+        {
+            Line("list:");
+            m_Indent++;
+            var items = list.TemplatedItems;
+            if (list.IsGroupingEnabled)
+            {
+                for (int g = 0; g < items.Count; g++)
+                {
+                    var group = (Xamarin.Forms.Internals.TemplatedItemsList<ItemsView<Cell>, Cell>)((ITemplatedItemsList<Cell>)items).GetGroup(g);
+                    if (group.HeaderContent is TextCell header && !string.IsNullOrEmpty(header.Text)) Line("group: " + header.Text);
+                    else if (group.HeaderContent is ViewCell vh) Row(vh, () => { });
+                    for (int i = 0; i < group.Count; i++)
+                    {
+                        int gi = g, ii = i; var cell = group[i];
+                        Row(cell, () => list.NotifyRowTapped(gi, ii, cell));
+                    }
+                }
+            }
+            else
+            {
+                for (int i = 0; i < items.Count; i++)
+                {
+                    int index = i; var cell = items[i];
+                    Row(cell, () => list.NotifyRowTapped(index, cell));
+                }
+            }
+            if (items.Count == 0) Line("(empty)");
+            m_Indent--;
+        }
+
+        static readonly MethodInfo s_CellTapped = typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+
+        void WalkTable(TableView table)
+        {
+            foreach (var section in table.Root)
+            {
+                Line("section: " + section.Title);
+                m_Indent++;
+                foreach (var cell in section) { var c = cell; Row(c, () => s_CellTapped.Invoke(c, null)); }
+                m_Indent--;
+            }
+        }
+
+        void WalkItems(ItemsView items)
+        {
+            Line("list:");
+            m_Indent++;
+            int count = 0;
+            if (items.ItemsSource != null)
+            {
+                bool grouped = items is GroupableItemsView g && g.IsGrouped;
+                foreach (var item in items.ItemsSource)
+                {
+                    if (grouped && item is IEnumerable group && !(item is string))
+                    {
+                        var header = Realize(((GroupableItemsView)items).GroupHeaderTemplate, item, items);
+                        if (header != null) Row(new ViewCell { View = header }, () => { });
+                        foreach (var inner in group) { ItemRow(items, inner); count++; }
+                    }
+                    else { ItemRow(items, item); count++; }
+                }
+            }
+            if (count == 0)
+            {
+                if (items.EmptyView is string empty) Line(empty);
+                else Line("(empty)");
+            }
+            m_Indent--;
+        }
+
+        void ItemRow(ItemsView items, object item)
+        {
+            var view = Realize(items.ItemTemplate, item, items);
+            Action select = () =>
+            {
+                if (items is SelectableItemsView s && s.SelectionMode == SelectionMode.Single) s.SelectedItem = item;
+                else if (items is SelectableItemsView m && m.SelectionMode == SelectionMode.Multiple) m.SelectedItems.Add(item);
+            };
+            if (view == null) { Line("- " + item); m_Taps.Add(new Target { Names = new[] { item?.ToString() }, Act = _ => select() }); return; }
+            Row(new ViewCell { View = view }, select);
+        }
+
+        static View Realize(DataTemplate template, object item, Element parent)
+        {
+            if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, parent);
+            if (template == null) return null;
+            var content = template.CreateContent();
+            var view = content as View ?? (content as ViewCell)?.View;
+            if (view == null) return null;
+            view.BindingContext = item;
+            view.Parent = parent;
+            return view;
+        }
+    }
+}
