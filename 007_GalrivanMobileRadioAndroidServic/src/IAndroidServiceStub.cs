@@ -29,9 +29,9 @@ namespace Galrivan.Mobile.Radio.AndroidService
             return this;
         }
 
-        internal const int TransactionGetDriverVersion = (FirstCallTransaction + 0);
+        internal const int TransactionGetDriverVersion = (InterfaceConsts.FirstCallTransaction + 0);
 
-        internal const int TransactionNewRadio = (FirstCallTransaction + 1);
+        internal const int TransactionNewRadio = (InterfaceConsts.FirstCallTransaction + 1);
 
 
         protected override bool OnTransact(int code, Parcel data, Parcel reply, int flags)
@@ -71,7 +71,7 @@ namespace Galrivan.Mobile.Radio.AndroidService
                         return true;
                     }
             }
-            if (code == IBinder.InterfaceTransaction)
+            if (code == InterfaceConsts.InterfaceTransaction)
             {
                 reply.WriteString(descriptor);
                 return true;

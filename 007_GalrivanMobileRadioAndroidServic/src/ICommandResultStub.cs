@@ -30,9 +30,9 @@ namespace Galrivan.Mobile.Radio.AndroidService
             return this;
         }
 
-        internal const int TransactionSuccess = (FirstCallTransaction + 0);
+        internal const int TransactionSuccess = (InterfaceConsts.FirstCallTransaction + 0);
 
-        internal const int TransactionGetError = (FirstCallTransaction + 1);
+        internal const int TransactionGetError = (InterfaceConsts.FirstCallTransaction + 1);
 
 
         protected override bool OnTransact(int code, Parcel data, Parcel reply, int flags)
@@ -64,7 +64,7 @@ namespace Galrivan.Mobile.Radio.AndroidService
                         return true;
                     }
             }
-            if (code == IBinder.InterfaceTransaction)
+            if (code == InterfaceConsts.InterfaceTransaction)
             {
                 reply.WriteString(descriptor);
                 return true;

@@ -71,7 +71,7 @@ namespace Galrivan.Mobile.Radio.AndroidService
         /// Each case checks the interface token first, then writes the no-exception marker before
         /// the value, because the Proxy reads them in that order.
         /// </summary>
-        protected override bool OnTransact(int code, Parcel data, Parcel reply, TransactionFlags flags)
+        protected override bool OnTransact(int code, Parcel data, Parcel reply, int flags)
         {
             switch (code)
             {

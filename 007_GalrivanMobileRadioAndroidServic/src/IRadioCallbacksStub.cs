@@ -40,7 +40,7 @@ namespace Galrivan.Mobile.Radio.AndroidService
             return this;
         }
 
-        protected override bool OnTransact(int code, Parcel data, Parcel reply, TransactionFlags flags)
+        protected override bool OnTransact(int code, Parcel data, Parcel reply, int flags)
         {
             // The packet arrives as a binder; its fields are fetched lazily through IPacket calls.
             if (code == TransactionOnPacketReceived)

@@ -67,7 +67,7 @@ namespace Galrivan.Mobile.Radio.AndroidService
             return result != null ? result.AsBinder() : null;
         }
 
-        protected override bool OnTransact(int code, Parcel data, Parcel reply, TransactionFlags flags)
+        protected override bool OnTransact(int code, Parcel data, Parcel reply, int flags)
         {
             switch (code)
             {

@@ -2,7 +2,6 @@ using System;
 using Android.App;
 using Android.Bluetooth;
 using Android.Content;
-using Android.Hardware.Usb;
 using Android.OS;
 using Android.Runtime;
 using Android.Util;

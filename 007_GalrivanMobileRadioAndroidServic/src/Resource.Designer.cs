@@ -8,10 +8,183 @@ namespace Galrivan.Mobile.Radio.AndroidService {
 	/// </summary>
 	public partial class Resource {
 		
+		public partial class Drawable {
+			
+			// aapt resource value: 0x7F070000
+			public const int new_icon = 2131165184;
+			
+			private Drawable() {
+			}
+		}
+		
+		public partial class Id {
+			
+			// aapt resource value: 0x7F080000
+			public const int textView = 2131230720;
+			
+			private Id() {
+			}
+		}
+		
+		public partial class Layout {
+			
+			// aapt resource value: 0x7F0B0000
+			public const int activity_main = 2131427328;
+			
+			private Layout() {
+			}
+		}
+		
 		/// <summary>
 		///  Wrapper class for Resource.Styleable
 		/// </summary>
 		public partial class Styleable {
+			
+			public static int[] ActionBar;
+			
+			public static int[] ActionBarLayout;
+			
+			public static int[] ActionMenuItemView;
+			
+			public static int[] ActionMenuView;
+			
+			public static int[] ActionMode;
+			
+			public static int[] ActivityChooserView;
+			
+			public static int[] AlertDialog;
+			
+			public static int[] AnimatedStateListDrawableCompat;
+			
+			public static int[] AnimatedStateListDrawableItem;
+			
+			public static int[] AnimatedStateListDrawableTransition;
+			
+			public static int[] AppBarLayout;
+			
+			public static int[] AppBarLayoutStates;
+			
+			public static int[] AppBarLayout_Layout;
+			
+			public static int[] AppCompatImageView;
+			
+			public static int[] AppCompatSeekBar;
+			
+			public static int[] AppCompatTextHelper;
+			
+			public static int[] AppCompatTextView;
+			
+			public static int[] AppCompatTheme;
+			
+			public static int[] BottomAppBar;
+			
+			public static int[] BottomNavigationView;
+			
+			public static int[] BottomSheetBehavior_Layout;
+			
+			public static int[] ButtonBarLayout;
+			
+			public static int[] CardView;
+			
+			public static int[] Chip;
+			
+			public static int[] ChipGroup;
+			
+			public static int[] CollapsingToolbarLayout;
+			
+			public static int[] CollapsingToolbarLayout_Layout;
+			
+			public static int[] ColorStateListItem;
+			
+			public static int[] CompoundButton;
+			
+			public static int[] CoordinatorLayout;
+			
+			public static int[] CoordinatorLayout_Layout;
+			
+			public static int[] DesignTheme;
+			
+			public static int[] DrawerArrowToggle;
+			
+			public static int[] FloatingActionButton;
+			
+			public static int[] FloatingActionButton_Behavior_Layout;
+			
+			public static int[] FlowLayout;
+			
+			public static int[] FontFamily;
+			
+			public static int[] FontFamilyFont;
+			
+			public static int[] ForegroundLinearLayout;
+			
+			public static int[] GradientColor;
+			
+			public static int[] GradientColorItem;
+			
+			public static int[] LinearLayoutCompat;
+			
+			public static int[] LinearLayoutCompat_Layout;
+			
+			public static int[] ListPopupWindow;
+			
+			public static int[] MaterialButton;
+			
+			public static int[] MaterialCardView;
+			
+			public static int[] MaterialComponentsTheme;
+			
+			public static int[] MenuGroup;
+			
+			public static int[] MenuItem;
+			
+			public static int[] MenuView;
+			
+			public static int[] NavigationView;
+			
+			public static int[] PopupWindow;
+			
+			public static int[] PopupWindowBackgroundState;
+			
+			public static int[] RecycleListView;
+			
+			public static int[] RecyclerView;
+			
+			public static int[] ScrimInsetsFrameLayout;
+			
+			public static int[] ScrollingViewBehavior_Layout;
+			
+			public static int[] SearchView;
+			
+			public static int[] Snackbar;
+			
+			public static int[] SnackbarLayout;
+			
+			public static int[] Spinner;
+			
+			public static int[] StateListDrawable;
+			
+			public static int[] StateListDrawableItem;
+			
+			public static int[] SwitchCompat;
+			
+			public static int[] TabItem;
+			
+			public static int[] TabLayout;
+			
+			public static int[] TextAppearance;
+			
+			public static int[] TextInputLayout;
+			
+			public static int[] ThemeEnforcement;
+			
+			public static int[] Toolbar;
+			
+			public static int[] View;
+			
+			public static int[] ViewBackgroundHelper;
+			
+			public static int[] ViewStubCompat;
 			
 			static Styleable() {
 				ActionBar = new int[] { 2130903089, 2130903090, 2130903091, 2130903186, 2130903187, 2130903188, 2130903189, 2130903190, 2130903191, 2130903205, 2130903210, 2130903211, 2130903230, 2130903272, 2130903277, 2130903282, 2130903283, 2130903285, 2130903295, 2130903305, 2130903344, 2130903356, 2130903373, 2130903377, 2130903378, 2130903425, 2130903428, 2130903498, 2130903508 };

@@ -68,15 +68,10 @@ namespace Android.OS
 
     public interface IBinder
     {
+
         IInterface QueryLocalInterface(string descriptor);
         bool Transact(int code, Parcel data, Parcel reply, TransactionFlags flags);
         string InterfaceDescriptor { get; }
-    }
-
-    public static class BinderConsts
-    {
-        public const int FirstCallTransaction = 1;
-        public const int InterfaceTransaction = 1598968902;
     }
 
     public class Binder : Java.Lang.Object, IBinder
