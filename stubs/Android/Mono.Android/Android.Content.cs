@@ -22,6 +22,13 @@ namespace Android.Content
         public virtual string PackageName => Phone.PackageName;
         public virtual Java.IO.File FilesDir => new Java.IO.File(Path.Combine(Phone.DataDir, "files"));
         public virtual Context ApplicationContext => Phone.Application;
+
+        public virtual Java.IO.File GetExternalFilesDir(string type)
+        {
+            string dir = Path.Combine(Phone.DataDir, "external", "files", type ?? "");
+            Directory.CreateDirectory(dir);
+            return new Java.IO.File(dir);
+        }
         public virtual Android.Content.PM.PackageManager PackageManager => new Android.Content.PM.PackageManager();
 
         public virtual Java.Lang.Object GetSystemService(string name)

@@ -123,6 +123,17 @@ namespace AndroidStandIn
         /// <summary>Installs the app (reads its manifest) and starts its MainLauncher activity.</summary>
         public static Activity Launch(Assembly app)
         {
+            Install(app);
+            var launcher = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
+                ?? throw new InvalidOperationException(app.GetName().Name + " has no MainLauncher activity");
+            var activity = StartActivity(launcher, new Intent(Application, launcher));
+            MainLoop.RunPending();
+            return activity;
+        }
+
+        /// <summary>Installs the app: reads its manifest, makes its data folder and its application context.</summary>
+        public static void Install(Assembly app)
+        {
             App = app;
             var manifest = XDocument.Load(OpenResource("AndroidManifest.xml"));
             XNamespace android = "http://schemas.android.com/apk/res/android";
@@ -137,11 +148,6 @@ namespace AndroidStandIn
             SystemServices["vibrator"] = new Vibrator();
             SystemServices["bluetooth"] = new Android.Bluetooth.BluetoothManager();
             Application = new Android.App.Application();
-            var launcher = app.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
-                ?? throw new InvalidOperationException(app.GetName().Name + " has no MainLauncher activity");
-            var activity = StartActivity(launcher, new Intent(Application, launcher));
-            MainLoop.RunPending();
-            return activity;
         }
 
         public static Stream OpenResource(string path)
