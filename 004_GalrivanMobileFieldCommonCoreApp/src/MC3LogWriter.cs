@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using Galrivan.Mobile.Common.Logging;
+using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Radio.Communication;
 using Galrivan.Mobile.Radio.Diagnostics;
 

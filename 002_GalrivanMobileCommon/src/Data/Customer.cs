@@ -354,7 +354,7 @@ namespace Galrivan.Mobile.Common.Data
         {
             bool haveMessages = false;
 
-            if (MessageDisplayIndicator != DisplayIndicator.NONE)
+            if (MessageDisplayIndicator != DisplayIndicator.NoMessage)
             {
                 haveMessages = true;
             }

@@ -7,6 +7,8 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using SQLite;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 
 namespace Galrivan.Mobile.Common.Data
 {
@@ -1038,7 +1040,7 @@ namespace Galrivan.Mobile.Common.Data
             {
                 // False for a meter with no sessions. True as soon as any session has a ReadCode
                 // other than None, including Missed.
-                return MeterMeterSessions.Any(ms => ms.ReadCode != ReadCodeType.None);
+                return MeterMeterSessions.Any(ms => ms.ReadCode != ReadCodeType.Missed);
             }
         }
 
@@ -1058,27 +1060,27 @@ namespace Galrivan.Mobile.Common.Data
         /// </summary>
         /// <value>The first read instruction code translation.</value>
         public string FirstReadInstructionCodeTranslation => m_Repository.CodesCache.TranslateInstructionLocationCode
-    (FirstReadInstructionCode, InstructionLocationCodeType.ReadInstructionCode);
+    (FirstReadInstructionCode, InstructionLocationCodeType.Instruction);
 
         /// <summary>
         /// Gets the translated value for the second read instruction code
         /// </summary>
         /// <value>The second read instruction code translation.</value>
         public string SecondReadInstructionCodeTranslation => m_Repository.CodesCache.TranslateInstructionLocationCode
-    (SecondReadInstructionCode, InstructionLocationCodeType.ReadInstructionCode);
+    (SecondReadInstructionCode, InstructionLocationCodeType.Instruction);
         /// <summary>
         /// Gets the translated value for the first location code
         /// </summary>
         /// <value>The first location code translation.</value>
         public string FirstLocationCodeTranslation => m_Repository.CodesCache.TranslateInstructionLocationCode
-    (FirstLocationCode, InstructionLocationCodeType.MeterLocationCode);
+    (FirstLocationCode, InstructionLocationCodeType.Location);
 
         /// <summary>
         /// Gets the translated value for the second location code
         /// </summary>
         /// <value>The second location code translation.</value>
         public string SecondLocationCodeTranslation => m_Repository.CodesCache.TranslateInstructionLocationCode
-    (SecondLocationCode, InstructionLocationCodeType.MeterLocationCode);
+    (SecondLocationCode, InstructionLocationCodeType.Location);
         /// <summary>
         /// Determines whether this instance has messages.
         /// </summary>
@@ -1091,9 +1093,9 @@ namespace Galrivan.Mobile.Common.Data
             // Either the meter message or the utility custom data is enough; text under NoDisplay
             // alone gives false.
             if (((Message != null) && (Message != string.Empty) &&
-                 (MessageDisplayIndicator != DisplayIndicator.NoDisplay)) ||
+                 (MessageDisplayIndicator != DisplayIndicator.NoMessage)) ||
                 ((UtilityCustomData != null) && (UtilityCustomData != string.Empty) &&
-                 (UtilityCustomDataDisplayIndicator != DisplayIndicator.NoDisplay)))
+                 (UtilityCustomDataDisplayIndicator != DisplayIndicator.NoMessage)))
             {
                 result = true;
             }

@@ -2,7 +2,6 @@ using Galrivan.Mobile.Common.Data;
 using SQLite;
 using System;
 using Galrivan.Mobile.Common.Enumerations;
-using Galrivan.Mobile.Common.ExceptionManagement.DataErrors;
 using Galrivan.Mobile.Common.Extensions;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Radio.SRead;
@@ -883,11 +882,11 @@ namespace Galrivan.Mobile.Common.Data
             {
                 // The pass or fail of the command itself, recorded apart from the AMR status set
                 // below.
-                this.CommandStatusCode = PassFailErrorCode.Pass;
+                this.CommandStatusCode = PassFailErrorCode.Success;
             }
             else
             {
-                this.CommandStatusCode = PassFailErrorCode.Fail;
+                this.CommandStatusCode = PassFailErrorCode.GeneralFailure;
             }
             
             // Set separately from statusCode, so a response can pass as a command yet still report

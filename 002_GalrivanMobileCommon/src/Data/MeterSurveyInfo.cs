@@ -1,5 +1,4 @@
 using Galrivan.Mobile.Common.Enumerations;
-using Galrivan.Mobile.Common.ExceptionManagement.DataErrors;
 using Galrivan.Mobile.Common.Interfaces;
 using SQLite;
 

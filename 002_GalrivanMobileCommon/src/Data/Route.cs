@@ -388,6 +388,22 @@ namespace Galrivan.Mobile.Common.Data
 		}
 
 		/// <summary>
+		/// Set when the reader deleted the route on the device; such routes are kept through a merge
+		/// and purged after the retention period.
+		/// </summary>
+		public bool IsRouteDeletedManual
+		{
+			get
+			{
+				return m_isRouteDeletedManual;
+			}
+			set
+			{
+				Set(ref m_isRouteDeletedManual, value, "IsRouteDeletedManual");
+			}
+		}
+
+		/// <summary>
 		/// Selection state is for the UI only and is not stored in the table.
 		/// </summary>
 		[Ignore]

@@ -2,10 +2,7 @@ using Galrivan.Mobile.Common.Interfaces;
 using System.ComponentModel.DataAnnotations;
 using Galrivan.Mobile.Common.Helpers;
 using GalaSoft.MvvmLight;
-using Galrivan.Mobile.Common.SRead;
-using Galrivan.Mobile.Common.Services;
 using System.Drawing;
-using Galrivan.Mobile.Common.Resources;
 using System.Runtime.CompilerServices;
 
 namespace Galrivan.Mobile.Common.Data

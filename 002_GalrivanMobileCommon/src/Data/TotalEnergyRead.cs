@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight;
 using Galrivan.Mobile.Common.Interfaces;
-using Galrivan.Mobile.Common.SRead;
 using Newtonsoft.Json;
 using Galrivan.Mobile.Radio.SRead;
 using SQLite;

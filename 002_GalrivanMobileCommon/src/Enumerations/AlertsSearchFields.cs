@@ -25,6 +25,11 @@ namespace Galrivan.Mobile.Common.Enumerations
         Alerts = 5,
         [EnumVisible(IsHidden = true)]
         [Display(Description = "Invalid_For_Test_Use_Only")]
-        TestUseOnly = 6
+        TestUseOnly = 6,
+        /// <summary>
+        /// No search field chosen yet.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        None = 7
     }
 }

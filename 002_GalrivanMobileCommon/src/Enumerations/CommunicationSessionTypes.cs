@@ -1,7 +1,7 @@
 namespace Galrivan.Mobile.Common.Enumerations
 {
     /// <summary>
-    /// Implicit values run 0 to 6. Unknown is pinned at 999 so new members can be added without
+    /// Implicit values run 0 to 7. Unknown is pinned at 999 so new members can be added without
     /// clashing with it.
     /// </summary>
     public enum CommunicationSessionTypes
@@ -13,6 +13,7 @@ namespace Galrivan.Mobile.Common.Enumerations
         ManualLoadDelete,
         ManualUnloadLoadNew,
         BackGroundSync,
+        FileBasedTemporaryBackup,
         Unknown = 999
     }
 }

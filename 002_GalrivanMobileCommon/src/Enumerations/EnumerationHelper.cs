@@ -5,12 +5,12 @@ using System.Reflection;
 
 namespace Galrivan.Mobile.Common.Enumerations
 {
-    public class EnumerationHelper
+    public static class EnumerationHelper
     {
         /// <summary>
         /// Returns the display text if there is any
         /// </summary>
-        public static string GetEnumDisplayText<T>(object value) where T : struct
+        public static string GetEnumDisplayText<T>(this object value) where T : struct
         {
             // value must not be null. Falls back to the member name when there is no Display
             // attribute or its Description is empty.
@@ -36,7 +36,7 @@ namespace Galrivan.Mobile.Common.Enumerations
         /// </summary>
         /// <returns>The enum by description.</returns>
         /// <param name="description">Description.</param>
-        public static T GetEnumByDescription<T>(string description) where T: struct
+        public static T GetEnumByDescription<T>(this string description) where T: struct
         {
             // The comparison is ordinal and case-sensitive, and the first matching member wins.
             // With no match the result is default(T). For example, "warn" gives

@@ -28,6 +28,19 @@ namespace Galrivan.Mobile.Common.Enumerations
         [Display(Description = "Other")]
         Other = 7,
         [EnumVisible(IsHidden = true)]
-        TestUseOnly = 8
+        TestUseOnly = 8,
+        /// <summary>
+        /// No category filter chosen.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        None = 9,
+        [Display(Description = "Water/Gas")]
+        WaterGas = 10,
+        [Display(Description = "Gas TR")]
+        GasTR = 11,
+        [Display(Description = "Unset")]
+        Unset = 12,
+        [Display(Description = "Standard")]
+        Standard = 13
     }
 }

@@ -25,6 +25,17 @@ namespace Galrivan.Mobile.Common.Enumerations
         [Display(Description = "Other")]
         Other = 6,
         [Display(Description = "Thermal")]
-        Thermal = 7
+        Thermal = 7,
+        [Display(Description = "Unset")]
+        Unset = 8,
+        /// <summary>
+        /// A water/gas commodity meter (the WaterGas filter).
+        /// </summary>
+        [Display(Description = "Commodity")]
+        Commodity = 9,
+        [Display(Description = "Gas TR")]
+        GasTR = 10,
+        [Display(Description = "TOU")]
+        TOU = 11
     }
 }

@@ -20,6 +20,11 @@ namespace Galrivan.Mobile.Common.Enumerations
         [Display(Description = "Endpoint ID")]
         EndpointID,
         [Display(Description = "Invalid_For_Test_Use_Only")][EnumVisible(IsHidden = true)]
-        TestUseOnly
+        TestUseOnly,
+        /// <summary>
+        /// No search field chosen yet.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        None
     };
 }

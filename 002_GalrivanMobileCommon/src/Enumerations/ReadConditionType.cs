@@ -26,6 +26,16 @@ namespace Galrivan.Mobile.Common.Enumerations
         [Display(Description = "Failed TOU Validation")]
         CompareFailure,
         [Display(Description = "No Validation Performed")]
-        ValidationException = 99
+        ValidationException = 99,
+        /// <summary>
+        /// The device (register or sensor) reported an error instead of a reading.
+        /// </summary>
+        [Display(Description = "Device Error")]
+        DeviceError = 100,
+        /// <summary>
+        /// The reading received could not be used.
+        /// </summary>
+        [Display(Description = "Read Invalid")]
+        ReadInvalid = 101
     };
 }

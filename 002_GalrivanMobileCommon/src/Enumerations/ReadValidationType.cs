@@ -12,6 +12,10 @@ namespace Galrivan.Mobile.Common.Enumerations
         Date,
         Time,
         MeterNumber,
+        /// <summary>
+        /// The reading is entered by hand; no previous read is used.
+        /// </summary>
+        Manual = 5,
         PreviousRead = 7
     };
 }

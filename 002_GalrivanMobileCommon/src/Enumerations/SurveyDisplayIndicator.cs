@@ -18,6 +18,11 @@ namespace Galrivan.Mobile.Common.Enumerations
         [Display(Description = "Audit Failure")]
         ValidationFailure,
         [Display(Description = "On Route Startup")]
-        RouteStartup
+        RouteStartup,
+        /// <summary>
+        /// Every survey of the meter (editing the answers already given); not a stored value.
+        /// </summary>
+        [Display(Description = "Any")]
+        Any
     }
 }

@@ -7,6 +7,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 
 namespace Galrivan.Mobile.Common.Repository
 {
@@ -1358,7 +1361,7 @@ namespace Galrivan.Mobile.Common.Repository
             {
                 // Only KeyPressRF and AutomatedRoute sessions count as RF reads. Enum values are
                 // bound as ints to match the stored columns.
-                var count = m_DatabaseManager.GetCount("SELECT Count(Id) FROM MeterSession WHERE RouteId = ? AND (ReadMethod = ? OR ReadMethod = ?) ", routeId, (int)ReadMethodType.KeyPressRF, (int)ReadMethodType.AutomatedRoute);
+                var count = m_DatabaseManager.GetCount("SELECT Count(Id) FROM MeterSession WHERE RouteId = ? AND (ReadMethod = ? OR ReadMethod = ?) ", routeId, (int)ReadMethod.WalkBy, (int)ReadMethod.DriveBy);
                 return count > 0;
             }
         }
@@ -1379,14 +1382,14 @@ namespace Galrivan.Mobile.Common.Repository
         {
             lock (lockObject)
             {
-                return m_DatabaseManager.GetCount("SELECT Count(*) FROM MeterSession JOIN Meter ON MeterSession.MeterId = Meter.Id WHERE MeterSession.RouteId = ? AND MeterSession.ReadCode = ? AND Meter.NewServiceFlag = 0", routeId, (int)ReadCode.Missed);
+                return m_DatabaseManager.GetCount("SELECT Count(*) FROM MeterSession JOIN Meter ON MeterSession.MeterId = Meter.Id WHERE MeterSession.RouteId = ? AND MeterSession.ReadCode = ? AND Meter.NewServiceFlag = 0", routeId, (int)ReadCodeType.Missed);
             }
         }
         public int GetProcessedMeterSessionCount(string routeId)
         {
             lock (lockObject)
             {
-                return m_DatabaseManager.GetCount("SELECT Count(*) FROM MeterSession JOIN Meter ON MeterSession.MeterId = Meter.Id WHERE MeterSession.RouteId = ? AND MeterSession.ReadCode != ? AND Meter.NewServiceFlag = 0", routeId, (int)ReadCode.Missed);
+                return m_DatabaseManager.GetCount("SELECT Count(*) FROM MeterSession JOIN Meter ON MeterSession.MeterId = Meter.Id WHERE MeterSession.RouteId = ? AND MeterSession.ReadCode != ? AND Meter.NewServiceFlag = 0", routeId, (int)ReadCodeType.Missed);
             }
         }
 
@@ -1401,7 +1404,7 @@ namespace Galrivan.Mobile.Common.Repository
             return(m_DatabaseManager.GetCount("SELECT ( SELECT Count(*) FROM MeterSession JOIN Meter ON MeterSession.MeterId = Meter.Id " +
                                                       " WHERE MeterSession.ReadCode != ? AND MeterSession.RouteId = ? AND Meter.NewServiceFlag = 0 ) + " +
                                                       "( SELECT Count(*) FROM MetersessionAdvancedAMR WHERE MetersessionAdvancedAMR.RouteId = ? AND ResponseCommandType != ?  ) As TotalCount",
-                                                      (int)ReadCode.Missed, route.Id, route.Id, (int)AdvancedAMRCommandIdType.NoResponse));
+                                                      (int)ReadCodeType.Missed, route.Id, route.Id, (int)AdvancedAMRCommandIdType.NoResponse));
         }
 
         public int GetSkippedMeterSessionCount(string routeId)
@@ -1410,7 +1413,7 @@ namespace Galrivan.Mobile.Common.Repository
             {
                 // The placeholder order here is read code then route id, the reverse of the
                 // methods above.
-                return m_DatabaseManager.GetCount("SELECT Count(*) FROM MeterSession JOIN Meter ON MeterSession.MeterId = Meter.Id WHERE MeterSession.ReadCode = ? AND MeterSession.RouteId = ? AND Meter.NewServiceFlag = 0", (int)ReadCode.Skipped, routeId);
+                return m_DatabaseManager.GetCount("SELECT Count(*) FROM MeterSession JOIN Meter ON MeterSession.MeterId = Meter.Id WHERE MeterSession.ReadCode = ? AND MeterSession.RouteId = ? AND Meter.NewServiceFlag = 0", (int)ReadCodeType.Skipped, routeId);
             }
         }
 
@@ -1591,6 +1594,14 @@ namespace Galrivan.Mobile.Common.Repository
             }
         }
 
+        public void DeleteFilter(Filter filter)
+        {
+            lock (lockObject)
+            {
+                m_DatabaseManager.Delete(filter);
+            }
+        }
+
         public List<MeterTypeCode> GetMeterTypeCodes()
         {
             lock (lockObject)
@@ -1690,12 +1701,12 @@ namespace Galrivan.Mobile.Common.Repository
             // MeterReadStatus is computed in SQL from ReadCode: Skipped maps to READ_SKIPPED,
             // Missed to READ_FAILED, and every other code, including the not-done code, maps to
             // READ_COMPLETE.
-            var missedCode = (int)ReadCode.Missed;
-            var skipCode = (int)ReadCode.Skipped;
+            var missedCode = (int)ReadCodeType.Missed;
+            var skipCode = (int)ReadCodeType.Skipped;
             //Ensure to adjust labels according to ReadCode.cs eServiceReadCode
-            var missedStatus = (int)MeterReadStatus.READ_FAILED;
-            var doneStatus = (int)MeterReadStatus.READ_COMPLETE;
-            var skipStatus = (int)MeterReadStatus.READ_SKIPPED;
+            var missedStatus = (int)MeterReadStatus.Missed;
+            var doneStatus = (int)MeterReadStatus.Read;
+            var skipStatus = (int)MeterReadStatus.Skipped;
             // Captured once per query. A timed or repeating request whose RequestedDateTimeTicks
             // is still later than this is not counted as outstanding, so the flag depends on when
             // the query string was built.

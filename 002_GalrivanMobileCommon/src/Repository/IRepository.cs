@@ -5,6 +5,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
 using System.Linq.Expressions;
 using System.Collections;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 
 namespace Galrivan.Mobile.Common.Repository
 {

@@ -8,8 +8,9 @@ using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
-using Galrivan.Mobile.Radio.Common;
 using Galrivan.Mobile.Radio.SRead;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Common.Enumerations;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
 {
@@ -607,7 +608,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
                     case Galrivan.Mobile.Common.Enumerations.DataCollectorParameterType.Boolean:
                         parameterValue = Convert.ToBoolean(hhcParam.ParameterValue);
                         break;
-                    case Galrivan.Mobile.Common.Enumerations.DataCollectorParameterType.Decimal:
+                    case Galrivan.Mobile.Common.Enumerations.DataCollectorParameterType.Float:
                         // Decimal parameters come back as double, so T must be double; asking for
                         // decimal makes the cast below throw.
                         parameterValue = Convert.ToDouble(hhcParam.ParameterValue);

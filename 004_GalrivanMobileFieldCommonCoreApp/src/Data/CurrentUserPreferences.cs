@@ -58,7 +58,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
         /// </summary>
         public void Initialize(IRepository repository, string userName)
         {
-            m_DefaultReadDirection = ReadDirection.Forward;
+            m_DefaultReadDirection = ReadDirection.LeftToRight;
             m_IsInitialized = true;
         }
 

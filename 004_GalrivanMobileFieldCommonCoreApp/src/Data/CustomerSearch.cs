@@ -22,7 +22,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
             // The collection is created once and only its contents should change; the setter is
             // private, so bindings keep pointing at the same instance.
             SearchResults = new ObservableCollection<MeterSessionInfoProxy>();
-            SearchField = MeterSessionSearchFields.NotSet;
+            SearchField = MeterSessionSearchFields.None;
         }
         
         public MeterSessionSearchFields SearchField

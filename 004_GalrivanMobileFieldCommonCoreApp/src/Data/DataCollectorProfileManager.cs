@@ -5,6 +5,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Galrivan.Mobile.Common.Repository;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 {
@@ -182,15 +183,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
                 // Any other parameter type falls through and returns null.
                 switch (dcProfile.ProfilePropertyType)
                 {
-                    case DataCollectorParameterType.Bool:
+                    case DataCollectorParameterType.Boolean:
                         // Convert parsing uses the current culture, so a value like 1,5 or 1.5
                         // parses differently per device locale.
                         returnValue = Convert.ToBoolean(dcProfile.ProfilePropertyValue);
                         break;
-                    case DataCollectorParameterType.Double:
+                    case DataCollectorParameterType.Float:
                         returnValue = Convert.ToDouble(dcProfile.ProfilePropertyValue);
                         break;
-                    case DataCollectorParameterType.Int:
+                    case DataCollectorParameterType.Integer:
                         returnValue = Convert.ToInt32(dcProfile.ProfilePropertyValue);
                         break;
                     case DataCollectorParameterType.String:

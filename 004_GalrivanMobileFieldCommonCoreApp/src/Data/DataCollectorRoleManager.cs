@@ -6,6 +6,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Galrivan.Mobile.Common.Repository;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 {
@@ -138,7 +139,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
                 return passedProperty.RolePropertyValue;
             }
             // A permission absent from the current role counts as allowed, not denied.
-            return RoleAuthorizationType.Allowed;
+            return RoleAuthorizationType.Enabled;
         }
         private List<DataCollectorRole> InitializeCurrentUserRole()
         {

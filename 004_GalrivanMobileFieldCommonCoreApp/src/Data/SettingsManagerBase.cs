@@ -1,6 +1,7 @@
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using System;
 using System.Collections.Generic;
+using Galrivan.Mobile.Common.Repository;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 {

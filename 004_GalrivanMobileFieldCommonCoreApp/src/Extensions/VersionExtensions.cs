@@ -2,6 +2,8 @@ using System;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Extensions
 {
+    using Version = System.Version;
+
     public static class VersionExtensions
     {
         /// <summary>

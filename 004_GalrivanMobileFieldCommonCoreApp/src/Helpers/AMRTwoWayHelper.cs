@@ -3,6 +3,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Common.Data;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Enumerations;
+using Galrivan.Mobile.Common.Repository;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {

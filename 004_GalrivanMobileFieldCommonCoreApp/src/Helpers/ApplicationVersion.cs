@@ -3,6 +3,8 @@ using System.Reflection;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {
+    using Version = System.Version;
+
     public class ApplicationVersion : IApplicationVersion
     {
         Version _Version;

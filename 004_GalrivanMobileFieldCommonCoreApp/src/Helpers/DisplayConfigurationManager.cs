@@ -241,7 +241,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 							return "W".PadRight(config.Length);
 						case MeterCategoryType.Irrigation:
 							return "I".PadRight(config.Length);
-						case MeterCategoryType.Steam:
+						case MeterCategoryType.SteamOrSewer:
 							return "S".PadRight(config.Length);
 						case MeterCategoryType.TOU:
 							return "T".PadRight(config.Length);

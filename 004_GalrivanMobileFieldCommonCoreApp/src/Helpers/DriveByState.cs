@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Galrivan.Mobile.Common.DependencyInjection;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;

@@ -294,7 +294,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             {
                 return;
             }
-            if (!this.CollectOther && endpoint.MarketType == MarketType.Unspecified)
+            if (!this.CollectOther && endpoint.MarketType == MarketType.Unknown)
             {
                 return;
             }

@@ -15,16 +15,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         {
             switch (categoryField)
             {
-                case LostMeterStateFilter.Captured:
-                    searchQuery = searchQuery.Where(LostMeter => LostMeter.State.Equals(LostMeterState.Captured));
+                case LostMeterStateFilter.NotHeard:
+                    searchQuery = searchQuery.Where(LostMeter => LostMeter.State.Equals(LostMeterState.NotHeard));
                     break;
-                case LostMeterStateFilter.Pending:
-                    // Found meters are grouped with Pending, matching StateMatchesFilter; change
+                case LostMeterStateFilter.HeardEstimated:
+                    // Estimated meters are grouped with Heard, matching StateMatchesFilter; change
                     // both places together.
-                    searchQuery = searchQuery.Where(LostMeter => LostMeter.State.Equals(LostMeterState.Pending) || LostMeter.State.Equals(LostMeterState.Found));
+                    searchQuery = searchQuery.Where(LostMeter => LostMeter.State.Equals(LostMeterState.Heard) || LostMeter.State.Equals(LostMeterState.Estimated));
                     break;
-                case LostMeterStateFilter.Locked:
-                    searchQuery = searchQuery.Where(LostMeter => LostMeter.State.Equals(LostMeterState.Locked));
+                case LostMeterStateFilter.Located:
+                    searchQuery = searchQuery.Where(LostMeter => LostMeter.State.Equals(LostMeterState.Located));
                     break;
                 case LostMeterStateFilter.All:
                     break;
@@ -44,17 +44,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             bool returnValue = false;
             switch (stateValue)
             {
-                case LostMeterState.Captured:
-                    if (filterValue == LostMeterStateFilter.Captured)
+                case LostMeterState.NotHeard:
+                    if (filterValue == LostMeterStateFilter.NotHeard)
                     { returnValue = true; }
                     break;
-                case LostMeterState.Found:
-                case LostMeterState.Pending:
-                    if (filterValue == LostMeterStateFilter.Pending)
+                case LostMeterState.Estimated:
+                case LostMeterState.Heard:
+                    if (filterValue == LostMeterStateFilter.HeardEstimated)
                     { returnValue = true; }
                     break;
-                case LostMeterState.Locked:
-                    if (filterValue == LostMeterStateFilter.Locked)
+                case LostMeterState.Located:
+                    if (filterValue == LostMeterStateFilter.Located)
                     { returnValue = true; }
                     break;
                 default:

@@ -39,8 +39,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 case MeterCategoryFilter.Water:
                     searchQuery = from LostMeter in searchQuery where LostMeter.MeterCategory.Equals(MeterCategoryType.Water) select LostMeter;
                     break;
-                case MeterCategoryFilter.Heat:
-                    searchQuery = from LostMeter in searchQuery where LostMeter.MeterCategory.Equals(MeterCategoryType.Heat) select LostMeter;
+                case MeterCategoryFilter.Thermal:
+                    searchQuery = from LostMeter in searchQuery where LostMeter.MeterCategory.Equals(MeterCategoryType.Thermal) select LostMeter;
                     break;
                 // Unset is a real filter here. It keeps only meters whose category was never set;
                 // it does not mean "no filter".
@@ -82,8 +82,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 case MeterCategoryFilter.Water:
                     results = MeterCategoryType.Water;
                     break;
-                case MeterCategoryFilter.Heat:
-                    results = MeterCategoryType.Heat;
+                case MeterCategoryFilter.Thermal:
+                    results = MeterCategoryType.Thermal;
                     break;
                 case MeterCategoryFilter.Unset:
                     results = MeterCategoryType.Unset;
@@ -119,8 +119,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 case MeterCategoryFilter.Water:
                     searchQuery = from MeterSession in searchQuery where MeterSession.MeterCategory.Equals(MeterCategoryType.Water) select MeterSession;
                     break;
-                case MeterCategoryFilter.Heat:
-                    searchQuery = from MeterSession in searchQuery where MeterSession.MeterCategory.Equals(MeterCategoryType.Heat) select MeterSession;
+                case MeterCategoryFilter.Thermal:
+                    searchQuery = from MeterSession in searchQuery where MeterSession.MeterCategory.Equals(MeterCategoryType.Thermal) select MeterSession;
                     break;
                 case MeterCategoryFilter.Unset:
                     searchQuery = from MeterSession in searchQuery where MeterSession.MeterCategory.Equals(MeterCategoryType.Unset) select MeterSession;

@@ -5,6 +5,7 @@ using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Common.Interfaces;
 using Plugin.Media.Abstractions;
 using Galrivan.Mobile.Common.Enumerations;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {

@@ -502,7 +502,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
             // Meters Read
             var readMeters = m_CurrentModelManager.DisplayableMeterSessionInfoProxyList?
-                .Where(item => item.RouteId == routeId && item.ReadStatus != ReadStatus.NotRead)?.ToList();
+                .Where(item => item.RouteId == routeId && item.ReadStatus != MeterReadStatus.Missed)?.ToList();
             if (readMeters != null && readMeters?.Count > 0)
             {
                 // Only reads whose timestamp falls between the route start and the stop are

@@ -4,6 +4,8 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Helpers;
 using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {
@@ -55,28 +57,28 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             Route Route,
             ScheduledReadDateValidationType hhParam)
         {
-            // Starts true so ANYTIME and any unlisted enum value treat every date as valid.
+            // Starts true so None and any unlisted enum value treat every date as valid.
             bool flag = true;
 
             switch (hhParam)
             {
-                case ScheduledReadDateValidationType.DAY:
+                case ScheduledReadDateValidationType.Exact:
                     // Only the date parts are compared, so a route scheduled for 23:59 yesterday
                     // fails DAY today while one for 00:01 today passes.
                     flag = Route.ScheduledReadDate.Date.Equals(System.DateTime.Now.Date);
                     break;
-                case ScheduledReadDateValidationType.ON_OR_BEFORE_DAY:
-                    // Despite the enum name, this passes when the scheduled date is today or
+                case ScheduledReadDateValidationType.Future:
+                    // This passes when the scheduled date is today or
                     // later. For example, scheduled 03/10 passes on 03/09 and 03/10 but fails on
                     // 03/11.
                     flag = Route.ScheduledReadDate.Date >= System.DateTime.Now.Date;
                     break;
-                case ScheduledReadDateValidationType.ON_OR_AFTER_DAY:
+                case ScheduledReadDateValidationType.Expired:
                     // This passes when the scheduled date is today or earlier. For example,
                     // scheduled 03/10 fails on 03/09 and passes on 03/10 and 03/11.
                     flag = Route.ScheduledReadDate.Date <= System.DateTime.Now.Date;
                     break;
-                case ScheduledReadDateValidationType.ANYTIME:
+                case ScheduledReadDateValidationType.None:
                 default:
                     break;
             }
@@ -162,7 +164,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             bool scheduledReadDateIsValid = IsScheduledReadDateValid(Route, validationType);
 
             // check the current user's role permission
-            bool userHasPermission = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.SRD) == RoleAuthorizationType.Allow;
+            bool userHasPermission = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.OverrideScheduledReadDateValidation) == RoleAuthorizationType.Enabled;
 
             // A valid date returns true without checking permission and without any dialog.
             if (!scheduledReadDateIsValid)
@@ -209,7 +211,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             if (!scheduledReadDateIsValid)
             {
                 // check the current user's role permission
-                scheduledReadDateIsValid = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.SRD) == RoleAuthorizationType.Allow;
+                scheduledReadDateIsValid = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.OverrideScheduledReadDateValidation) == RoleAuthorizationType.Enabled;
             }
 
             // Unlike PromptForScheduledReadDate, this shows no dialog and does not change

@@ -50,7 +50,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                     
                         });
                         break;
-                   case MeterSessionSearchFields.ServiceAddress:
+                   case MeterSessionSearchFields.CustomerAddress:
                         searchQuery = searchQuery.Where((meterSession) =>
                         {
                             return meterSession.FullAddress != null ? meterSession.FullAddress.ToLower().Contains(searchString.ToLower()) : false;
@@ -71,7 +71,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                         });
                         break;
 
-                    case MeterSessionSearchFields.EndpointId:
+                    case MeterSessionSearchFields.EndpointID:
                         searchQuery = searchQuery.Where((meterSession) =>
                         {
                             // Zero is treated as having no endpoint and never matches, so
@@ -123,14 +123,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                         });
                         break;
 
-                    case AlertsSearchFields.Alert:
+                    case AlertsSearchFields.Alerts:
                         searchQuery = searchQuery.Where((meterSession) =>
                         {
                             return meterSession.ListOfAlerts != null ? meterSession.ListOfAlerts.ToLower().Contains(searchString.ToLower()) : false;
                         });
                         break;
 
-                    case AlertsSearchFields.ServiceAddress:
+                    case AlertsSearchFields.CustomerAddress:
                         searchQuery = searchQuery.Where((meterSession) =>
                         {
                             return meterSession.FullAddress != null ? meterSession.FullAddress.ToLower().Contains(searchString.ToLower()) : false;
@@ -151,7 +151,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                         });
                         break;
 
-                    case AlertsSearchFields.EndpointId:
+                    case AlertsSearchFields.EndpointID:
                         searchQuery = searchQuery.Where((meterSession) =>
                         {
                             if (meterSession.EndpointId == 0)
@@ -196,7 +196,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
                         break;
 
-                    case MeterSessionSearchFields.ServiceAddress:
+                    case MeterSessionSearchFields.CustomerAddress:
                         if (meterSession.FullAddress != null)
                         {
                             return meterSession.FullAddress.ToLower().Contains(searchString.ToLower());
@@ -220,7 +220,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
                         break;
 
-                    case MeterSessionSearchFields.EndpointId:
+                    case MeterSessionSearchFields.EndpointID:
                         // An EndpointId of 0 falls through to true, which includes the session;
                         // the query filter excludes such sessions.
                         if (meterSession.EndpointId != 0)

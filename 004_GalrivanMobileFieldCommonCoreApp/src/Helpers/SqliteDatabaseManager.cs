@@ -1477,6 +1477,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             }
         }
 
+        public TableQuery<T> Table<T>() where T : new()
+        {
+            lock (m_ThisLock)
+            {
+                return m_CurrentDatabase.Table<T>();
+            }
+        }
+
         public int Insert(object obj)
         {
             lock (m_ThisLock)

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
+using SQLite;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
 {
@@ -324,5 +325,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         /// </summary>
         /// <param name="databaseFileName">Name of the database file.</param>
         void PreserveUserDeletedRoutes ( string databaseFileName );
+
+        /// <summary>
+        /// Exposes the underlying SQLite table query for type T.
+        /// </summary>
+        TableQuery<T> Table<T>() where T : new();
     }
 }

@@ -4,6 +4,8 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Helpers;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.SRead;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Wand;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
 {

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using static Galrivan.Mobile.Field.Common.CoreApplication.Manager.NotificationAudio;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces

@@ -64,7 +64,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         /// <summary>
         /// Mode defaults to NoMode when not given.
         /// </summary>
-        bool ProcessMSIFromBuffer(MeterSessionInfoProxy msi, RadioCommandMode Mode = RadioCommandMode.NoMode);
+        bool ProcessMSIFromBuffer(MeterSessionInfoProxy msi, RadioCommandMode Mode = RadioCommandMode.Undefined);
 
         bool IsValidFrequency(double frequency);
 

@@ -1,3 +1,5 @@
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
@@ -20,7 +22,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         private readonly IRepository m_Repository;
         private ISurveyHelper m_surveyHelper;
-        private List<SurveyItem> m_AllMeterSurveys;
+        internal List<SurveyItem> m_AllMeterSurveys;
         internal List<SurveyItem> m_MeterSurveys;
         private SurveyDisplayIndicator m_displayIndicator;
         private IDialogs Dialogs;
@@ -37,7 +39,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <param name="dialogs">The dialogs.</param>
         /// <param name="repository">The repository.</param>
         /// <param name="surveyHelper">The survey helper.</param>
-        public SurveyList(MeterViewModel model, IDialogs dialogs, IRepository repository, ISurveyHelper surveyHelper)
+        public SurveyList(Meter model, IDialogs dialogs, IRepository repository, ISurveyHelper surveyHelper)
             : base()
         {
             m_Repository = repository;
@@ -47,6 +49,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             if (MeterModel != null)
                 SetupAllMeterSurveys();            
+        }
+
+        /// <summary>
+        /// The survey model a Meter builds for itself; the dialogs come from the container, as the
+        /// meter's other services do.
+        /// </summary>
+        public SurveyList(Meter model, ISurveyHelper surveyHelper, IRepository repository)
+            : this(model, SimpleIoc.Default.GetInstance<IDialogs>(), repository, surveyHelper)
+        {
         }
 
         #endregion
@@ -59,7 +70,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <value>
         /// The meter model.
         /// </value>
-        private MeterViewModel MeterModel { get; set; }
+        private Meter MeterModel { get; set; }
 
 
         /// <summary>
@@ -67,7 +78,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         /// <param name="activeRoutes">The active routes.</param>
         /// <param name="displayIndicator">The display indicator.</param>
-        private void Initialize(List<RouteViewModel> activeRoutes, SurveyDisplayIndicator displayIndicator = SurveyDisplayIndicator.Any)
+        private void Initialize(List<Route> activeRoutes, SurveyDisplayIndicator displayIndicator = SurveyDisplayIndicator.Any)
         {
             int ordinalValue = 1;
             this.m_displayIndicator = displayIndicator;
@@ -95,8 +106,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     //For manual route switching: Design the Route Startup Surveys UI should retain the user's current responses (including nulls) when navigating between different read routes.
                     foreach (var survey in MeterSurveys)
                     {
-                        if (survey.Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStart &&
-                            survey.Model.SurveyResult == SurveyResults.NoResult)
+                        if (survey.Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStartup &&
+                            survey.Model.SurveyResult == SurveyResults.NotPerformed)
                         {
                             // SetCurrentValues runs before the helper's stored route answers are
                             // applied, so the snapshot it takes holds the values from before this
@@ -113,15 +124,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                     break;
 
-                case SurveyDisplayIndicator.BeforeMeterRead:
-                    meterSurveys = m_Repository.GetBeforeMeterReadSurveys(MeterModel.Model.Id);
+                case SurveyDisplayIndicator.BeforeReading:
+                    meterSurveys = m_Repository.GetBeforeMeterReadSurveys(MeterModel.Id);
                     break;
 
-                case SurveyDisplayIndicator.AfterMeterRead:
-                    meterSurveys = m_Repository.GetAfterMeterReadSurveys(MeterModel.Model.Id);
+                case SurveyDisplayIndicator.AfterReading:
+                    meterSurveys = m_Repository.GetAfterMeterReadSurveys(MeterModel.Id);
 
                     // Check for meter/register survey type
-                    if (m_Repository.HasOnFailedValidationSurveys(MeterModel.Model.Id))
+                    if (m_Repository.HasOnFailedValidationSurveys(MeterModel.Id))
                     {
                         // See if we have any read condition invalid or sensor tamper
                         bool hasReadError = false;
@@ -129,8 +140,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         // validation-failure surveys to the after-read list.
                         foreach (var session in MeterModel.MeterMeterSessions)
                         {
-                            if (session.Model.ReadCondition == ReadConditionType.DeviceError ||
-                                session.Model.ReadCondition == ReadConditionType.ReadInvalid)
+                            if (session.ReadCondition == ReadConditionType.DeviceError ||
+                                session.ReadCondition == ReadConditionType.ReadInvalid)
                             {
                                 hasReadError = true;
                                 break;
@@ -143,13 +154,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             // the validation-failure list replaces it instead of being appended
                             // to.
                             if (meterSurveys != null)
-                                meterSurveys.AddRange(m_Repository.GetOnReadValidationFailSurveys(MeterModel.Model.Id));
+                                meterSurveys.AddRange(m_Repository.GetOnReadValidationFailSurveys(MeterModel.Id));
                             else
-                                meterSurveys = m_Repository.GetOnReadValidationFailSurveys(MeterModel.Model.Id);
+                                meterSurveys = m_Repository.GetOnReadValidationFailSurveys(MeterModel.Id);
                         }
                     }
                     break;
-                case SurveyDisplayIndicator.RouteStart:
+                case SurveyDisplayIndicator.RouteStartup:
                     if (activeRoutes != null)
                     {
                         // Each active route's startup surveys are fetched in turn; meterSurveys is
@@ -157,7 +168,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         // and that list is then ignored by the shared block below.
                         foreach (var route in activeRoutes)
                         {
-                            meterSurveys = m_Repository.GetRouteStartUpSurveys(route.Model.Id);
+                            meterSurveys = m_Repository.GetRouteStartUpSurveys(route.Id);
                             if (meterSurveys != null && meterSurveys.Count > 0)
                             {
                                 var firstSurveyMeterId = meterSurveys[0].MeterId;
@@ -173,7 +184,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                     // RouteId) are reapplied only when the stored item already has
                                     // a result; an item still at NoResult keeps its stored
                                     // response.
-                                    if (item.SurveyResult != SurveyResults.NoResult)
+                                    if (item.SurveyResult != SurveyResults.NotPerformed)
                                     {
                                         if (m_surveyHelper.RouteStartupSurveyFreeformResponse.ContainsKey(item.RouteId))
                                             item.SurveyFreeformResponse = m_surveyHelper.RouteStartupSurveyFreeformResponse[item.RouteId];
@@ -186,7 +197,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                     // passed in is this route's filtered count. With two routes of
                                     // 3 surveys each, the second route shows ordinals 4 to 6
                                     // against a total of 3.
-                                    SurveyItem surveyItem = new SurveyItem(m_Repository, ordinalValue, filteredMeterSurveys.Count, item, route.Model);
+                                    SurveyItem surveyItem = new SurveyItem(m_Repository, ordinalValue, filteredMeterSurveys.Count, item, route);
                                     // Items whose configuration is invalid are dropped and do not
                                     // use up an ordinal, so the shown numbers stay contiguous.
                                     if (surveyItem.IsConfigurationValid)
@@ -200,32 +211,32 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     }
                     break;
 
-                case SurveyDisplayIndicator.OnFailedMeterReadValidation:
-                    meterSurveys = m_Repository.GetOnReadValidationFailSurveys(MeterModel.Model.Id);
+                case SurveyDisplayIndicator.ValidationFailure:
+                    meterSurveys = m_Repository.GetOnReadValidationFailSurveys(MeterModel.Id);
                     break;
             }
 
             // RouteStart has already filled MeterSurveys above and is excluded here. The other
             // modes build their list from meterSurveys, and a null or empty list leaves
             // MeterSurveys empty.
-            if (displayIndicator != SurveyDisplayIndicator.RouteStart &&
+            if (displayIndicator != SurveyDisplayIndicator.RouteStartup &&
                 meterSurveys != null && meterSurveys.Count > 0)
             {
-                // Route-level survey types are always included. Read and OnFlagRead types are
-                // added only when the current route has survey text, so they come after the
-                // route-level ones in display order.
-                routeSurveys.AddRange(meterSurveys.Where(item => item.TypeOfSurvey == SurveyType.Route_MeterRead ||
-                    item.TypeOfSurvey == SurveyType.Route_OnFailedMeterReadValidation ||
-                    item.TypeOfSurvey == SurveyType.Route_OnFlagMeter ||
-                    item.TypeOfSurvey == SurveyType.Route_OnScanDevice).ToList());
+                // System survey types are always included. Route survey types are added only
+                // when the current route has survey text, so they come after the system ones in
+                // display order.
+                routeSurveys.AddRange(meterSurveys.Where(item => item.TypeOfSurvey == SurveyType.SystemSurvey1 ||
+                    item.TypeOfSurvey == SurveyType.SystemSurvey2 ||
+                    item.TypeOfSurvey == SurveyType.SystemSurvey3 ||
+                    item.TypeOfSurvey == SurveyType.SystemSurvey4).ToList());
                 //If the route has surveys, we add Read Route Meter surveys otherwise we skip them
-                if (HasCurrentRouteRouteSurveysEnabled(MeterModel.Model.RouteId))
+                if (HasCurrentRouteRouteSurveysEnabled(MeterModel.RouteId))
                 {
-                    routeSurveys.AddRange(meterSurveys.Where(item => item.TypeOfSurvey == SurveyType.Read ||
-                        item.TypeOfSurvey == SurveyType.OnFlagRead).ToList());
+                    routeSurveys.AddRange(meterSurveys.Where(item => item.TypeOfSurvey == SurveyType.RouteSurvey1 ||
+                        item.TypeOfSurvey == SurveyType.RouteSurvey2).ToList());
                 }
 
-                Route route = m_Repository.GetRouteByRouteId(MeterModel.Model.RouteId);
+                Route route = m_Repository.GetRouteByRouteId(MeterModel.RouteId);
 
                 foreach (var item in routeSurveys)
                 {
@@ -306,39 +317,39 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <returns>
         ///   <c>true</c> if [has surveys of type] [the specified when to display]; otherwise, <c>false</c>.
         /// </returns>
-        public bool HasSurveysOfType(SurveyDisplayIndicator whenToDisplay, List<RouteViewModel> activeRoutes)
+        public bool HasSurveysOfType(SurveyDisplayIndicator whenToDisplay, List<Route> activeRoutes)
         {
             bool result = false;
 
             switch (whenToDisplay)
             {
-                case SurveyDisplayIndicator.AfterMeterRead:
-                    result = m_Repository.HasAfterMeterReadSurveys(MeterModel.Model.Id) ||
-                        m_Repository.HasOnFailedValidationSurveys(MeterModel.Model.Id);
+                case SurveyDisplayIndicator.AfterReading:
+                    result = m_Repository.HasAfterMeterReadSurveys(MeterModel.Id) ||
+                        m_Repository.HasOnFailedValidationSurveys(MeterModel.Id);
                     break;
 
-                case SurveyDisplayIndicator.BeforeMeterRead:
-                    result = m_Repository.HasBeforeMeterReadSurveys(MeterModel.Model.Id);
+                case SurveyDisplayIndicator.BeforeReading:
+                    result = m_Repository.HasBeforeMeterReadSurveys(MeterModel.Id);
                     break;
 
                 case SurveyDisplayIndicator.Any:
-                    result = m_Repository.HasAnyMeterSurveys(MeterModel.Model.Id);
+                    result = m_Repository.HasAnyMeterSurveys(MeterModel.Id);
                     break;
 
-                case SurveyDisplayIndicator.RouteStart:
+                case SurveyDisplayIndicator.RouteStartup:
                     // activeRoutes must be non-null for RouteStart, or this loop throws. The loop
                     // stops at the first route that has startup surveys.
                     foreach (var route in activeRoutes)
                     {
-                        result = m_Repository.HasRouteStartupSurveys(route.Model.Id);
+                        result = m_Repository.HasRouteStartupSurveys(route.Id);
 
                         if (result)
                             break;
                     }
                     break;
 
-                case SurveyDisplayIndicator.OnFailedMeterReadValidation:
-                    result = m_Repository.HasOnFailedValidationSurveys(MeterModel.Model.Id);
+                case SurveyDisplayIndicator.ValidationFailure:
+                    result = m_Repository.HasOnFailedValidationSurveys(MeterModel.Id);
                     break;
             }
 
@@ -375,7 +386,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 return false;
             }
             // This prevents the route start survey from being skipped
-            else if(m_displayIndicator == SurveyDisplayIndicator.RouteStart)
+            else if(m_displayIndicator == SurveyDisplayIndicator.RouteStartup)
             {
                 await Dialogs.AlertAsync(Environment.NewLine + "Can't skip Route Startup surveys." + Environment.NewLine + "Answer all Route Startup surveys before continuing.", "Survey Error", "Ok");
                 return false;
@@ -386,10 +397,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 // recorded. Only the after-read skip is saved immediately.
                 SetSkipedStatus();
 
-                if (m_displayIndicator != SurveyDisplayIndicator.RouteStart)
+                if (m_displayIndicator != SurveyDisplayIndicator.RouteStartup)
                     SyncSurveyData();
 
-                if (m_displayIndicator == SurveyDisplayIndicator.AfterMeterRead)
+                if (m_displayIndicator == SurveyDisplayIndicator.AfterReading)
                     SaveSurveyData();
                 return true;
             }
@@ -402,7 +413,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public async Task<bool> IsDone()
         {
             SetFreeformStatus();
-            if (m_displayIndicator == SurveyDisplayIndicator.RouteStart)
+            if (m_displayIndicator == SurveyDisplayIndicator.RouteStartup)
             {
                 // Route startup answers go into the helper before the completeness check, so they
                 // survive a failed attempt or a route switch.
@@ -446,13 +457,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                 // Edits are copied into m_AllMeterSurveys before saving, because SaveSurveyData
                 // writes from that list, not from MeterSurveys.
-                if (m_displayIndicator != SurveyDisplayIndicator.RouteStart)
+                if (m_displayIndicator != SurveyDisplayIndicator.RouteStartup)
                     SyncSurveyData();
 
-                if (m_displayIndicator == SurveyDisplayIndicator.Any || m_displayIndicator == SurveyDisplayIndicator.AfterMeterRead)
+                if (m_displayIndicator == SurveyDisplayIndicator.Any || m_displayIndicator == SurveyDisplayIndicator.AfterReading)
                     SaveSurveyData();
 
-                else if (m_displayIndicator == SurveyDisplayIndicator.BeforeMeterRead)
+                else if (m_displayIndicator == SurveyDisplayIndicator.BeforeReading)
                     SaveCurrentResponses();
 
                 return true;
@@ -475,7 +486,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 // True for an empty list, so a mode with no surveys counts as fully processed.
-                return MeterSurveys.Count(item => item.Model.SurveyResult == SurveyResults.NoResult) <= 0;
+                return MeterSurveys.Count(item => item.Model.SurveyResult == SurveyResults.NotPerformed) <= 0;
             }
         }
 
@@ -490,7 +501,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 // Also true for an empty list, and true when no surveys are required.
-                return MeterSurveys.Count(item => item.AnswerRequired && item.Model.SurveyResult == SurveyResults.NoResult) <= 0;
+                return MeterSurveys.Count(item => item.AnswerRequired && item.Model.SurveyResult == SurveyResults.NotPerformed) <= 0;
             }
         }
 
@@ -568,12 +579,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         // A non-empty typed answer counts as passed even if no result was set.
                         if (!String.IsNullOrEmpty(survey.Model.SurveyFreeformResponse))
                         {
-                            survey.Model.SurveyResult = SurveyResults.ResultPassed;
+                            survey.Model.SurveyResult = SurveyResults.Passed;
                         }
                     }
 
                     //Analyze data stored in Survey helper.   //For manual route switching: Design the Route Startup Surveys UI should retain the user's current responses (including nulls) when navigating between different read routes.
-                    if (survey.Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStart)
+                    if (survey.Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStartup)
                     {
                         // In Any mode the item already holds the helper values merged in during
                         // Initialize. Other modes copy them here before validating.
@@ -587,7 +598,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         }
                         //The validation need only verify the current answer
                         if (survey.ValidateSurvey(survey.Model))
-                            survey.Model.SurveyResult = SurveyResults.ResultPassed;
+                            survey.Model.SurveyResult = SurveyResults.Passed;
                         else
                             survey.Model.SurveyResult = SurveyResults.Failed;
                     }
@@ -642,7 +653,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             foreach (var survey in m_AllMeterSurveys)
             {
-                if (survey.Model.SurveyDisplayInd == SurveyDisplayIndicator.BeforeMeterRead)
+                if (survey.Model.SurveyDisplayInd == SurveyDisplayIndicator.BeforeReading)
                 {
                     // The result is captured and put back around the update, so whatever the
                     // repository does to the model, the in-memory result stays as it was.
@@ -665,8 +676,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // SyncSurveyData.
             foreach (var survey in MeterSurveys)
             {
-                if (survey.Model.SurveyResult == SurveyResults.NoResult)
-                    survey.Model.SurveyResult = SurveyResults.ResultNotTaken;
+                if (survey.Model.SurveyResult == SurveyResults.NotPerformed)
+                    survey.Model.SurveyResult = SurveyResults.SurveySkipped;
             }
         }
 
@@ -684,7 +695,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     if (!String.IsNullOrEmpty(survey.Model.SurveyFreeformResponse)
                         || !String.IsNullOrEmpty(survey.Model.SurveyResponse))
                     {
-                        survey.Model.SurveyResult = SurveyResults.ResultPassed;
+                        survey.Model.SurveyResult = SurveyResults.Passed;
                     }
                 }
             }
@@ -693,9 +704,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <summary>
         /// Setup a list of surveys we might answer for the meter
         /// </summary>
-        private void SetupAllMeterSurveys()
+        internal void SetupAllMeterSurveys()
         {
-            List<MeterSurveyInfo> allSurveys = m_Repository.GetAllMeterSurveys(MeterModel.Model.Id);
+            List<MeterSurveyInfo> allSurveys = m_Repository.GetAllMeterSurveys(MeterModel.Id);
 
             if (allSurveys != null && allSurveys.Count > 0)
             {
@@ -703,7 +714,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 int ordinalValue = 1;
                 // One route lookup serves every item, since all of a meter's surveys share the
                 // meter's route.
-                Route route = m_Repository.GetRouteByRouteId(MeterModel.Model.RouteId);
+                Route route = m_Repository.GetRouteByRouteId(MeterModel.RouteId);
                 foreach (var item in allSurveys)
                 {
                     // The ordinal counts only valid items, but the total is the raw count, which

@@ -21,15 +21,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers.NewService
             // A read method other than the four listed keeps an empty label, so ToString returns
             // an empty string.
             m_Description = "";
-            if (RMethod == ReadMethod.Keyed)
+            if (RMethod == ReadMethod.Manual)
             {
                 m_Description = m_KeyedDescription;
             }
-            if (RMethod == ReadMethod.Walkby)
+            if (RMethod == ReadMethod.WalkBy)
             {
                 m_Description = m_WalkbyDescription;
             }
-            if (RMethod == ReadMethod.Wand)
+            if (RMethod == ReadMethod.ScannedRemote)
             {
                 m_Description = m_WandDescription;
             }

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
-using Galrivan.Mobile.Field.Common.Core.Services;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Optical;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Dialogs

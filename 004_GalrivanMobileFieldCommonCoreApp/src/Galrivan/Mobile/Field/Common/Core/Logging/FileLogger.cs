@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Collections.Generic;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.CoreApplication.Interfaces;
-using Galrivan.Mobile.Field.CoreApplication.Logging;
+using Galrivan.Mobile.Common.Logging;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Enumerations;
 using System.Threading;
@@ -17,7 +17,7 @@ namespace Galrivan.Mobile.Field.Common.Core.Logging
 	/// <summary>
 	/// File logger.
 	/// </summary>
-	public class FileLogger : Galrivan.Mobile.Field.CoreApplication.Interfaces.ILogger, Galrivan.Mobile.Comms.Interfaces.ILogger, IDisposable
+	public class FileLogger : Galrivan.Mobile.Field.CoreApplication.Interfaces.ILogger, IDisposable
 	{
 		#region Fields
 		/// <summary>

@@ -29,7 +29,7 @@ namespace Galrivan.Mobile.Field.Common.Core.Logging
 		{
 			// Relies on a conversion between the app's LogLevel and the radio library's LogLevel,
 			// so the two enums must stay aligned.
-			get { return this.Logger.LogLevel; }
+			get { return (Radio.Diagnostics.LogLevel)this.Logger.LogLevel; }
 		}
 
 
@@ -53,13 +53,13 @@ namespace Galrivan.Mobile.Field.Common.Core.Logging
                 case Radio.Diagnostics.LogLevel.Error:
 					this.Logger.Error(message.Message.ToString());
 					break;
-                case Radio.Diagnostics.LogLevel.Warn:
+                case Radio.Diagnostics.LogLevel.Warning:
 					this.Logger.Warn(message.Message.ToString());
 					break; 
-                case Radio.Diagnostics.LogLevel.Info:
+                case Radio.Diagnostics.LogLevel.Information:
 					this.Logger.Info(message.Message.ToString());
 					break;
-                case Radio.Diagnostics.LogLevel.Debug:
+                case Radio.Diagnostics.LogLevel.Verbose:
 					this.Logger.Debug(message.Message.ToString());
 					break;
                 default:
