@@ -28,7 +28,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         /// <summary>
         /// follow keeps the map centred on the user, using the chosen orientation.
         /// </summary>
-        Task UpdateUserPosition(Position pos, bool follow, Galrivan.Mobile.Common.Enumerations.MapOrientation orientation);
+        Task UpdateUserPosition(Position pos, bool follow, Galrivan.Mobile.Field.Common.CoreApplication.Data.MapOrientation orientation);
 
         GeoBoundingBox GetBounds();
 
