@@ -24,7 +24,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         /// Defaults to BackgroundDrawn; the text style defaults to Percent.
         /// </summary>
         public static BindableProperty RadialProgressViewStyleProperty = BindableProperty.Create("RadialProgressViewStyle", typeof(RadialProgressViewStyle), typeof(CustomRadialProgressView), RadialProgressViewStyle.BackgroundDrawn);
-        public static BindableProperty RadialProgressTextStyleProperty = BindableProperty.Create("RadialProgressTextStyle", typeof(RadialProgressTextStyle), typeof(CustomRadialProgressView), RadialProgressTextStyle.Percent);
+        public static BindableProperty RadialProgressTextStyleProperty = BindableProperty.Create("RadialProgressTextStyle", typeof(RadialProgressTextStyle), typeof(CustomRadialProgressView), RadialProgressTextStyle.Percentage);
         public static BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(CustomRadialProgressView), default(Color));
 
         //Colores de UI

@@ -18,6 +18,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
     {
         Tiny,
         Small,
-        Big
+        Big,
+        BackgroundDrawn,
+        Thin,
+        Thick,
+        Progress,
+        m1000,
+        Gradient
     }
 }
