@@ -1027,7 +1027,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                 }
                                 trackingid = uint.Parse(xStep.Attribute("TrackingID").Value);
                                 errorInfoData = null;
-                                // Error info bytes are read only for ERROR_INFO uplinks. An empty
+                                // Error info bytes are read only for CommandResponse uplinks. An empty
                                 // attribute leaves the data null rather than an empty array.
                                 if (uplinkMsgnum == (byte)UplinkMessageType.CommandResponse)
                                 {

@@ -25,7 +25,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         {
             get
             {
-                // In T131 packets the endpoint time is a 32-bit big-endian relative time held in
+                // In Secure_T_BUP packets the endpoint time is a 32-bit big-endian relative time held in
                 // data bytes 11 to 14.
                 if (PacketType == PacketType.Secure_T_BUP)
                 {

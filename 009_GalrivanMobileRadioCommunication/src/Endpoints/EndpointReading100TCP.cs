@@ -9,15 +9,15 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
     public class EndpointReading100TCP : EndpointReading100T
     {
         /// <summary>
-        /// Reading is null for any packet type other than T130 and T131.
+        /// Reading is null for any packet type other than T_BUP and Secure_T_BUP.
         /// </summary>
         public VoltageReading100TCP Reading;
 
         internal EndpointReading100TCP(SReadPacket packet, DateTime? collectionTime)
             : base(packet, collectionTime)
         {
-            // The voltage words sit at different offsets in T130 and T131: bytes 19 and 21 in
-            // T130, bytes 24 and 26 in T131.
+            // The voltage words sit at different offsets in T_BUP and Secure_T_BUP: bytes 19 and 21 in
+            // T_BUP, bytes 24 and 26 in Secure_T_BUP.
             switch (RawRead.PacketType)
             {
                 case PacketType.T_BUP:

@@ -25,7 +25,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         {
             get
             {
-                // This uses the same T131 time layout as the base reading.
+                // This uses the same Secure_T_BUP time layout as the base reading.
                 if (PacketType == PacketType.Secure_T_BUP)
                 {
                     return ((uint)RawRead.Data[11] << 24 | (uint)RawRead.Data[12] << 16 | (uint)RawRead.Data[13] << 8 | RawRead.Data[14]).FromRelativeTimeReference32ToDateTime();

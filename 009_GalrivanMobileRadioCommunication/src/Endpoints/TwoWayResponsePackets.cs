@@ -337,7 +337,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             {      
                 // uint.MaxValue marks an empty slot. The sensor counts as enabled as soon as one
                 // slot holds anything else, and all-empty or zero-length data reports
-                // LeakSensorNotEnabled.
+                // NoLeakSensorReadings.
                 return Response.LeakSensorData.Any(item => item != uint.MaxValue)
                     ? PassFailErrorCode.Success
                     : PassFailErrorCode.NoLeakSensorReadings;
@@ -421,7 +421,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
             get
             {
                 // Counts as successful if at least one interval is not the all-ones bad marker. No
-                // intervals at all reports LeakSensorNotEnabled.
+                // intervals at all reports NoLeakSensorReadings.
                 return LeakSensorData.Any(item => !item.IsBadInterval)
                     ? PassFailErrorCode.Success
                     : PassFailErrorCode.NoLeakSensorReadings;
