@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
@@ -166,8 +167,11 @@ namespace Galrivan.Tests
             var radio = SimulatedRadio();
             var reads = new ConcurrentQueue<ChoiceConnectEndpoint>();
             radio.EndpointRead += (s, e) => reads.Enqueue(e.Data);
-            FakeSerialPort.AddExpectedReading(new ScmPacketBuilder(EndpointType.Endpoint40G) { EndpointId = 3100001, Reading = 4321 }.ToPacket(), 10);
-            FakeSerialPort.AddExpectedReading(new ScmPlusPacketBuilder(EndpointType.Endpoint100W) { EndpointId = 3100002, Reading = 98765 }.ToPacket(), 20);
+            FakeBlePlatform.LoadConfiguration(XDocument.Parse(
+                "<ChoiceConnectSimulator SpeedFactor=\"1\"><Readings>" +
+                "<Reading><BubbleUp Delay=\"10\" PacketType=\"Scm\" EndpointType=\"Endpoint40G\" EndpointId=\"3100001\" Reading=\"4321\" MsbTamper=\"0\" LsbTamper=\"0\"/></Reading>" +
+                "<Reading><BubbleUp Delay=\"20\" PacketType=\"Scm_Plus\" EndpointType=\"Endpoint100W\" Subtype=\"0\" EndpointId=\"3100002\" Reading=\"98765\" MsbTamper=\"0\" LsbTamper=\"0\"/></Reading>" +
+                "</Readings></ChoiceConnectSimulator>"));
 
             await radio.Connect();
             Assert.Equal(ConnectionState.Connected, radio.RadioStatistics.ConnectionState);
@@ -179,6 +183,28 @@ namespace Galrivan.Tests
             Assert.Equal(new uint[] { 4321, 98765 }, reads.Select(r => ((ISupportConsumption)r).Reading.Read).OrderBy(x => x));
             Assert.Contains(reads, r => r is Endpoint40G && r.EndpointId == 3100001);
             Assert.Contains(reads, r => r is Endpoint100W && r.EndpointId == 3100002);
+        }
+
+        [Theory]
+        [InlineData(MarketType.Water, null, new uint[] { 41, 42 })]
+        [InlineData(MarketType.Gas, null, new uint[] { 43 })]
+        [InlineData(MarketType.Water, 42u, new uint[] { 42 })]
+        public void MarketTypeFilterAndErtFilterListDecideWhichBubbleUpsAreRead(MarketType market, uint? listed, uint[] expected)
+        {
+            var radio = new ChoiceConnectRadio(new ChoiceConnectRadioSettings(new FakeBlePlatform(), "MC3 Simulator", "Fake01"));
+            var reads = new ConcurrentQueue<uint>();
+            radio.EndpointRead += (s, e) => reads.Enqueue(e.Data.EndpointId);
+            radio.LoadMarketTypeFilter(new[] { market });
+            if (listed.HasValue)
+            {
+                radio.Add(new ErtFilterListRec(listed.Value, MarketType.Water.ToMarketTypeBitMask()));
+            }
+
+            radio.PacketReceived(new ScmPacketBuilder(EndpointType.Endpoint40W) { EndpointId = 41 }.ToPacket());
+            radio.PacketReceived(new ScmPlusPacketBuilder(EndpointType.Endpoint100W) { EndpointId = 42 }.ToPacket());
+            radio.PacketReceived(new ScmPacketBuilder(EndpointType.Endpoint40G) { EndpointId = 43 }.ToPacket());
+
+            Assert.Equal(expected, reads.ToArray());
         }
 
         [Fact]

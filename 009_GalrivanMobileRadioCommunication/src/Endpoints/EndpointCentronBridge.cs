@@ -86,8 +86,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
 	public class EndpointReadingCentronBridge : EndpointReading
 	{
 		/// <summary>
-		/// Diagnostics packets (the secure SCM+ layout) carry a 4-byte endpoint time at bytes 9 to 12, which pushes both
-		/// tamper bytes one place later than in other packets.
+		/// Diagnostics packets (the secure SCM+ layout) carry a 4-byte endpoint time at bytes 9 to
+		/// 12, which pushes both tamper bytes one place later than in other packets.
 		/// </summary>
 		private int tamper1Index => PacketType == PacketType.Secure_Scm_Plus ? 14 : 13;
 		private int tamper2Index => (PacketType == PacketType.Secure_Scm_Plus ? 15 : 14);
