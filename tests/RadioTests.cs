@@ -10,6 +10,7 @@ using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders;
 using Galrivan.Mobile.Radio.SRead;
+using Galrivan.Mobile.Radio.SRead.NMEASentences;
 using Xunit;
 
 namespace Galrivan.Tests
@@ -183,6 +184,28 @@ namespace Galrivan.Tests
             Assert.Equal(new uint[] { 4321, 98765 }, reads.Select(r => ((ISupportConsumption)r).Reading.Read).OrderBy(x => x));
             Assert.Contains(reads, r => r is Endpoint40G && r.EndpointId == 3100001);
             Assert.Contains(reads, r => r is Endpoint100W && r.EndpointId == 3100002);
+        }
+
+        [Fact]
+        public void NmeaFromTheSimulatedGpsArrivesAsAPositionFix()
+        {
+            PlatformHost.SetPlatform(new FakeBlePlatform());
+            FakeBlePlatform.LoadConfiguration(XDocument.Parse(
+                "<ChoiceConnectSimulator SpeedFactor=\"1\"><NMEASentences>" +
+                "<NMEASentence Delay=\"10\" Sentence=\"$GPRMC,135339.000,A,3707.3345,N,12209.4481,W,6.249,121.06,180113,,,A*46\"/>" +
+                "</NMEASentences></ChoiceConnectSimulator>"));
+            var fixes = new ConcurrentQueue<RMC>();
+            var gps = new GPSRadio(CommunicationType.BlueToothClassic);
+            gps.PacketReceived += (s, e) => { if (e.NMEASentence is RMC rmc) { fixes.Enqueue(rmc); } };
+
+            gps.Connect("GPS");
+            WaitFor(() => fixes.Count >= 1);
+            gps.Disconnect();
+
+            RMC fix = Assert.Single(fixes);
+            Assert.Equal(3707.3345, fix.LatitudeDegrees);
+            Assert.Equal(Direction.West, fix.LongitudeDirection);
+            Assert.Equal(new DateTime(2013, 1, 18, 13, 53, 39), fix.FixDateTimeUTC);
         }
 
         [Theory]
