@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
-    [XamlFilePath("Views/MeterTypeCodesView.xaml")]
     public partial class MeterTypeCodesView : GalrivanContentPage<MeterTypeCodesViewModel>
     {
         /// <summary>

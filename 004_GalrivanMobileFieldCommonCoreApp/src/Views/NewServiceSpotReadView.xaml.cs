@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
-	[XamlFilePath("Views/NewServiceSpotReadView.xaml")]
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class NewServiceSpotReadView : TelemetryContentPage<NewServiceSpotReadViewModel>
     {

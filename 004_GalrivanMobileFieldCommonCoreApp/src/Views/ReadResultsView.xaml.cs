@@ -13,7 +13,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
     /// <summary>
     /// Shows the results of radio reads
     /// </summary>
-    [XamlFilePath("Views/ReadResultsView.xaml")]
     public partial class ReadResultsView : TelemetryContentPage<ReadResultsViewModel>
     {
         /// <summary>
