@@ -2,9 +2,13 @@ using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
@@ -100,6 +104,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         private static void RegisterServices()
         {
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
+            SimpleIoc.Default.Register<IDatabaseManager, SqliteDatabaseManager>();
+            SimpleIoc.Default.Register<IRepository, DataRepository>();
+            SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
+            SimpleIoc.Default.Register<IPerformanceTimingManager, GalrivanPerformanceTimingManager>();
+            SimpleIoc.Default.Register<ILogFormatter, DefaultLogFormatter>();
         }
 
         /// <summary>
