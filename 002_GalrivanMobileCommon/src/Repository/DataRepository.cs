@@ -169,6 +169,32 @@ namespace Galrivan.Mobile.Common.Repository
         /// <summary>
         /// Takes no lock, unlike the other reads here.
         /// </summary>
+        public IRouteStatisticsManager RouteStatsManager { get; set; }
+
+        public void DeletePhoto(Photo photo)
+        {
+            lock (lockObject)
+            {
+                m_DatabaseManager.Delete(photo);
+            }
+        }
+
+        public void InsertPhoto(Photo photo)
+        {
+            lock (lockObject)
+            {
+                m_DatabaseManager.Insert(photo);
+            }
+        }
+
+        public void UpdatePhoto(Photo photo)
+        {
+            lock (lockObject)
+            {
+                m_DatabaseManager.Update(photo);
+            }
+        }
+
         public List<Photo> GetMeterPhotos(string meterID)
         {
             return InternalGetWhere<Photo>(item => item.MeterId == meterID);

@@ -6,6 +6,7 @@ using Galrivan.Mobile.Common.Interfaces;
 using System.Linq.Expressions;
 using System.Collections;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 
 namespace Galrivan.Mobile.Common.Repository
 {
@@ -338,6 +339,17 @@ namespace Galrivan.Mobile.Common.Repository
         /// <param name="meterId">meter id to search for</param>
         /// <returns>A list of all meter photos whose MeterId corresponds to the parameter</returns>
         List<Photo> GetMeterPhotos(string meterId);
+
+        void InsertPhoto(Photo photo);
+
+        void UpdatePhoto(Photo photo);
+
+        void DeletePhoto(Photo photo);
+
+        /// <summary>
+        /// Keeps the per-route counts that progress displays rely on.
+        /// </summary>
+        IRouteStatisticsManager RouteStatsManager { get; set; }
 
         /// <summary>
         /// Gets the meter photo count by description.
