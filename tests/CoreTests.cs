@@ -78,6 +78,7 @@ namespace Galrivan.Tests
             session.ReadCode = ReadCodeType.WalkBy;
             session.MeterValue = "00123";
             session.ReadDateTime = new DateTimeOffset(2024, 3, 15, 14, 30, 0, TimeSpan.Zero);
+            session.TroubleCode3 = "T9";
             session.ApplyTroubleCodes(new List<string> { "T1", "T2" }, "gate locked");
             m_Repository.UpdateMeterSession(session);
 
@@ -85,7 +86,7 @@ namespace Galrivan.Tests
             Assert.Equal(ReadCodeType.WalkBy, stored.ReadCode);
             Assert.Equal("00123", stored.MeterValue);
             Assert.Equal(session.ReadDateTime, stored.ReadDateTime);
-            Assert.Equal(new[] { "T1", "T2", "", "", "", "" }, new[] { stored.TroubleCode1, stored.TroubleCode2, stored.TroubleCode3, stored.TroubleCode4, stored.TroubleCode5, stored.TroubleCode6 });
+            Assert.Equal(new[] { "T1", "T2", "T9", null, null, null }, new[] { stored.TroubleCode1, stored.TroubleCode2, stored.TroubleCode3, stored.TroubleCode4, stored.TroubleCode5, stored.TroubleCode6 });
             Assert.Equal("gate locked", stored.TroubleMessage);
 
             var proxy = m_Repository.GetMeterSessionInfoProxies<MeterSessionInfoProxy>(StatusType.All, MeterSessionSearchFields.All, SortType.RouteSequence, "", new[] { route.Id }).Single();

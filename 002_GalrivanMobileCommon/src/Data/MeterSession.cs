@@ -55,7 +55,7 @@ namespace Galrivan.Mobile.Common.Data
         private int m_CarrierFrequency;
         private WakeupToneType m_WakeupTone;
         private bool m_IsMultiOutput;
-        private int m_DeviceClass;
+        private FCSDeviceClass m_DeviceClass;
         private int m_ReadOrder;
         private int m_ProcessedOrder;
         private int m_SequenceNumber;
@@ -173,7 +173,7 @@ namespace Galrivan.Mobile.Common.Data
         public int CarrierFrequency { get => m_CarrierFrequency; set => Set(ref m_CarrierFrequency, value); }
         public WakeupToneType WakeupTone { get => m_WakeupTone; set => Set(ref m_WakeupTone, value); }
         public bool IsMultiOutput { get => m_IsMultiOutput; set => Set(ref m_IsMultiOutput, value); }
-        public int DeviceClass { get => m_DeviceClass; set => Set(ref m_DeviceClass, value); }
+        public FCSDeviceClass DeviceClass { get => m_DeviceClass; set => Set(ref m_DeviceClass, value); }
 
         /// <summary>
         /// Order in which the reader processed the session; 0 until it is read.
@@ -338,19 +338,18 @@ namespace Galrivan.Mobile.Common.Data
         }
 
         /// <summary>
-        /// Puts the given trouble codes into TroubleCode1..6 in order (slots past the list are
-        /// cleared) and sets the trouble message.
+        /// Puts the given codes into TroubleCode1..6 by position (as the meter-session view does);
+        /// codes past the sixth are ignored and slots past the codes given keep their values.
         /// </summary>
         public void ApplyTroubleCodes(IList<string> codes, string message)
         {
-            var c = codes ?? new List<string>();
-            TroubleCode1 = c.Count > 0 ? c[0] : string.Empty;
-            TroubleCode2 = c.Count > 1 ? c[1] : string.Empty;
-            TroubleCode3 = c.Count > 2 ? c[2] : string.Empty;
-            TroubleCode4 = c.Count > 3 ? c[3] : string.Empty;
-            TroubleCode5 = c.Count > 4 ? c[4] : string.Empty;
-            TroubleCode6 = c.Count > 5 ? c[5] : string.Empty;
             TroubleMessage = message;
+            if (codes.Count > 0) TroubleCode1 = codes[0];
+            if (codes.Count > 1) TroubleCode2 = codes[1];
+            if (codes.Count > 2) TroubleCode3 = codes[2];
+            if (codes.Count > 3) TroubleCode4 = codes[3];
+            if (codes.Count > 4) TroubleCode5 = codes[4];
+            if (codes.Count > 5) TroubleCode6 = codes[5];
         }
 
         /// <summary>
