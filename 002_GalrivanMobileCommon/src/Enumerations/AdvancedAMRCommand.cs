@@ -196,5 +196,15 @@ namespace Galrivan.Mobile.Common.Enumerations
         [EnumVisible(IsHidden = true)]
         [Display(Description = "Enum_AdvancedAMRRequestTypes_SetHighFlowThreshold")]
         SetHighFlowThreshold = 44,
+        /// <summary>
+        /// A service switch request; its sub-command (RequestSubCommand) tells disconnect from
+        /// connect.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        AdvAMRDisconnectConnect = 45,
+        [EnumVisible(IsHidden = true)]
+        IntervalReadRequest = 46,
+        [EnumVisible(IsHidden = true)]
+        PowerControl = 47,
     }
 }

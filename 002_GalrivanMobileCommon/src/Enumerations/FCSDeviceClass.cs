@@ -10,6 +10,7 @@ namespace Galrivan.Mobile.Common.Enumerations
         CP = 2,
         HON_EVC = 3,
         CB2_SinglePhase = 8,
-        CB2_PolyPhase = 9
+        CB2_PolyPhase = 9,
+        Hydrogen = 10
     }
 }

@@ -25,5 +25,13 @@ namespace Galrivan.Mobile.Common.Enumerations
         UnreadPriorityGroupRequired2Way, // 16
         ReadAlarm, // 17
         ReadGroupAlarm, // 18
+        /// <summary>
+        /// A read that is only partly done.
+        /// </summary>
+        Interim = 19,
+        /// <summary>
+        /// No state to show.
+        /// </summary>
+        NotSet = 20
     }
 }

@@ -238,29 +238,29 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 
                 switch (ReadStatus)
                 {
-                    case MeterReadStatus.ReadGood:
-                        returnValue = MeterSessionState.ReadGood;
+                    case MeterReadStatus.Read:
+                        returnValue = MeterSessionState.Read;
                         break;
-                    case MeterReadStatus.ReadInterim:
+                    case MeterReadStatus.Partial:
                         returnValue = MeterSessionState.Interim;
                         break;
-                    case MeterReadStatus.ReadBad:
+                    case MeterReadStatus.Missed:
 
                         // For a bad read, a pending prompt wins over the AMR states. If neither
                         // applies, the result stays NotSet.
                         if (HasOutstandingPrompted)
                         {
-                            returnValue = MeterSessionState.Prompted;
+                            returnValue = MeterSessionState.UnreadManual;
                         }
                         else if (HasOutstandingRequiredAdvancedAMRs)
                         {
                             if (HasOutstandingExtended)
                             {
-                                returnValue = MeterSessionState.ARReadExtended;
+                                returnValue = MeterSessionState.UnreadRequiredExtended2Way;
                             }
                             else
                             {
-                                returnValue = MeterSessionState.ARRead;
+                                returnValue = MeterSessionState.UnreadRequired2Way;
                             }
                         }
                         break;

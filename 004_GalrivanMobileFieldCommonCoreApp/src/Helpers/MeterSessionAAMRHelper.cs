@@ -108,8 +108,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 // shows the manual-read text even when no response came back.
                 if ((MSAdvancedAMR.RequestType == AdvancedAMRRequestTypes.AdvAMRDisconnectConnect ||
                     MSAdvancedAMR.RequestType == AdvancedAMRRequestTypes.IntervalReadRequest ||
-                    MSAdvancedAMR.RequestType == AdvancedAMRRequestTypes.DailyReads ||
-                    MSAdvancedAMR.RequestType == AdvancedAMRRequestTypes.HourlyReads) && MSAdvancedAMR.MSReadCode == ReadCodeType.ManualRead)
+                    MSAdvancedAMR.RequestType == AdvancedAMRRequestTypes.TwentyDailyReads ||
+                    MSAdvancedAMR.RequestType == AdvancedAMRRequestTypes.TwentyFourHourlyReads) && MSAdvancedAMR.MSReadCode == ReadCodeType.Keyed)
                 {
                     m_StatusStamp = Resources.Enum_AdvAMRStatusCode_ManualRead;
 
