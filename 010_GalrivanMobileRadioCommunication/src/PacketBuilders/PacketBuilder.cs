@@ -42,7 +42,11 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
         PacketBuilder
         where T : SReadPacket
     {
-        protected abstract void BuildPacketData(PacketBuilder<T> builder);
+        /// <summary>
+        /// Appends the packet after its start byte; a builder without a layout of its own sends the
+        /// start byte only.
+        /// </summary>
+        protected virtual void BuildPacketData(PacketBuilder<T> builder) { }
 
         protected abstract T BuildPacket(Byte[] packetData);
 
@@ -96,6 +100,12 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
         public PacketBuilder<T> Append(Byte packetData)
         {
             this.PacketData.Add(packetData);
+            return this;
+        }
+
+        public PacketBuilder<T> Append(params Byte[] packetData)
+        {
+            this.PacketData.AddRange(packetData);
             return this;
         }
 
