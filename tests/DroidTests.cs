@@ -3,12 +3,17 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using Galrivan.Mobile.Common.Enumerations;
+using Android.Content;
+using Android.OS;
 using Galrivan.Mobile.Field.Droid;
+using Galrivan.Mobile.Radio;
+using Galrivan.Mobile.Radio.AndroidService;
 using Xunit;
 
 namespace Galrivan.Tests
 {
-    /// <summary>The Android head's secure settings and key store, on the phone stand-in with a fresh data folder.</summary>
+    /// <summary>The Android heads on the phone stand-in with a fresh data folder: the field app's secure settings and
+    /// key store, the radio service bound from another app.</summary>
     public class DroidTests
     {
         public DroidTests()
@@ -73,6 +78,45 @@ namespace Galrivan.Tests
             crypto.CreateKey(CryptographyKeyType.RSA, "once");
             Assert.Throws<ArgumentOutOfRangeException>(() => crypto.CreateKey(CryptographyKeyType.RSA, "once"));
             Assert.Throws<ArgumentOutOfRangeException>(() => crypto.CreateKey(CryptographyKeyType.Undefined, "other"));
+        }
+
+        [Fact]
+        public void RadioServiceBoundFromAnotherAppSendsPacketsToTheClientsCallbacks()
+        {
+            AndroidStandIn.Phone.Install(typeof(SReadService).Assembly);
+            var connection = new Connection();
+            var intent = new Intent().SetClassName("galrivan.mobile.radio.androidservice", "galrivan.mobile.radio.androidservice.service");
+            Assert.True(Android.App.Application.Context.BindService(intent, connection, Bind.AutoCreate));
+            AndroidStandIn.MainLoop.RunPending();
+
+            IAndroidService service = IAndroidServiceStub.AsInterface(connection.Binder);
+            Assert.IsType<IAndroidServiceStub.Proxy>(service);
+            Assert.StartsWith("Android Service version 1.0\nGalrivan Mobile Radio version", service.GetDriverVersion());
+
+            var callbacks = new Callbacks();
+            IRadio radio = service.NewRadio((int)CommunicationType.BlueToothLowEnergy, callbacks);
+            byte[] frame = ByteArrayExtensions.StringToByteArray("68 24 9a 5e cb 04 25 4d c5 1f c6 1c 3e 80 64 0b a2 8c 7e a4 83 98 a2 b0 46 33 00 19 7c 00 2e 00 28 00 08 00 3a 00");
+            Assert.True(radio.InternalTest(1, frame).Success());
+            IPacket packet = Assert.Single(callbacks.Packets);
+            Assert.Equal((69553605L, 203), (packet.GetEndpointID(), packet.GetEndpointType()));
+            Assert.Contains("\"dataBytes\":\"" + Convert.ToBase64String(frame) + "\"", packet.GetPacketJson());
+
+            ICommandResult refused = radio.AddTwoWayCommand(1, 203, "BOGUS", 0, false);
+            Assert.False(refused.Success());
+            Assert.Equal("InvalidOperationException Invalid Command BOGUS", refused.GetError());
+        }
+
+        class Connection : Java.Lang.Object, IServiceConnection
+        {
+            public IBinder Binder { get; private set; }
+            public void OnServiceConnected(ComponentName name, IBinder service) => Binder = service;
+            public void OnServiceDisconnected(ComponentName name) => Binder = null;
+        }
+
+        class Callbacks : IRadioCallbacksStub
+        {
+            public readonly System.Collections.Generic.List<IPacket> Packets = new System.Collections.Generic.List<IPacket>();
+            public override void OnPacketReceived(IPacket packet) => Packets.Add(packet);
         }
     }
 }

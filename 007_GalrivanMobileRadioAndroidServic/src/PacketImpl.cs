@@ -108,9 +108,9 @@ namespace Galrivan.Mobile.Radio.AndroidService
             }
             catch (Exception)
             {
-                // default to "APlus" device class
+                // default to no device class (this DeviceClass has no "APlus")
                 tampers = ChoiceConnectEndpoint.DecodeBubbleUpTampers(
-                    (EndpointType)sreadPacket.EndpointType, sreadPacket.PacketType, physicalTamper, encoderTamper, Galrivan.Mobile.Radio.SRead.DeviceClass.APlus);
+                    (EndpointType)sreadPacket.EndpointType, sreadPacket.PacketType, physicalTamper, encoderTamper, Galrivan.Mobile.Radio.SRead.DeviceClass.None);
             }
             var retVal = new List<Tamper>();
             // Each tamper becomes a name and byte value pair taken from the enum name.

@@ -98,7 +98,7 @@ namespace PhoneHost
             m_Lines.Clear(); m_Taps.Clear(); m_Entries.Clear(); m_Indent = 0; m_Row = null;
             var activity = Phone.CurrentActivity;
             if (activity == null) { Line("(the app has ended)"); return; }
-            string label = activity.GetType().GetCustomAttribute<ActivityAttribute>()?.Label;
+            string label = activity.GetType().GetCustomAttribute<ActivityAttribute>()?.Label ?? Phone.Label;
             if (label != null && label.StartsWith("@string/")) label = Phone.GetString(label.Substring(8));
             Line("[" + (label ?? Phone.PackageName) + "] " + activity.GetType().Name);
             if (activity is FormsAppCompatActivity forms && forms.Application != null) WalkForms(forms.Application);

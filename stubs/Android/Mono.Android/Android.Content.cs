@@ -62,7 +62,10 @@ namespace Android.Content
             Phone.StartActivity(intent.Component, intent);
         }
 
-        /// <summary>Binds in-process to a service of the app, named by class or by its [Service(Name)].</summary>
+        /// <summary>
+        /// Binds to a service of the app, named by class or by its [Service(Name)]. An exported service is bound as
+        /// from another app: the connection gets a proxy of its binder, so every call is marshalled through parcels.
+        /// </summary>
         public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags)
         {
             Type type = service.Component ?? Phone.App.GetTypes().FirstOrDefault(t =>
@@ -75,6 +78,7 @@ namespace Android.Content
                 Phone.RunningServices[type] = instance;
             }
             IBinder binder = instance.OnBind(service);
+            if (binder != null && type.GetCustomAttribute<ServiceAttribute>()?.Exported == true) binder = new BinderProxy(binder);
             var name = new ComponentName(Phone.PackageName, type.FullName);
             MainLoop.Post(() => conn.OnServiceConnected(name, binder), 0);
             return true;

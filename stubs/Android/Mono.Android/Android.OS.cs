@@ -112,6 +112,39 @@ namespace Android.OS
         }
     }
 
+    /// <summary>
+    /// A binder of another process: no local interface; each call marshals its data into the other side's
+    /// parcel (binders in it become proxies there) and the reply back, and an exception on the other side
+    /// comes back written into the reply.
+    /// </summary>
+    public sealed class BinderProxy : Java.Lang.Object, IBinder
+    {
+        internal BinderProxy(IBinder remote) { Remote = remote; }
+        internal IBinder Remote { get; }
+
+        public string InterfaceDescriptor => Remote.InterfaceDescriptor;
+        public IInterface QueryLocalInterface(string descriptor) => null;
+
+        public bool Transact(int code, Parcel data, Parcel reply, TransactionFlags flags)
+        {
+            var remoteReply = Parcel.Obtain();
+            bool handled;
+            try
+            {
+                handled = Remote.Transact(code, data.CrossProcess(), remoteReply, flags);
+            }
+            catch (Exception e)
+            {
+                remoteReply = Parcel.Obtain();
+                remoteReply.WriteException(e as Java.Lang.Exception ?? new Java.Lang.IllegalStateException(e.GetType().Name + ": " + e.Message));
+                handled = true;
+            }
+            reply?.CopyFrom(remoteReply.CrossProcess());
+            reply?.SetDataPosition(0);
+            return handled;
+        }
+    }
+
     /// <summary>A byte buffer in Android's layout (4-byte aligned, strings as UTF-16 with length), binders by index.</summary>
     public sealed class Parcel : Java.Lang.Object
     {
@@ -121,6 +154,23 @@ namespace Android.OS
         Parcel() { }
 
         public static Parcel Obtain() => new Parcel();
+
+        /// <summary>This parcel as the other process receives it: the same bytes, each binder as seen from there.</summary>
+        internal Parcel CrossProcess()
+        {
+            var copy = new Parcel();
+            m_Data.WriteTo(copy.m_Data);
+            copy.m_Data.Position = 0;
+            foreach (var b in m_Binders) copy.m_Binders.Add(b is BinderProxy p ? p.Remote : new BinderProxy(b));
+            return copy;
+        }
+
+        internal void CopyFrom(Parcel other)
+        {
+            Recycle();
+            other.m_Data.WriteTo(m_Data);
+            m_Binders.AddRange(other.m_Binders);
+        }
         public void Recycle() { m_Data = new MemoryStream(); m_Binders.Clear(); }
 
         public int DataSize() => (int)m_Data.Length;

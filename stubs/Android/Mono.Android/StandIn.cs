@@ -111,6 +111,8 @@ namespace AndroidStandIn
         public static Assembly App { get; private set; }
         public static string PackageName { get; private set; }
         public static string VersionName { get; private set; }
+        /// <summary>The manifest's application label (a @string/ reference).</summary>
+        public static string Label { get; private set; }
         public static string DataDir { get; private set; }
         public static Android.App.Application Application { get; private set; }
         public static readonly List<Activity> ActivityStack = new List<Activity>();
@@ -139,6 +141,7 @@ namespace AndroidStandIn
             XNamespace android = "http://schemas.android.com/apk/res/android";
             PackageName = (string)manifest.Root.Attribute("package");
             VersionName = (string)manifest.Root.Attribute(android + "versionName") ?? "1.0";
+            Label = (string)manifest.Root.Element("application")?.Attribute(android + "label");
             string root = Environment.GetEnvironmentVariable("ANDROID_DATA_ROOT");
             if (string.IsNullOrEmpty(root))
                 root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "galrivan-phone");
