@@ -75,7 +75,33 @@ namespace PhoneHost
             return null;
         }
 
-        public void Back() => Phone.CurrentActivity?.OnBackPressed();
+        /// <summary>Back closes the top Rg popup page first (if the app uses them), else goes to the activity.</summary>
+        public void Back()
+        {
+            var navigation = RgPopupNavigation();
+            if (FormsAppCompatActivity.Dialogs.Count == 0 && RgPopupStack().Any())
+            {
+                var pop = navigation.GetType().GetMethods().FirstOrDefault(m => m.Name == "PopAsync");
+                pop?.Invoke(navigation, pop.GetParameters().Select(p => p.HasDefaultValue ? p.DefaultValue : null).ToArray());
+                return;
+            }
+            Phone.CurrentActivity?.OnBackPressed();
+        }
+
+        /// <summary>Rg.Plugins.Popup's PopupNavigation.Instance, when the app has loaded it.</summary>
+        static object RgPopupNavigation()
+        {
+            var type = AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Rg.Plugins.Popup")
+                .Select(a => a.GetType("Rg.Plugins.Popup.Services.PopupNavigation")).FirstOrDefault(t => t != null);
+            return type?.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
+        }
+
+        static IEnumerable<Page> RgPopupStack()
+        {
+            var navigation = RgPopupNavigation();
+            var stack = navigation?.GetType().GetProperty("PopupStack")?.GetValue(navigation) as IEnumerable;
+            return stack == null ? Enumerable.Empty<Page>() : stack.OfType<Page>().ToList();
+        }
 
         static Target Find(List<Target> targets, string name)
         {
@@ -142,6 +168,14 @@ namespace PhoneHost
                 Line("popup:");
                 m_Indent++;
                 WalkPage(modal, new List<ToolbarItem>());
+                m_Indent--;
+            }
+            foreach (var popup in RgPopupStack())
+            {
+                m_Taps.Clear(); m_Entries.Clear();
+                Line("popup:");
+                m_Indent++;
+                WalkPage(popup, new List<ToolbarItem>());
                 m_Indent--;
             }
             if (dialogs.Count > 0)
