@@ -34,6 +34,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         GoodSignal,
         WeakSignal,
         StartDriveBy,
-        DriveByMissedAlert
+        DriveByMissedAlert,
+        PsAlarm,
+        PsBleKeyChange,
+        PsAtFcbmatch,
+        PsAtLcdPass,
+        PsAtLcdFail,
+        PsSpi
     }
 }

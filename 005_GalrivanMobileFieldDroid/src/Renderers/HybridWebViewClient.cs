@@ -4,8 +4,8 @@ using Android.Graphics;
 using Android.Net.Http;
 using Android.Webkit;
 
-using Galrivan.Mobile.Common.Data;
-using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 
 using GalaSoft.MvvmLight.Ioc;
