@@ -16,6 +16,7 @@ namespace Android.Content
         public const string BluetoothService = "bluetooth";
         public const string InputMethodService = "input_method";
         public const string VibratorService = "vibrator";
+        public const string LocationService = "location";
 
         public virtual Android.Content.Res.AssetManager Assets => new Android.Content.Res.AssetManager();
         public virtual Android.Content.Res.Resources Resources => Android.Content.Res.Resources.System;

@@ -150,6 +150,7 @@ namespace AndroidStandIn
             SystemServices["input_method"] = new Android.Views.InputMethods.InputMethodManager();
             SystemServices["vibrator"] = new Vibrator();
             SystemServices["bluetooth"] = new Android.Bluetooth.BluetoothManager();
+            SystemServices["location"] = new Android.Locations.LocationManager();
             Application = new Android.App.Application();
         }
 
