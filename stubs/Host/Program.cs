@@ -31,6 +31,9 @@ namespace PhoneHost
             catch (Exception e) { Console.Error.WriteLine("cannot load " + Apps[args[0]] + ": " + e.Message); return 1; }
 
             MainLoop.Attach();
+            // As on Android, an exception nobody catches on the main thread stops the app.
+            Exception crash = null;
+            MainLoop.UnhandledException = e => crash = crash ?? e;
             var lines = new BlockingCollection<string>();
             var reader = new Thread(() =>
             {
@@ -39,7 +42,9 @@ namespace PhoneHost
                 lines.CompleteAdding();
             }) { IsBackground = true };
 
-            Phone.Launch(app);
+            try { Phone.Launch(app); }
+            catch (Exception e) { crash = e; }
+            if (crash != null) return Crashed(crash);
             var screen = new Screen();
             Activity shown = Phone.CurrentActivity;
             screen.Print();
@@ -56,12 +61,13 @@ namespace PhoneHost
                         shown = Phone.CurrentActivity;
                         if (shown != null) screen.Print();
                     }
-                } while (MainLoop.Now < end && shown != null);
+                } while (MainLoop.Now < end && shown != null && crash == null);
             }
 
             while (Phone.CurrentActivity != null)
             {
                 Pump(0);
+                if (crash != null) return Crashed(crash);
                 if (!lines.TryTake(out string line, 20))
                 {
                     if (lines.IsCompleted) break;
@@ -96,6 +102,14 @@ namespace PhoneHost
                 Pump(100);
             }
             return 0;
+        }
+
+        static int Crashed(Exception e)
+        {
+            Console.Error.WriteLine("FATAL EXCEPTION: main");
+            Console.Error.WriteLine(e);
+            Console.WriteLine("(the app has stopped)");
+            return 1;
         }
 
         static void Report(string error)

@@ -55,12 +55,12 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent intent)
         {
-            if (intent.Component == null)
-            {
-                // An implicit intent (e.g. the system's location settings): no app on this phone answers it.
+            Type component = intent.Component;
+            if (component == null && intent.Action == Android.Provider.Settings.ActionLocationSourceSettings)
+                component = typeof(LocationSettingsActivity);
+            if (component == null)
                 throw new ActivityNotFoundException("No Activity found to handle Intent { act=" + intent.Action + " }");
-            }
-            Phone.StartActivity(intent.Component, intent);
+            Phone.StartActivity(component, intent);
         }
 
         /// <summary>
@@ -87,6 +87,19 @@ namespace Android.Content
     }
 
     public class ContextWrapper : Context { }
+
+    /// <summary>The phone's own location settings screen (what the system settings app shows for the intent).</summary>
+    public class LocationSettingsActivity : Activity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            var screen = new Android.Views.ViewGroup(this);
+            screen.AddView(new Android.Widget.TextView(this) { Text = "Location" });
+            bool on = ((Android.Locations.LocationManager)GetSystemService(LocationService)).IsProviderEnabled(Android.Locations.LocationManager.GpsProvider);
+            screen.AddView(new Android.Widget.TextView(this) { Text = "Use location: " + (on ? "on" : "off") });
+            SetContentView(screen);
+        }
+    }
     public class ContextThemeWrapper : ContextWrapper { }
 
     [Flags] public enum Bind { None = 0, AutoCreate = 1 }
