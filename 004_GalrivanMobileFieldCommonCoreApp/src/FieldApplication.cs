@@ -2,12 +2,16 @@ using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
+using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication
@@ -100,6 +104,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         private static void RegisterServices()
         {
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
+            SimpleIoc.Default.Register<IAppSettings, AppSettings>();
+            SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
+            SimpleIoc.Default.Register<ILogFormatter, DefaultLogFormatter>();
+            SimpleIoc.Default.Register<ILogger, FileLogger>();
+            SimpleIoc.Default.Register<IPerformanceTimingManager, GalrivanPerformanceTimingManager>();
+            SimpleIoc.Default.Register<IApplicationManager, ApplicationManager>();
+            SimpleIoc.Default.Register<IReadContinuousModeAppManager, ReadContinuousModeAppManager>();
         }
 
         /// <summary>

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Galrivan.Mobile.Common.Enumerations;
+using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
+using Galrivan.Mobile.Field.Droid;
+using Xunit;
+
+namespace Galrivan.Tests
+{
+    /// <summary>The core app services (settings, position, start-up) on the phone stand-in with a fresh data folder.</summary>
+    public class CoreServicesTests
+    {
+        public CoreServicesTests()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "core-services-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
+        }
+
+        [Fact]
+        public void SettingsAreKeptInThePlatformSettingsAndRaisePropertyChanged()
+        {
+            var settings = new AppSettings(new AndroidSecureSettings());
+            // The server address is empty until the user sets it.
+            Assert.Equal(("", null, 0), (settings.ServicesUrlString, settings.ServicesUrl, settings.RemotePort));
+
+            var changed = new List<string>();
+            settings.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            settings.ServicesUrlString = "https://127.0.0.1:8443/fcs";
+            settings.UserName = @"FIELD\jsmith";
+            settings.SystemProcessingDirection = ProcessingDirection.BackToFront;
+            settings.SystemMessagesLastShown = new Dictionary<string, DateTime> { ["outage"] = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc) };
+            settings.LastMapViewMapSpan = new Xamarin.Forms.Maps.MapSpan(new Xamarin.Forms.Maps.Position(51.5, -0.12), 0.02, 0.03);
+
+            Assert.Equal(new[] { "ServicesUrlString", "ServicesUrl", "RemotePort", "WebSocketUrlString", "UserName", "ShortUserName",
+                "SystemProcessingDirection", "SystemMessagesLastShown", "LastMapViewMapSpan" }, changed);
+
+            // Another instance (the app after a restart) reads them back from the platform settings.
+            var restarted = new AppSettings(new AndroidSecureSettings());
+            Assert.Equal((8443, "wss://127.0.0.1:8443/fcs", "jsmith", ProcessingDirection.BackToFront),
+                (restarted.RemotePort, restarted.WebSocketUrlString, restarted.ShortUserName, restarted.SystemProcessingDirection));
+            Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc), restarted.SystemMessagesLastShown["outage"]);
+            Assert.Equal((51.5, -0.12, 0.02, 0.03), (restarted.LastMapViewMapSpan.Center.Latitude, restarted.LastMapViewMapSpan.Center.Longitude,
+                restarted.LastMapViewMapSpan.LatitudeDegrees, restarted.LastMapViewMapSpan.LongitudeDegrees));
+
+            // Clearing a value gives its default back.
+            restarted.UserName = null;
+            Assert.Null(new AppSettings(new AndroidSecureSettings()).ShortUserName);
+        }
+
+        [Theory]
+        [InlineData("http://127.0.0.1:8080/api", 8080, "ws://127.0.0.1:8080/api")]
+        [InlineData("https://127.0.0.1/api", 443, "wss://127.0.0.1/api")]
+        [InlineData("not an address", 0, "")]
+        public void ServerAddressesFollowTheServicesUrlSetting(string servicesUrl, int port, string webSocketUrl)
+        {
+            var settings = new AppSettings(new AndroidSecureSettings()) { ServicesUrlString = servicesUrl };
+
+            Assert.Equal((port, webSocketUrl), (settings.RemotePort, settings.WebSocketUrlString));
+        }
+
+        [Fact]
+        public async Task CurrentPositionIsTheLastOneWhileFreshElseANewOneFromTheGeolocator()
+        {
+            var geolocator = new FakeGeolocator();
+            var manager = new CurrentLocationManager(geolocator);
+            Position heard = null;
+            manager.CurrentLocationChanged += (s, e) => heard = e.Position;
+
+            // The geolocator listens while someone wants positions, and stops after the last one leaves.
+            manager.RegisterLocationSubscriber("map");
+            manager.RegisterLocationSubscriber("alerts");
+            manager.UnregisterLocationSubscriber("map");
+            Assert.True(geolocator.IsListening);
+            manager.UnregisterLocationSubscriber("alerts");
+            Assert.False(geolocator.IsListening);
+
+            geolocator.Move(new Position { Latitude = 1, Longitude = 2, Timestamp = DateTimeOffset.UtcNow });
+            Assert.Equal(1, heard.Latitude);
+            Assert.Equal(1, (await manager.GetCurrentPositionAsync(TimeSpan.FromMinutes(1))).Latitude);
+            Assert.Equal(0, geolocator.Requests);
+
+            geolocator.Move(new Position { Latitude = 3, Longitude = 4, Timestamp = DateTimeOffset.UtcNow.AddMinutes(-5) });
+            Assert.Equal(5, manager.GetCurrentPosition(TimeSpan.FromMinutes(1)).Latitude);
+            Assert.Equal((1, 5.0), (geolocator.Requests, manager.LastKnownPosition.Latitude));
+
+            // No fix in time: no position.
+            geolocator.NextFix = null;
+            Assert.Null(manager.GetCurrentPosition(TimeSpan.FromMilliseconds(1)));
+        }
+
+        [Fact]
+        public void StartUpGivesTheStaticHelpersTheirServicesAndTheLogIsWrittenToTheLogFolder()
+        {
+            var osSettings = new AndroidSettings();
+            var systemIO = new AndroidSystemIO();
+            var appSettings = new AppSettings(new AndroidSecureSettings()) { LoggingLevel = (int)Galrivan.Mobile.Common.Logging.LogLevel.Debug };
+            var logger = new FileLogger(new DefaultLogFormatter(), osSettings, systemIO, appSettings);
+            var geolocator = new FakeGeolocator();
+            var audio = new FakeNotificationAudio();
+            var manager = new ApplicationManager(logger, null, new FakeVibrate(), audio, new CurrentLocationManager(geolocator));
+
+            manager.Initialize();
+            manager.StartApplication().Wait();
+            Logger.Default.Info("meter read");
+            NotificationHelper.Warning();
+            manager.StopApplication();
+
+            var log = File.ReadAllText(Path.Combine(osSettings.SDCardPath, "Logs", logger.LogFileName));
+            Assert.Contains("Application started", log);
+            Assert.Contains("meter read", log);
+            Assert.Contains("Application stopped", log);
+            Assert.False(geolocator.IsListening);
+            Assert.Equal(1, geolocator.Listened);
+            Assert.Equal(new[] { SoundFileType.Warning }, audio.Played);
+        }
+
+        private class FakeVibrate : IVibrate
+        {
+            public void Vibrate(int milliseconds) { }
+        }
+
+        /// <summary>The platform's sounds: the ones played.</summary>
+        private class FakeNotificationAudio : INotificationAudio
+        {
+            public List<SoundFileType> Played = new List<SoundFileType>();
+            public Task PlayAlarm() => PlaySoundFile(SoundFileType.Alert);
+            public Task PlayNotification() => PlaySoundFile(SoundFileType.Alert);
+            public Task PlayHapticSound() => PlaySoundFile(SoundFileType.Alert);
+            public Task PlaySoundFile(SoundFileType sound) { Played.Add(sound); return Task.CompletedTask; }
+        }
+
+        /// <summary>The platform geolocator: a position it is moved to, and the fix it gives when asked.</summary>
+        private class FakeGeolocator : IGeolocator
+        {
+            public Position NextFix = new Position { Latitude = 5, Longitude = 6 };
+            public int Requests;
+            public int Listened;
+
+            public bool IsListening { get; private set; }
+            public bool SupportsHeading => false;
+            public bool IsGeolocationAvailable => true;
+            public bool IsGeolocationEnabled => true;
+
+            public event EventHandler<PositionErrorEventArgs> PositionError;
+            public event EventHandler<PositionEventArgs> PositionChanged;
+
+            public void Move(Position position) => PositionChanged?.Invoke(this, new PositionEventArgs(position));
+
+            public Task<Position> GetPositionAsync(TimeSpan timeout) => GetPositionAsync(timeout, CancellationToken.None, false);
+            public Task<Position> GetPositionAsync(TimeSpan timeout, bool includeHeading) => GetPositionAsync(timeout, CancellationToken.None, includeHeading);
+            public Task<Position> GetPositionAsync(CancellationToken cancelToken) => GetPositionAsync(TimeSpan.MaxValue, cancelToken, false);
+            public Task<Position> GetPositionAsync(CancellationToken cancelToken, bool includeHeading) => GetPositionAsync(TimeSpan.MaxValue, cancelToken, includeHeading);
+            public Task<Position> GetPositionAsync(TimeSpan timeout, CancellationToken cancelToken) => GetPositionAsync(timeout, cancelToken, false);
+
+            public Task<Position> GetPositionAsync(TimeSpan timeout, CancellationToken cancelToken, bool includeHeading)
+            {
+                Requests++;
+                if (NextFix == null)
+                {
+                    PositionError?.Invoke(this, new PositionErrorEventArgs(GeolocationError.PositionUnavailable));
+                    return Task.FromException<Position>(new TimeoutException());
+                }
+                NextFix.Timestamp = DateTimeOffset.UtcNow;
+                return Task.FromResult(NextFix);
+            }
+
+            public void StartListening(TimeSpan minTime, double minDistance) { IsListening = true; Listened++; }
+            public void StartListening(TimeSpan minTime, double minDistance, bool includeHeading) => StartListening(minTime, minDistance);
+            public void StopListening() => IsListening = false;
+        }
+    }
+}
