@@ -20,6 +20,14 @@ namespace Galrivan.Mobile.Radio.SRead
         /// <summary>IMR Cobalt</summary>
         IMR_C = 0x0B,
         /// <summary>IMR Cobalt FT</summary>
-        IMR_FTC = 0x0C
+        IMR_FTC = 0x0C,
+        // The app's radio kind setting (IAppSettings.ChoiceConnectRadioType), outside the byte codes
+        // a radio reports.
+        /// <summary>A ChoiceConnect radio on the device.</summary>
+        ChoiceConnect = 0x100,
+        /// <summary>A radio under test.</summary>
+        TestIT = 0x101,
+        /// <summary>The simulated radio.</summary>
+        Virtual = 0x102
     }
 }
