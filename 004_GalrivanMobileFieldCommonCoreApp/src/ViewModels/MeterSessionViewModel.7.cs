@@ -38,24 +38,24 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         // A tilt or magnetic alert is raised when the decoded value differs from
                         // the stored one, not when it is set. This means a tamper that clears is
                         // also listed.
-                        if (choiceConnectTampers.TryGetValue(TamperType.Tilt, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.TiltTamper, out tmpt) &&
                             tmpt != Model.PreviousTamper1)
                         {
                             newTampers.Add(Resources.Tamper_Tilt);
                         }
-                        if (choiceConnectTampers.TryGetValue(TamperType.Magnetic, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.MagneticTamper, out tmpt) &&
                             tmpt != Model.PreviousTamper2)
                         {
                             newTampers.Add(Resources.Tamper_MagneticDetached);
                         }
                         break;
                     case EndpointType.SmartPointGas:
-                        if (choiceConnectTampers.TryGetValue(TamperType.Tilt, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.TiltTamper, out tmpt) &&
                             tmpt != Model.PreviousTamper1)
                         {
                             newTampers.Add(Resources.Tamper_Tilt);
                         }
-                        if (choiceConnectTampers.TryGetValue(TamperType.Detached, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.CutCable, out tmpt) &&
                             tmpt != Model.PreviousTamper2)
                         {
                             newTampers.Add(Resources.Tamper_Detached);
@@ -64,12 +64,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     case EndpointType.SmartPointSolidStateWater:
                     case EndpointType.SmartPointPulseOutputModule:
                     case EndpointType.SmartPointPulseWithNAN:
-                        if (choiceConnectTampers.TryGetValue(TamperType.Inversion, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.InversionTamper, out tmpt) &&
                             tmpt != Model.PreviousTamper1)
                         {
                             newTampers.Add(Resources.Tamper_Inversion);
                         }
-                        if (choiceConnectTampers.TryGetValue(TamperType.Removal, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.RemovalTamper, out tmpt) &&
                             tmpt != Model.PreviousTamper2)
                         {
                             newTampers.Add(Resources.Tamper_Removal);
@@ -85,22 +85,22 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                 }
                             case DeviceClass.RfLan:
                                 {
-                                    if (choiceConnectTampers.TryGetValue(TamperType.Magnetic, out tmpt) &&
+                                    if (choiceConnectTampers.TryGetValue(TamperType.MagneticTamper, out tmpt) &&
                                         (tmpt != (Model.PreviousTamper1 & 24)))
                                     {
                                         newTampers.Add(Resources.Tamper_Magnetic);
                                     }
-                                    if (choiceConnectTampers.TryGetValue(TamperType.Tilt, out tmpt) &&
+                                    if (choiceConnectTampers.TryGetValue(TamperType.TiltTamper, out tmpt) &&
                                         (tmpt != (Model.PreviousTamper1 & 3)))
                                     {
                                         newTampers.Add(Resources.Tamper_Tilt);
                                     }
-                                    if (choiceConnectTampers.TryGetValue(TamperType.Detached, out tmpt) &&
+                                    if (choiceConnectTampers.TryGetValue(TamperType.CutCable, out tmpt) &&
                                         (tmpt == 1))
                                     {
                                         newTampers.Add(Resources.Tamper_Detached);
                                     }
-                                    if (choiceConnectTampers.TryGetValue(TamperType.Battery, out tmpt) &&
+                                    if (choiceConnectTampers.TryGetValue(TamperType.LowBattery, out tmpt) &&
                                         (tmpt == 1))
                                     {
                                         newTampers.Add(Resources.Tamper_Battery);
@@ -109,17 +109,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                 }
                             case DeviceClass.PulseLan:
                                 {
-                                    if (choiceConnectTampers.TryGetValue(TamperType.Battery, out tmpt) &&
+                                    if (choiceConnectTampers.TryGetValue(TamperType.LowBattery, out tmpt) &&
                                         (tmpt == 1))
                                     {
                                         newTampers.Add(Resources.Tamper_Battery);
                                     }
-                                    if (choiceConnectTampers.TryGetValue(TamperType.Detached, out tmpt) &&
+                                    if (choiceConnectTampers.TryGetValue(TamperType.CutCable, out tmpt) &&
                                         (tmpt > 0))
                                     {
                                         newTampers.Add(Resources.Tamper_Detached);
                                     }
-                                    if (choiceConnectTampers.TryGetValue(TamperType.Tilt, out tmpt) &&
+                                    if (choiceConnectTampers.TryGetValue(TamperType.TiltTamper, out tmpt) &&
                                         (tmpt != (Model.PreviousTamper1 & 7)))
                                     {
                                         newTampers.Add(Resources.Tamper_Tilt);
@@ -142,17 +142,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         {
                             newTampers.Add(Resources.Tamper_LastGoodRead);
                         }
-                        if (choiceConnectTampers.TryGetValue(TamperType.Battery, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.LowBattery, out tmpt) &&
                             tmpt == 1)
                         {
                             newTampers.Add(Resources.Tamper_Battery);
                         }
-                        if (choiceConnectTampers.TryGetValue(TamperType.Detached, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.CutCable, out tmpt) &&
                            tmpt == 1)
                         {
                             newTampers.Add(Resources.Tamper_Detached);
                         }
-                        if (choiceConnectTampers.TryGetValue(TamperType.Leak, out tmpt) &&
+                        if (choiceConnectTampers.TryGetValue(TamperType.LeakDetected, out tmpt) &&
                             tmpt == 1)
                         {
                             newTampers.Add(Resources.Tamper_Leak);
@@ -166,29 +166,29 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     case EndpointType.MaverickEChip:
                         {
                             //for maverick echip        
-                            if (choiceConnectTampers.TryGetValue(TamperType.Inversion, out tmpt) &&
+                            if (choiceConnectTampers.TryGetValue(TamperType.InversionTamper, out tmpt) &&
                                    tmpt != (Model.PreviousTamper1 & 3))
                             {
                                 newTampers.Add(Resources.Tamper_Inversion);
                             }
-                            if (choiceConnectTampers.TryGetValue(TamperType.Removal, out tmpt) &&
+                            if (choiceConnectTampers.TryGetValue(TamperType.RemovalTamper, out tmpt) &&
                                 tmpt != (Model.PreviousTamper2 & 3))
                             {
                                 newTampers.Add(Resources.Tamper_Removal);
                             }
                             // Error flags are reported whenever they equal 1, with no comparison
                             // to previous state.
-                            if (choiceConnectTampers.TryGetValue(TamperType.CommError, out tmpt) &&
+                            if (choiceConnectTampers.TryGetValue(TamperType.RegisterCommunicationError, out tmpt) &&
                                 tmpt == 1)
                             {
                                 newTampers.Add(Resources.Tamper_CommError);
                             }
-                            if (choiceConnectTampers.TryGetValue(TamperType.FatalError, out tmpt) &&
+                            if (choiceConnectTampers.TryGetValue(TamperType.FatalMeterError, out tmpt) &&
                                 tmpt == 1)
                             {
                                 newTampers.Add(Resources.Tamper_FatalError);
                             }
-                            if (choiceConnectTampers.TryGetValue(TamperType.NonFatalError, out tmpt) &&
+                            if (choiceConnectTampers.TryGetValue(TamperType.NonFatalMeterError, out tmpt) &&
                                 tmpt == 1)
                             {
                                 newTampers.Add(Resources.Tamper_NonFatalError);
@@ -197,7 +197,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             // the same mask of 24 on PreviousTamper1 as RfLan.
                             if (extendedType == 110 || extendedType == 142)
                             {
-                                if (choiceConnectTampers.TryGetValue(TamperType.Magnetic, out tmpt) &&
+                                if (choiceConnectTampers.TryGetValue(TamperType.MagneticTamper, out tmpt) &&
                                     tmpt != (Model.PreviousTamper1 & 24))
                                 {
                                     newTampers.Add(Resources.Tamper_Magnetic);
@@ -224,17 +224,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                         // Tilt and magnetic are compared with the low three bits
                                         // of separate previous bytes: tilt with PreviousTamper1
                                         // and magnetic with PreviousTamper2.
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Tilt, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.TiltTamper, out tmpt) &&
                                             tmpt != (Model.PreviousTamper1 & 7))
                                         {
                                             newTampers.Add(Resources.Tamper_Tilt);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Magnetic, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.MagneticTamper, out tmpt) &&
                                             tmpt != (Model.PreviousTamper2 & 7))
                                         {
                                             newTampers.Add(Resources.Tamper_Magnetic);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Battery, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.LowBattery, out tmpt) &&
                                             tmpt == 1)
                                         {
                                             newTampers.Add(Resources.Tamper_Battery);
@@ -248,7 +248,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                         // Only magnetic is compared with previous state here,
                                         // using the low two bits of PreviousTamper2. All the other
                                         // flags are reported whenever they equal 1.
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Detached, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.CutCable, out tmpt) &&
                                             tmpt == 1)
                                         {
                                             newTampers.Add(Resources.Tamper_Detached);
@@ -258,27 +258,27 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                         {
                                             newTampers.Add(Resources.Tamper_AirInPipe);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.HighTemp, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.HighTempAlarm, out tmpt) &&
                                             tmpt == 1)
                                         {
                                             newTampers.Add(Resources.Tamper_HighTemp);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.HighFlow, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.HighFlowAlarm, out tmpt) &&
                                             tmpt == 1)
                                         {
                                             newTampers.Add(Resources.Tamper_HighFlow);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Battery, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.LowBattery, out tmpt) &&
                                             tmpt == 1)
                                         {
                                             newTampers.Add(Resources.Tamper_Battery);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Magnetic, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.MagneticTamper, out tmpt) &&
                                             tmpt != (Model.PreviousTamper2 & 3))
                                         {
                                             newTampers.Add(Resources.Tamper_Magnetic);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.ValveOverride, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.ValveOverrideState, out tmpt) &&
                                             tmpt == 1)
                                         {
                                             newTampers.Add(Resources.Tamper_ValveOverride);
@@ -288,12 +288,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                     // of tilt and magnetic, the same as when no extended type is
                                     // given.
                                     default:
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Tilt, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.TiltTamper, out tmpt) &&
                                             tmpt != Model.PreviousTamper1)
                                         {
                                             newTampers.Add(Resources.Tamper_Tilt);
                                         }
-                                        if (choiceConnectTampers.TryGetValue(TamperType.Magnetic, out tmpt) &&
+                                        if (choiceConnectTampers.TryGetValue(TamperType.MagneticTamper, out tmpt) &&
                                             tmpt != Model.PreviousTamper2)
                                         {
                                             newTampers.Add(Resources.Tamper_Magnetic);
@@ -305,12 +305,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             {
                                 // With no extended type, tilt and magnetic are compared as whole
                                 // bytes with the previous values.
-                                if (choiceConnectTampers.TryGetValue(TamperType.Tilt, out tmpt) &&
+                                if (choiceConnectTampers.TryGetValue(TamperType.TiltTamper, out tmpt) &&
                                             tmpt != Model.PreviousTamper1)
                                 {
                                     newTampers.Add(Resources.Tamper_Tilt);
                                 }
-                                if (choiceConnectTampers.TryGetValue(TamperType.Magnetic, out tmpt) &&
+                                if (choiceConnectTampers.TryGetValue(TamperType.MagneticTamper, out tmpt) &&
                                             tmpt != Model.PreviousTamper2)
                                 {
                                     newTampers.Add(Resources.Tamper_Magnetic);
@@ -327,12 +327,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             {
                                 newTampers.Add(Resources.Tamper_ReverseFlow);
                             }
-                            if (choiceConnectTampers.TryGetValue(TamperType.Leak, out tmpt) &&
+                            if (choiceConnectTampers.TryGetValue(TamperType.LeakDetected, out tmpt) &&
                                 tmpt == 1)
                             {
                                 newTampers.Add(Resources.Tamper_Leak);
                             }
-                            if (choiceConnectTampers.TryGetValue(TamperType.Detached, out tmpt) &&
+                            if (choiceConnectTampers.TryGetValue(TamperType.CutCable, out tmpt) &&
                                 tmpt != Model.PreviousTamper2)
                             {
                                 newTampers.Add(Resources.Tamper_Detached);
