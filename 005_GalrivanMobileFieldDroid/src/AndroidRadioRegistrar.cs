@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
+using Android.App;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication;
@@ -12,46 +14,47 @@ using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Diagnostics;
 using Galrivan.Mobile.Radio.SRead;
 using Galrivan.Mobile.Radio.SRead.Droid;
+using RadioPlatform = Galrivan.Mobile.Radio.Platform;
 
 namespace Galrivan.Mobile.Field.Droid
 {
     /// <summary>
-    /// The radio's platform on Android: the phone's own Bluetooth radio, or the simulator when the
-    /// radio type setting is Virtual. The simulator reads its configuration file from the app's
-    /// files folder, copied there from the app's assets on first use.
+    /// The radio set-up of the Android phone: the phone's radio platform, or the simulator when the
+    /// radio type setting is Virtual. The radio library logs through the app's logger and writes its
+    /// MC3 log with MC3LogWriter (the app's log folder); MC3LogReader reads such a log back. The
+    /// simulator configuration (Simulator/ChoiceConnectSimulator.xml on the SD card) starts as the
+    /// one shipped in the app's assets, and can be made from the newest MC3 log of an earlier drive
+    /// so the simulator replays it.
     /// </summary>
     public class AndroidRadioRegistrar : IRadioRegistrar
     {
         private const string SimulatorConfigurationFile = "ChoiceConnectSimulator.xml";
 
-        private Radio.Platform m_Platform;
+        private RadioPlatform m_Platform;
 
         /// <summary>
         /// Chosen on first use from the radio type setting.
         /// </summary>
-        public Radio.Platform Platform
+        public RadioPlatform Platform
         {
             get
             {
                 if (m_Platform == null)
                 {
-                    m_Platform = IsVirtual ? (Radio.Platform)new FakeBlePlatform() : new PlatformAndroid();
+                    m_Platform = IsVirtual ? (RadioPlatform)new FakeBlePlatform() : new PlatformAndroid();
                 }
                 return m_Platform;
             }
         }
 
-        /// <summary>
-        /// The simulator's configuration file.
-        /// </summary>
         public string Simulator
         {
-            get { return Path.Combine(Android.App.Application.Context.FilesDir.AbsolutePath, SimulatorConfigurationFile); }
+            get { return Path.Combine(SDCardPath, "Simulator", SimulatorConfigurationFile); }
         }
 
-        public bool GPSDataAvailable
+        private static string SDCardPath
         {
-            get { return Toolbelt.GPSRadio != null; }
+            get { return Application.Context.GetExternalFilesDir(null).AbsolutePath; }
         }
 
         private static bool IsVirtual
@@ -60,44 +63,70 @@ namespace Galrivan.Mobile.Field.Droid
         }
 
         /// <summary>
-        /// Copies the configuration shipped in the app's assets to the files folder, unless one is
-        /// there already.
+        /// Builds the simulator configuration from the newest MC3 log and loads it; false when there
+        /// is no log to build it from.
         /// </summary>
         public bool CreateSimulatorConfiguration()
         {
-            if (File.Exists(Simulator))
+            SetLogHooks();
+            string log = Logger.Default == null ? null
+                : Directory.GetFiles(Logger.Default.LogFileDirectory, "*.mc3").OrderBy(File.GetLastWriteTimeUtc).LastOrDefault();
+            if (log == null || new FileInfo(log).Length == 0)
             {
-                return true;
-            }
-            try
-            {
-                using (Stream asset = Android.App.Application.Context.Assets.Open(SimulatorConfigurationFile))
-                using (FileStream file = File.Create(Simulator))
-                {
-                    asset.CopyTo(file);
-                }
-                return true;
-            }
-            catch (Exception e)
-            {
-                Log.Error("AndroidRadioRegistrar", e, "Exception creating the simulator configuration");
                 return false;
             }
+
+            FakeSerialPort.ClearExpectedReadings();
+            XDocument configuration = FakeBlePlatform.LoadConfiguration(log);
+            Directory.CreateDirectory(Path.GetDirectoryName(Simulator));
+            configuration.Save(Simulator);
+            return true;
         }
 
         /// <summary>
-        /// Loads the simulator's configuration file (its endpoints' readings and answers, GPS sentences).
+        /// Loads the simulator configuration (its endpoints' readings and answers, GPS sentences),
+        /// first copying the one shipped in the app's assets when there is none.
         /// </summary>
         public bool LoadSimulatorConfiguration()
         {
-            if (!CreateSimulatorConfiguration())
-            {
-                return false;
-            }
             SetLogHooks();
+            if (!File.Exists(Simulator))
+            {
+                try
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Simulator));
+                    using (Stream asset = Application.Context.Assets.Open(SimulatorConfigurationFile))
+                    using (FileStream file = File.Create(Simulator))
+                    {
+                        asset.CopyTo(file);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Log.Error("AndroidRadioRegistrar", e, "Exception creating the simulator configuration");
+                    return false;
+                }
+            }
+
             FakeSerialPort.ClearExpectedReadings();
             FakeBlePlatform.LoadConfiguration(XDocument.Load(Simulator));
-            return FakeBlePlatform.IsConfigured;
+            return true;
+        }
+
+        /// <summary>
+        /// True when the simulator configuration replays GPS sentences.
+        /// </summary>
+        public bool GPSDataAvailable
+        {
+            get
+            {
+                if (!File.Exists(Simulator))
+                {
+                    return false;
+                }
+                XElement sentences = XDocument.Load(Simulator).Element("ChoiceConnectSimulator")?.Element("NMEASentences");
+                return sentences != null && sentences.HasElements;
+            }
         }
 
         public ChoiceConnectRadioSettings BuildRadioSettings(string name, string port)
@@ -106,19 +135,18 @@ namespace Galrivan.Mobile.Field.Droid
         }
 
         /// <summary>
-        /// Makes the radio of these settings and registers it in place of the one before; the
-        /// simulator also gives GPS.
+        /// Makes the radio of these settings and registers it in place of the one before. On the
+        /// simulator the configuration is loaded, and its GPS sentences come from the radio.
         /// </summary>
         public ChoiceConnectRadio RegisterRadio(ChoiceConnectRadioSettings settings)
         {
             SetLogHooks();
-            if (settings.Platform is FakeBlePlatform)
+            if (settings.Platform is FakeBlePlatform && LoadSimulatorConfiguration() && GPSDataAvailable)
             {
-                LoadSimulatorConfiguration();
                 PlatformHost.SetPlatform(settings.Platform);
                 Toolbelt.GPSRadio = new GPSRadio(settings.CommunicationType);
             }
-            ChoiceConnectRadio radio = new ChoiceConnectRadio(settings);
+            var radio = new ChoiceConnectRadio(settings);
             Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
             Toolbelt.RegisterRadio(radio);
             return radio;
@@ -130,8 +158,8 @@ namespace Galrivan.Mobile.Field.Droid
         }
 
         /// <summary>
-        /// The radio libraries log through the app's logger and write the MC3 log into its log
-        /// folder, once the app has its logger; a recorded MC3 log is read back for replay.
+        /// Once the app has its logger, the radio library logs through it and writes the MC3 log
+        /// into its log folder; a recorded MC3 log is read back for replay.
         /// </summary>
         private static void SetLogHooks()
         {

@@ -16,6 +16,7 @@ namespace Android.Content
         public const string BluetoothService = "bluetooth";
         public const string InputMethodService = "input_method";
         public const string VibratorService = "vibrator";
+        public const string LocationService = "location";
 
         public virtual Android.Content.Res.AssetManager Assets => new Android.Content.Res.AssetManager();
         public virtual Android.Content.Res.Resources Resources => Android.Content.Res.Resources.System;
@@ -54,15 +55,18 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent intent)
         {
-            if (intent.Component == null)
-            {
-                // An implicit intent (e.g. the system's location settings): no app on this phone answers it.
+            Type component = intent.Component;
+            if (component == null && intent.Action == Android.Provider.Settings.ActionLocationSourceSettings)
+                component = typeof(LocationSettingsActivity);
+            if (component == null)
                 throw new ActivityNotFoundException("No Activity found to handle Intent { act=" + intent.Action + " }");
-            }
-            Phone.StartActivity(intent.Component, intent);
+            Phone.StartActivity(component, intent);
         }
 
-        /// <summary>Binds in-process to a service of the app, named by class or by its [Service(Name)].</summary>
+        /// <summary>
+        /// Binds to a service of the app, named by class or by its [Service(Name)]. An exported service is bound as
+        /// from another app: the connection gets a proxy of its binder, so every call is marshalled through parcels.
+        /// </summary>
         public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags)
         {
             Type type = service.Component ?? Phone.App.GetTypes().FirstOrDefault(t =>
@@ -75,6 +79,7 @@ namespace Android.Content
                 Phone.RunningServices[type] = instance;
             }
             IBinder binder = instance.OnBind(service);
+            if (binder != null && type.GetCustomAttribute<ServiceAttribute>()?.Exported == true) binder = new BinderProxy(binder);
             var name = new ComponentName(Phone.PackageName, type.FullName);
             MainLoop.Post(() => conn.OnServiceConnected(name, binder), 0);
             return true;
@@ -82,6 +87,19 @@ namespace Android.Content
     }
 
     public class ContextWrapper : Context { }
+
+    /// <summary>The phone's own location settings screen (what the system settings app shows for the intent).</summary>
+    public class LocationSettingsActivity : Activity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            var screen = new Android.Views.ViewGroup(this);
+            screen.AddView(new Android.Widget.TextView(this) { Text = "Location" });
+            bool on = ((Android.Locations.LocationManager)GetSystemService(LocationService)).IsProviderEnabled(Android.Locations.LocationManager.GpsProvider);
+            screen.AddView(new Android.Widget.TextView(this) { Text = "Use location: " + (on ? "on" : "off") });
+            SetContentView(screen);
+        }
+    }
     public class ContextThemeWrapper : ContextWrapper { }
 
     [Flags] public enum Bind { None = 0, AutoCreate = 1 }
