@@ -8,10 +8,11 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
-using Galrivan.Mobile.Field.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
+using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication
@@ -104,11 +105,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         private static void RegisterServices()
         {
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
+            SimpleIoc.Default.Register<IAppSettings, AppSettings>();
+            SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
+            SimpleIoc.Default.Register<ILogFormatter, DefaultLogFormatter>();
+            SimpleIoc.Default.Register<ILogger, FileLogger>();
+            SimpleIoc.Default.Register<IPerformanceTimingManager, GalrivanPerformanceTimingManager>();
+            SimpleIoc.Default.Register<IApplicationManager, ApplicationManager>();
+            SimpleIoc.Default.Register<IReadContinuousModeAppManager, ReadContinuousModeAppManager>();
             SimpleIoc.Default.Register<IDatabaseManager, SqliteDatabaseManager>();
             SimpleIoc.Default.Register<IRepository, DataRepository>();
             SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
-            SimpleIoc.Default.Register<IPerformanceTimingManager, GalrivanPerformanceTimingManager>();
-            SimpleIoc.Default.Register<ILogFormatter, DefaultLogFormatter>();
         }
 
         /// <summary>
