@@ -22,6 +22,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.LogonView, typeof(LogonView));
             m_NavigationService.Configure(ViewConstants.BlankView, typeof(BlankView));
             m_NavigationService.Configure(nameof(BlankViewWithMessage), typeof(BlankViewWithMessage));
+            m_NavigationService.Configure(nameof(MessageListView), typeof(MessageListView));
+            m_NavigationService.Configure(nameof(WorkOrderDetailView), typeof(WorkOrderDetailView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -123,6 +123,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         private static void RegisterViewModels()
         {
             SimpleIoc.Default.Register<LogonViewModel>();
+            SimpleIoc.Default.Register<MessageListViewModel>();
         }
 
         /// <summary>
