@@ -4,7 +4,6 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
-using Galrivan.Mobile.Field.Common.CoreApplication.Models;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using System.Collections.Generic;
 using Galrivan.Mobile.Common.Repository;
