@@ -13,6 +13,11 @@ namespace Galrivan.Mobile.Common.Enumerations
         [Display(Description = "Read Time")][EnumVisible(IsHidden = true)]
         ReadTime,
         [Display(Description = "Address")]
-        Address
+        Address,
+        /// <summary>
+        /// No sort chosen; the list keeps the route order.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        None
     }
 }

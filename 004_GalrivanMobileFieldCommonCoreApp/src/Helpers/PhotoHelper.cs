@@ -78,7 +78,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     photo.Description = description;
             }
             // The status is set to Taken even when the label change was refused.
-            photo.PhotoStatus = TakePhotoStatus.Taken;
+            photo.PhotoStatus = TakePhotoStatus.Succeeded;
         }
 
         public async Task UpdateMetadata(MediaFile mediaFile, Photo photo, IRepository m_Repository)

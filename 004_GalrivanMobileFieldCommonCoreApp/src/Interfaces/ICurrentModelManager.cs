@@ -41,7 +41,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         /// Defaults give an unsuccessful-status, standard-category, unsorted filter with no search
         /// text.
         /// </summary>
-        Task SetCurrentFilter(string filterName, StatusType filterType = StatusType.Unsuccessful, MeterSessionSearchFields searchField = MeterSessionSearchFields.None, string searchString = "", MeterCategoryFilter meterCategory = MeterCategoryFilter.Standard, ReadMethodFilter readMethod = ReadMethodFilter.Elster, SortType sortByType = SortType.None);
+        Task SetCurrentFilter(string filterName, StatusType filterType = StatusType.No_Read, MeterSessionSearchFields searchField = MeterSessionSearchFields.None, string searchString = "", MeterCategoryFilter meterCategory = MeterCategoryFilter.Standard, ReadMethodFilter readMethod = ReadMethodFilter.Elster, SortType sortByType = SortType.None);
 
         /// <summary>
         /// By default every tamper and validation is selected and alerts are combined with Or.
