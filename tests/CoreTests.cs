@@ -139,6 +139,31 @@ namespace Galrivan.Tests
             Assert.Equal(expectedMeters, list.Select(p => p.MeterNumber).ToArray());
         }
 
+        // Route progress counts the route's own meters (a new-service meter added in the field is
+        // left out) by read code; RF reads are walk-by and drive-by reads.
+        [Fact]
+        public void RouteProgressCountsTheRoutesOwnMeters()
+        {
+            var route = AddRoute("R1");
+            AddMeterSession(route, "A", "1 Oak", "M-1", ReadCodeType.Missed, 1);
+            AddMeterSession(route, "B", "2 Oak", "M-2", ReadCodeType.Skipped, 2);
+            var walkBy = AddMeterSession(route, "C", "3 Oak", "M-3", ReadCodeType.WalkBy, 3);
+            var newService = AddMeterSession(route, "D", "4 Oak", "M-4", ReadCodeType.Keyed, 4);
+            var newMeter = m_Repository.GetMeter(newService.MeterId);
+            newMeter.NewServiceFlag = true;
+            m_Repository.UpdateMeter(newMeter);
+            Assert.False(m_Repository.HasRFReads(route.Id));
+
+            walkBy.ReadMethod = ReadMethod.WalkBy;
+            m_Repository.UpdateMeterSession(walkBy);
+
+            Assert.Equal(3, m_Repository.GetTotalRouteMeterSessionCount(route.Id));
+            Assert.Equal(1, m_Repository.GetMissedMeterSessionCount(route.Id));
+            Assert.Equal(1, m_Repository.GetSkippedMeterSessionCount(route.Id));
+            Assert.Equal(2, m_Repository.GetProcessedMeterSessionCount(route.Id));
+            Assert.True(m_Repository.HasRFReads(route.Id));
+        }
+
         [Fact]
         public void MeterListRejectsAStatusItCannotFilterOn()
         {

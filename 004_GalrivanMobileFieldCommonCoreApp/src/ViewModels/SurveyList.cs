@@ -53,11 +53,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         /// <summary>
         /// The survey model a Meter builds for itself; the dialogs come from the container, as the
-        /// meter's other services do.
+        /// meter's other services do. The surveys are set up on first use (Meter.SurveyModel).
         /// </summary>
         public SurveyList(Meter model, ISurveyHelper surveyHelper, IRepository repository)
-            : this(model, SimpleIoc.Default.GetInstance<IDialogs>(), repository, surveyHelper)
+            : base()
         {
+            m_Repository = repository;
+            m_surveyHelper = surveyHelper;
+            Dialogs = SimpleIoc.Default.GetInstance<IDialogs>();
+            MeterModel = model;
         }
 
         #endregion
