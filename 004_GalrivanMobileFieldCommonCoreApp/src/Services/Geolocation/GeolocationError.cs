@@ -1,12 +1,11 @@
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
 {
     /// <summary>
-    /// Why no position could be had (PositionErrorEventArgs.Error); Geolocator maps the platform's
-    /// errors onto it.
+    /// Why no position could be had: no fix, no permission, or anything else.
     /// </summary>
     public enum GeolocationError
     {
-        Unknown = 0,
+        Unknown,
         PositionUnavailable,
         Unauthorized
     }
