@@ -17,9 +17,6 @@ namespace Android.App
         public bool NoHistory { get; set; }
         public string Theme { get; set; }
         public string Icon { get; set; }
-        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -57,7 +54,7 @@ namespace Android.App
         internal void Create() { OnCreate(null); OnStart(); OnResume(); }
         internal void Stop() { OnPause(); OnStop(); }
         internal void Restart() { OnRestart(); OnStart(); OnResume(); }
-        internal void Destroy() { if (Phone.CurrentActivity != this) { } OnDestroy(); }
+        internal void Destroy() { OnDestroy(); }
 
         public virtual void OnBackPressed() { Finish(); }
 
@@ -81,8 +78,6 @@ namespace Android.App
 
         public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e) => false;
 
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
-
         public virtual void SetContentView(int layoutResID)
         {
             m_ContentView = LayoutInflater.Inflate(this, layoutResID);
@@ -104,11 +99,6 @@ namespace Android.App
 
 namespace Android.Content.PM
 {
-    [Flags] public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, Keyboard = 16, KeyboardHidden = 32, UiMode = 512, ScreenLayout = 256, SmallestScreenSize = 2048 }
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
-    public enum Permission { Denied = -1, Granted = 0 }
-
     public class PackageInfo : Java.Lang.Object
     {
         public string PackageName { get; set; }

@@ -35,7 +35,6 @@ namespace Android.Bluetooth
         public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice>();
 
         public bool Enable() { IsEnabled = true; return true; }
-        public bool Disable() { IsEnabled = false; return true; }
 
         /// <summary>Nothing is in range: discovery ends at once with the finished broadcast.</summary>
         public bool StartDiscovery()

@@ -136,9 +136,7 @@ namespace Android.Content
 
         public Intent SetClassName(string packageName, string className) { ClassName = className; return this; }
         public Intent PutExtra(string name, IParcelable value) { m_Extras[name] = value; return this; }
-        public Intent PutExtra(string name, string value) { m_Extras[name] = value; return this; }
         public IParcelable GetParcelableExtra(string name) => m_Extras.TryGetValue(name, out var v) ? v as IParcelable : null;
-        public string GetStringExtra(string name) => m_Extras.TryGetValue(name, out var v) ? v as string : null;
     }
 
     public class IntentFilter : Java.Lang.Object

@@ -144,7 +144,6 @@ namespace Android.Media
 
         /// <summary>Length of the sound in ms.</summary>
         public int Duration { get; }
-        public bool IsPlaying { get; private set; }
         /// <summary>How many sounds were started (there is no speaker on this phone).</summary>
         public static int SoundsPlayed { get; private set; }
 
@@ -180,12 +179,10 @@ namespace Android.Media
         public void Start()
         {
             if (m_Released) throw new Java.Lang.IllegalStateException("MediaPlayer released");
-            IsPlaying = true;
             SoundsPlayed++;
-            MainLoop.Post(() => IsPlaying = false, Duration);
         }
 
-        public void Release() { m_Released = true; IsPlaying = false; }
+        public void Release() { m_Released = true; }
     }
 }
 

@@ -10,16 +10,12 @@ namespace Android.OS
 {
     public class Bundle : Java.Lang.Object
     {
-        readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
-        public void PutString(string key, string value) => m_Values[key] = value;
-        public string GetString(string key) => m_Values.TryGetValue(key, out var v) ? v as string : null;
     }
 
     public sealed class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
         public static Looper MyLooper() => MainLoop.IsMainThread ? MainLooper : null;
-        public Java.Lang.Thread Thread => new Java.Lang.Thread(MainLoop.Thread);
     }
 
     public class Handler : Java.Lang.Object
@@ -36,7 +32,6 @@ namespace Android.OS
     public static class SystemClock
     {
         public static long ElapsedRealtime() => MainLoop.Now;
-        public static long UptimeMillis() => MainLoop.Now;
     }
 
     public enum BuildVersionCodes { Kitkat = 19, Lollipop = 21, M = 23, N = 24, O = 26, P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33 }
@@ -48,8 +43,6 @@ namespace Android.OS
             /// <summary>This phone runs Android 13.</summary>
             public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu;
         }
-        public static string Model => "Stand-in";
-        public static string Manufacturer => "Stand-in";
     }
 
     public class Vibrator : Java.Lang.Object

@@ -149,8 +149,6 @@ namespace Android.Widget
         public Android.Content.Res.ColorStateList TextColors { get; private set; }
         public int MaxLines { get; private set; } = int.MaxValue;
 
-        public void SetTextColor(Android.Content.Res.ColorStateList colors) { TextColors = colors; }
-        public void SetTextColor(Android.Graphics.Color color) { TextColors = new Android.Content.Res.ColorStateList(new[] { new int[0] }, new[] { color.ToArgb() }); }
         public void SetSingleLine(bool singleLine) { MaxLines = singleLine ? 1 : int.MaxValue; }
         public void SetLines(int lines) { MaxLines = lines; }
         public void SetMaxLines(int maxLines) { MaxLines = maxLines; }
@@ -210,7 +208,6 @@ namespace Android.Widget
         public ProgressBar(Context context) : base(context) { }
         public Android.Graphics.Drawables.Drawable IndeterminateDrawable { get; set; } = new Android.Graphics.Drawables.Drawable();
         public Android.Graphics.Drawables.Drawable ProgressDrawable { get; set; } = new Android.Graphics.Drawables.Drawable();
-        public int Progress { get; set; }
     }
 
     public class AdapterView : ViewGroup

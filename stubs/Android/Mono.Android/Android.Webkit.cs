@@ -32,7 +32,6 @@ namespace Android.Webkit
             m_Client?.OnPageFinished(this, url);
         }
 
-        public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) { }
     }
 
     public class WebViewClient : Java.Lang.Object
@@ -74,8 +73,6 @@ namespace Android.Webkit
     {
         readonly List<System.Net.Cookie> m_Cookies = new List<System.Net.Cookie>();
         public static CookieManager Instance { get; } = new CookieManager();
-        public void SetCookie(string url, string value) { var kv = value.Split(new[] { '=' }, 2); m_Cookies.Add(new System.Net.Cookie(kv[0].Trim(), kv.Length > 1 ? kv[1].Split(';')[0] : "", "/", new Uri(url).Host)); }
-        public bool HasCookies => m_Cookies.Count > 0;
         public void RemoveSessionCookies(IValueCallback callback) { m_Cookies.RemoveAll(c => c.Expires == DateTime.MinValue); }
         public void RemoveExpiredCookie() { m_Cookies.RemoveAll(c => c.Expired); }
         public void RemoveAllCookies(IValueCallback callback) { m_Cookies.Clear(); }

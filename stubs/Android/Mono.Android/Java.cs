@@ -34,15 +34,6 @@ namespace Java.Lang
     public class IllegalArgumentException : RuntimeException { public IllegalArgumentException(string message) : base(message) { } }
     public class IllegalStateException : RuntimeException { public IllegalStateException(string message) : base(message) { } }
     public class SecurityException : RuntimeException { public SecurityException(string message) : base(message) { } }
-
-    public class Thread : Object
-    {
-        readonly System.Threading.Thread m_Thread;
-        public Thread(System.Threading.Thread thread) { m_Thread = thread; }
-        public static Thread CurrentThread() => new Thread(System.Threading.Thread.CurrentThread);
-        public override bool Equals(object obj) => obj is Thread t && t.m_Thread == m_Thread;
-        public override int GetHashCode() => m_Thread?.GetHashCode() ?? 0;
-    }
 }
 
 namespace Java.IO
@@ -68,7 +59,6 @@ namespace Java.Util
         readonly Guid m_Value;
         UUID(Guid value) { m_Value = value; }
         public static UUID FromString(string name) => new UUID(Guid.Parse(name));
-        public static UUID RandomUUID() => new UUID(Guid.NewGuid());
         public override bool Equals(object obj) => obj is UUID u && u.m_Value == m_Value;
         public override int GetHashCode() => m_Value.GetHashCode();
         public override string ToString() => m_Value.ToString("D");
@@ -80,7 +70,6 @@ namespace Java.Util
         readonly string m_Name;
         Locale(string name) { m_Name = name; }
         public static Locale Default => new Locale(string.IsNullOrEmpty(CultureInfo.CurrentUICulture.Name) ? "en_US" : CultureInfo.CurrentUICulture.Name.Replace('-', '_'));
-        public string Language => m_Name.Split('_')[0];
         public override string ToString() => m_Name;
     }
 }
@@ -122,8 +111,6 @@ namespace Android.Util
     public static class Log
     {
         public static int Debug(string tag, string msg) { Console.Error.WriteLine("D/" + tag + ": " + msg); return 0; }
-        public static int Info(string tag, string msg) { Console.Error.WriteLine("I/" + tag + ": " + msg); return 0; }
-        public static int Error(string tag, string msg) { Console.Error.WriteLine("E/" + tag + ": " + msg); return 0; }
     }
 }
 
