@@ -80,6 +80,25 @@ namespace Galrivan.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => crypto.CreateKey(CryptographyKeyType.Undefined, "other"));
         }
 
+        [Theory]
+        [InlineData("ms-MY", "ms")]
+        [InlineData("in-ID", "id-ID")]
+        [InlineData("gsw-CH", "de-CH")]
+        [InlineData("fr-CA", "fr-CA")]
+        public void LocalizeMapsThePhonesLocaleToADotnetCulture(string phoneLocale, string expected)
+        {
+            var before = System.Globalization.CultureInfo.CurrentUICulture;
+            try
+            {
+                System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(phoneLocale);
+                Assert.Equal(expected, new Localize().GetCurrentCultureInfo().Name);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentUICulture = before;
+            }
+        }
+
         [Fact]
         public void RadioServiceBoundFromAnotherAppSendsPacketsToTheClientsCallbacks()
         {
