@@ -90,6 +90,19 @@ namespace Xamarin.Forms.Platform.Android
             // Pages shown by this platform count as rendered: their alerts and action sheets go out at once.
             application.DescendantAdded += (sender, e) => Show(e.Element);
             foreach (var element in application.Descendants()) Show(element);
+            // Pages appear and disappear as they come on and go off the screen, as the renderers tell them.
+            application.PropertyChanging += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage)) application.MainPage?.SendDisappearing();
+            };
+            application.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage)) Appear(application.MainPage);
+            };
+            application.ModalPushing += (sender, e) => Top(application)?.SendDisappearing();
+            application.ModalPushed += (sender, e) => Appear(e.Modal);
+            application.ModalPopped += (sender, e) => { e.Modal.SendDisappearing(); Appear(Top(application)); };
+            Appear(application.MainPage);
             application.SendStart();
         }
 
@@ -97,7 +110,54 @@ namespace Xamarin.Forms.Platform.Android
 
         static void Show(Element element)
         {
-            if (element is Page page) s_IsPlatformEnabled.SetValue(page, true);
+            if (!(element is Page page)) return;
+            s_IsPlatformEnabled.SetValue(page, true);
+            if (page is NavigationPage navigation)
+            {
+                navigation.Pushed += (sender, e) =>
+                {
+                    var stack = navigation.Navigation.NavigationStack;
+                    if (stack.Count > 1) stack[stack.Count - 2].SendDisappearing();
+                    Appear(e.Page);
+                };
+                navigation.Popped += (sender, e) => { e.Page.SendDisappearing(); Appear(navigation.CurrentPage); };
+                navigation.PoppedToRoot += (sender, e) => Appear(navigation.CurrentPage);
+            }
+#pragma warning disable CS0618
+            if (page is MasterDetailPage masterDetail)
+            {
+                masterDetail.PropertyChanging += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(MasterDetailPage.Detail)) masterDetail.Detail?.SendDisappearing();
+                };
+                masterDetail.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(MasterDetailPage.Detail)) Appear(masterDetail.Detail);
+                };
+            }
+#pragma warning restore CS0618
+        }
+
+        /// <summary>The page on top: the newest modal page, else the main page.</summary>
+        static Page Top(Application application)
+        {
+            var modals = application.MainPage?.Navigation.ModalStack;
+            return modals != null && modals.Count > 0 ? modals[modals.Count - 1] : application.MainPage;
+        }
+
+        /// <summary>A page coming on screen appears with what it shows: a navigation page's current page, a
+        /// master-detail page's menu and detail.</summary>
+        static void Appear(Page page)
+        {
+            if (page == null) return;
+            page.SendAppearing();
+#pragma warning disable CS0618
+            if (page is MasterDetailPage masterDetail)
+            {
+                Appear(masterDetail.Master);
+                Appear(masterDetail.Detail);
+            }
+#pragma warning restore CS0618
         }
 
         static void Subscribe()
