@@ -3,6 +3,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using SQLite;
@@ -96,6 +97,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         /// named by EmptyDatabaseFile.
         /// </summary>
         Task UpdateTablesFromEmptyDatabase ();
+
+        /// <summary>
+        /// Replaces the roles, profile, settings and data collector tables from a SQLite stream.
+        /// </summary>
+        Task ReplaceRolesProfileAndSettings ( Stream inputStream );
 
         /// <summary>
         /// Generates a delta database containing the specified routes.

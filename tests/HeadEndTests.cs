@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.HeadEnd;
+using Galrivan.Mobile.Common.Data;
+using Galrivan.Mobile.Common.DataStructures;
+using Galrivan.Mobile.Common.Enumerations;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
+using Galrivan.Mobile.Field.Droid;
+using Xunit;
+
+namespace Galrivan.Tests
+{
+    /// <summary>
+    /// The app's server communication against the head-end stand-in, started here on a free
+    /// 127.0.0.1 port: a new install, synchronising routes down and reads up, a manual load.
+    /// </summary>
+    public class HeadEndTests : IAsyncLifetime
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "galrivan-headend-" + Guid.NewGuid().ToString("N"));
+        private HeadEndServer m_HeadEnd;
+        private SqliteDatabaseManager m_Database;
+        private ServerCommunicationController m_Controller;
+
+        public async Task InitializeAsync()
+        {
+            Directory.CreateDirectory(Path.Combine(m_Dir, "app"));
+            int port = FreePort();
+            m_HeadEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(m_Dir, "server"));
+            await m_HeadEnd.StartAsync();
+
+            var settings = DispatchProxy.Create<IAppSettings, SettingsProxy>();
+            settings.ServicesUrlString = "http://127.0.0.1:" + port + "/";
+            ((SettingsProxy)(object)settings).Values["WebSocketUrlString"] = "ws://127.0.0.1:" + port + "/session";
+            settings.DeviceId = "device-1";
+            settings.UserName = "jsmith";
+
+            var osSettings = new TestOSSettings(Path.Combine(m_Dir, "app"));
+            var systemIO = new AndroidSystemIO();
+            if (Logger.Default == null)
+            {
+                var logger = new FileLogger(new DefaultLogFormatter(), new TestOSSettings(Path.GetTempPath()), systemIO, settings);
+                logger.Initialize();
+                Logger.Initialize(logger);
+            }
+            PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
+            Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
+
+            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
+            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null);
+
+            // As the app's start registers them: the upload file asks the app data for the data collector.
+            var repository = new DataRepository(m_Database, settings);
+            SimpleIoc.Default.Unregister<IRepository>();
+            SimpleIoc.Default.Unregister<IAppSettings>();
+            SimpleIoc.Default.Register<IRepository>(() => repository);
+            SimpleIoc.Default.Register<IAppSettings>(() => settings);
+        }
+
+        public async Task DisposeAsync()
+        {
+            m_Controller.Dispose();
+            m_Database.Close();
+            await m_HeadEnd.DisposeAsync();
+            Directory.Delete(m_Dir, true);
+        }
+
+        // Job: a new install gets its users, Synchronize loads the routes, and after a keyed read the
+        // next Synchronize delivers it to the head-end.
+        [Fact]
+        public async Task SynchronizeLoadsRoutesAndDeliversAKeyedRead()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            Assert.Contains(m_Database.GetAll<User>(), u => u.UserName == "jsmith");
+
+            var loaded = await m_Controller.SynchronizeDataAsync("device-1", false);
+            Assert.True(loaded.IsOk, loaded.ErrorMessage);
+            Assert.Equal(new[] { "R100", "R200", "R300" }, loaded.RoutesLoaded.OrderBy(r => r));
+            Assert.Equal(8, m_Database.GetCount<MeterSession>());
+
+            AppDataController.Instance.RefreshData();
+            var session = m_Database.Get<MeterSession>("route-r100-s1");
+            session.ReadCode = ReadCodeType.Keyed;
+            session.MeterValue = "001234";
+            m_Database.Update(session);
+
+            var delivered = await m_Controller.SynchronizeDataAsync("device-1", false);
+            Assert.True(delivered.IsOk, delivered.ErrorMessage);
+            Assert.Empty(delivered.RoutesLoaded);
+            var stored = m_HeadEnd.Store.Query<MeterSession>("SELECT * FROM MeterSession WHERE Id = ?", "route-r100-s1").Single();
+            Assert.Equal(ReadCodeType.Keyed, stored.ReadCode);
+            Assert.Equal("001234", stored.MeterValue);
+        }
+
+        // Job: a manual load of a route the server does not have gives the server's message.
+        [Fact]
+        public async Task ManualLoadOfAnUnknownRouteGivesTheServersMessage()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+
+            var response = await m_Controller.ManuallySynchronizeDataAsync("device-1", false, new List<CommSessionInfo> { new CommSessionInfo { RouteID = "R999" } }, new List<RouteBaseInfo>());
+
+            Assert.False(response.IsOk);
+            Assert.Equal((int)ResponseStatusCodes.WorkSetContainsNoData, response.ResponseStatusCode);
+            Assert.Contains("R999", response.ErrorMessage);
+            Assert.Equal(0, m_Database.GetCount<Route>());
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// The app's settings as a store of values: ServicesUrl is made from ServicesUrlString.
+        /// </summary>
+        public class SettingsProxy : DispatchProxy
+        {
+            public Dictionary<string, object> Values { get; } = new Dictionary<string, object>();
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                string name = targetMethod.Name.Substring(4);
+                if (targetMethod.Name.StartsWith("set_"))
+                {
+                    Values[name] = args[0];
+                    return null;
+                }
+                if (name == "ServicesUrl")
+                {
+                    return new Uri((string)Values["ServicesUrlString"]);
+                }
+                var type = targetMethod.ReturnType;
+                return Values.TryGetValue(name, out var value) ? value : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
+        }
+
+        private class TestOSSettings : IOSSettings
+        {
+            public TestOSSettings(string dir) { DataPath = dir; }
+            public string DataPath { get; }
+            public string DatabasePath => Path.Combine(DataPath, "field.sqlite");
+            public string SDCardPath => DataPath;
+            public string BackupPath => Path.Combine(DataPath, "Backups");
+            public int MaximumBackups => 3;
+        }
+    }
+}
