@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials on the Android stand-in (stubs/Android): Platform.Init, MainThread, AppInfo,
+// Stand-in for Xamarin.Essentials on the Android stand-in (stubs/Android): Platform.Init, MainThread,
 // VersionTracking and SecureStorage (kept in a file under the app's data folder).
 using System;
 using System.Collections.Generic;
@@ -27,12 +27,6 @@ namespace Xamarin.Essentials
             if (IsMainThread) action();
             else new Handler(Looper.MainLooper).Post(action);
         }
-    }
-
-    public static class AppInfo
-    {
-        public static string PackageName => Application.Context.PackageName;
-        public static string VersionString => Application.Context.PackageManager.GetPackageInfo(PackageName, Android.Content.PM.PackageInfoFlags.None).VersionName;
     }
 
     public static class VersionTracking
