@@ -32,7 +32,11 @@ namespace Galrivan.Tests
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "galrivan-headend-" + Guid.NewGuid().ToString("N"));
         private HeadEndServer m_HeadEnd;
         private SqliteDatabaseManager m_Database;
+        private DataRepository m_Repository;
         private ServerCommunicationController m_Controller;
+        private IAppSettings m_Settings;
+        private TestOSSettings m_OSSettings;
+        private readonly AndroidSystemIO m_SystemIO = new AndroidSystemIO();
 
         public async Task InitializeAsync()
         {
@@ -41,14 +45,9 @@ namespace Galrivan.Tests
             m_HeadEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(m_Dir, "server"));
             await m_HeadEnd.StartAsync();
 
-            var settings = DispatchProxy.Create<IAppSettings, SettingsProxy>();
-            settings.ServicesUrlString = "http://127.0.0.1:" + port + "/";
-            ((SettingsProxy)(object)settings).Values["WebSocketUrlString"] = "ws://127.0.0.1:" + port + "/session";
-            settings.DeviceId = "device-1";
-            settings.UserName = "jsmith";
-
-            var osSettings = new TestOSSettings(Path.Combine(m_Dir, "app"));
-            var systemIO = new AndroidSystemIO();
+            var settings = m_Settings = NewSettings(port);
+            var osSettings = m_OSSettings = new TestOSSettings(Path.Combine(m_Dir, "app"));
+            var systemIO = m_SystemIO;
             if (Logger.Default == null)
             {
                 var logger = new FileLogger(new DefaultLogFormatter(), new TestOSSettings(Path.GetTempPath()), systemIO, settings);
@@ -62,7 +61,7 @@ namespace Galrivan.Tests
             m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null);
 
             // As the app's start registers them: the upload file asks the app data for the data collector.
-            var repository = new DataRepository(m_Database, settings);
+            var repository = m_Repository = new DataRepository(m_Database, settings);
             SimpleIoc.Default.Unregister<IRepository>();
             SimpleIoc.Default.Unregister<IAppSettings>();
             SimpleIoc.Default.Register<IRepository>(() => repository);
@@ -118,6 +117,69 @@ namespace Galrivan.Tests
             Assert.Equal(0, m_Database.GetCount<Route>());
         }
 
+        // Synchronize and Delete takes the routes off the device once the server has their reads.
+        [Fact]
+        public async Task SynchronizeAndDeleteTakesTheRoutesOffTheDevice()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            Assert.True((await m_Controller.SynchronizeDataAsync("device-1", false)).IsOk);
+            AppDataController.Instance.RefreshData();
+
+            var response = await m_Controller.SynchronizeDataAsync("device-1", true);
+
+            Assert.True(response.IsOk, response.ErrorMessage);
+            Assert.Equal(0, m_Database.GetCount<Route>());
+            Assert.Equal(0, m_Database.GetCount<MeterSession>());
+        }
+
+        // The heartbeat reports the device's counts; the server knows the user or does not.
+        [Theory]
+        [InlineData("jsmith", true)]
+        [InlineData("nobody", false)]
+        public async Task HeartbeatIsAnsweredForTheUser(string userName, bool known)
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            m_Settings.UserName = userName;
+
+            Assert.Equal(known, await m_Controller.Heartbeat(m_Repository, new List<GpsBreadcrumb> { new GpsBreadcrumb { Latitude = 51.5, Longitude = -0.12 } }));
+        }
+
+        // The day's log files go to the server.
+        [Fact]
+        public async Task LogFilesAreUploaded()
+        {
+            Directory.CreateDirectory(Path.Combine(m_OSSettings.SDCardPath, "Logs"));
+            File.WriteAllText(Path.Combine(m_OSSettings.SDCardPath, "Logs", "20261214.log"), "started");
+
+            Assert.True(await m_Controller.UploadLogFiles(m_Repository));
+            var stored = m_HeadEnd.Store.Query<LogFileRow>("SELECT DeviceId, FileName FROM LogFile").Single();
+            Assert.Equal(("device-1", "20261214.log"), (stored.DeviceId, stored.FileName));
+        }
+
+        // With no server at the address, the session fails with its reason instead of throwing.
+        [Fact]
+        public async Task AnUnreachableServerGivesAFailedResponse()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            var settings = NewSettings(FreePort());
+            using (var controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), m_SystemIO, m_OSSettings, null))
+            {
+                var response = await controller.SynchronizeDataAsync("device-1", false);
+                Assert.False(response.IsOk);
+                Assert.False(string.IsNullOrEmpty(response.ErrorMessage));
+            }
+        }
+
+        private static IAppSettings NewSettings(int port)
+        {
+            var settings = DispatchProxy.Create<IAppSettings, SettingsProxy>();
+            settings.ServicesUrlString = "http://127.0.0.1:" + port + "/";
+            ((SettingsProxy)(object)settings).Values["WebSocketUrlString"] = "ws://127.0.0.1:" + port + "/session";
+            settings.DeviceId = "device-1";
+            settings.UserName = "jsmith";
+            return settings;
+        }
+
         private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -149,6 +211,12 @@ namespace Galrivan.Tests
                 var type = targetMethod.ReturnType;
                 return Values.TryGetValue(name, out var value) ? value : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
             }
+        }
+
+        private class LogFileRow
+        {
+            public string DeviceId { get; set; }
+            public string FileName { get; set; }
         }
 
         private class TestOSSettings : IOSSettings

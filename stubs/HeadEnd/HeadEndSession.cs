@@ -84,6 +84,7 @@ namespace Galrivan.HeadEnd
         {
             var status = new SynchronizeSessionStatus { Result = SessionStatusResult.Success, RoutesLoaded = new List<string>(), PushFCSMessageInfo = new List<string>(), PullFCSMessageInfo = new List<string>() };
             var sessionType = CommunicationSessionTypes.Unknown;
+            var givenUp = new List<string>();
 
             foreach (var fileName in request.FilesReadyToUpload ?? new List<string>())
             {
@@ -92,6 +93,10 @@ namespace Galrivan.HeadEnd
                 {
                     var applied = m_Store.ApplyUpload(uploadFile);
                     sessionType = applied.sessionType;
+                    if (HeadEndStore.GivesUpRoutes(sessionType))
+                    {
+                        givenUp.AddRange(applied.routes);
+                    }
                     status.PushFCSMessageInfo.Add(applied.reads + " reads stored from " + applied.routes.Count + " routes");
                 }
                 finally
@@ -107,6 +112,7 @@ namespace Galrivan.HeadEnd
                 if ((await Receive<ConfirmRouteDelete>()).Status == AckNak.Ack)
                 {
                     m_Store.UnloadRoutes(request.DeviceId, retire.Select(r => r.Id));
+                    givenUp.AddRange(retire.Select(r => r.Id));
                 }
             }
 
@@ -131,7 +137,8 @@ namespace Galrivan.HeadEnd
             var onDevice = ((await Receive<ConfirmRouteDownload>()).RoutesOnMobile ?? new List<Galrivan.Mobile.Common.DataStructures.RouteBaseInfo>()).Select(r => r.Id).ToList();
 
             var requested = request.Type == IMASessionType.ManualLoad ? (request.ManualLoadRoutesInfo ?? new List<Galrivan.Mobile.Common.DataStructures.CommSessionInfo>()).Select(r => r.RouteID).ToList() : null;
-            var routes = m_Store.FindRoutes(request.DeviceId, requested, onDevice);
+            // Routes the device has just given up are not sent back to it in the same session.
+            var routes = m_Store.FindRoutes(request.DeviceId, requested, onDevice.Concat(givenUp));
             if (requested != null)
             {
                 var missing = requested.Where(id => !routes.Any(r => string.Equals(r.DisplayId, id, StringComparison.OrdinalIgnoreCase) || r.Id == id)).ToList();

@@ -57,11 +57,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications
 
         public T GetStatus<T>()
         {
-            if (Status is JToken token)
+            if (Status == null || Status is T)
             {
-                return token.ToObject<T>();
+                return (T)Status;
             }
-            return Status is T status ? status : default(T);
+            // A status read off the wire is JSON; a status of another class is read as this one.
+            return JToken.FromObject(Status).ToObject<T>();
         }
 
         public async Task StartSession(string url, string authToken, Identifier identifier, SessionRequestInfo requestInfo, string workingDirectory, CancellationToken cancellationToken, string protocol = "")
