@@ -14,7 +14,17 @@ using Xunit;
 
 namespace Galrivan.Tests
 {
+    /// <summary>
+    /// The phone's data folder is process-wide: tests that choose their own run apart from the
+    /// others.
+    /// </summary>
+    [CollectionDefinition("PhoneDataFolder", DisableParallelization = true)]
+    public class PhoneDataFolderCollection
+    {
+    }
+
     /// <summary>The core app services (settings, position, start-up) on the phone stand-in with a fresh data folder.</summary>
+    [Collection("PhoneDataFolder")]
     public class CoreServicesTests
     {
         public CoreServicesTests()
