@@ -8,10 +8,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {
     /// <summary>
     /// The app's lifecycle: Initialize hands the static helpers (Logger, PerformanceTimingManager,
-    /// NotificationHelper) their services, StartApplication follows the device position for the
-    /// whole app, StopApplication stops following it and closes the log file.
+    /// NotificationHelper) their services and follows the log-ons (ApplicationManager.Logon.cs),
+    /// StartApplication follows the device position for the whole app, StopApplication stops
+    /// following it and closes the log file.
     /// </summary>
-    public class ApplicationManager : IApplicationManager
+    public partial class ApplicationManager : IApplicationManager
     {
         private readonly ILogger m_Logger;
         private readonly IPerformanceTimingManager m_PerformanceTimingManager;
@@ -38,7 +39,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             m_Logger.Initialize();
             PerformanceTimingManager.Initialize(m_PerformanceTimingManager);
             NotificationHelper.Initialize(m_Vibrate, m_NotificationAudio);
+            RegisterLogon();
         }
+
+        /// <summary>
+        /// Follows each successful log-on (ApplicationManager.Logon.cs, with the repository).
+        /// </summary>
+        partial void RegisterLogon();
 
         /// <summary>
         /// Positions are wanted while the app runs (the drive-by missed alerts read the last one).

@@ -1,0 +1,29 @@
+using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
+using Galrivan.Mobile.Field.Common.CoreApplication.Events;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+
+namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
+{
+    public partial class ApplicationManager
+    {
+        /// <summary>
+        /// On each log-on the user becomes the settings' user (the data collector profile and role
+        /// managers read it from there) and the user's preferences are read.
+        /// </summary>
+        partial void RegisterLogon()
+        {
+            Messenger.Default.Register<ILogonSuccessfulEvent>(this, OnLogonSuccessful);
+        }
+
+        private void OnLogonSuccessful(ILogonSuccessfulEvent logon)
+        {
+            var repository = SimpleIoc.Default.GetInstance<IRepository>();
+            var userName = logon.GetCurrentUsername(repository);
+            SimpleIoc.Default.GetInstance<IAppSettings>().UserName = userName;
+            CurrentUserPreferences.Default.Initialize(repository, userName);
+        }
+    }
+}
