@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Galrivan.Mobile.Field.Common.CoreApplication;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication;
@@ -103,6 +108,71 @@ namespace Galrivan.Tests
                 Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
                 Toolbelt.GPSRadio = null;
             }
+        }
+    }
+
+    /// <summary>The app's licence flags, fed by the licence the server gave the device.</summary>
+    public class LicenseCheckTests
+    {
+        /// <summary>An interface answered by the given functions, by method name.</summary>
+        public class Answering<T> : DispatchProxy where T : class
+        {
+            private Dictionary<string, Func<object>> m_Answers;
+            public List<string> Calls { get; } = new List<string>();
+
+            public static T With(Dictionary<string, Func<object>> answers, out Answering<T> proxy)
+            {
+                T instance = DispatchProxy.Create<T, Answering<T>>();
+                proxy = (Answering<T>)(object)instance;
+                proxy.m_Answers = answers;
+                return instance;
+            }
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                Calls.Add(targetMethod.Name);
+                return m_Answers[targetMethod.Name]();
+            }
+        }
+
+        private static IServerCommunicationController Server(bool answers, out Answering<IServerCommunicationController> calls)
+        {
+            return Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
+            {
+                ["InitializeLicenseInformation"] = () => Task.FromResult(answers),
+            }, out calls);
+        }
+
+        [Theory]
+        [InlineData("DriveByPlus", true, true, true, false)]
+        [InlineData("DriveBy", true, true, false, false)]
+        [InlineData("WalkBy", true, false, false, false)]
+        [InlineData("Optical", true, false, false, true)]
+        [InlineData(null, false, false, false, false)]
+        public async Task FlagsFollowTheLicenceTheServerGave(string licence, bool fromServer, bool driveBy, bool activeRead, bool optical)
+        {
+            var tokens = Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>> { ["GetLicense"] = () => licence }, out _);
+            var check = new LicenseCheck();
+
+            await check.SetLicenseStatus(tokens, Server(fromServer, out _));
+
+            Assert.Equal((fromServer, driveBy, activeRead, optical), (check.LicenseCommunicationCheck, check.DriveByCheck, check.ActiveReadCheck, check.OpticalCheck));
+        }
+
+        [Theory]
+        [InlineData(true, true, false, true, 0)]
+        [InlineData(false, true, true, true, 1)]
+        [InlineData(false, false, true, false, 1)]
+        [InlineData(false, true, false, false, 1)]
+        public async Task AnExpiredLicenceIsAskedForAgainFromTheServer(bool available, bool serverAnswers, bool availableAfter, bool passes, int serverCalls)
+        {
+            var answers = new Queue<bool>(new[] { available, availableAfter });
+            var tokens = Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>> { ["CheckAndSetLicenceAvailability"] = () => answers.Dequeue() }, out _);
+
+            bool passed = await new LicenseCheck().ExpirationCheck(tokens, Server(serverAnswers, out var server));
+
+            Assert.Equal(passes, passed);
+            Assert.Equal(serverCalls, server.Calls.Count);
         }
     }
 }
