@@ -18,6 +18,9 @@ using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Diagnostics;
+using Galrivan.Mobile.Radio.SRead;
+using Galrivan.Mobile.Radio.SRead.Droid;
+using GalaSoft.MvvmLight.Ioc;
 using Xunit;
 
 namespace Galrivan.Tests
@@ -86,19 +89,40 @@ namespace Galrivan.Tests
             }
         }
 
-        [Fact]
-        public async Task RegistrarRegistersASimulatedRadioReadingTheAppsSimulatorConfiguration()
+        private static void UseRadioType(RadioType radioType)
+        {
+            var settings = new AppSettings(new AndroidSecureSettings()) { ChoiceConnectRadioType = radioType.ToString() };
+            if (SimpleIoc.Default.IsRegistered<IAppSettings>())
+            {
+                SimpleIoc.Default.Unregister<IAppSettings>();
+            }
+            SimpleIoc.Default.Register<IAppSettings>(() => settings);
+        }
+
+        [Theory]
+        [InlineData(RadioType.Virtual, typeof(FakeBlePlatform))]
+        [InlineData(RadioType.ChoiceConnect, typeof(PlatformAndroid))]
+        public void RadioTypeSettingSelectsTheSimulatorOrThePhonesRadio(RadioType radioType, Type platform)
         {
             Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N")));
             AndroidStandIn.Phone.Install(typeof(AndroidRadioRegistrar).Assembly);
+            UseRadioType(radioType);
+
+            Assert.IsType(platform, new AndroidRadioRegistrar().BuildRadioSettings("MC3 Simulator", "Fake01").Platform);
+        }
+
+        [Fact]
+        public async Task VirtualRadioReadsTheAppsSimulatorConfiguration()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidRadioRegistrar).Assembly);
+            UseRadioType(RadioType.Virtual);
             var registrar = new AndroidRadioRegistrar();
             try
             {
-                Assert.True(registrar.LoadSimulatorConfiguration());
+                var radio = registrar.RegisterRadio(registrar.BuildRadioSettings("MC3 Simulator", "Fake01"));
+
                 Assert.True(File.Exists(registrar.Simulator));
-
-                var radio = registrar.RegisterRadio(new ChoiceConnectRadioSettings(new FakeBlePlatform(), "MC3 Simulator", "Fake01"));
-
                 Assert.Same(radio, Toolbelt.GetRadio<IChoiceConnectRadio>());
                 Assert.True(registrar.GPSDataAvailable);
                 Assert.Equal(new uint[] { 5678, 12345, 98765, 204060 }, await ReadAll(radio, 4));
