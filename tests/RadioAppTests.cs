@@ -125,7 +125,7 @@ namespace Galrivan.Tests
                 Assert.True(File.Exists(registrar.Simulator));
                 Assert.Same(radio, Toolbelt.GetRadio<IChoiceConnectRadio>());
                 Assert.True(registrar.GPSDataAvailable);
-                Assert.Equal(new uint[] { 5678, 12345, 98765, 204060 }, await ReadAll(radio, 4));
+                Assert.Equal(new uint[] { 1012, 1085, 2015, 3009, 3090, 98765 }, await ReadAll(radio, 6));
             }
             finally
             {

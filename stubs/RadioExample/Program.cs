@@ -53,12 +53,12 @@ radio.TwoWayResponseReceived += (s, e) =>
     Console.WriteLine($"answer {e.Endpoint.EndpointId} {e.TwoWayResponse.GetType().Name} to {e.TwoWayResponse.Request?.GetType().Name}: {detail}");
 };
 DateTime now = DateTime.UtcNow;
-radio.Add(new TwentyFourHourlyRequest(41000003, EndpointType.Endpoint100W, 1, new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc), false));
-radio.Add(new TimeSyncRequest(41000003, EndpointType.Endpoint100W, 2, true));
+radio.Add(new TwentyFourHourlyRequest(3100002, EndpointType.Endpoint100W, 1, new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc), false));
+radio.Add(new TimeSyncRequest(3100002, EndpointType.Endpoint100W, 2, true));
 
 await radio.Connect();
 await radio.StartRead();
-Wait(() => reads >= 4 && answers >= 2 && fixes >= 1);
+Wait(() => reads >= 6 && answers >= 2 && fixes >= 1);
 await radio.StopRead();
 await radio.Disconnect();
 gps.Disconnect();
@@ -77,7 +77,7 @@ replay.EndpointRead += (s, e) =>
 };
 await replay.Connect();
 await replay.StartRead();
-Wait(() => replayed >= 4);
+Wait(() => replayed >= 6);
 await replay.Disconnect();
 
 static void Wait(Func<bool> done)
