@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
@@ -50,42 +51,41 @@ namespace Galrivan.Tests
         }
 
         [Fact]
-        public async Task Mc3LogWrittenWhileReadingIsReplayedThroughTheSimulator()
+        public async Task Mc3LogWrittenWhileReadingBecomesTheSimulatorConfigurationAndIsReplayed()
         {
-            string logPath = Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N") + "_log.mc3");
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidRadioRegistrar).Assembly);
+            UseRadioType(RadioType.Virtual);
+            var appSettings = new AppSettings(new AndroidSecureSettings());
+            Logger.Initialize(new FileLogger(new DefaultLogFormatter(), new AndroidSettings(), new AndroidSystemIO(), appSettings));
+            var registrar = new AndroidRadioRegistrar();
             try
             {
-                using (var log = new FileStream(logPath, FileMode.Create))
-                {
-                    MC3Log.WriteToMC3Log = entry => log.Write(entry, 0, entry.Length);
-                    PlatformHost.SetPlatform(new FakeBlePlatform());
-                    FakeSerialPort.ClearExpectedReadings();
-                    FakeBlePlatform.LoadConfiguration(XDocument.Parse(
-                        "<ChoiceConnectSimulator SpeedFactor=\"1\"><Readings>" +
-                        "<Reading><BubbleUp Delay=\"10\" PacketType=\"Scm\" EndpointType=\"Endpoint40W\" EndpointId=\"3300001\" Reading=\"111\" MsbTamper=\"0\" LsbTamper=\"0\"/></Reading>" +
-                        "<Reading><BubbleUp Delay=\"10\" PacketType=\"Scm_Plus\" EndpointType=\"Endpoint100W\" Subtype=\"0\" EndpointId=\"3300002\" Reading=\"222\" MsbTamper=\"0\" LsbTamper=\"0\"/></Reading>" +
-                        "</Readings></ChoiceConnectSimulator>"));
-                    // A vehicle's MC receiver (Super Raptor) logs its traffic.
-                    var settings = new ChoiceConnectRadioSettings(PlatformHost.Platform, "MC3 Simulator", "Super Raptor") { CommunicationType = CommunicationType.RS232 };
-                    Assert.Equal(new uint[] { 111, 222 }, await ReadAll(new ChoiceConnectRadio(settings), 2));
-                    MC3Log.WriteToMC3Log = null;
-                }
+                // A vehicle's MC receiver (Super Raptor) logs its traffic.
+                var settings = registrar.BuildRadioSettings("MC3 Simulator", "Super Raptor");
+                settings.CommunicationType = CommunicationType.RS232;
+                var reads = await ReadAll(registrar.RegisterRadio(settings), 6);
+                registrar.CloseLoggerStream();
 
-                var entries = MC3LogReader.ReadEntries(logPath).ToList();
+                string log = Assert.Single(Directory.GetFiles(Logger.Default.LogFileDirectory, "*_log.mc3"));
+                var entries = MC3LogReader.ReadEntries(log).ToList();
                 Assert.Contains(entries, e => e.MessageSource == (byte)MC3LogSource.MsgToPrimary);
-                Assert.Equal(2, entries.Count(e => e.MessageSource == (byte)MC3LogSource.MsgFromPrimary && e.MessageType == 0x68));
+                Assert.Equal(6, entries.Count(e => e.MessageSource == (byte)MC3LogSource.MsgFromPrimary && e.MessageType == 0x68 && e.MessageId != 0x82));
 
-                MC3Log.ReadMC3LogEntries = MC3LogReader.ReadEntries;
-                MC3Log.AsciiEncoder = MC3LogReader.ToAscii;
-                FakeSerialPort.ClearExpectedReadings();
-                FakeBlePlatform.LoadConfiguration(logPath);
-                var replay = new ChoiceConnectRadio(new ChoiceConnectRadioSettings(PlatformHost.Platform, "MC3 Simulator", "Fake01"));
-                Assert.Equal(new uint[] { 111, 222 }, await ReadAll(replay, 2));
+                Assert.True(registrar.CreateSimulatorConfiguration());
+                Assert.Equal(log, (string)XDocument.Load(registrar.Simulator).Root.Attribute("Mc3LogFileSource"));
+                var replay = registrar.RegisterRadio(registrar.BuildRadioSettings("MC3 Simulator", "Fake01"));
+                Assert.Equal(reads, await ReadAll(replay, 6));
             }
             finally
             {
                 MC3Log.WriteToMC3Log = null;
-                File.Delete(logPath);
+                Log.LogProvider = null;
+                registrar.CloseLoggerStream();
+                Logger.Default?.CloseStream();
+                Logger.Initialize(null);
+                Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
+                Toolbelt.GPSRadio = null;
             }
         }
 
