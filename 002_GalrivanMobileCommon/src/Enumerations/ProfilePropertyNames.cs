@@ -38,6 +38,7 @@ namespace Galrivan.Mobile.Common.Enumerations
 	    ValidationFailureVibrate, //29
 	    DisplayPendingReadOnValidationScreen, //30
 	    RequirePhotoValidation, //31
-        TamperAlertsforWalkbyAMR //32
+        TamperAlertsforWalkbyAMR, //32
+        PIP_FeatureMeterLocationPhotosID //33
     }
 }

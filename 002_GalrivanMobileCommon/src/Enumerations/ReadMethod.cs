@@ -37,6 +37,10 @@ namespace Galrivan.Mobile.Common.Enumerations
         /// For read method direct from ERT Meters
         /// </summary>
         [Display(Description = "Enum_Readmethod_Gen5")]
-        Gen5 = 9
+        Gen5 = 9,
+        /// <summary>
+        /// Read taken from an electronic meter.
+        /// </summary>
+        EMeter = 10
     };
 }

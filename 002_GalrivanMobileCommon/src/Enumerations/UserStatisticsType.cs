@@ -16,6 +16,10 @@ namespace Galrivan.Mobile.Common.Enumerations
         FirstRead = 10,
         LastRead = 11,
         CleanUp = 99,
-        StartReadStats = 100
+        StartReadStats = 100,
+        /// <summary>
+        /// The statistics manager has started; no record is written for it.
+        /// </summary>
+        Initialized = 101
     }
 }

@@ -156,7 +156,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
 			switch (config.Field)
 			{
-				case DisplayConfigurationField.FreeFormText:
+				case DisplayConfigurationField.FreeformText:
 					return GetSubstring(config.FreeFormText, config.Offset, config.Length);
 
 				case DisplayConfigurationField.Address1:
@@ -170,31 +170,31 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 				case DisplayConfigurationField.Address3:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.FullAddress, config.Offset + 40, config.Length);
 
-				case DisplayConfigurationField.CustomerName1:
+				case DisplayConfigurationField.Name1:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.FullName, config.Offset, config.Length);
 
-				case DisplayConfigurationField.CustomerName2:
+				case DisplayConfigurationField.Name2:
 					// The second name line reads the slice starting 20 characters into FullName.
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.FullName, config.Offset + 20, config.Length);
 
-				case DisplayConfigurationField.MeterReadSequenceNumbers:
+				case DisplayConfigurationField.AccountPosition:
 					// Example output: "Mtr 2/3 Rdg 1/2" for the second of three customer meters
 					// and the first of two readings on that meter.
 					return GetSubstring(("Mtr " + m_CurrentModelManager.CurrentMeterSessionInfo.Meter.SequenceWithinCustomer + "/" + m_CurrentModelManager.CurrentMeterSessionInfo.Customer.CustomerMeters.Count + " Rdg " + m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.SequenceNumber + "/" + m_CurrentModelManager.CurrentMeterSessionInfo.Meter.MeterMeterSessions.Count), config.Offset, config.Length);
 
-				case DisplayConfigurationField.Route:
+				case DisplayConfigurationField.ReadSequence:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.UtilitySequenceNumber.ToString(), config.Offset, config.Length);
 
 				case DisplayConfigurationField.AccountNumber:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Customer.AccountNumber, config.Offset, config.Length);
 
-				case DisplayConfigurationField.CustomerCustomData:
+				case DisplayConfigurationField.AdditionalCustInfo:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Customer.UtilityCustomData, config.Offset, config.Length);
 
-				case DisplayConfigurationField.MeterCustomData:
+				case DisplayConfigurationField.AdditionalMeterInfo:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.UtilityCustomData, config.Offset, config.Length);
 
-				case DisplayConfigurationField.MeterType:
+				case DisplayConfigurationField.MeterTypeCode:
 					// The description lookup is repeated only when the meter type code differs
 					// from the last one seen, so consecutive meters of the same type reuse the
 					// cached description. The cache starts as an empty string, so a first meter
@@ -218,13 +218,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 					}
 
 					return GetSubstring(totalString, config.Offset, config.Length);
-				case DisplayConfigurationField.ConstantMultiplier:
+				case DisplayConfigurationField.MeterMultConstant:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.ConstantMultiplier.ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.Location1CodeAndTranslation:
+				case DisplayConfigurationField.LocationCode1:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.FirstLocationCode + " " + m_CurrentModelManager.CurrentMeterSessionInfo.Meter.FirstLocationCodeTranslation, config.Offset, config.Length);
 
-				case DisplayConfigurationField.PreviousRead:
+				case DisplayConfigurationField.PreviousReading:
 					return GetSubstring(FormatPreviousRead(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession), config.Offset, config.Length);
 
 				case DisplayConfigurationField.MeterCategory:
@@ -252,19 +252,19 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
 					}
 
-				case DisplayConfigurationField.ConsecutiveEstimates:
+				case DisplayConfigurationField.NumConsecutiveEstimates:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.ConsecutiveEstimates.ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.Instruction1CodeTranslation:
+				case DisplayConfigurationField.ReadInst1:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.FirstReadInstructionCode + " " + m_CurrentModelManager.CurrentMeterSessionInfo.Meter.FirstReadInstructionCodeTranslation, config.Offset, config.Length);
 
-				case DisplayConfigurationField.Instruction2CodeTranslation:
+				case DisplayConfigurationField.ReadInst2:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.SecondReadInstructionCode + " " + m_CurrentModelManager.CurrentMeterSessionInfo.Meter.SecondReadInstructionCodeTranslation, config.Offset, config.Length);
 
-				case DisplayConfigurationField.MeterMessage:
+				case DisplayConfigurationField.MeterMsg:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.Message, config.Offset, config.Length);
 
-				case DisplayConfigurationField.MeterTime:
+				case DisplayConfigurationField.EstimatedTime:
 					// EstimatedTime is read as a number of seconds. Example: 5400 becomes 01:30.
 					// The "hh" format shows hours within a day only, so 90000 seconds (25 hours)
 					// also shows as 01:00.
@@ -272,13 +272,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 					string dateTimeString = dateTimeValue.ToString("hh\\:mm");
 					return GetSubstring(dateTimeString, config.Offset, config.Length);
 
-				case DisplayConfigurationField.PlannedEndpointID:
+				case DisplayConfigurationField.EndpointID:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.DisplayEndpointId, config.Offset, config.Length);
 
 				case DisplayConfigurationField.KeyNumber:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.KeyNumber, config.Offset, config.Length);
 
-				case DisplayConfigurationField.Pole:
+				case DisplayConfigurationField.PoleNumber:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.PoleNumber, config.Offset, config.Length);
 
 				case DisplayConfigurationField.SealNumber:
@@ -287,10 +287,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 				case DisplayConfigurationField.SealColor:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.SealColor, config.Offset, config.Length);
 
-				case DisplayConfigurationField.NumberOfDials:
+				case DisplayConfigurationField.Dials:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.NumberDials.ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.NumberOfDecimals:
+				case DisplayConfigurationField.Decimals:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.NumberDecimals.ToString(), config.Offset, config.Length);
 
 				case DisplayConfigurationField.PreviousConsumption:
@@ -299,31 +299,31 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 				case DisplayConfigurationField.PreviousReadDate:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.PreviousReadDateTime.ToString("MM/dd/yyyy hh:mm tt"), config.Offset, config.Length);
 
-				case DisplayConfigurationField.P4AndRF2WayEnabled:
+				case DisplayConfigurationField.TypeofValidationIndicator:
 					return GetSubstring(((int)m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.TypeOfReadValidation).ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.HighRead1:
+				case DisplayConfigurationField.Hi1:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.Hi1.ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.HighRead2:
+				case DisplayConfigurationField.Hi2:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.Hi2.ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.LowRead1:
+				case DisplayConfigurationField.Lo1:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.Low1.ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.LowRead2:
+				case DisplayConfigurationField.Lo2:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.Low2.ToString(), config.Offset, config.Length);
 
 				case DisplayConfigurationField.ReadTypeCode:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.ReadType, config.Offset, config.Length);
 
-				case DisplayConfigurationField.P4UtilityTypeReadIndicator:
+				case DisplayConfigurationField.UtilityTypeReadIndicator:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.P4UtilityTypeReadIndicator, config.Offset, config.Length);
 
-				case DisplayConfigurationField.RateId:
+				case DisplayConfigurationField.RateID:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.RateID, config.Offset, config.Length);
 
-				case DisplayConfigurationField.DeviceId:
+				case DisplayConfigurationField.DeviceID:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.DeviceID, config.Offset, config.Length);
 
 				case DisplayConfigurationField.EndpointType:
@@ -331,19 +331,19 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 					// to 15.
 					return GetSubstring(((byte)m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.TypeOfEndpoint & 0x0f).ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.CustomerOrder:
+				case DisplayConfigurationField.ActualReadOrder:
 					return GetSubstring((m_CurrentModelManager.CurrentMeterSessionInfo.MeterSessionReadOrder).ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.ConsumptionThresholdCheckViolation:
+				case DisplayConfigurationField.EndpointTypefromEndpoint:
 					return GetSubstring(((byte)m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.TypeOfEndpoint & 0x0f).ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.EnableRestrictedUse:
+				case DisplayConfigurationField.AccountLocationInfo:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Customer.LocationInformation, config.Offset, config.Length);
 
-				case DisplayConfigurationField.GalrivanSequenceNumber:
+				case DisplayConfigurationField.WorkOrderSequenceNumber:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.GalrivanSequenceNumber.ToString(), config.Offset, config.Length);
 
-				case DisplayConfigurationField.Location2CodeAndTranslation:
+				case DisplayConfigurationField.LocationCode2:
 					return GetSubstring(m_CurrentModelManager.CurrentMeterSessionInfo.Meter.SecondLocationCode + " " + m_CurrentModelManager.CurrentMeterSessionInfo.Meter.SecondLocationCodeTranslation, config.Offset, config.Length);
 
 				default:

@@ -91,11 +91,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 // Derived on every read from IsInDrivebyMode, so the two never disagree.
                 if (IsInDrivebyMode)
                 {
-                    return DriveByModeState.DriveByMode;
+                    return DriveByModeState.DriveByStarted;
                 }
                 else
                 {
-                    return DriveByModeState.ManualMode;
+                    return DriveByModeState.DriveByStopped;
                 }
             }
         }

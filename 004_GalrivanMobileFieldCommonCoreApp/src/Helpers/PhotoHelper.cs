@@ -6,6 +6,7 @@ using Galrivan.Mobile.Common.Interfaces;
 using Plugin.Media.Abstractions;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {
@@ -18,11 +19,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             {
                 case "As Found Meter":
                 case "As Left Meter":
-                    if (meter.PhotoPromptIndicator == PromptIndicator.No)
+                    if (meter.PhotoPromptIndicator == PromptIndicator.Never)
                         return true;
                     // The required label depends on the meter's prompt setting: Defaulted requires
                     // "As Found Meter", and any other value except No requires "As Left Meter".
-                    requiredDescription = meter.PhotoPromptIndicator == PromptIndicator.Defaulted ? "As Found Meter" : "As Left Meter";
+                    requiredDescription = meter.PhotoPromptIndicator == PromptIndicator.Before ? "As Found Meter" : "As Left Meter";
                     break;
                 case "Skip":
                     // With no skip code on the session, no skip photo is required, so the label

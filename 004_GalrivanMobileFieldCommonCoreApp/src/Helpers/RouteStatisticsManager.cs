@@ -46,61 +46,61 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             m_NextReadOrderValue = new Dictionary<string, int>();
             routeStartDateTime = new Dictionary<string, DateTime>();
             // Sign-on arrives through the messenger rather than an event on the user manager, and
-            // produces the ApplicationOpen record.
+            // produces the SignOn record.
             Messenger.Default.Register<ILogonSuccessfulEvent>(this, action => OfflineSignOnEventHandler(action));
         }
 
         private void OfflineSignOnEventHandler(ILogonSuccessfulEvent args)
         {
-            UserStatisticsEventHandler(UserStatisticsType.ApplicationOpen);
+            UserStatisticsEventHandler(UserStatisticsType.SignOn);
         }
 
         private void UserSignOffEventHandler()
         {
-            UserStatisticsEventHandler(UserStatisticsType.ApplicationClose);
+            UserStatisticsEventHandler(UserStatisticsType.SignOff);
         }
 
         private void StartRouteProcessingEventHandler()
         {
-            UserStatisticsEventHandler(UserStatisticsType.StartRoute);
+            UserStatisticsEventHandler(UserStatisticsType.StartOfRoute);
         }
 
         private void StopRouteProcessingEventHandler()
         {
-            UserStatisticsEventHandler(UserStatisticsType.StopRoute);
+            UserStatisticsEventHandler(UserStatisticsType.ExitRoute);
         }
 
         private void RouteAllItemsLoadedEventHandler()
         {
-            UserStatisticsEventHandler(UserStatisticsType.RouteCompleted);
+            UserStatisticsEventHandler(UserStatisticsType.StartReadStats);
         }
 
         private void RouteLoadedEventHandler()
         {
-            UserStatisticsEventHandler(UserStatisticsType.RouteLoaded);
+            UserStatisticsEventHandler(UserStatisticsType.CleanUp);
         }
 
         private void RoutePauseEventHandler()
         {
-            UserStatisticsEventHandler(UserStatisticsType.RoutePause);
+            UserStatisticsEventHandler(UserStatisticsType.PauseWork);
         }
 
         private void RouteResumeEventHandler()
         {
-            UserStatisticsEventHandler(UserStatisticsType.RouteResume);
+            UserStatisticsEventHandler(UserStatisticsType.ResumeWork);
         }
 
         public void UserStatisticsEventHandler(UserStatisticsType statsType)
         {
             switch (statsType)
             {                
-                // A routes load purges stale records instead of writing a statistic;
-                // RouteCompleted reinitialises the counters; every other type becomes a stored
-                // record.
-                case UserStatisticsType.RouteLoaded:
+                // A routes load (CleanUp) purges stale records instead of writing a statistic;
+                // StartReadStats (all route items loaded) reinitialises the counters; every other
+                // type becomes a stored record.
+                case UserStatisticsType.CleanUp:
                     CleanUpEvents();
                     break;
-                case UserStatisticsType.RouteCompleted:
+                case UserStatisticsType.StartReadStats:
                     Start();
                     break;
                 default:
@@ -234,7 +234,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             UserStatistics user;
             switch (statsType)
             {
-                case UserStatisticsType.ApplicationOpen:
+                case UserStatisticsType.SignOn:
                     user = GenerateUserStatistic(statsType);
                     // Application open and close are instant markers with no route, so the elapsed
                     // time is 0 and the route id is left empty.
@@ -243,7 +243,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     m_Repo.InsertUserStatistic(user);
                     break;
 
-                case UserStatisticsType.ApplicationClose:
+                case UserStatisticsType.SignOff:
                     user = GenerateUserStatistic(statsType);
                     user.ElapsedTime = 0;
                     user.RouteId = "";
@@ -253,7 +253,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 case UserStatisticsType.Initialized:
                     break;
 
-                case UserStatisticsType.StartRoute:
+                case UserStatisticsType.StartOfRoute:
 
                     if (m_CurrentModelManager.ActiveRouteIds != null)
                     {
@@ -282,7 +282,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                         }
                     }
                     break;
-                case UserStatisticsType.StopRoute:
+                case UserStatisticsType.ExitRoute:
                     // Iterates stored routes and keeps only the active ones, so active ids missing
                     // from the repository get no stop record.
                     string[] routeIds = m_Repo.GetRoutes()?.Select(m => m.Id).ToArray();
@@ -297,7 +297,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                 // Get the route open user stat
                                 user = GenerateUserStatistic(statsType);
                                 UserStatistics readRouteStat = m_Repo.GetAllUserStatistics
-                                    .Where(item => item.RouteId == routeId && item.EventType == UserStatisticsType.StartRoute)
+                                    .Where(item => item.RouteId == routeId && item.EventType == UserStatisticsType.StartOfRoute)
                                     .OrderByDescending(m => m.EventDateTime).FirstOrDefault();
 
                                 // Update the user statistic record
@@ -330,11 +330,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                 startDate, user.EventDateTime.Value))
                                 {
                                     // SET LAST READ DATE
-                                    if (readEvent.EventType == UserStatisticsType.ReadRouteStart)
+                                    if (readEvent.EventType == UserStatisticsType.FirstRead)
                                     {
                                         readEvent.LastReadDateTime = readEvent.EventDateTime;
                                     }
-                                    if (readEvent.EventType == UserStatisticsType.ReadRouteStop)
+                                    if (readEvent.EventType == UserStatisticsType.LastRead)
                                     {
                                         user.LastReadDateTime = readEvent.EventDateTime;
                                         // When read events exist, this overrides the elapsed time
@@ -366,7 +366,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                         }
                     }
                     break;
-                case UserStatisticsType.RoutePause:
+                case UserStatisticsType.PauseWork:
                     string[] routeIDs = m_Repo.GetRoutes()?.Select(m => m.Id).ToArray();
 
                     if (routeIDs != null && m_CurrentModelManager.ActiveRouteIds != null 
@@ -379,7 +379,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                 // Get the route open user stat
                                 user = GenerateUserStatistic(statsType);
                                 UserStatistics readRouteStat = m_Repo.GetAllUserStatistics
-                                    .Where(item => item.RouteId == routeId && item.EventType == UserStatisticsType.StartRoute)
+                                    .Where(item => item.RouteId == routeId && item.EventType == UserStatisticsType.StartOfRoute)
                                     .OrderByDescending(m => m.EventDateTime).FirstOrDefault();
 
                                 // Update the user statistic record
@@ -393,7 +393,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
                                 var pauseStart = new UserStatistics()
                                 {
-                                    EventType = UserStatisticsType.RoutePause,
+                                    EventType = UserStatisticsType.PauseWork,
                                     UserName = m_appSettings.UserName,
                                     RouteId = routeId
                                 };
@@ -421,7 +421,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                         }
                     }
                     break;
-                case UserStatisticsType.RouteResume:
+                case UserStatisticsType.ResumeWork:
                     string[] routesIDs = m_Repo.GetRoutes()?.Select(m => m.Id).ToArray();
 
                     if (routesIDs != null && m_CurrentModelManager.ActiveRouteIds != null
@@ -434,7 +434,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                 // Get the route open user stat
                                 user = GenerateUserStatistic(statsType);
                                 UserStatistics readRouteStat = m_Repo.GetAllUserStatistics
-                                    .Where(item => item.RouteId == routeId && item.EventType == UserStatisticsType.StartRoute)
+                                    .Where(item => item.RouteId == routeId && item.EventType == UserStatisticsType.StartOfRoute)
                                     .OrderByDescending(m => m.EventDateTime).FirstOrDefault();
 
                                 // Update the user statistic record
@@ -446,7 +446,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
                                 var pauseEnd = new UserStatistics()
                                 {
-                                    EventType = UserStatisticsType.RouteResume,
+                                    EventType = UserStatisticsType.ResumeWork,
                                     UserName = m_appSettings.UserName,
                                     RouteId = routeId
                                 };
@@ -480,7 +480,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             var readEvents = new List<UserStatistics>();
             var eventStart = new UserStatistics()
             {
-                EventType = UserStatisticsType.ReadRouteStart,
+                EventType = UserStatisticsType.FirstRead,
                 UserName = userName,
                 RouteId = routeId
             };
@@ -490,7 +490,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                                   .DisplayId;
             var eventEnd = new UserStatistics()
             {
-                EventType = UserStatisticsType.ReadRouteStop,
+                EventType = UserStatisticsType.LastRead,
                 UserName = userName,
                 RouteId = routeId
             };
@@ -545,14 +545,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             // Application open and close records are always deleted on a routes load, whatever
             // their route.
             List<UserStatistics> appStartStopEvent = userStatistics
-                                    .Where(item => item.EventType == UserStatisticsType.ApplicationOpen ||
-                                    item.EventType == UserStatisticsType.ApplicationClose).ToList();
+                                    .Where(item => item.EventType == UserStatisticsType.SignOn ||
+                                    item.EventType == UserStatisticsType.SignOff).ToList();
 
             List<UserStatistics> routeStartStopReadevent = userStatistics
-                                 .Where(item => item.EventType == UserStatisticsType.StartRoute ||
-                                 item.EventType == UserStatisticsType.StopRoute ||
-                                 item.EventType == UserStatisticsType.ReadRouteStart ||
-                                 item.EventType == UserStatisticsType.ReadRouteStop).ToList();
+                                 .Where(item => item.EventType == UserStatisticsType.StartOfRoute ||
+                                 item.EventType == UserStatisticsType.ExitRoute ||
+                                 item.EventType == UserStatisticsType.FirstRead ||
+                                 item.EventType == UserStatisticsType.LastRead).ToList();
 
             if (appStartStopEvent != null)
             {

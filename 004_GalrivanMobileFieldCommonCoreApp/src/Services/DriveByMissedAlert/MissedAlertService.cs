@@ -189,7 +189,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.DriveByMissedAle
 
                 foreach (MeterSessionInfoProxy meter in m_currentModelManager.FilteredMeterSessionInfoProxyList)
                 {
-                    if (meter.MeterSession.ReadCode == ReadCodeType.Hit)
+                    if (meter.MeterSession.ReadCode == ReadCodeType.Missed)
                     {
                         double distance = CalculateDistToMeter(meter.Longitude, meter.Latitude);
                         meter.DistanceToReader = distance;
