@@ -191,6 +191,23 @@ namespace Galrivan.Tests
             Assert.Equal("Reader", user.RoleName);
         }
 
+        // The user list comes with the server's template: updating from it replaces the users the
+        // log-on looks up.
+        [Fact]
+        public void UsersAreReplacedFromTheTemplate()
+        {
+            m_Repository.Insert(new User { UserName = "former", CloudUserID = Guid.NewGuid().ToString("N") });
+            using (var template = new SQLiteConnection(Path.Combine(m_Dir, "empty.sqlite")))
+            {
+                template.Insert(new User { UserName = "reader1", CloudUserID = Guid.NewGuid().ToString("N") });
+            }
+
+            m_Database.UpdateTablesFromEmptyDatabase().Wait();
+
+            Assert.Equal("reader1", m_Repository.GetUser("reader1").UserName);
+            Assert.Null(m_Repository.GetUser("former"));
+        }
+
         [Fact]
         public void AnUnknownUserIsNotFound()
         {
