@@ -1,51 +1,55 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Xml.Linq;
 using Android.App;
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication;
 using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Diagnostics;
+using Galrivan.Mobile.Radio.SRead;
 using Galrivan.Mobile.Radio.SRead.Droid;
 using RadioPlatform = Galrivan.Mobile.Radio.Platform;
 
 namespace Galrivan.Mobile.Field.Droid
 {
     /// <summary>
-    /// The radio set-up of the Android phone: the Android radio platform, the MC3 log kept in
-    /// Logs/MC3.log on the SD card (the radio library writes it through MC3Log's hooks), and the
-    /// simulator configuration (Simulator/ChoiceConnectSimulator.xml), which can be made from the
-    /// MC3 log of an earlier drive so the simulator replays it.
+    /// The radio set-up of the Android phone: the phone's radio platform, or the simulator when the
+    /// radio type setting is Virtual. The radio library logs through the app's logger and writes its
+    /// MC3 log with MC3LogWriter (the app's log folder); MC3LogReader reads such a log back. The
+    /// simulator configuration (Simulator/ChoiceConnectSimulator.xml on the SD card) starts as the
+    /// one shipped in the app's assets, and can be made from the newest MC3 log of an earlier drive
+    /// so the simulator replays it.
     /// </summary>
     public class AndroidRadioRegistrar : IRadioRegistrar
     {
-        private readonly RadioPlatform m_Platform = new PlatformAndroid();
-        private FileStream m_Mc3LogStream;
+        private const string SimulatorConfigurationFile = "ChoiceConnectSimulator.xml";
 
-        public AndroidRadioRegistrar()
-        {
-            PlatformHost.SetPlatform(m_Platform);
+        private RadioPlatform m_Platform;
 
-            Directory.CreateDirectory(Path.GetDirectoryName(Mc3LogPath));
-            m_Mc3LogStream = new FileStream(Mc3LogPath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-            MC3Log.WriteToMC3Log = WriteMc3Log;
-            MC3Log.ReadMC3LogEntries = ReadMc3LogEntries;
-            MC3Log.AsciiEncoder = bytes => Encoding.ASCII.GetString(bytes);
-        }
-
+        /// <summary>
+        /// Chosen on first use from the radio type setting.
+        /// </summary>
         public RadioPlatform Platform
         {
-            get { return m_Platform; }
+            get
+            {
+                if (m_Platform == null)
+                {
+                    m_Platform = IsVirtual ? (RadioPlatform)new FakeBlePlatform() : new PlatformAndroid();
+                }
+                return m_Platform;
+            }
         }
 
         public string Simulator
         {
-            get { return Path.Combine(SDCardPath, "Simulator", "ChoiceConnectSimulator.xml"); }
+            get { return Path.Combine(SDCardPath, "Simulator", SimulatorConfigurationFile); }
         }
 
         private static string SDCardPath
@@ -53,36 +57,58 @@ namespace Galrivan.Mobile.Field.Droid
             get { return Application.Context.GetExternalFilesDir(null).AbsolutePath; }
         }
 
-        private static string Mc3LogPath
+        private static bool IsVirtual
         {
-            get { return Path.Combine(SDCardPath, "Logs", "MC3.log"); }
+            get { return SimpleIoc.Default.GetInstance<IAppSettings>().ChoiceConnectRadioType == RadioType.Virtual.ToString(); }
         }
 
         /// <summary>
-        /// Builds the simulator configuration from the MC3 log and loads it; false when there is no
-        /// log to build it from.
+        /// Builds the simulator configuration from the newest MC3 log and loads it; false when there
+        /// is no log to build it from.
         /// </summary>
         public bool CreateSimulatorConfiguration()
         {
-            if (!File.Exists(Mc3LogPath) || new FileInfo(Mc3LogPath).Length == 0)
+            SetLogHooks();
+            string log = Logger.Default == null ? null
+                : Directory.GetFiles(Logger.Default.LogFileDirectory, "*.mc3").OrderBy(File.GetLastWriteTimeUtc).LastOrDefault();
+            if (log == null || new FileInfo(log).Length == 0)
             {
                 return false;
             }
 
-            m_Mc3LogStream?.Flush();
-            XDocument configuration = FakeBlePlatform.LoadConfiguration(Mc3LogPath);
+            FakeSerialPort.ClearExpectedReadings();
+            XDocument configuration = FakeBlePlatform.LoadConfiguration(log);
             Directory.CreateDirectory(Path.GetDirectoryName(Simulator));
             configuration.Save(Simulator);
             return true;
         }
 
+        /// <summary>
+        /// Loads the simulator configuration (its endpoints' readings and answers, GPS sentences),
+        /// first copying the one shipped in the app's assets when there is none.
+        /// </summary>
         public bool LoadSimulatorConfiguration()
         {
+            SetLogHooks();
             if (!File.Exists(Simulator))
             {
-                return false;
+                try
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Simulator));
+                    using (Stream asset = Application.Context.Assets.Open(SimulatorConfigurationFile))
+                    using (FileStream file = File.Create(Simulator))
+                    {
+                        asset.CopyTo(file);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Log.Error("AndroidRadioRegistrar", e, "Exception creating the simulator configuration");
+                    return false;
+                }
             }
 
+            FakeSerialPort.ClearExpectedReadings();
             FakeBlePlatform.LoadConfiguration(XDocument.Load(Simulator));
             return true;
         }
@@ -105,74 +131,45 @@ namespace Galrivan.Mobile.Field.Droid
 
         public ChoiceConnectRadioSettings BuildRadioSettings(string name, string port)
         {
-            return new ChoiceConnectRadioSettings(m_Platform, name, port);
+            return new ChoiceConnectRadioSettings(Platform, name, port);
         }
 
+        /// <summary>
+        /// Makes the radio of these settings and registers it in place of the one before. On the
+        /// simulator the configuration is loaded, and its GPS sentences come from the radio.
+        /// </summary>
         public ChoiceConnectRadio RegisterRadio(ChoiceConnectRadioSettings settings)
         {
+            SetLogHooks();
+            if (settings.Platform is FakeBlePlatform && LoadSimulatorConfiguration() && GPSDataAvailable)
+            {
+                PlatformHost.SetPlatform(settings.Platform);
+                Toolbelt.GPSRadio = new GPSRadio(settings.CommunicationType);
+            }
             var radio = new ChoiceConnectRadio(settings);
+            Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
             Toolbelt.RegisterRadio(radio);
             return radio;
         }
 
         public void CloseLoggerStream()
         {
-            MC3Log.WriteToMC3Log = null;
-            m_Mc3LogStream?.Dispose();
-            m_Mc3LogStream = null;
-        }
-
-        private void WriteMc3Log(byte[] entry)
-        {
-            m_Mc3LogStream.Write(entry, 0, entry.Length);
-            m_Mc3LogStream.Flush();
+            MC3LogWriter.CloseLogStream();
         }
 
         /// <summary>
-        /// Reads the entries MC3Log wrote: FF FF, length (payload + 4), hour, minute, second,
-        /// source, payload. The log keeps the time of day only; the file's date is used.
+        /// Once the app has its logger, the radio library logs through it and writes the MC3 log
+        /// into its log folder; a recorded MC3 log is read back for replay.
         /// </summary>
-        private static IEnumerable<Mc3LogEntry> ReadMc3LogEntries(string path)
+        private static void SetLogHooks()
         {
-            byte[] bytes;
-            using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var memory = new MemoryStream())
+            if (Logger.Default != null)
             {
-                stream.CopyTo(memory);
-                bytes = memory.ToArray();
+                Log.LogProvider = new RadioLogProvider(Logger.Default);
+                MC3Log.WriteToMC3Log = MC3LogWriter.WriteToLog;
             }
-
-            DateTime day = File.GetLastWriteTimeUtc(path).Date;
-            var entries = new List<Mc3LogEntry>();
-            int i = 0;
-            while (i + 7 <= bytes.Length)
-            {
-                if (bytes[i] != 255 || bytes[i + 1] != 255)
-                {
-                    i++;
-                    continue;
-                }
-                int length = bytes[i + 2];
-                int dataLength = length - 4;
-                if (dataLength < 0 || i + 7 + dataLength > bytes.Length)
-                {
-                    break;
-                }
-                var entry = new Mc3LogEntry
-                {
-                    Header = new[] { bytes[i], bytes[i + 1] },
-                    Length = bytes[i + 2],
-                    Hour = bytes[i + 3],
-                    Minute = bytes[i + 4],
-                    Second = bytes[i + 5],
-                    MessageSource = bytes[i + 6],
-                    Data = bytes.Skip(i + 7).Take(dataLength).ToArray(),
-                };
-                entry.TimeOccurred = day.AddHours(entry.Hour).AddMinutes(entry.Minute).AddSeconds(entry.Second);
-                entries.Add(entry);
-                i += 7 + dataLength;
-            }
-            return entries;
+            MC3Log.ReadMC3LogEntries = MC3LogReader.ReadEntries;
+            MC3Log.AsciiEncoder = MC3LogReader.ToAscii;
         }
     }
 }
