@@ -100,7 +100,7 @@ namespace Galrivan.Mobile.Common.Data
         private double? m_ReadLatitude;
         private double? m_ReadLongitude;
         private TimeSpan m_ElapsedTime;
-        private List<MeterSessionAdvancedAMR> m_AdvancedAMRReads;
+        private List<AdvancedAMRRead> m_AdvancedAMRReads;
         private List<DemandResult> m_DemandResults;
         private List<EndpointEventLog> m_EndpointEventLogs;
         private List<LeakSensorOutput> m_LeakSensorOutputs;
@@ -243,17 +243,12 @@ namespace Galrivan.Mobile.Common.Data
             set => ReadDateTimeTicks = value.HasValue ? value.Value.UtcTicks : 0;
         }
 
-        [Ignore]
-        public List<MeterSessionAdvancedAMR> AdvancedAMRReads
-        {
-            get => m_AdvancedAMRReads ?? (m_AdvancedAMRReads = m_Repository?.GetMeterSessionAdvancedAMRByMeterSessionId(Id) ?? new List<MeterSessionAdvancedAMR>());
-            set => m_AdvancedAMRReads = value;
-        }
-
         /// <summary>
-        /// The child rows below start empty: the response processors add the rows of a new reply
-        /// here, and the repository writes them (SaveMeterSessionChildren).
+        /// The child rows below start empty: the two-way response processors add the rows of a new
+        /// reply here (AdvancedAMRReads holds its interval reads) for the caller to store.
         /// </summary>
+        [Ignore]
+        public List<AdvancedAMRRead> AdvancedAMRReads { get => m_AdvancedAMRReads ?? (m_AdvancedAMRReads = new List<AdvancedAMRRead>()); set => m_AdvancedAMRReads = value; }
         [Ignore]
         public List<DemandResult> DemandResults { get => m_DemandResults ?? (m_DemandResults = new List<DemandResult>()); set => m_DemandResults = value; }
         [Ignore]
@@ -289,39 +284,44 @@ namespace Galrivan.Mobile.Common.Data
         public bool HasFailedReadCondition => ReadCondition != ReadConditionType.None;
 
         [Ignore]
-        public bool HasRequiredAdvancedAMR => AdvancedAMRReads.Any(a => a.RequiredFlag);
+        public bool HasRequiredAdvancedAMR => AdvancedAMRs.Any(a => a.RequiredFlag);
 
         /// <summary>
         /// A required two-way command still without a response.
         /// </summary>
         [Ignore]
-        public bool HasOutstandingRequiredAdvancedAMRs => AdvancedAMRReads.Any(a => a.RequiredFlag && a.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse);
+        public bool HasOutstandingRequiredAdvancedAMRs => AdvancedAMRs.Any(a => a.RequiredFlag && a.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse);
 
         /// <summary>
         /// A required energy or demand (extended) command still without a response.
         /// </summary>
         [Ignore]
-        public bool HasOutstandingExtendedAMRs => AdvancedAMRReads.Any(a => a.RequiredFlag && a.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse
+        public bool HasOutstandingExtendedAMRs => AdvancedAMRs.Any(a => a.RequiredFlag && a.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse
             && (a.RequestType == AdvancedAMRRequestTypes.ReadEnergyData || a.RequestType == AdvancedAMRRequestTypes.ReadDemand || a.RequestType == AdvancedAMRRequestTypes.ReadPreviousDemand));
 
         /// <summary>
         /// A required two-way command that was answered with a failure.
         /// </summary>
         [Ignore]
-        public bool HasAnyFailedRequiredAamr => AdvancedAMRReads.Any(a => a.RequiredFlag && a.ResponseCommandType != AdvancedAMRCommandIdType.NoResponse && a.StatusCode == AdvAMRStatusCode.Failure);
+        public bool HasAnyFailedRequiredAamr => AdvancedAMRs.Any(a => a.RequiredFlag && a.ResponseCommandType != AdvancedAMRCommandIdType.NoResponse && a.StatusCode == AdvAMRStatusCode.Failure);
 
         [Ignore]
-        public bool HasConnectAmr => AdvancedAMRReads.Any(a => a.RequestType == AdvancedAMRRequestTypes.Connect);
+        public bool HasConnectAmr => AdvancedAMRs.Any(a => a.RequestType == AdvancedAMRRequestTypes.Connect);
 
         [Ignore]
-        public bool HasDisconnectAmr => AdvancedAMRReads.Any(a => a.RequestType == AdvancedAMRRequestTypes.Disconnect);
+        public bool HasDisconnectAmr => AdvancedAMRs.Any(a => a.RequestType == AdvancedAMRRequestTypes.Disconnect);
 
         /// <summary>
         /// A service-switch command (connect or disconnect) answered without a consumption read.
         /// </summary>
         [Ignore]
-        public bool HasSAWithoutConsumption => AdvancedAMRReads.Any(a => (a.RequestType == AdvancedAMRRequestTypes.Connect || a.RequestType == AdvancedAMRRequestTypes.Disconnect)
+        public bool HasSAWithoutConsumption => AdvancedAMRs.Any(a => (a.RequestType == AdvancedAMRRequestTypes.Connect || a.RequestType == AdvancedAMRRequestTypes.Disconnect)
             && a.ResponseCommandType != AdvancedAMRCommandIdType.NoResponse && string.IsNullOrEmpty(a.RawRead));
+
+        /// <summary>
+        /// The session's two-way requests, as stored.
+        /// </summary>
+        private List<MeterSessionAdvancedAMR> AdvancedAMRs => m_Repository?.GetMeterSessionAdvancedAMRByMeterSessionId(Id) ?? new List<MeterSessionAdvancedAMR>();
 
         private IEnumerable<string> TroubleCodes => new[] { TroubleCode1, TroubleCode2, TroubleCode3, TroubleCode4, TroubleCode5, TroubleCode6 };
         #endregion
