@@ -55,6 +55,10 @@ namespace Galrivan.Mobile.Common.Enumerations
         ReadTOUDemandPrevious = 117,
         ReadTOUDemandCurrent = 118,
         ReadRegisterData = 119,
+        /// <summary>
+        /// The 100W endpoint event log (sixteen events with their times).
+        /// </summary>
+        EventLog100W = 120,
 
         // Warnings
         NoLeakSensorAttached = 996,

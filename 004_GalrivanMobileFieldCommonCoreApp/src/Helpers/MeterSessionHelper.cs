@@ -2,16 +2,9 @@ using GalaSoft.MvvmLight.Messaging;
 using Galrivan.Mobile.Common;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
-using Galrivan.Mobile.Common.Reads;
-using Galrivan.Mobile.Common.Services;
 using Galrivan.Mobile.Comms;
-using Galrivan.Mobile.Field.Common.CoreApplication.Constants;
 using Galrivan.Mobile.Field.Common.CoreApplication.Factories;
-using Galrivan.Mobile.Field.Common.CoreApplication.Helpers.RouteRecordHelper;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
-using Galrivan.Mobile.Field.Common.CoreApplication.LocationEvents;
-using Galrivan.Mobile.Field.Common.CoreApplication.Models;
-using Galrivan.Mobile.Field.Common.CoreApplication.Utilities;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
@@ -36,7 +29,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             SetResponseValuesAndStatus(advAMR, tableReadCB2Response,
                 (int)(tableReadCB2Response).EndpointType,
                 tableReadCB2Response.CollectionTimeUTC,
-                AdvancedAMRCommandIdType.IntervalRead, ms);
+                AdvancedAMRCommandIdType.TableRead, ms);
 
             // The interval loop below is expected to repopulate AdvancedAMRReads, so clearing
             // first lets the emptiness check after the loop reflect only this response; reads left
@@ -272,7 +265,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             SetResponseValuesAndStatus(advAMR, leakSensor100WResponse,
                 (int)leakSensor100WResponse.EndpointType,
                 leakSensor100WResponse.CollectionTimeUTC,
-                AdvancedAMRCommandIdType.AllLeakData, ms);
+                AdvancedAMRCommandIdType.LeakSensor, ms);
 
             var output = new LeakSensorOutput();
             SetRouteRecordIndexes(output, advAMR);
@@ -308,7 +301,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             SetResponseValuesAndStatus(advAMR, olsResponse,
                 (int)olsResponse.EndpointType,
                 olsResponse.CollectionTimeUTC,
-                AdvancedAMRCommandIdType.AllLeakData, ms);
+                AdvancedAMRCommandIdType.LeakSensor, ms);
 
             var output = new LeakSensorOutput();
             SetRouteRecordIndexes(output, advAMR);
@@ -357,14 +350,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             SetResponseValuesAndStatus(advAMR, response,
                 (int)(response).EndpointType,
                 response.CollectionTimeUTC,
-                AdvancedAMRCommandIdType.DemandReset, ms);
+                AdvancedAMRCommandIdType.DemandResets, ms);
 
             // Save the main information from the response in the demand result record      
             var demandResult = new DemandResult();
             demandResult.CommandStatus = (int)response.PassFailCode;
-            // Read status becomes 1 only when the data are valid and the code is not Successful; a
+            // Read status becomes 1 only when the data are valid and the code is not Success; a
             // successful reset, or any response with invalid data, stores 0.
-            if (response.DataAreValid && response.PassFailCode != PassFailErrorCode.Successful)
+            if (response.DataAreValid && response.PassFailCode != PassFailErrorCode.Success)
             {
                 demandResult.ReadStatus = 1;
             }
