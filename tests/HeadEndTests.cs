@@ -172,12 +172,7 @@ namespace Galrivan.Tests
 
         private static IAppSettings NewSettings(int port)
         {
-            var settings = DispatchProxy.Create<IAppSettings, SettingsProxy>();
-            settings.ServicesUrlString = "http://127.0.0.1:" + port + "/";
-            ((SettingsProxy)(object)settings).Values["WebSocketUrlString"] = "ws://127.0.0.1:" + port + "/session";
-            settings.DeviceId = "device-1";
-            settings.UserName = "jsmith";
-            return settings;
+            return new AppSettings(new MemorySecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1", UserName = "jsmith" };
         }
 
         private static int FreePort()
@@ -190,27 +185,14 @@ namespace Galrivan.Tests
         }
 
         /// <summary>
-        /// The app's settings as a store of values: ServicesUrl is made from ServicesUrlString.
+        /// The platform's settings store, kept in memory.
         /// </summary>
-        public class SettingsProxy : DispatchProxy
+        private class MemorySecureSettings : ISecureSettings
         {
-            public Dictionary<string, object> Values { get; } = new Dictionary<string, object>();
-
-            protected override object Invoke(MethodInfo targetMethod, object[] args)
-            {
-                string name = targetMethod.Name.Substring(4);
-                if (targetMethod.Name.StartsWith("set_"))
-                {
-                    Values[name] = args[0];
-                    return null;
-                }
-                if (name == "ServicesUrl")
-                {
-                    return new Uri((string)Values["ServicesUrlString"]);
-                }
-                var type = targetMethod.ReturnType;
-                return Values.TryGetValue(name, out var value) ? value : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-            }
+            private readonly Dictionary<string, string> m_Values = new Dictionary<string, string>();
+            public string GetSetting(string userName, string key) => m_Values.TryGetValue(userName + "/" + key, out var value) ? value : null;
+            public void AddOrUpdateSetting(string userName, string key, string value) => m_Values[userName + "/" + key] = value;
+            public void RemoveSetting(string userName, string key) => m_Values.Remove(userName + "/" + key);
         }
 
         private class LogFileRow

@@ -1,5 +1,6 @@
-// Stand-in for the head-end data server (not part of the project): sessions on the WebSocket at
-// /session, and over HTTP the heartbeat (api/heartbeat) and log upload (api/logfile), on 127.0.0.1 only.
+// Stand-in for the head-end data server (not part of the project): sessions on the WebSocket at the
+// root (the app's services address with the ws scheme), and over HTTP the heartbeat (api/heartbeat) and log
+// upload (api/logfile), on 127.0.0.1 only.
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Comms.Utilities;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
@@ -26,7 +27,7 @@ namespace Galrivan.HeadEnd
             builder.WebHost.ConfigureKestrel(options => options.Listen(IPAddress.Loopback, port));
             m_App = builder.Build();
             m_App.UseWebSockets();
-            m_App.Map("/session", Session);
+            m_App.Map("/", Session);
             m_App.MapPost("/api/heartbeat", (HeartbeatRequest request) =>
             {
                 Store.AddHeartbeat(request.DeviceId, request.UserId, request.DoneCount, request.NotDoneCount);
