@@ -132,6 +132,20 @@ namespace Galrivan.Tests
             Assert.Equal(0, m_Database.GetCount<MeterSession>());
         }
 
+        // The user's data: the roles, profiles and settings are replaced from the server's file.
+        [Fact]
+        public async Task UserDataReplacesRolesProfilesAndSettings()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+
+            var response = await m_Controller.SynchronizeUserData();
+
+            Assert.True(response.IsOk, response.ErrorMessage);
+            Assert.Equal(5, m_Database.GetCount<DataCollectorRole>());
+            Assert.Equal(6, m_Database.GetCount<DataCollectorProfile>());
+            Assert.Equal(1, m_Database.GetCount<DataCollector>());
+        }
+
         // The heartbeat reports the device's counts; the server knows the user or does not.
         [Theory]
         [InlineData("jsmith", true)]
