@@ -2,12 +2,14 @@ using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
+using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
@@ -106,11 +108,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
             SimpleIoc.Default.Register<IAppSettings, AppSettings>();
             SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
+            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<ILogFormatter, DefaultLogFormatter>();
             SimpleIoc.Default.Register<ILogger, FileLogger>();
             SimpleIoc.Default.Register<IPerformanceTimingManager, GalrivanPerformanceTimingManager>();
             SimpleIoc.Default.Register<IApplicationManager, ApplicationManager>();
             SimpleIoc.Default.Register<IReadContinuousModeAppManager, ReadContinuousModeAppManager>();
+            SimpleIoc.Default.Register<IDatabaseManager, SqliteDatabaseManager>();
+            SimpleIoc.Default.Register<IRepository, DataRepository>();
+            SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
         }
 
         /// <summary>
