@@ -90,10 +90,10 @@ namespace Galrivan.Tests
             Assert.Equal(8, m_Database.GetCount<MeterSession>());
 
             AppDataController.Instance.RefreshData();
-            var session = m_Database.Get<MeterSession>("route-r100-s1");
+            var session = m_Repository.GetMeterSession("route-r100-s1");
             session.ReadCode = ReadCodeType.Keyed;
             session.MeterValue = "001234";
-            m_Database.Update(session);
+            m_Repository.UpdateMeterSession(session);
 
             var delivered = await m_Controller.SynchronizeDataAsync("device-1", false);
             Assert.True(delivered.IsOk, delivered.ErrorMessage);
