@@ -170,6 +170,21 @@ namespace Galrivan.Tests
             Assert.Equal(("device-1", "20261214.log"), (stored.DeviceId, stored.FileName));
         }
 
+        // Abort stops the session under way: nothing is loaded.
+        [Fact]
+        public async Task AbortStopsTheSessionUnderWay()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+
+            var synchronizing = m_Controller.SynchronizeDataAsync("device-1", false);
+            m_Controller.Abort();
+            var response = await synchronizing;
+
+            Assert.False(response.IsOk);
+            Assert.Equal(0, m_Database.GetCount<Route>());
+            Assert.True((await m_Controller.SynchronizeDataAsync("device-1", false)).IsOk);
+        }
+
         // With no server at the address, the session fails with its reason instead of throwing.
         [Fact]
         public async Task AnUnreachableServerGivesAFailedResponse()
