@@ -90,10 +90,10 @@ namespace Galrivan.Tests
             Assert.Equal(8, m_Database.GetCount<MeterSession>());
 
             AppDataController.Instance.RefreshData();
-            var session = m_Database.Get<MeterSession>("route-r100-s1");
+            var session = m_Repository.GetMeterSession("route-r100-s1");
             session.ReadCode = ReadCodeType.Keyed;
             session.MeterValue = "001234";
-            m_Database.Update(session);
+            m_Repository.UpdateMeterSession(session);
 
             var delivered = await m_Controller.SynchronizeDataAsync("device-1", false);
             Assert.True(delivered.IsOk, delivered.ErrorMessage);
@@ -132,6 +132,20 @@ namespace Galrivan.Tests
             Assert.Equal(0, m_Database.GetCount<MeterSession>());
         }
 
+        // The user's data: the roles, profiles and settings are replaced from the server's file.
+        [Fact]
+        public async Task UserDataReplacesRolesProfilesAndSettings()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+
+            var response = await m_Controller.SynchronizeUserData();
+
+            Assert.True(response.IsOk, response.ErrorMessage);
+            Assert.Equal(5, m_Database.GetCount<DataCollectorRole>());
+            Assert.Equal(6, m_Database.GetCount<DataCollectorProfile>());
+            Assert.Equal(1, m_Database.GetCount<DataCollector>());
+        }
+
         // The heartbeat reports the device's counts; the server knows the user or does not.
         [Theory]
         [InlineData("jsmith", true)]
@@ -156,6 +170,21 @@ namespace Galrivan.Tests
             Assert.Equal(("device-1", "20261214.log"), (stored.DeviceId, stored.FileName));
         }
 
+        // Abort stops the session under way: nothing is loaded.
+        [Fact]
+        public async Task AbortStopsTheSessionUnderWay()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+
+            var synchronizing = m_Controller.SynchronizeDataAsync("device-1", false);
+            m_Controller.Abort();
+            var response = await synchronizing;
+
+            Assert.False(response.IsOk);
+            Assert.Equal(0, m_Database.GetCount<Route>());
+            Assert.True((await m_Controller.SynchronizeDataAsync("device-1", false)).IsOk);
+        }
+
         // With no server at the address, the session fails with its reason instead of throwing.
         [Fact]
         public async Task AnUnreachableServerGivesAFailedResponse()
@@ -172,12 +201,7 @@ namespace Galrivan.Tests
 
         private static IAppSettings NewSettings(int port)
         {
-            var settings = DispatchProxy.Create<IAppSettings, SettingsProxy>();
-            settings.ServicesUrlString = "http://127.0.0.1:" + port + "/";
-            ((SettingsProxy)(object)settings).Values["WebSocketUrlString"] = "ws://127.0.0.1:" + port + "/session";
-            settings.DeviceId = "device-1";
-            settings.UserName = "jsmith";
-            return settings;
+            return new AppSettings(new MemorySecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1", UserName = "jsmith" };
         }
 
         private static int FreePort()
@@ -190,27 +214,14 @@ namespace Galrivan.Tests
         }
 
         /// <summary>
-        /// The app's settings as a store of values: ServicesUrl is made from ServicesUrlString.
+        /// The platform's settings store, kept in memory.
         /// </summary>
-        public class SettingsProxy : DispatchProxy
+        private class MemorySecureSettings : ISecureSettings
         {
-            public Dictionary<string, object> Values { get; } = new Dictionary<string, object>();
-
-            protected override object Invoke(MethodInfo targetMethod, object[] args)
-            {
-                string name = targetMethod.Name.Substring(4);
-                if (targetMethod.Name.StartsWith("set_"))
-                {
-                    Values[name] = args[0];
-                    return null;
-                }
-                if (name == "ServicesUrl")
-                {
-                    return new Uri((string)Values["ServicesUrlString"]);
-                }
-                var type = targetMethod.ReturnType;
-                return Values.TryGetValue(name, out var value) ? value : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-            }
+            private readonly Dictionary<string, string> m_Values = new Dictionary<string, string>();
+            public string GetSetting(string userName, string key) => m_Values.TryGetValue(userName + "/" + key, out var value) ? value : null;
+            public void AddOrUpdateSetting(string userName, string key, string value) => m_Values[userName + "/" + key] = value;
+            public void RemoveSetting(string userName, string key) => m_Values.Remove(userName + "/" + key);
         }
 
         private class LogFileRow
