@@ -1,7 +1,7 @@
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
 {
     /// <summary>
-    /// Why the geolocator could not give a position (PositionErrorEventArgs.Error).
+    /// Why no position could be had: no fix, no permission, or anything else.
     /// </summary>
     public enum GeolocationError
     {
