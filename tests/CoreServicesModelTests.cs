@@ -20,11 +20,11 @@ namespace Galrivan.Tests
     /// a real SQLite file in the phone's data folder, and the settings in the phone's settings.
     /// </summary>
     [Collection("PhoneDataFolder")]
-    public class CoreServicesModelTests : IDisposable
+    public partial class CoreServicesModelTests : IDisposable
     {
         private readonly SqliteDatabaseManager m_Database;
         private readonly DataRepository m_Repository;
-        private readonly CurrentModelManager m_Manager;
+        private readonly AppSettings m_AppSettings;
 
         public CoreServicesModelTests()
         {
@@ -32,7 +32,7 @@ namespace Galrivan.Tests
             AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
             var osSettings = new AndroidSettings();
             var systemIO = new AndroidSystemIO();
-            var appSettings = new AppSettings(new AndroidSecureSettings());
+            var appSettings = m_AppSettings = new AppSettings(new AndroidSecureSettings());
             var logger = new FileLogger(new DefaultLogFormatter(), osSettings, systemIO, appSettings);
             logger.Initialize();
             Logger.Initialize(logger);
@@ -48,7 +48,6 @@ namespace Galrivan.Tests
             m_Repository = new DataRepository(m_Database, appSettings);
             SimpleIoc.Default.Reset();
             SimpleIoc.Default.Register<IRepository>(() => m_Repository);
-            m_Manager = new CurrentModelManager(m_Repository, appSettings);
         }
 
         public void Dispose()
@@ -57,90 +56,24 @@ namespace Galrivan.Tests
             Logger.Default.CloseStream();
         }
 
-        // Job: the reader opens the selected routes and sees their meters, filtered and in route order.
-        [Theory]
-        [InlineData(StatusType.All, MeterSessionSearchFields.None, "", new[] { "M-1", "M-2", "M-3", "M-4", "M-5" })]
-        [InlineData(StatusType.No_Read, MeterSessionSearchFields.None, "", new[] { "M-1", "M-2", "M-5" })]
-        [InlineData(StatusType.Done, MeterSessionSearchFields.None, "", new[] { "M-2", "M-3", "M-4" })]
-        [InlineData(StatusType.Missed, MeterSessionSearchFields.CustomerAddress, "elm", new[] { "M-5" })]
-        public async Task SelectedRoutesAreListedInRouteOrderThroughTheCurrentFilter(StatusType status, MeterSessionSearchFields field, string text, string[] expected)
-        {
-            await AddRoutesAndLoad();
-
-            await m_Manager.SetCurrentFilter("meters", status, field, text, MeterCategoryFilter.All, ReadMethodFilter.None, SortType.RouteSequence);
-
-            Assert.Equal(expected, m_Manager.FilteredMeterSessionInfoProxyList.Select(p => p.MeterNumber).ToArray());
-            Assert.Equal(new[] { "R1", "R2" }, m_Manager.ActiveRoutes.Select(r => r.DisplayId).ToArray());
-            Assert.Equal(5, m_Manager.TotalMeterSessionCount);
-        }
-
-        // Next and previous follow the filtered list in the processing direction; by customer skips the
-        // current customer's other meters; the ends are reported.
+        // A route's progress: its sessions counted by status, from the route's own sessions only.
         [Fact]
-        public async Task NextMeterFollowsTheFilteredListInTheProcessingDirection()
+        public async Task RouteProgressCountsTheRouteSessionsByStatus()
         {
-            await AddRoutesAndLoad();
-            await m_Manager.SetCurrentFilter("meters", StatusType.All, MeterSessionSearchFields.None, "", MeterCategoryFilter.All, ReadMethodFilter.None, SortType.RouteSequence);
+            var route = AddRoute("R1");
+            var customer = AddCustomer(route, "Ann", "1 Oak Street", 1);
+            AddMeterSession(route, customer, "M-1", ReadCodeType.Missed, 1);
+            AddMeterSession(route, customer, "M-2", ReadCodeType.Skipped, 2);
+            AddMeterSession(route, AddCustomer(route, "Bob", "2 Oak Street", 2), "M-3", ReadCodeType.Keyed, 3);
+            var other = AddRoute("R2");
+            AddMeterSession(other, AddCustomer(other, "Di", "4 Elm Street", 1), "M-5", ReadCodeType.Keyed, 1);
+            var model = m_Repository.GetRoutes().Single(r => r.Id == route.Id);
 
-            Assert.Equal(PageChangeResult.Success, await m_Manager.GetNext(NextBy.MeterSession, ProcessingDirection.FrontToBack));
-            Assert.Equal("M-1", m_Manager.CurrentMeterSessionInfo.MeterNumber);
-            // M-1 and M-2 belong to one customer.
-            Assert.Equal(PageChangeResult.Success, await m_Manager.GetNext(NextBy.Customer, ProcessingDirection.FrontToBack));
-            Assert.Equal("M-3", m_Manager.CurrentMeterSessionInfo.MeterNumber);
-            Assert.True(m_Manager.CustomerChanged);
-            Assert.Equal(PageChangeResult.Success, await m_Manager.GetNext(NextBy.MissedRead, ProcessingDirection.FrontToBack));
-            Assert.Equal("M-5", m_Manager.CurrentMeterSessionInfo.MeterNumber);
-            Assert.Equal(PageChangeResult.LastPage, await m_Manager.GetNext(NextBy.MeterSession, ProcessingDirection.FrontToBack));
-            Assert.Equal(PageChangeResult.NextMissedReadEnd, await m_Manager.GetNext(NextBy.MissedRead, ProcessingDirection.FrontToBack));
+            await new RouteHelper(m_Repository, model).Initialize(model);
 
-            // Back to front is the setting's direction when none is given.
-            m_Manager.SystemProcessingDirection = ProcessingDirection.BackToFront;
-            Assert.Equal(PageChangeResult.Success, await m_Manager.GetNext());
-            Assert.Equal("M-4", m_Manager.CurrentMeterSessionInfo.MeterNumber);
-            m_Manager.SetCurrentMeterSession(m_Manager.FilteredMeterSessionInfoProxyList[0].MeterId);
-            Assert.Equal(PageChangeResult.FirstPage, await m_Manager.GetNext());
-        }
-
-        // A read saved through the manager leaves the unread list and counts on its route.
-        [Fact]
-        public async Task ASavedReadLeavesTheUnreadListAndCountsOnItsRoute()
-        {
-            await AddRoutesAndLoad();
-            await m_Manager.SetCurrentFilter("meters", StatusType.No_Read, MeterSessionSearchFields.None, "", MeterCategoryFilter.All, ReadMethodFilter.None, SortType.RouteSequence);
-            var first = m_Manager.RouteHelpers.Single(h => h.Model.DisplayId == "R1").Model;
-            Assert.Equal((4, 2, 1, 1), (first.TotalMeterSessionCount, first.ReadMeterSessionCount, first.SkippedMeterSessionCount, first.MissedMeterSessionCount));
-
-            var proxy = m_Manager.FilteredMeterSessionInfoProxyList[0];
-            var session = m_Repository.GetMeterSession(proxy.MeterSessionId);
-            session.ReadCode = ReadCodeType.Keyed;
-            session.MeterValue = "00042";
-            m_Manager.UpdateMeterInformation(m_Repository.GetMeter(proxy.MeterId), session);
-
-            Assert.Equal(new[] { "M-2", "M-5" }, m_Manager.FilteredMeterSessionInfoProxyList.Select(p => p.MeterNumber).ToArray());
-            Assert.Equal((3, 0, 1f, true), (first.ReadMeterSessionCount, first.MissedMeterSessionCount, first.PercentComplete, first.IsRouteComplete));
-            Assert.Equal(ReadCodeType.Keyed, m_Repository.GetMeterSession(proxy.MeterSessionId).ReadCode);
-        }
-
-        /// <summary>
-        /// R1: customer A with M-1 (missed) and M-2 (skipped), B with M-3 (keyed), C with M-4 (walk-by);
-        /// R2: D with M-5 (missed) on Elm Street, both active; R3 is not.
-        /// </summary>
-        private async Task AddRoutesAndLoad()
-        {
-            var first = AddRoute("R1");
-            var customerA = AddCustomer(first, "Ann", "1 Oak Street", 1);
-            AddMeterSession(first, customerA, "M-1", ReadCodeType.Missed, 1);
-            AddMeterSession(first, customerA, "M-2", ReadCodeType.Skipped, 2);
-            AddMeterSession(first, AddCustomer(first, "Bob", "2 Oak Street", 2), "M-3", ReadCodeType.Keyed, 3);
-            AddMeterSession(first, AddCustomer(first, "Cy", "3 Oak Street", 3), "M-4", ReadCodeType.WalkBy, 4);
-            var second = AddRoute("R2");
-            AddMeterSession(second, AddCustomer(second, "Di", "4 Elm Street", 1), "M-5", ReadCodeType.Missed, 1);
-            var notSelected = AddRoute("R3");
-            AddMeterSession(notSelected, AddCustomer(notSelected, "Ed", "5 Elm Street", 1), "M-6", ReadCodeType.Missed, 1);
-
-            // The route list makes the chosen routes the active ones.
-            m_Manager.ActiveRoutes.AddRange(m_Repository.GetRoutes().Where(r => r.Id != notSelected.Id).OrderBy(r => r.DisplayId));
-            await m_Manager.LoadAllItems();
+            Assert.Equal((3, 1, 1, 1, 2), (model.TotalMeterSessionCount, model.ReadMeterSessionCount, model.SkippedMeterSessionCount,
+                model.MissedMeterSessionCount, model.ProcessedMeterSessionCount));
+            Assert.Equal((0.66f, "2 of 3", false), (model.PercentComplete, model.ProgressStatus, model.IsRouteComplete));
         }
 
         private Route AddRoute(string displayId)

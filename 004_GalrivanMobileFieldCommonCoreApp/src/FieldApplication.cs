@@ -106,7 +106,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
             SimpleIoc.Default.Register<IAppSettings, AppSettings>();
             SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
-            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<ILogFormatter, DefaultLogFormatter>();
             SimpleIoc.Default.Register<ILogger, FileLogger>();
             SimpleIoc.Default.Register<IPerformanceTimingManager, GalrivanPerformanceTimingManager>();
