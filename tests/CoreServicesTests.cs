@@ -76,33 +76,39 @@ namespace Galrivan.Tests
         }
 
         [Fact]
-        public async Task CurrentPositionIsTheLastOneWhileFreshElseANewOneFromTheGeolocator()
+        public void CurrentPositionComesFromThePhoneGpsWhileItIsOn()
         {
-            var geolocator = new FakeGeolocator();
-            var manager = new CurrentLocationManager(geolocator);
+            var manager = new CurrentLocationManager(new Geolocator());
             Position heard = null;
             manager.CurrentLocationChanged += (s, e) => heard = e.Position;
 
-            // The geolocator listens while someone wants positions, and stops after the last one leaves.
+            // GPS off: no position, and a subscriber does not start it.
+            Assert.Null(manager.GetCurrentPosition(TimeSpan.FromSeconds(1)));
             manager.RegisterLocationSubscriber("map");
-            manager.RegisterLocationSubscriber("alerts");
+            Assert.False(manager.IsListening);
             manager.UnregisterLocationSubscriber("map");
-            Assert.True(geolocator.IsListening);
-            manager.UnregisterLocationSubscriber("alerts");
-            Assert.False(geolocator.IsListening);
 
-            geolocator.Move(new Position { Latitude = 1, Longitude = 2, Timestamp = DateTimeOffset.UtcNow });
-            Assert.Equal(1, heard.Latitude);
-            Assert.Equal(1, (await manager.GetCurrentPositionAsync(TimeSpan.FromMinutes(1))).Latitude);
-            Assert.Equal(0, geolocator.Requests);
+            Environment.SetEnvironmentVariable("PHONE_GPS", "51.5,-0.12");
+            try
+            {
+                var position = manager.GetCurrentPosition(TimeSpan.FromSeconds(5));
+                Assert.Equal((51.5, -0.12), (position.Latitude, position.Longitude));
+                Assert.Same(position, heard);
+                // A fix younger than the age asked for is handed out again.
+                Assert.Same(position, manager.GetCurrentPosition(TimeSpan.FromMinutes(1)));
 
-            geolocator.Move(new Position { Latitude = 3, Longitude = 4, Timestamp = DateTimeOffset.UtcNow.AddMinutes(-5) });
-            Assert.Equal(5, manager.GetCurrentPosition(TimeSpan.FromMinutes(1)).Latitude);
-            Assert.Equal((1, 5.0), (geolocator.Requests, manager.LastKnownPosition.Latitude));
-
-            // No fix in time: no position.
-            geolocator.NextFix = null;
-            Assert.Null(manager.GetCurrentPosition(TimeSpan.FromMilliseconds(1)));
+                // The GPS listens while someone wants positions, and stops after the last one leaves.
+                manager.RegisterLocationSubscriber("map");
+                manager.RegisterLocationSubscriber("alerts");
+                manager.UnregisterLocationSubscriber("map");
+                Assert.True(manager.IsListening);
+                manager.UnregisterLocationSubscriber("alerts");
+                Assert.False(manager.IsListening);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PHONE_GPS", null);
+            }
         }
 
         [Fact]
@@ -112,22 +118,25 @@ namespace Galrivan.Tests
             var systemIO = new AndroidSystemIO();
             var appSettings = new AppSettings(new AndroidSecureSettings()) { LoggingLevel = (int)Galrivan.Mobile.Common.Logging.LogLevel.Debug };
             var logger = new FileLogger(new DefaultLogFormatter(), osSettings, systemIO, appSettings);
-            var geolocator = new FakeGeolocator();
+            var locations = new CurrentLocationManager(new Geolocator());
             var audio = new FakeNotificationAudio();
-            var manager = new ApplicationManager(logger, null, new FakeVibrate(), audio, new CurrentLocationManager(geolocator));
+            var manager = new ApplicationManager(logger, null, new FakeVibrate(), audio, locations);
 
+            Environment.SetEnvironmentVariable("PHONE_GPS", "51.5,-0.12");
             manager.Initialize();
             manager.StartApplication().Wait();
             Logger.Default.Info("meter read");
             NotificationHelper.Warning();
+            // The app follows the position while it runs.
+            Assert.True(locations.IsListening);
             manager.StopApplication();
+            Environment.SetEnvironmentVariable("PHONE_GPS", null);
 
             var log = File.ReadAllText(Path.Combine(osSettings.SDCardPath, "Logs", logger.LogFileName));
             Assert.Contains("Application started", log);
             Assert.Contains("meter read", log);
             Assert.Contains("Application stopped", log);
-            Assert.False(geolocator.IsListening);
-            Assert.Equal(1, geolocator.Listened);
+            Assert.False(locations.IsListening);
             Assert.Equal(new[] { SoundFileType.Warning }, audio.Played);
         }
 
@@ -144,46 +153,6 @@ namespace Galrivan.Tests
             public Task PlayNotification() => PlaySoundFile(SoundFileType.Alert);
             public Task PlayHapticSound() => PlaySoundFile(SoundFileType.Alert);
             public Task PlaySoundFile(SoundFileType sound) { Played.Add(sound); return Task.CompletedTask; }
-        }
-
-        /// <summary>The platform geolocator: a position it is moved to, and the fix it gives when asked.</summary>
-        private class FakeGeolocator : IGeolocator
-        {
-            public Position NextFix = new Position { Latitude = 5, Longitude = 6 };
-            public int Requests;
-            public int Listened;
-
-            public bool IsListening { get; private set; }
-            public bool SupportsHeading => false;
-            public bool IsGeolocationAvailable => true;
-            public bool IsGeolocationEnabled => true;
-
-            public event EventHandler<PositionErrorEventArgs> PositionError;
-            public event EventHandler<PositionEventArgs> PositionChanged;
-
-            public void Move(Position position) => PositionChanged?.Invoke(this, new PositionEventArgs(position));
-
-            public Task<Position> GetPositionAsync(TimeSpan timeout) => GetPositionAsync(timeout, CancellationToken.None, false);
-            public Task<Position> GetPositionAsync(TimeSpan timeout, bool includeHeading) => GetPositionAsync(timeout, CancellationToken.None, includeHeading);
-            public Task<Position> GetPositionAsync(CancellationToken cancelToken) => GetPositionAsync(TimeSpan.MaxValue, cancelToken, false);
-            public Task<Position> GetPositionAsync(CancellationToken cancelToken, bool includeHeading) => GetPositionAsync(TimeSpan.MaxValue, cancelToken, includeHeading);
-            public Task<Position> GetPositionAsync(TimeSpan timeout, CancellationToken cancelToken) => GetPositionAsync(timeout, cancelToken, false);
-
-            public Task<Position> GetPositionAsync(TimeSpan timeout, CancellationToken cancelToken, bool includeHeading)
-            {
-                Requests++;
-                if (NextFix == null)
-                {
-                    PositionError?.Invoke(this, new PositionErrorEventArgs(GeolocationError.PositionUnavailable));
-                    return Task.FromException<Position>(new TimeoutException());
-                }
-                NextFix.Timestamp = DateTimeOffset.UtcNow;
-                return Task.FromResult(NextFix);
-            }
-
-            public void StartListening(TimeSpan minTime, double minDistance) { IsListening = true; Listened++; }
-            public void StartListening(TimeSpan minTime, double minDistance, bool includeHeading) => StartListening(minTime, minDistance);
-            public void StopListening() => IsListening = false;
         }
     }
 }

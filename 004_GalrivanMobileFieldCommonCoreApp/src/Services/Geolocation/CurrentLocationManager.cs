@@ -24,6 +24,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
         private readonly HashSet<object> m_Subscribers = new HashSet<object>();
         private readonly object m_Lock = new object();
         private Position m_LastKnownPosition;
+        private DateTimeOffset m_LastKnownPositionDateTimeUTC = DateTimeOffset.MinValue;
         #endregion
 
         public event EventHandler<PositionEventArgs> CurrentLocationChanged;
@@ -41,9 +42,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
             get { lock (m_Lock) { return m_LastKnownPosition; } }
         }
 
+        /// <summary>
+        /// When the last position came in (the geolocator's positions carry no time of their own).
+        /// </summary>
         public DateTimeOffset LastKnownPositionDateTimeUTC
         {
-            get { return LastKnownPosition?.Timestamp.ToUniversalTime() ?? DateTimeOffset.MinValue; }
+            get { lock (m_Lock) { return m_LastKnownPositionDateTimeUTC; } }
         }
 
         public bool IsListening
@@ -75,7 +79,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
         public async Task<Position> GetCurrentPositionAsync(TimeSpan maxValidTimespan)
         {
             var lastKnownPosition = LastKnownPosition;
-            if (lastKnownPosition != null && DateTimeOffset.UtcNow - lastKnownPosition.Timestamp.ToUniversalTime() <= maxValidTimespan)
+            if (lastKnownPosition != null && DateTimeOffset.UtcNow - LastKnownPositionDateTimeUTC <= maxValidTimespan)
             {
                 return lastKnownPosition;
             }
@@ -119,6 +123,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
             lock (m_Lock)
             {
                 m_LastKnownPosition = position;
+                m_LastKnownPositionDateTimeUTC = DateTimeOffset.UtcNow;
             }
             CurrentLocationChanged?.Invoke(this, new PositionEventArgs(position));
         }
