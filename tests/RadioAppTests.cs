@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication;
@@ -13,6 +19,9 @@ using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Diagnostics;
+using Galrivan.Mobile.Radio.SRead;
+using Galrivan.Mobile.Radio.SRead.Droid;
+using GalaSoft.MvvmLight.Ioc;
 using Xunit;
 
 namespace Galrivan.Tests
@@ -42,67 +51,152 @@ namespace Galrivan.Tests
         }
 
         [Fact]
-        public async Task Mc3LogWrittenWhileReadingIsReplayedThroughTheSimulator()
+        public async Task Mc3LogWrittenWhileReadingBecomesTheSimulatorConfigurationAndIsReplayed()
         {
-            string logPath = Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N") + "_log.mc3");
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidRadioRegistrar).Assembly);
+            UseRadioType(RadioType.Virtual);
+            var appSettings = new AppSettings(new AndroidSecureSettings());
+            Logger.Initialize(new FileLogger(new DefaultLogFormatter(), new AndroidSettings(), new AndroidSystemIO(), appSettings));
+            var registrar = new AndroidRadioRegistrar();
             try
             {
-                using (var log = new FileStream(logPath, FileMode.Create))
-                {
-                    MC3Log.WriteToMC3Log = entry => log.Write(entry, 0, entry.Length);
-                    PlatformHost.SetPlatform(new FakeBlePlatform());
-                    FakeSerialPort.ClearExpectedReadings();
-                    FakeBlePlatform.LoadConfiguration(XDocument.Parse(
-                        "<ChoiceConnectSimulator SpeedFactor=\"1\"><Readings>" +
-                        "<Reading><BubbleUp Delay=\"10\" PacketType=\"Scm\" EndpointType=\"Endpoint40W\" EndpointId=\"3300001\" Reading=\"111\" MsbTamper=\"0\" LsbTamper=\"0\"/></Reading>" +
-                        "<Reading><BubbleUp Delay=\"10\" PacketType=\"Scm_Plus\" EndpointType=\"Endpoint100W\" Subtype=\"0\" EndpointId=\"3300002\" Reading=\"222\" MsbTamper=\"0\" LsbTamper=\"0\"/></Reading>" +
-                        "</Readings></ChoiceConnectSimulator>"));
-                    // A vehicle's MC receiver (Super Raptor) logs its traffic.
-                    var settings = new ChoiceConnectRadioSettings(PlatformHost.Platform, "MC3 Simulator", "Super Raptor") { CommunicationType = CommunicationType.RS232 };
-                    Assert.Equal(new uint[] { 111, 222 }, await ReadAll(new ChoiceConnectRadio(settings), 2));
-                    MC3Log.WriteToMC3Log = null;
-                }
+                // A vehicle's MC receiver (Super Raptor) logs its traffic.
+                var settings = registrar.BuildRadioSettings("MC3 Simulator", "Super Raptor");
+                settings.CommunicationType = CommunicationType.RS232;
+                var reads = await ReadAll(registrar.RegisterRadio(settings), 6);
+                registrar.CloseLoggerStream();
 
-                var entries = MC3LogReader.ReadEntries(logPath).ToList();
+                string log = Assert.Single(Directory.GetFiles(Logger.Default.LogFileDirectory, "*_log.mc3"));
+                var entries = MC3LogReader.ReadEntries(log).ToList();
                 Assert.Contains(entries, e => e.MessageSource == (byte)MC3LogSource.MsgToPrimary);
-                Assert.Equal(2, entries.Count(e => e.MessageSource == (byte)MC3LogSource.MsgFromPrimary && e.MessageType == 0x68));
+                Assert.Equal(6, entries.Count(e => e.MessageSource == (byte)MC3LogSource.MsgFromPrimary && e.MessageType == 0x68 && e.MessageId != 0x82));
 
-                MC3Log.ReadMC3LogEntries = MC3LogReader.ReadEntries;
-                MC3Log.AsciiEncoder = MC3LogReader.ToAscii;
-                FakeSerialPort.ClearExpectedReadings();
-                FakeBlePlatform.LoadConfiguration(logPath);
-                var replay = new ChoiceConnectRadio(new ChoiceConnectRadioSettings(PlatformHost.Platform, "MC3 Simulator", "Fake01"));
-                Assert.Equal(new uint[] { 111, 222 }, await ReadAll(replay, 2));
+                Assert.True(registrar.CreateSimulatorConfiguration());
+                Assert.Equal(log, (string)XDocument.Load(registrar.Simulator).Root.Attribute("Mc3LogFileSource"));
+                var replay = registrar.RegisterRadio(registrar.BuildRadioSettings("MC3 Simulator", "Fake01"));
+                Assert.Equal(reads, await ReadAll(replay, 6));
             }
             finally
             {
                 MC3Log.WriteToMC3Log = null;
-                File.Delete(logPath);
+                Log.LogProvider = null;
+                registrar.CloseLoggerStream();
+                Logger.Default?.CloseStream();
+                Logger.Initialize(null);
+                Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
+                Toolbelt.GPSRadio = null;
             }
         }
 
-        [Fact]
-        public async Task RegistrarRegistersASimulatedRadioReadingTheAppsSimulatorConfiguration()
+        private static void UseRadioType(RadioType radioType)
+        {
+            var settings = new AppSettings(new AndroidSecureSettings()) { ChoiceConnectRadioType = radioType.ToString() };
+            if (SimpleIoc.Default.IsRegistered<IAppSettings>())
+            {
+                SimpleIoc.Default.Unregister<IAppSettings>();
+            }
+            SimpleIoc.Default.Register<IAppSettings>(() => settings);
+        }
+
+        [Theory]
+        [InlineData(RadioType.Virtual, typeof(FakeBlePlatform))]
+        [InlineData(RadioType.ChoiceConnect, typeof(PlatformAndroid))]
+        public void RadioTypeSettingSelectsTheSimulatorOrThePhonesRadio(RadioType radioType, Type platform)
         {
             Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N")));
             AndroidStandIn.Phone.Install(typeof(AndroidRadioRegistrar).Assembly);
+            UseRadioType(radioType);
+
+            Assert.IsType(platform, new AndroidRadioRegistrar().BuildRadioSettings("MC3 Simulator", "Fake01").Platform);
+        }
+
+        [Fact]
+        public async Task VirtualRadioReadsTheAppsSimulatorConfiguration()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "radio-app-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidRadioRegistrar).Assembly);
+            UseRadioType(RadioType.Virtual);
             var registrar = new AndroidRadioRegistrar();
             try
             {
-                Assert.True(registrar.LoadSimulatorConfiguration());
+                var radio = registrar.RegisterRadio(registrar.BuildRadioSettings("MC3 Simulator", "Fake01"));
+
                 Assert.True(File.Exists(registrar.Simulator));
-
-                var radio = registrar.RegisterRadio(new ChoiceConnectRadioSettings(new FakeBlePlatform(), "MC3 Simulator", "Fake01"));
-
                 Assert.Same(radio, Toolbelt.GetRadio<IChoiceConnectRadio>());
                 Assert.True(registrar.GPSDataAvailable);
-                Assert.Equal(new uint[] { 5678, 12345, 98765, 204060 }, await ReadAll(radio, 4));
+                Assert.Equal(new uint[] { 1012, 1085, 2015, 3009, 3090, 98765 }, await ReadAll(radio, 6));
             }
             finally
             {
                 Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
                 Toolbelt.GPSRadio = null;
             }
+        }
+    }
+
+    /// <summary>The app's licence flags, fed by the licence the server gave the device.</summary>
+    public class LicenseCheckTests
+    {
+        /// <summary>An interface answered by the given functions, by method name.</summary>
+        public class Answering<T> : DispatchProxy where T : class
+        {
+            private Dictionary<string, Func<object>> m_Answers;
+            public List<string> Calls { get; } = new List<string>();
+
+            public static T With(Dictionary<string, Func<object>> answers, out Answering<T> proxy)
+            {
+                T instance = DispatchProxy.Create<T, Answering<T>>();
+                proxy = (Answering<T>)(object)instance;
+                proxy.m_Answers = answers;
+                return instance;
+            }
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                Calls.Add(targetMethod.Name);
+                return m_Answers[targetMethod.Name]();
+            }
+        }
+
+        private static IServerCommunicationController Server(bool answers, out Answering<IServerCommunicationController> calls)
+        {
+            return Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
+            {
+                ["InitializeLicenseInformation"] = () => Task.FromResult(answers),
+            }, out calls);
+        }
+
+        [Theory]
+        [InlineData("DriveByPlus", true, true, true, false)]
+        [InlineData("DriveBy", true, true, false, false)]
+        [InlineData("WalkBy", true, false, false, false)]
+        [InlineData("Optical", true, false, false, true)]
+        [InlineData(null, false, false, false, false)]
+        public async Task FlagsFollowTheLicenceTheServerGave(string licence, bool fromServer, bool driveBy, bool activeRead, bool optical)
+        {
+            var tokens = Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>> { ["GetLicense"] = () => licence }, out _);
+            var check = new LicenseCheck();
+
+            await check.SetLicenseStatus(tokens, Server(fromServer, out _));
+
+            Assert.Equal((fromServer, driveBy, activeRead, optical), (check.LicenseCommunicationCheck, check.DriveByCheck, check.ActiveReadCheck, check.OpticalCheck));
+        }
+
+        [Theory]
+        [InlineData(true, true, false, true, 0)]
+        [InlineData(false, true, true, true, 1)]
+        [InlineData(false, false, true, false, 1)]
+        [InlineData(false, true, false, false, 1)]
+        public async Task AnExpiredLicenceIsAskedForAgainFromTheServer(bool available, bool serverAnswers, bool availableAfter, bool passes, int serverCalls)
+        {
+            var answers = new Queue<bool>(new[] { available, availableAfter });
+            var tokens = Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>> { ["CheckAndSetLicenceAvailability"] = () => answers.Dequeue() }, out _);
+
+            bool passed = await new LicenseCheck().ExpirationCheck(tokens, Server(serverAnswers, out var server));
+
+            Assert.Equal(passes, passed);
+            Assert.Equal(serverCalls, server.Calls.Count);
         }
     }
 }
