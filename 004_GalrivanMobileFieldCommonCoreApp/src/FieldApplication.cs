@@ -10,6 +10,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
+using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
