@@ -1,5 +1,5 @@
 using System;
-using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
