@@ -75,7 +75,15 @@ namespace Galrivan.Mobile.Radio
         [Description("PacketType_SecureOptionsConfigurationRadioIP")]
         SecureOptionsConfigurationRadioIP = 0xB5,
         [Description("PacketType_BadAuthorizationOptionsConfigurationRadioIP")]
-        BadAuthorizationOptionsConfigurationRadioIP = 0xB6
+        BadAuthorizationOptionsConfigurationRadioIP = 0xB6,
+        /// <summary>
+        /// Reads of an invalid endpoint or module, as the app's walk-by formatting tells them
+        /// apart; above the byte range, so no raw packet code can take them.
+        /// </summary>
+        [Description("PacketType_InvalidEndpoint")]
+        InvalidEndpoint = 0x100,
+        [Description("PacketType_InvalidModule")]
+        InvalidModule = 0x101
     }
 
     public enum Protocol

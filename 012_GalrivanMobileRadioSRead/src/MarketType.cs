@@ -17,6 +17,9 @@ namespace Galrivan.Mobile.Radio.SRead
         Electric = 3,
         /// <summary>Telemetry.</summary>
         [System.ComponentModel.Description("MarketType_Telemetry")]
-        Telemetry = 4
+        Telemetry = 4,
+        /// <summary>Gas endpoints only (endpoint type Gas), as the app's read filter lists it.</summary>
+        [System.ComponentModel.Description("MarketType_GasOnly")]
+        GasOnly = 5
     }
 }

@@ -334,12 +334,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
                 }
 
                 var rawRead = supportConsumption.Reading.RawRead;
-                if (supportConsumption.Reading.PacketType == Radio.SRead.PacketType.InvalidEndpoint)
+                if (supportConsumption.Reading.PacketType == Radio.PacketType.InvalidEndpoint)
                 {
                     // An invalid endpoint shows as one "?" per dial.
                     formattedRead = string.Concat(System.Linq.Enumerable.Repeat("?", numDials));
                 }
-                else if (supportConsumption.Reading.PacketType == Radio.SRead.PacketType.InvalidModule)
+                else if (supportConsumption.Reading.PacketType == Radio.PacketType.InvalidModule)
                 {
                     Radio.SRead.DeviceClass deviceClass = 0;
                     if (rawRead != null)
@@ -347,9 +347,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
                         Enum.TryParse(rawRead.DeviceClass.ToString(), out deviceClass);
                     }
 
-                    // Only cellular gateway devices get a five-character "?" marker. Other invalid
+                    // Only cellular gateway devices (device class CP) get a five-character "?" marker. Other invalid
                     // modules keep the raw read text.
-                    if (deviceClass == Radio.SRead.DeviceClass.CellularGatewayNetwork)
+                    if (deviceClass == Radio.SRead.DeviceClass.CP)
                     {
                        
                             formattedRead = string.Concat(System.Linq.Enumerable.Repeat("?", 5));

@@ -83,9 +83,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             // Save the main information from the response in the endpoint event log record      
             var eventLog = new EndpointEventLog();
             SetRouteRecordIndexes(eventLog, advAMR);
-            // The command status depends only on the first entry: 997 when entry 0 is Filled,
-            // otherwise 1. Filled entries further down the log do not change it.
-            eventLog.CommandStatus = (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.Filled)
+            // The command status depends only on the first entry: 997 when entry 0 is NoEvent (no event in the log),
+            // otherwise 1. NoEvent entries further down the log do not change it.
+            eventLog.CommandStatus = (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.NoEvent)
                 ? 997 : 1;
             eventLog.ReadStatus = 1;
             eventLog.EndpointTypeResponse = (int)eventLog100WResponse.EndpointType;
@@ -93,8 +93,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             // device local time, as are all event times below.
             eventLog.RequestReceivedDateTimeUTC = eventLog100WResponse.CollectionTimeUTC.ToLocalTime();
 
-            // Save each of the 16 event log entries - filled entries are stored as 255
-            eventLog.Event1 = (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.Filled)
+            // Save each of the 16 event log entries - NoEvent entries are stored as 255
+            eventLog.Event1 = (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[0].EventLog;
             // DateTime.MinValue marks an entry with no time and is stored as null rather than
             // converted, so ToLocalTime is never applied to it.
@@ -102,93 +102,93 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 (eventLog100WResponse.EventLogEntries[0].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[0].EventTime.ToLocalTime();
-            // Each of the remaining entries follows the same rule as entry 0: Filled becomes 255,
+            // Each of the remaining entries follows the same rule as entry 0: NoEvent becomes 255,
             // any other value is stored as its enum number, and a MinValue time becomes null.
-            eventLog.Event2 = (eventLog100WResponse.EventLogEntries[1].EventLog == EventLog.Filled)
+            eventLog.Event2 = (eventLog100WResponse.EventLogEntries[1].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[1].EventLog;
             eventLog.Event2DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[1].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[1].EventTime.ToLocalTime();
-            eventLog.Event3 = (eventLog100WResponse.EventLogEntries[2].EventLog == EventLog.Filled)
+            eventLog.Event3 = (eventLog100WResponse.EventLogEntries[2].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[2].EventLog;
             eventLog.Event3DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[2].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[2].EventTime.ToLocalTime();
-            eventLog.Event4 = (eventLog100WResponse.EventLogEntries[3].EventLog == EventLog.Filled)
+            eventLog.Event4 = (eventLog100WResponse.EventLogEntries[3].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[3].EventLog;
             eventLog.Event4DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[3].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[3].EventTime.ToLocalTime();
-            eventLog.Event5 = (eventLog100WResponse.EventLogEntries[4].EventLog == EventLog.Filled)
+            eventLog.Event5 = (eventLog100WResponse.EventLogEntries[4].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[4].EventLog;
             eventLog.Event5DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[4].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[4].EventTime.ToLocalTime();
-            eventLog.Event6 = (eventLog100WResponse.EventLogEntries[5].EventLog == EventLog.Filled)
+            eventLog.Event6 = (eventLog100WResponse.EventLogEntries[5].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[5].EventLog;
             eventLog.Event6DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[5].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[5].EventTime.ToLocalTime();
-            eventLog.Event7 = (eventLog100WResponse.EventLogEntries[6].EventLog == EventLog.Filled)
+            eventLog.Event7 = (eventLog100WResponse.EventLogEntries[6].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[6].EventLog;
             eventLog.Event7DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[6].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[6].EventTime.ToLocalTime();
-            eventLog.Event8 = (eventLog100WResponse.EventLogEntries[7].EventLog == EventLog.Filled)
+            eventLog.Event8 = (eventLog100WResponse.EventLogEntries[7].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[7].EventLog;
             eventLog.Event8DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[7].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[7].EventTime.ToLocalTime();
-            eventLog.Event9 = (eventLog100WResponse.EventLogEntries[8].EventLog == EventLog.Filled)
+            eventLog.Event9 = (eventLog100WResponse.EventLogEntries[8].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[8].EventLog;
             eventLog.Event9DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[8].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[8].EventTime.ToLocalTime();
-            eventLog.Event10 = (eventLog100WResponse.EventLogEntries[9].EventLog == EventLog.Filled)
+            eventLog.Event10 = (eventLog100WResponse.EventLogEntries[9].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[9].EventLog;
             eventLog.Event10DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[9].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[9].EventTime.ToLocalTime();
-            eventLog.Event11 = (eventLog100WResponse.EventLogEntries[10].EventLog == EventLog.Filled)
+            eventLog.Event11 = (eventLog100WResponse.EventLogEntries[10].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[10].EventLog;
             eventLog.Event11DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[10].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[10].EventTime.ToLocalTime();
-            eventLog.Event12 = (eventLog100WResponse.EventLogEntries[11].EventLog == EventLog.Filled)
+            eventLog.Event12 = (eventLog100WResponse.EventLogEntries[11].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[11].EventLog;
             eventLog.Event12DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[11].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[11].EventTime.ToLocalTime();
-            eventLog.Event13 = (eventLog100WResponse.EventLogEntries[12].EventLog == EventLog.Filled)
+            eventLog.Event13 = (eventLog100WResponse.EventLogEntries[12].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[12].EventLog;
             eventLog.Event13DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[12].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[12].EventTime.ToLocalTime();
-            eventLog.Event14 = (eventLog100WResponse.EventLogEntries[13].EventLog == EventLog.Filled)
+            eventLog.Event14 = (eventLog100WResponse.EventLogEntries[13].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[13].EventLog;
             eventLog.Event14DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[13].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[13].EventTime.ToLocalTime();
-            eventLog.Event15 = (eventLog100WResponse.EventLogEntries[14].EventLog == EventLog.Filled)
+            eventLog.Event15 = (eventLog100WResponse.EventLogEntries[14].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[14].EventLog;
             eventLog.Event15DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[14].EventTime == DateTime.MinValue)
                     ? (DateTime?)null
                     : eventLog100WResponse.EventLogEntries[14].EventTime.ToLocalTime();
-            eventLog.Event16 = (eventLog100WResponse.EventLogEntries[15].EventLog == EventLog.Filled)
+            eventLog.Event16 = (eventLog100WResponse.EventLogEntries[15].EventLog == EventLog.NoEvent)
                 ? 255 : (int)eventLog100WResponse.EventLogEntries[15].EventLog;
             eventLog.Event16DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[15].EventTime == DateTime.MinValue)
