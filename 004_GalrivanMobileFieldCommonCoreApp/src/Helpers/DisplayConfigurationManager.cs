@@ -8,6 +8,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Helpers;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {
