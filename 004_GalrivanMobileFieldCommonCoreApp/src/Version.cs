@@ -21,7 +21,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         {
             // Every occurrence of the placeholder in the release text is replaced with the core
             // version.
-            return Resources.Constants.FullVersion.Replace(PlaceHolder.CoreApplicationVersion, CoreVersion());
+            return Properties.Constants.FullVersion.Replace(PlaceHolder.CoreApplicationVersion, CoreVersion());
         }
     }
 }     
