@@ -8,7 +8,6 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
-using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
