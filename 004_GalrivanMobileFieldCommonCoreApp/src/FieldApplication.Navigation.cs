@@ -24,6 +24,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(nameof(BlankViewWithMessage), typeof(BlankViewWithMessage));
             m_NavigationService.Configure(nameof(MessageListView), typeof(MessageListView));
             m_NavigationService.Configure(nameof(WorkOrderDetailView), typeof(WorkOrderDetailView));
+            m_NavigationService.Configure(ViewConstants.RouteListView, typeof(RouteListView));
+            m_NavigationService.Configure(ViewConstants.MultiRouteSelectView, typeof(MultiRouteSelectView));
+            m_NavigationService.Configure(ViewConstants.SettingsView, typeof(SettingsView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -116,6 +116,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IDatabaseManager, SqliteDatabaseManager>();
             SimpleIoc.Default.Register<IRepository, DataRepository>();
             SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
+            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
+            SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
             SimpleIoc.Default.Register<IDeviceSettings, DeviceSettings>();
         }
 
@@ -126,6 +128,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         {
             SimpleIoc.Default.Register<LogonViewModel>();
             SimpleIoc.Default.Register<MessageListViewModel>();
+            SimpleIoc.Default.Register<MainViewModel>();
+            SimpleIoc.Default.Register<RouteListViewModel>();
+            SimpleIoc.Default.Register<MultiRouteSelectViewModel>();
+            SimpleIoc.Default.Register<SettingsViewModel>();
         }
 
         /// <summary>

@@ -100,6 +100,8 @@ namespace Galrivan.Mobile.Common.Enumerations
         NumpadAdd = 201,            // Numpad + (Add) Key            
         Period = 202,               // Period (.) Key
         Tab = 203,                  // Tab Key
-        ShiftLeft = 204             // Left Input key
+        ShiftLeft = 204,            // Left Input key
+        KEY_TRIGGER1_KEY = 205,     // Handheld's upper trigger key
+        KEY_TRIGGER2_KEY = 206      // Handheld's lower trigger key
     }
 }

@@ -208,7 +208,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         /// Makes the named filter (kept in Filters, made on first use) the current one with these
         /// criteria, and applies it.
         /// </summary>
-        public async Task SetCurrentFilter(string filterName, StatusType filterType = StatusType.Unsuccessful, MeterSessionSearchFields searchField = MeterSessionSearchFields.None,
+        public async Task SetCurrentFilter(string filterName, StatusType filterType = StatusType.No_Read, MeterSessionSearchFields searchField = MeterSessionSearchFields.None,
             string searchString = "", MeterCategoryFilter meterCategory = MeterCategoryFilter.Standard, ReadMethodFilter readMethod = ReadMethodFilter.Elster, SortType sortByType = SortType.None)
         {
             var filter = GetFilter(filterName);

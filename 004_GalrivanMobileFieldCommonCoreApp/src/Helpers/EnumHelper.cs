@@ -7,7 +7,7 @@ using Galrivan.Mobile.Common.Enumerations;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {
-    public class EnumHelper
+    public static class EnumHelper
     {
         /// <summary>
         /// Returns enum description from Resource file
@@ -15,7 +15,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         /// <typeparam name="T">Enum type</typeparam>
         /// <param name="value">Enum value</param>
         /// <returns>Enum description from Resource file</returns>
-        public static string GetEnumDescription<T>(object value) where T : struct
+        public static string GetEnumDescription<T>(this object value) where T : struct
         {
             // get the description
             var retVal = value.ToString();
@@ -63,7 +63,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         /// Compares against the localized description with exact case. If nothing matches,
         /// FirstOrDefault returns default(T), the zero value, which looks like a real match.
         /// </summary>
-        public static T GetEnumByDescription<T>(string description) where T : struct
+        public static T GetEnumByDescription<T>(this string description) where T : struct
         {
             return
                Enum.GetValues(typeof(T))

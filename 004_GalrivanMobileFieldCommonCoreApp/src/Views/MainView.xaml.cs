@@ -1,6 +1,4 @@
 using System;
-using Galrivan.Mobile.Common.CommsManager;
-using Galrivan.Mobile.Field.Common.CoreApplication.Contracts;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -4,7 +4,6 @@ using GalaSoft.MvvmLight.Messaging;
 using Galrivan.Mobile.Common;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
-using Galrivan.Mobile.Field.Common.CoreApplication.Commands;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.MarkupExtensions;
@@ -12,7 +11,6 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Services;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Radio.Communication;
 using Xamarin.Forms;
-using I18n = Galrivan.Mobile.Common.I18n;
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
 	/// <summary>

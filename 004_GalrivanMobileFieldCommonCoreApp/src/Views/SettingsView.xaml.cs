@@ -7,15 +7,10 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
-    [XamlFilePath("Views/SettingsView.xaml")]
 #pragma warning disable RECS0145
     public partial class SettingsView : TelemetryContentPage<SettingsViewModel>
 #pragma warning restore RECS0145
     {
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private global::Galrivan.Mobile.Field.Common.CoreApplication.Controls.EnumBindablePicker<global::Galrivan.Mobile.Common.Enumerations.MissedAlertRangeUnit> AlertUnitPicker;
-        [GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private global::Xamarin.Forms.Grid controlGrid;
         public SettingsView()
         {
             InitializeComponent();

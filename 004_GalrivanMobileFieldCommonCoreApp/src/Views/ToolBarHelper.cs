@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Radio.SRead;
 using Xamarin.Forms;
 
