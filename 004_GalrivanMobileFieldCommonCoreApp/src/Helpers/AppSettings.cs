@@ -128,6 +128,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             }
         }
 
+        /// <summary>
+        /// The sign-in service's address as the user typed it; empty until set.
+        /// </summary>
+        public string IdentityServerUrlString { get => GetValue(string.Empty); set => SetValue(value); }
+
         public List<Uri> CookieUris { get => GetValue(new List<Uri>()); set => SetValue(value); }
 
         public int SignInTimeoutSeconds { get => GetValue(0); set => SetValue(value); }

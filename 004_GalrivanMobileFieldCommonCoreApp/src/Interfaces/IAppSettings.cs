@@ -65,6 +65,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         Uri ServicesUrl { get; }
 
         /// <summary>
+        /// The sign-in (OIDC) service's address, the authority the log-on asks; empty until set.
+        /// </summary>
+        string IdentityServerUrlString { get; set; }
+
+        /// <summary>
         /// Gets or sets the Default Domain.
         /// </summary>
         string DefaultDomain { get; set; }
