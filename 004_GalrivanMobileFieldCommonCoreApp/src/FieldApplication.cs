@@ -4,10 +4,12 @@ using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.CoreApplication.Interfaces;
@@ -117,6 +119,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IRepository, DataRepository>();
             SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
             SimpleIoc.Default.Register<IDeviceSettings, DeviceSettings>();
+            SimpleIoc.Default.Register<IAuthTokenHelper, AuthTokenHelper>();
+            SimpleIoc.Default.Register<IOAuthOIDCHelper, OAuthOIDCHelper>();
+            SimpleIoc.Default.Register<IIdentityConnectivityService, IdentityConnectivityService>();
+            SimpleIoc.Default.Register<IUserManager, UserManager>();
         }
 
         /// <summary>
