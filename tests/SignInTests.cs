@@ -3,12 +3,20 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.HeadEnd;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.SignIn;
 using IdentityModel.OidcClient;
@@ -33,7 +41,7 @@ namespace Galrivan.Tests
         {
             Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "sign-in-tests-" + Guid.NewGuid().ToString("N")));
             AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
-            int port = FreePort();
+            int port = SignInTestsPort.Free();
             m_SignIn = new SignInServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"));
             await m_SignIn.StartAsync();
             var secureSettings = new AndroidSecureSettings();
@@ -95,8 +103,95 @@ namespace Galrivan.Tests
                 ["SignInAsync"] = () => Task.FromResult(new SignInResult { UserId = userName, Password = password })
             }, out _);
         }
+    }
 
-        private static int FreePort()
+    /// <summary>
+    /// Offline log-on on the log-on page: the users are those the head-end stand-in (started here)
+    /// gave the new install; the view model and the application manager that follows log-ons are
+    /// made as the app's start registers them.
+    /// </summary>
+    public class OfflineLogonTests : IAsyncLifetime
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "galrivan-logon-" + Guid.NewGuid().ToString("N"));
+        private HeadEndServer m_HeadEnd;
+        private SqliteDatabaseManager m_Database;
+        private IAppSettings m_Settings;
+        private LogonViewModel m_Logon;
+        private ApplicationManager m_ApplicationManager;
+
+        public async Task InitializeAsync()
+        {
+            Directory.CreateDirectory(m_Dir);
+            int port = SignInTestsPort.Free();
+            m_HeadEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(m_Dir, "server"));
+            await m_HeadEnd.StartAsync();
+
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(m_Dir, "phone"));
+            AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
+            Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
+            var settings = m_Settings = new AppSettings(new AndroidSecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1" };
+            var osSettings = new OSSettings(m_Dir);
+            var systemIO = new AndroidSystemIO();
+            // Held, as the app's container holds it: the messenger keeps its listeners weakly.
+            m_ApplicationManager = new ApplicationManager(new FileLogger(new DefaultLogFormatter(), new OSSettings(Path.Combine(Path.GetTempPath(), "galrivan-logon-logs")), systemIO, settings),
+                new GalrivanPerformanceTimingManager(), Nothing<IVibrate>(), Nothing<INotificationAudio>(), null);
+            m_ApplicationManager.Initialize();
+            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
+            var repository = new DataRepository(m_Database, settings);
+            using (var controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null))
+            {
+                Assert.True(await controller.InitializeDatabase(true));
+            }
+
+            SimpleIoc.Default.Unregister<IRepository>();
+            SimpleIoc.Default.Unregister<IAppSettings>();
+            SimpleIoc.Default.Register<IRepository>(() => repository);
+            SimpleIoc.Default.Register<IAppSettings>(() => settings);
+            m_Logon = new LogonViewModel(Nothing<IMobileNavigationService>(), Nothing<ITelemetryManager>(), Nothing<IDialogs>(), repository, null);
+        }
+
+        public async Task DisposeAsync()
+        {
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(m_ApplicationManager);
+            m_Database.Close();
+            await m_HeadEnd.DisposeAsync();
+            Directory.Delete(m_Dir, true);
+        }
+
+        // Job: a user of this device logs on offline and becomes the app's user; others are refused.
+        [Theory]
+        [InlineData("jsmith", "", "jsmith")]
+        [InlineData(" TLEE ", "", "tlee")]
+        [InlineData("nobody", "User nobody is not known on this device.", null)]
+        [InlineData("  ", "Enter your user name.", null)]
+        public async Task AKnownUserLogsOnAndOthersAreRefused(string typed, string error, string appUser)
+        {
+            m_Logon.UserName = typed;
+            m_Logon.SignOnCommand.Execute(null);
+            for (int i = 0; i < 100 && (m_Logon.IsLoading || (m_Settings.UserName == null && m_Logon.ErrorMessage == "" && appUser != null)); i++)
+            {
+                await Task.Delay(50);
+            }
+
+            Assert.Equal((error, appUser), (m_Logon.ErrorMessage, m_Settings.UserName));
+        }
+
+        private static T Nothing<T>() where T : class => DispatchProxy.Create<T, CoreTests.DefaultsProxy>();
+
+        private class OSSettings : IOSSettings
+        {
+            public OSSettings(string dir) { DataPath = dir; }
+            public string DataPath { get; }
+            public string DatabasePath => Path.Combine(DataPath, "field.sqlite");
+            public string SDCardPath => DataPath;
+            public string BackupPath => Path.Combine(DataPath, "Backups");
+            public int MaximumBackups => 3;
+        }
+    }
+
+    internal static class SignInTestsPort
+    {
+        public static int Free()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
