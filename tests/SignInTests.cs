@@ -106,6 +106,41 @@ namespace Galrivan.Tests
     }
 
     /// <summary>
+    /// The device's licence as the auth token helper keeps it in the secure settings, read by the
+    /// licence check while the server gives none (the head-end's licence session refuses).
+    /// </summary>
+    public class LicenceStoreTests
+    {
+        public LicenceStoreTests()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "licence-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
+        }
+
+        [Theory]
+        [InlineData("DriveBy", 1, true, "DriveBy")]
+        [InlineData("DriveBy", -1, false, null)]
+        [InlineData(null, 0, false, null)]
+        public async Task AStoredLicenceHoldsUntilItsTimeAndIsThenDropped(string licence, int days, bool passes, string licenceAfter)
+        {
+            var tokens = new AuthTokenHelper(new AndroidSecureSettings());
+            if (licence != null)
+            {
+                tokens.SaveLicenseInformation(Enum.Parse<Galrivan.Mobile.Comms.Messages.LicenseType>(licence), DateTimeOffset.UtcNow.AddDays(days));
+            }
+            var server = LicenseCheckTests.Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
+            {
+                ["InitializeLicenseInformation"] = () => Task.FromResult(false)
+            }, out _);
+            var check = new LicenseCheck();
+
+            Assert.Equal(passes, await check.ExpirationCheck(tokens, server));
+            await check.SetLicenseStatus(tokens, server);
+            Assert.Equal((licenceAfter, passes), (new AuthTokenHelper(new AndroidSecureSettings()).GetLicense(), check.DriveByCheck));
+        }
+    }
+
+    /// <summary>
     /// Offline log-on on the log-on page: the users are those the head-end stand-in (started here)
     /// gave the new install; the view model and the application manager that follows log-ons are
     /// made as the app's start registers them.
