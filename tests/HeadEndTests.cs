@@ -18,6 +18,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Droid;
 using Xunit;
 
@@ -199,6 +200,50 @@ namespace Galrivan.Tests
             }
         }
 
+        // Job: at its start the log-on page of a new install gets the database with its users from the
+        // head-end; with no device id the server is not asked, and the page says the database is missing.
+        [Theory]
+        [InlineData("device-1", true)]
+        [InlineData("", false)]
+        public async Task TheLogOnPageGetsANewInstallsUsersFromTheServer(string deviceId, bool loaded)
+        {
+            m_Settings.DeviceId = deviceId;
+            var logon = new LogonViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), DialogsRecorder.Create(), m_Repository, null, m_Controller);
+
+            await logon.OnAppearing();
+
+            Assert.Equal(loaded, m_Database.IsInitialized);
+            Assert.Equal(loaded, string.IsNullOrEmpty(logon.ErrorMessage));
+            if (loaded)
+            {
+                Assert.Equal("jsmith", m_Repository.GetUser("jsmith").UserName);
+            }
+        }
+
+        // Job: Synchronize and Add on the sync page loads the head-end's routes into the app's data and
+        // shows when it synced; when the server can't be reached it shows the reason instead.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public async Task SynchronizeAndAddOnTheSyncPageLoadsTheRoutes(bool reachable)
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            var settings = reachable ? m_Settings : NewSettings(FreePort());
+            var dialogs = DialogsRecorder.Create();
+            using (var controller = reachable ? m_Controller : new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), m_SystemIO, m_OSSettings, null))
+            {
+                var sync = new SyncDataViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), dialogs, controller, settings, m_Repository);
+
+                await sync.SynchronizeAsync(false);
+
+                var alerts = ((DialogsRecorder)(object)dialogs).Alerts;
+                Assert.Equal(reachable ? new[] { "R100", "R200", "R300" } : new string[0], m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+                Assert.Equal(reachable, sync.LastSyncText.StartsWith("Last sync: SyncAndAdd"));
+                Assert.Equal(reachable ? 0 : 1, alerts.Count(a => a.StartsWith("Synchronize failed: ")));
+                Assert.False(sync.IsLoading);
+            }
+        }
+
         private static IAppSettings NewSettings(int port)
         {
             return new AppSettings(new MemorySecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1", UserName = "jsmith" };
@@ -211,6 +256,26 @@ namespace Galrivan.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        /// <summary>
+        /// The app's dialogs: records each alert as "title: message".
+        /// </summary>
+        public class DialogsRecorder : DispatchProxy
+        {
+            public List<string> Alerts { get; } = new List<string>();
+
+            public static IDialogs Create() => DispatchProxy.Create<IDialogs, DialogsRecorder>();
+
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name == nameof(IDialogs.AlertAsync) && args[0] is string message)
+                {
+                    Alerts.Add(args[1] + ": " + message);
+                }
+                var type = targetMethod.ReturnType;
+                return type == typeof(Task) ? Task.CompletedTask : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
         }
 
         /// <summary>

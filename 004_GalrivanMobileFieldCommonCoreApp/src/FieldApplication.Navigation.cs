@@ -24,6 +24,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(nameof(BlankViewWithMessage), typeof(BlankViewWithMessage));
             m_NavigationService.Configure(nameof(MessageListView), typeof(MessageListView));
             m_NavigationService.Configure(nameof(WorkOrderDetailView), typeof(WorkOrderDetailView));
+            m_NavigationService.Configure(ViewConstants.SyncDataView, typeof(SyncDataView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

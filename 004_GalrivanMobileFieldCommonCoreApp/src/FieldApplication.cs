@@ -8,6 +8,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
@@ -117,6 +118,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IRepository, DataRepository>();
             SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
             SimpleIoc.Default.Register<IDeviceSettings, DeviceSettings>();
+            SimpleIoc.Default.Register<IIMAServerHttpClient, IMAServerHttpClient>();
+            SimpleIoc.Default.Register<IServerCommunicationController, ServerCommunicationController>();
         }
 
         /// <summary>
@@ -126,6 +129,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         {
             SimpleIoc.Default.Register<LogonViewModel>();
             SimpleIoc.Default.Register<MessageListViewModel>();
+            SimpleIoc.Default.Register<SyncDataViewModel>();
         }
 
         /// <summary>

@@ -24,6 +24,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         private readonly IRepository m_Repository;
 
+        /// <summary>
+        /// Opens the database, which a new install first gets from the server.
+        /// </summary>
+        private readonly IServerCommunicationController m_ServerCommunicationController;
+
         private string m_UserName;
         private string m_ErrorMessage;
 
@@ -34,12 +39,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                               ITelemetryManager telemetryManager,
                               IDialogs dialog,
                               IRepository repository,
-                              IApplicationVersion appVersion) : base(navigationService, telemetryManager, dialog)
+                              IApplicationVersion appVersion,
+                              IServerCommunicationController serverCommunicationController) : base(navigationService, telemetryManager, dialog)
         {
             m_Repository = repository;
+            m_ServerCommunicationController = serverCommunicationController;
             AppVersion = appVersion;
             SignOnCommand = new RelayCommand(async () => await SignOnAsync());
-            RefreshCommand = new RelayCommand(Refresh);
+            RefreshCommand = new RelayCommand(async () => await RefreshAsync());
             SettingsCommand = new RelayCommand(ShowSettings);
         }
 
@@ -81,6 +88,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ImageSource SettingsIcon => ImageSourceHelper.FromFile("Settings.png");
 
         #endregion
+
+        /// <summary>
+        /// At start the database is opened; a new install gets it, with its users, from the server.
+        /// </summary>
+        public override async Task OnAppearing()
+        {
+            await base.OnAppearing();
+            await InitializeDatabaseAsync();
+        }
 
         #region Commands
 
@@ -124,11 +140,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         }
 
         /// <summary>
-        /// Reloads the data the page works from (the users among it).
+        /// Reloads the data the page works from (the users among it); a device without a database
+        /// gets it from the server first.
         /// </summary>
-        private void Refresh()
+        private async Task RefreshAsync()
         {
             ErrorMessage = string.Empty;
+            if (!await InitializeDatabaseAsync())
+            {
+                return;
+            }
             try
             {
                 RefreshData(m_Repository);
@@ -138,6 +159,33 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 m_TelemetryManager.TrackManagedException(ex, true);
                 ErrorMessage = ex.Message;
             }
+        }
+
+        /// <summary>
+        /// Opens the database, fetching it from the server on a new install; false, with the reason
+        /// shown, when there is none.
+        /// </summary>
+        private async Task<bool> InitializeDatabaseAsync()
+        {
+            IsLoading = true;
+            try
+            {
+                if (await m_ServerCommunicationController.InitializeDatabase(true))
+                {
+                    return true;
+                }
+                ErrorMessage = Resources.LogonView_NewInstallFailed;
+            }
+            catch (Exception ex)
+            {
+                m_TelemetryManager.TrackManagedException(ex, true);
+                ErrorMessage = Resources.LogonView_NewInstallFailed + " " + ex.Message;
+            }
+            finally
+            {
+                IsLoading = false;
+            }
+            return false;
         }
 
         /// <summary>
