@@ -244,6 +244,53 @@ namespace Galrivan.Tests
             }
         }
 
+        // Job: Manual Load on its page loads the typed route; a route the server does not have gives
+        // the server's message and loads nothing.
+        [Theory]
+        [InlineData("R200", true)]
+        [InlineData("R999", false)]
+        public async Task ManualLoadOnItsPageLoadsTheTypedRoute(string routeId, bool known)
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            var dialogs = DialogsRecorder.Create();
+            var manualLoad = new ManualLoadDataViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), dialogs, m_Controller, m_Settings, m_Repository);
+            manualLoad.SetupRouteListandFocus(" " + routeId + " ", null);
+
+            await manualLoad.ManualLoadAsync(manualLoad.DeleteRoutes);
+
+            Assert.Equal(known ? new[] { routeId } : new string[0], m_Repository.GetRoutes().Select(r => r.DisplayId));
+            Assert.Equal(known ? new string[0] : new[] { routeId }, manualLoad.Routes);
+            var alerts = ((DialogsRecorder)(object)dialogs).Alerts;
+            Assert.Equal(known ? 0 : 1, alerts.Count(a => a.Contains(routeId)));
+        }
+
+        // Job: routes deleted on the delete page leave the route list and are offered on the restore
+        // page, which brings them back.
+        [Fact]
+        public async Task DeletedRoutesCanBeRestored()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            Assert.True((await m_Controller.SynchronizeDataAsync("device-1", false)).IsOk);
+            m_Repository.RefreshData();
+            var navigation = DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>();
+            var telemetry = DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>();
+
+            var delete = new DeleteRoutesViewModel(navigation, telemetry, DialogsRecorder.Create(), m_Settings, m_Repository);
+            var route = delete.Routes.Single(r => r.DisplayId == "R100");
+            delete.SetDeleteRouteList(route.DisplayId, route.FileId, route.Id, true);
+            delete.DeleteRoutesCommand.Execute(null);
+
+            Assert.Equal(new[] { "R200", "R300" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+            var restore = new RestoreDeletedRoutesViewModel(navigation, telemetry, DialogsRecorder.Create(), m_Repository);
+            var deleted = restore.Routes.Single();
+            Assert.Equal(("R100", "Manual", "jsmith"), (deleted.RouteDisplayId, deleted.DeleteMethod, deleted.RouteDeletedByUser));
+            restore.PerformSelectAllSelection(true);
+            restore.RestoreDeletedRoutesCommand.Execute(null);
+
+            Assert.Equal(new[] { "R100", "R200", "R300" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+            Assert.Empty(m_Repository.GetDeletedRoutesToRestore());
+        }
+
         private static IAppSettings NewSettings(int port)
         {
             return new AppSettings(new MemorySecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1", UserName = "jsmith" };

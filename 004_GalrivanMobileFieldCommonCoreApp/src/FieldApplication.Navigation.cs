@@ -25,6 +25,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(nameof(MessageListView), typeof(MessageListView));
             m_NavigationService.Configure(nameof(WorkOrderDetailView), typeof(WorkOrderDetailView));
             m_NavigationService.Configure(ViewConstants.SyncDataView, typeof(SyncDataView));
+            m_NavigationService.Configure(ViewConstants.ManualLoadDataView, typeof(ManualLoadDataView));
+            m_NavigationService.Configure(ViewConstants.DeleteRoutesView, typeof(DeleteRoutesView));
+            m_NavigationService.Configure(ViewConstants.RestoreDeletedRoutesView, typeof(RestoreDeletedRoutesView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -130,6 +130,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<LogonViewModel>();
             SimpleIoc.Default.Register<MessageListViewModel>();
             SimpleIoc.Default.Register<SyncDataViewModel>();
+            SimpleIoc.Default.Register<ManualLoadDataViewModel>();
+            SimpleIoc.Default.Register<DeleteRoutesViewModel>();
+            SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
 
                 // Items hold descriptions rather than values, and hidden values are skipped, so an
                 // item index does not match the enum's value order.
-                Items.Add(value.GetEnumDescription<T>());
+                Items.Add(EnumHelper.GetEnumDescription<T>(value));
             }
         }
 
@@ -80,7 +80,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             }
 
             //Get the actual enum value and return that
-            T tEnum = Items[SelectedIndex].GetEnumByDescription<T>();
+            T tEnum = EnumHelper.GetEnumByDescription<T>(Items[SelectedIndex]);
             // Round-trips through the name to yield a clean T from the looked-up description.
             SelectedItem = (T)Enum.Parse(typeof(T), tEnum.ToString());
         }
@@ -99,7 +99,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             {
                 // A value whose description is not listed, such as a hidden one, yields IndexOf -1
                 // and clears the selection.
-                picker.SelectedIndex = picker.Items.IndexOf(newvalue.GetEnumDescription<T>());
+                picker.SelectedIndex = picker.Items.IndexOf(EnumHelper.GetEnumDescription<T>(newvalue));
             }
         }
 

@@ -1,17 +1,11 @@
-using Galrivan.Mobile.Common.BusinessLogic.Configuration;
-using Galrivan.Mobile.Common.BusinessLogic.Interfaces;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Logging;
-using Galrivan.Mobile.Field.Common.CoreApplication.Common;
-using Galrivan.Mobile.Field.Common.CoreApplication.Common.Extensions;
-using Galrivan.Mobile.Field.Common.CoreApplication.Common.Logger;
-using Galrivan.Mobile.Field.Common.CoreApplication.Common.Resource;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
-using Galrivan.Mobile.Field.Common.CoreApplication.Service;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 [assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
