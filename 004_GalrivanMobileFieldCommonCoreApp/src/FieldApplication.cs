@@ -10,6 +10,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
+using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.CoreApplication.Interfaces;
@@ -125,6 +126,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IOAuthOIDCHelper, OAuthOIDCHelper>();
             SimpleIoc.Default.Register<IIdentityConnectivityService, IdentityConnectivityService>();
             SimpleIoc.Default.Register<IUserManager, UserManager>();
+            SimpleIoc.Default.Register<IIMAServerHttpClient, IMAServerHttpClient>();
+            SimpleIoc.Default.Register<IServerCommunicationController, ServerCommunicationController>();
         }
 
         /// <summary>
@@ -138,6 +141,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<RouteListViewModel>();
             SimpleIoc.Default.Register<MultiRouteSelectViewModel>();
             SimpleIoc.Default.Register<SettingsViewModel>();
+            SimpleIoc.Default.Register<SyncDataViewModel>();
+            SimpleIoc.Default.Register<ManualLoadDataViewModel>();
+            SimpleIoc.Default.Register<DeleteRoutesViewModel>();
+            SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
         }
 
         /// <summary>
