@@ -129,7 +129,7 @@ namespace PhoneHost
             Line("[" + (label ?? Phone.PackageName) + "] " + activity.GetType().Name);
             if (activity is FormsAppCompatActivity forms && forms.Application != null) WalkForms(forms.Application);
             else if (activity.ContentView != null) WalkNative(activity.ContentView);
-            foreach (var toast in AWidget.Toast.Showing) Line("toast: " + toast.Text);
+            foreach (var toast in AWidget.Toast.Showing) Line("toast: " + toast.Text.Replace("\n", " / "));
         }
 
         // ---- native views ----
