@@ -8,12 +8,12 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
-using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication
@@ -108,7 +108,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
             SimpleIoc.Default.Register<IAppSettings, AppSettings>();
             SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
-            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<ILogFormatter, DefaultLogFormatter>();
             SimpleIoc.Default.Register<ILogger, FileLogger>();
             SimpleIoc.Default.Register<IPerformanceTimingManager, GalrivanPerformanceTimingManager>();
@@ -117,6 +116,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IDatabaseManager, SqliteDatabaseManager>();
             SimpleIoc.Default.Register<IRepository, DataRepository>();
             SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
+            SimpleIoc.Default.Register<IDeviceSettings, DeviceSettings>();
         }
 
         /// <summary>
@@ -125,6 +125,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         private static void RegisterViewModels()
         {
             SimpleIoc.Default.Register<LogonViewModel>();
+            SimpleIoc.Default.Register<MessageListViewModel>();
         }
 
         /// <summary>
