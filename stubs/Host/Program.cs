@@ -56,6 +56,7 @@ namespace PhoneHost
                 do
                 {
                     MainLoop.RunFor((int)Math.Max(0, Math.Min(20, end - MainLoop.Now)));
+                    if (crash != null) break;
                     if (Phone.CurrentActivity != shown)
                     {
                         shown = Phone.CurrentActivity;
