@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.DataStructures;
@@ -13,6 +14,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using SQLite;
 using Xunit;
 using IOFileAccess = Galrivan.Mobile.Common.Enumerations.FileAccess;
@@ -277,6 +279,45 @@ namespace Galrivan.Tests
         /// <summary>
         /// What the composition root does for the services the app's singletons look up.
         /// </summary>
+        // The meter list's route check list: the unchecked route's meters leave the list when the
+        // filter is applied, and clearing the filter brings them back.
+        [Fact]
+        public async Task RouteCheckListLimitsTheMeterListToTheCheckedRoutes()
+        {
+            var first = AddRoute("R1");
+            AddMeterSession(first, "Ann", "1 Oak Street", "M-1", ReadCodeType.Missed, 1);
+            var second = AddRoute("R2");
+            AddMeterSession(second, "Bob", "2 Elm Street", "M-2", ReadCodeType.Keyed, 1);
+            var manager = new CurrentModelManager(m_Repository, m_AppSettings);
+            manager.ActiveRoutes.AddRange(m_Repository.GetRoutes().OrderBy(r => r.DisplayId));
+            await manager.LoadAllItems();
+            var meterList = new MeterList(m_Repository, manager, m_AppSettings);
+
+            meterList.ActiveRouteList.Single(item => item.Item == second.Id).Checked = false;
+            await meterList.Apply();
+            Assert.Equal(new[] { "M-1" }, manager.FilteredMeterSessionInfoProxyList.Select(p => p.MeterNumber).ToArray());
+
+            await meterList.Clear();
+            Assert.Equal(new[] { "M-1", "M-2" }, manager.FilteredMeterSessionInfoProxyList.Select(p => p.MeterNumber).OrderBy(n => n).ToArray());
+            Assert.True(meterList.ActiveRouteList.All(item => item.Checked));
+        }
+
+        /// <summary>
+        /// A meter list on the route detail base, with only the services its filter uses.
+        /// </summary>
+        private class MeterList : RouteDetailViewModelBase
+        {
+            public MeterList(IRepository repository, ICurrentModelManager manager, IAppSettings appSettings)
+                : base(null, repository, manager, appSettings, null, null, null, null, null, null, null, null, null, null, null)
+            {
+                SetRouteFilterList("meters");
+            }
+
+            public Task Apply() => ApplyFilter();
+
+            public Task Clear() => ClearFilter();
+        }
+
         private static void Register<T>(T instance) where T : class
         {
             if (SimpleIoc.Default.IsRegistered<T>())

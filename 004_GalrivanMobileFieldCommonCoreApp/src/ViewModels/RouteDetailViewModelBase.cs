@@ -205,11 +205,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         protected internal async Task ApplyFilter()
         {
             var filter = CurrentModelManager.Filters.FirstOrDefault(item => item.Name == m_FilterName);
-            if (filter != null)
+            if (filter == null)
             {
-                filter.SelectedAll = ActiveRouteList.All(item => item.Checked);
-                filter.SelectedRoutes = JsonConvert.SerializeObject(ActiveRouteList.Where(item => item.Checked).Select(item => item.Description).ToList());
+                // The manager makes the named filter on its first use.
+                await CurrentModelManager.SetCurrentFilter(m_FilterName, CurrentMeterSessionFilter, MeterSessionSearchField, MeterSessionSearchValue,
+                    CurrentMeterCategoryFilter, CurrentReadMethodFilter, CurrentSortByType);
+                filter = CurrentModelManager.CurrentFilter;
             }
+            filter.SelectedAll = ActiveRouteList.All(item => item.Checked);
+            filter.SelectedRoutes = JsonConvert.SerializeObject(ActiveRouteList.Where(item => item.Checked).Select(item => item.Description).ToList());
 
             await CurrentModelManager.SetCurrentFilter(m_FilterName, CurrentMeterSessionFilter, MeterSessionSearchField, MeterSessionSearchValue,
                 CurrentMeterCategoryFilter, CurrentReadMethodFilter, CurrentSortByType);
