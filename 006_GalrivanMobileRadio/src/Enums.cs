@@ -83,7 +83,15 @@ namespace Galrivan.Mobile.Radio
         [Description("PacketType_InvalidEndpoint")]
         InvalidEndpoint = 0x100,
         [Description("PacketType_InvalidModule")]
-        InvalidModule = 0x101
+        InvalidModule = 0x101,
+        /// <summary>
+        /// Two-way security exchanges (nonce update, forget-me) as the app's tamper check tells
+        /// them apart; above the byte range like the two above.
+        /// </summary>
+        [Description("PacketType_UpdateNonce")]
+        UpdateNonce = 0x102,
+        [Description("PacketType_ForgetMe")]
+        ForgetMe = 0x103
     }
 
     public enum Protocol

@@ -10,5 +10,10 @@ namespace Galrivan.Mobile.Radio.SRead
         UnixTime = 1,
         SignedAuthorization = 2,
         Consumption = 3,
+        /// <summary>
+        /// A command's data, as the app's COSEM response handling tells it apart; above the
+        /// 16-bit request codes, so no received code can take it.
+        /// </summary>
+        CommandData = 0x10000,
     }
 }

@@ -23,6 +23,12 @@ namespace Galrivan.Mobile.Radio.SRead
         LongSetAborted = 17,
         NoLongSetInProgress = 18,
         DataBlockNumberInvalid = 19,
-        OtherReason = 250
+        OtherReason = 250,
+        /// <summary>
+        /// Security and action failures, as the app's COSEM response handling tells them apart;
+        /// above the byte range, so no received result can take them.
+        /// </summary>
+        SecurityFailed = 0x100,
+        ActionFailed = 0x101
     }
 }

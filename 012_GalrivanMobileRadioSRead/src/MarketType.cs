@@ -20,6 +20,9 @@ namespace Galrivan.Mobile.Radio.SRead
         Telemetry = 4,
         /// <summary>Gas endpoints only (endpoint type Gas), as the app's read filter lists it.</summary>
         [System.ComponentModel.Description("MarketType_GasOnly")]
-        GasOnly = 5
+        GasOnly = 5,
+        /// <summary>Residential single-measurement endpoints, as the app's RIVA check tells them apart.</summary>
+        [System.ComponentModel.Description("MarketType_ResidentialSingleMeasurement")]
+        ResidentialSingleMeasurement = 6
     }
 }

@@ -67,8 +67,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		{
 			advAMR.RawRead = rawRead;
 			advAMR.CollectionDateTimeOffset = response.CollectionTimeUTC.ToLocalTime();
-			advAMR.StatusCode = AdvAMRStatusCode.Successful;
-			advAMR.CommandStatusCode = PassFailErrorCode.Succeeded;
+			advAMR.StatusCode = AdvAMRStatusCode.Success;
+			advAMR.CommandStatusCode = PassFailErrorCode.Success;
 			advAMR.ResponseCommandType = responseType;
 			advAMR.EndpointTypeResponse = (int)response.EndpointType;
 		}
@@ -167,7 +167,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			// before.
 			if (advAMR.RequestedDateTimeUTC != null && emimoResponse.EmimoReadingDateTime != advAMR.RequestedDateTimeUTC.GetValueOrDefault())
 			{
-				advAMR.CommandStatusCode = PassFailErrorCode.FailedCRC;
+				advAMR.CommandStatusCode = PassFailErrorCode.CRC32_incorrect;
 			}
 			advAMR.ReadingDateTimeUTC = emimoResponse.EmimoReadingDateTime;
 			advAMR.BcdReading = emimoResponse.RequestedReading;
@@ -209,8 +209,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			advAMR.MultiplierPulseCount = Convert.ToDouble(response.ConsumptionMultiplier);
 
 			// For our handheld, we are hard-coding these to success
-			advAMR.StatusCode = AdvAMRStatusCode.Successful;
-			advAMR.CommandStatusCode = PassFailErrorCode.Succeeded;
+			advAMR.StatusCode = AdvAMRStatusCode.Success;
+			advAMR.CommandStatusCode = PassFailErrorCode.Success;
 
 			// Tamper bits
 			// These will not be available in Meter State Vector
@@ -233,8 +233,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			advAMR.CollectionDateTimeOffset = collectionDateTime.ToLocalTime();
 
 			// For our handheld, we are hard-coding these to success
-			advAMR.StatusCode = AdvAMRStatusCode.Successful;
-			advAMR.CommandStatusCode = PassFailErrorCode.Succeeded;
+			advAMR.StatusCode = AdvAMRStatusCode.Success;
+			advAMR.CommandStatusCode = PassFailErrorCode.Success;
 
 			// Tamper bits
 			// These will not be available in Meter State Vector
@@ -250,8 +250,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			advAMR.CollectionDateTimeOffset = collectionDateTime.ToLocalTime();
 
 			// For our handheld, we are hard-coding these to success
-			advAMR.StatusCode = AdvAMRStatusCode.Successful;
-			advAMR.CommandStatusCode = PassFailErrorCode.Succeeded;
+			advAMR.StatusCode = AdvAMRStatusCode.Success;
+			advAMR.CommandStatusCode = PassFailErrorCode.Success;
 
 			// Tamper bits
 			// These will not be available in Meter State Vector

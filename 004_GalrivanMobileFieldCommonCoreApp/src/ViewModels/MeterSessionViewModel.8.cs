@@ -334,7 +334,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 					}
 
 					//Handle bad auth as a special case
-					if (secureResponse.PassFailCode == PassFailErrorCode.BadAuthentication )	//40 
+					if (secureResponse.PassFailCode == PassFailErrorCode.EndpointCannotAuthenticateCommand )	//40 
                     {
 						responseCommandType = AdvancedAMRCommandIdType.SecureBadAuth;
 						ProcessUnAuthenticatedTwoWay(advAMR, secureResponse);

@@ -439,7 +439,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                            x =>
                                x.RequiredFlag &&
                                x.ResponseCommandType != AdvancedAMRCommandIdType.NotProcessed &&
-                               x.CommandStatusCode != PassFailErrorCode.Pass);
+                               x.CommandStatusCode != PassFailErrorCode.Success);
             }
         }
 
