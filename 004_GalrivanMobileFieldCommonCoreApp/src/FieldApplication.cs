@@ -147,6 +147,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add(nameof(RouteSelectedBoolToImageConverter), new RouteSelectedBoolToImageConverter());
             Resources.Add(nameof(MultiRouteBoolToTextConverter), new MultiRouteBoolToTextConverter());
             Resources.Add(nameof(StatusToColorConverter), new StatusToColorConverter());
+            Resources.Add(nameof(MultiRouteBoolToImageConverter), new MultiRouteBoolToImageConverter());
+            Resources.Add(nameof(ReadContinuousStateToImageConverter), new ReadContinuousStateToImageConverter());
+            Resources.Add(nameof(ReadContinuousStateToTextConverter), new ReadContinuousStateToTextConverter());
         }
 
         /// <summary>

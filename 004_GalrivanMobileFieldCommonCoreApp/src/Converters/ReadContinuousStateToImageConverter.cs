@@ -16,23 +16,23 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Converters
         // <inheritdoc/>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The blank image is the fallback for Disabled and for any state that is not listed
+            // The blank image is the fallback for None (no drive-by) and for any state that is not listed
             // below.
             ImageSource result = ImageSourceHelper.FromFile("blank24x24.png");
 
-            if ((DriveByModeState)value == DriveByModeState.Disabled)
+            if ((DriveByModeState)value == DriveByModeState.None)
             {
                 return result;
             }
-            else if ((DriveByModeState)value == DriveByModeState.Started)
+            else if ((DriveByModeState)value == DriveByModeState.DriveByStarted)
             {
-                // While drive-by is Started, the button offers to stop it, so the running icon is
+                // While drive-by is started, the button offers to stop it, so the running icon is
                 // shown.
                 result = ImageSourceHelper.FromFile("Drive_by_Running.png");
             }
-            else if ((DriveByModeState)value == DriveByModeState.Stopped)
+            else if ((DriveByModeState)value == DriveByModeState.DriveByStopped)
             {
-                // While drive-by is Stopped, the button offers to start it again.
+                // While drive-by is stopped, the button offers to start it again.
                 result = ImageSourceHelper.FromFile("Drive_by_Start.png");
 
             }

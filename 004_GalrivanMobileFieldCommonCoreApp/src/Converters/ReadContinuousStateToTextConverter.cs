@@ -15,14 +15,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Converters
         // <inheritdoc/>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Any state other than Started or Stopped, including Disabled, gives an empty label.
+            // Any state other than DriveByStarted or DriveByStopped, including None, gives an empty label.
             string result = "";
 
-            if ((DriveByModeState)value == DriveByModeState.Started)
+            if ((DriveByModeState)value == DriveByModeState.DriveByStarted)
             {
                 result = "Stop" + Environment.NewLine + "Drive-by";
             }
-            else if ((DriveByModeState)value == DriveByModeState.Stopped)
+            else if ((DriveByModeState)value == DriveByModeState.DriveByStopped)
             {
                 result = "Start" + Environment.NewLine + "Drive-by";
 

@@ -73,7 +73,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             if(await IsDone(SurveyModel))
             {
                 // Natigate back to detail
-                m_NavigationService.UpdateDetail("RouteDetailListView", true);
+                m_NavigationService.UpdateDetail("RouteDetailListView");
             }
         }
 
@@ -152,7 +152,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
            if(await CanCancel(SurveyModel))
             {
                 // Natigate back to detail
-                m_NavigationService.UpdateDetail("RouteDetailListView", true);
+                m_NavigationService.UpdateDetail("RouteDetailListView");
             }
         }
 
