@@ -4,10 +4,13 @@ using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
+using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.CoreApplication.Interfaces;
@@ -119,6 +122,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
             SimpleIoc.Default.Register<IDeviceSettings, DeviceSettings>();
+            SimpleIoc.Default.Register<IAuthTokenHelper, AuthTokenHelper>();
+            SimpleIoc.Default.Register<IOAuthOIDCHelper, OAuthOIDCHelper>();
+            SimpleIoc.Default.Register<IIdentityConnectivityService, IdentityConnectivityService>();
+            SimpleIoc.Default.Register<IUserManager, UserManager>();
+            SimpleIoc.Default.Register<IIMAServerHttpClient, IMAServerHttpClient>();
+            SimpleIoc.Default.Register<IServerCommunicationController, ServerCommunicationController>();
         }
 
         /// <summary>
@@ -132,6 +141,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<RouteListViewModel>();
             SimpleIoc.Default.Register<MultiRouteSelectViewModel>();
             SimpleIoc.Default.Register<SettingsViewModel>();
+            SimpleIoc.Default.Register<SyncDataViewModel>();
+            SimpleIoc.Default.Register<ManualLoadDataViewModel>();
+            SimpleIoc.Default.Register<DeleteRoutesViewModel>();
+            SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
         }
 
         /// <summary>
