@@ -182,7 +182,7 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Unregister<IAppSettings>();
             SimpleIoc.Default.Register<IRepository>(() => repository);
             SimpleIoc.Default.Register<IAppSettings>(() => settings);
-            m_Logon = new LogonViewModel(Nothing<IMobileNavigationService>(), Nothing<ITelemetryManager>(), Nothing<IDialogs>(), repository, null);
+            m_Logon = new LogonViewModel(Nothing<IMobileNavigationService>(), Nothing<ITelemetryManager>(), Nothing<IDialogs>(), repository, null, null);
         }
 
         public async Task DisposeAsync()
