@@ -14,6 +14,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DriveByMissedAlert;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Droid;
 using Xunit;
@@ -66,6 +67,8 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
             SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
+            SimpleIoc.Default.Register<IIdentityConnectivityService, IdentityConnectivityService>();
+            SimpleIoc.Default.Register<IUserManager, UserManager>();
             SimpleIoc.Default.Register<MainViewModel>();
             SimpleIoc.Default.Register<RouteListViewModel>();
             SimpleIoc.Default.Register<MultiRouteSelectViewModel>();

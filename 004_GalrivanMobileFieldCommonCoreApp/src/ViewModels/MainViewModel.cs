@@ -21,7 +21,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private MenuItem m_SelectedMenuItem;
 
         public MainViewModel(IMobileNavigationService navigationService, ITelemetryManager telemetryManager, IDialogs dialog,
-            IAppSettings appSettings, IApplicationVersion appVersion, ILicenseCheck licenseCheck, IKeyboardManager keyboardManager)
+            IAppSettings appSettings, IApplicationVersion appVersion, ILicenseCheck licenseCheck, IKeyboardManager keyboardManager, IUserManager userManager)
             : base(navigationService, telemetryManager, dialog)
         {
             AppSettings = appSettings;
@@ -50,7 +50,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 {
                     Text = Resources.MainView_Menu_LogOut,
                     Icon = "Disconnect.png",
-                    Command = new RelayCommand(async () => await ((FieldApplication)Application.Current).LogOutAsync()),
+                    Command = new RelayCommand(async () => await userManager.LogOut()),
                 },
             };
 
