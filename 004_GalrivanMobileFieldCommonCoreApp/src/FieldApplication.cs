@@ -4,10 +4,12 @@ using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
@@ -118,7 +120,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IDatabaseManager, SqliteDatabaseManager>();
             SimpleIoc.Default.Register<IRepository, DataRepository>();
             SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
+            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
+            SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
             SimpleIoc.Default.Register<IDeviceSettings, DeviceSettings>();
+            SimpleIoc.Default.Register<IAuthTokenHelper, AuthTokenHelper>();
+            SimpleIoc.Default.Register<IOAuthOIDCHelper, OAuthOIDCHelper>();
+            SimpleIoc.Default.Register<IIdentityConnectivityService, IdentityConnectivityService>();
+            SimpleIoc.Default.Register<IUserManager, UserManager>();
             SimpleIoc.Default.Register<IIMAServerHttpClient, IMAServerHttpClient>();
             SimpleIoc.Default.Register<IServerCommunicationController, ServerCommunicationController>();
         }
@@ -130,6 +138,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         {
             SimpleIoc.Default.Register<LogonViewModel>();
             SimpleIoc.Default.Register<MessageListViewModel>();
+            SimpleIoc.Default.Register<MainViewModel>();
+            SimpleIoc.Default.Register<RouteListViewModel>();
+            SimpleIoc.Default.Register<MultiRouteSelectViewModel>();
+            SimpleIoc.Default.Register<SettingsViewModel>();
             SimpleIoc.Default.Register<SyncDataViewModel>();
             SimpleIoc.Default.Register<ManualLoadDataViewModel>();
             SimpleIoc.Default.Register<DeleteRoutesViewModel>();
