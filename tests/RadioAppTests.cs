@@ -12,6 +12,12 @@ using Galrivan.Mobile.Field.Common.CoreApplication;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
+using Galrivan.Mobile.Common.Data;
+using Galrivan.Mobile.Common.Enumerations;
+using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication;
@@ -199,4 +205,146 @@ namespace Galrivan.Tests
             Assert.Equal(serverCalls, server.Calls.Count);
         }
     }
+
+    /// <summary>The app's radio manager, wired as FieldApplication wires it, reading from the simulator.</summary>
+    [Collection("RadioProcessState")]
+    public class RadioManagerTests : IDisposable
+    {
+        private readonly SqliteDatabaseManager m_Database;
+        private readonly IRepository m_Repository;
+
+        public RadioManagerTests()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "radio-manager-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidRadioRegistrar).Assembly);
+            var osSettings = new AndroidSettings();
+            var appSettings = new AppSettings(new AndroidSecureSettings())
+            {
+                ChoiceConnectRadioType = RadioType.Virtual.ToString(),
+                ChoiceConnectRadioName = "MC3 Simulator",
+                ChoiceConnectRadioPort = "Fake01",
+            };
+            var logger = new FileLogger(new DefaultLogFormatter(), osSettings, new AndroidSystemIO(), appSettings);
+            logger.Initialize();
+            Logger.Initialize(logger);
+            Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
+            Directory.CreateDirectory(osSettings.DataPath);
+            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
+            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
+            m_Database = new SqliteDatabaseManager(new AndroidSystemIO(), osSettings);
+            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Repository = new DataRepository(m_Database, appSettings);
+
+            SimpleIoc.Default.Reset();
+            SimpleIoc.Default.Register<IRadioRegistrar>(() => new AndroidRadioRegistrar());
+            SimpleIoc.Default.Register<IGeolocator>(() => new Geolocator());
+            SimpleIoc.Default.Register<IAppSettings>(() => appSettings);
+            SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
+            SimpleIoc.Default.Register(() => m_Repository);
+            SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
+            SimpleIoc.Default.Register<IRadioManager, RadioManager>();
+        }
+
+        public void Dispose()
+        {
+            var radio = SimpleIoc.Default.GetInstance<IRadioManager>().ChoiceConnectRadio;
+            radio?.Disconnect().Wait();
+            Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
+            Toolbelt.GPSRadio = null;
+            m_Database.Close();
+            Logger.Default?.CloseStream();
+            Logger.Initialize(null);
+            SimpleIoc.Default.Reset();
+        }
+
+        private static Task GiveLicence(string licence)
+        {
+            var tokens = LicenseCheckTests.Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>> { ["GetLicense"] = () => licence }, out _);
+            var server = LicenseCheckTests.Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
+            {
+                ["InitializeLicenseInformation"] = () => Task.FromResult(true),
+            }, out _);
+            return SimpleIoc.Default.GetInstance<ILicenseCheck>().SetLicenseStatus(tokens, server);
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public async Task BubbleUpFromTheSimulatorArrivesAsTheAppsEndpointRead()
+        {
+            var manager = SimpleIoc.Default.GetInstance<IRadioManager>();
+            var reads = new ConcurrentQueue<SaveEndpointReadResult>();
+            var stopped = new ConcurrentQueue<List<MeterSessionInfoProxy>>();
+            manager.EndpointRead += (s, e) => reads.Enqueue(e);
+            manager.RadioReadStopped += (s, e) => stopped.Enqueue(e);
+
+            Assert.True(await manager.ExecuteAsync(RadioCommandMode.ReadAny));
+            WaitFor(() => reads.Any(r => r.EndpointRead.EndpointId == 3100001));
+            await manager.RequestCancelAsync();
+            WaitFor(() => stopped.Count > 0);
+
+            var read = reads.First(r => r.EndpointRead.EndpointId == 3100001);
+            Assert.Equal(1012u, ((ISupportConsumption)read.EndpointRead).Reading.Read);
+            Assert.False(read.MSIUpdated);
+            Assert.Equal((RadioState.Stopped, true), (manager.State, manager.ReadUserCanceled));
+            Assert.Single(stopped);
+        }
+
+        // The session's advanced AMR request goes to the endpoint as a two-way request only with the
+        // drive-by plus licence; without it no answer reaches the app.
+        [Theory]
+        [InlineData("DriveByPlus", true)]
+        [InlineData("DriveBy", false)]
+        public async Task AdvancedAmrRequestIsAnsweredByTheEndpoint(string licence, bool sent)
+        {
+            await GiveLicence(licence);
+            var now = DateTime.UtcNow;
+            var session = new MeterSession { RouteId = "R1", MeterId = "M1", EndpointId = 3100002 };
+            m_Repository.InsertMeterSession(session);
+            var request = new MeterSessionAdvancedAMR
+            {
+                RouteId = "R1", MeterSessionId = session.Id, AssociatedEndpointId = 3100002, SequenceNumber = 1,
+                RequestType = AdvancedAMRRequestTypes.TwentyFourHourlyReads, ResponseCommandType = AdvancedAMRCommandIdType.NoResponse,
+                RequestedDateTimeTicks = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0).Ticks.ToString(),
+            };
+            m_Repository.InsertMeterSessionAdvancedAMR(request);
+            var manager = SimpleIoc.Default.GetInstance<IRadioManager>();
+            var answers = new ConcurrentQueue<RadioRead>();
+            manager.RadioReadReceived += (s, e) => answers.Enqueue(e);
+
+            Assert.True(manager.ProcessMSIFromBuffer(new MeterSessionInfoProxy
+            {
+                MeterSessionId = session.Id, EndpointId = 3100002, MeterCategory = MeterCategoryType.Water,
+            }));
+            Assert.True(await manager.ExecuteAsync(RadioCommandMode.ReadAny));
+            WaitFor(() => answers.Any(a => a.Endpoint.EndpointId == 3100010));
+            await manager.RequestCancelAsync();
+
+            var answer = answers.SingleOrDefault(a => a.TwoWayResponse is TwentyFourHourly100WResponse);
+            Assert.Equal(sent, answer != null);
+            Assert.Equal(sent ? request.Id : null, answer?.TwoWayResponse.Request.Tag);
+        }
+
+        [Theory]
+        [InlineData("DriveBy", RadioCommandMode.Continuous, true)]
+        [InlineData("WalkBy", RadioCommandMode.Continuous, false)]
+        [InlineData("DriveBy", RadioCommandMode.ActiveReadEndpoints, false)]
+        public async Task ModeStartsOnlyWithItsLicence(string licence, RadioCommandMode mode, bool starts)
+        {
+            await GiveLicence(licence);
+            var manager = SimpleIoc.Default.GetInstance<IRadioManager>();
+
+            Assert.Equal(starts, await manager.ExecuteAsync(mode));
+            Assert.Equal(starts, manager.IsInRunningState);
+            await manager.RequestCancelAsync();
+        }
+    }
 }
+

@@ -117,6 +117,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IRepository, DataRepository>();
             SimpleIoc.Default.Register<ISurveyHelper, SurveyHelper>();
             SimpleIoc.Default.Register<IDeviceSettings, DeviceSettings>();
+            SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
+            SimpleIoc.Default.Register<IRadioManager, RadioManager>();
         }
 
         /// <summary>

@@ -1,0 +1,127 @@
+using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Events;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
+{
+    /// <summary>
+    /// Starts and cancels the radio for the pages: checks that a radio is set up, then the broken
+    /// radio mode, the active routes' radio reads and the sessions' frequencies (each may be
+    /// overridden by the user), then starts the radio manager in the mode.
+    /// </summary>
+    public class RadioHelper : IRadioHelper
+    {
+        private readonly IRadioManager m_RadioManager;
+        private readonly IAppSettings m_AppSettings;
+        private readonly IDialogs m_Dialogs;
+        private readonly ICurrentModelManager m_CurrentModelManager;
+        private readonly IRepository m_Repository;
+
+        public RadioHelper(IRadioManager radioManager, IAppSettings appSettings, IDialogs dialogs,
+            ICurrentModelManager currentModelManager, IRepository repository)
+        {
+            m_RadioManager = radioManager;
+            m_AppSettings = appSettings;
+            m_Dialogs = dialogs;
+            m_CurrentModelManager = currentModelManager;
+            m_Repository = repository;
+        }
+
+        public async Task<bool> IsRadioConfigured()
+        {
+            if (string.IsNullOrEmpty(m_AppSettings.ChoiceConnectRadioName) || string.IsNullOrEmpty(m_AppSettings.ChoiceConnectRadioPort))
+            {
+                await m_Dialogs.AlertAsync("No radio is selected. Select the radio in the settings.", "Radio");
+                return false;
+            }
+            return true;
+        }
+
+        public async Task<bool> BrokenRadioModeCheckWithOverride()
+        {
+            if (!m_AppSettings.BrokenRadioModeEnabled)
+            {
+                return true;
+            }
+            if (await m_Dialogs.ConfirmAsync("Broken radio mode is on. Turn it off and read by radio?", "Radio", "Yes", "No"))
+            {
+                m_AppSettings.BrokenRadioModeEnabled = false;
+                return true;
+            }
+            return false;
+        }
+
+        public async Task<bool> ValidFrequencyCheckWithOverride(RadioCommandMode mode)
+        {
+            double? frequency = m_RadioManager.IsInvalidFrequency(mode);
+            if (!frequency.HasValue)
+            {
+                return true;
+            }
+            return await m_Dialogs.ConfirmAsync(string.Format("The frequency {0} is not one the radio can use. Read anyway?", frequency.Value), "Radio", "Yes", "No");
+        }
+
+        public async Task<bool> ActiveRoutesWithRFReadsCheckWithOverride()
+        {
+            if (m_CurrentModelManager.ActiveRoutes.Any(route => m_Repository.HasRFReads(route.Id)))
+            {
+                return true;
+            }
+            return await m_Dialogs.ConfirmAsync("No active route has meters read by radio. Read anyway?", "Radio", "Yes", "No");
+        }
+
+        public Task<bool> ExecuteAsync(RadioCommandMode requestedMode)
+        {
+            return StartRadio(requestedMode);
+        }
+
+        public async Task<bool> StartRadio(RadioCommandMode mode, bool checkBrokenRadioMode = true,
+            bool checkActiveRoutesWithRF = true, bool checkValidFrequency = true)
+        {
+            if (!await IsRadioConfigured())
+            {
+                return false;
+            }
+            if (checkBrokenRadioMode && !await BrokenRadioModeCheckWithOverride())
+            {
+                return false;
+            }
+            if (checkActiveRoutesWithRF && !await ActiveRoutesWithRFReadsCheckWithOverride())
+            {
+                return false;
+            }
+            if (checkValidFrequency && !await ValidFrequencyCheckWithOverride(mode))
+            {
+                return false;
+            }
+            bool started = await m_RadioManager.ExecuteAsync(mode);
+            if (!started)
+            {
+                Logger.Default?.Warn(string.Format("RadioHelper: the radio did not start in {0}", mode));
+            }
+            return started;
+        }
+
+        public void CancelRadio()
+        {
+            m_RadioManager.RequestCancelAsync();
+        }
+
+        /// <summary>
+        /// After a cancel: the read is cancelled if it still runs, then the radio state is set
+        /// stopped.
+        /// </summary>
+        public async Task FinishCancelRadioAsync(CancelReadAnyEvent e)
+        {
+            if (m_RadioManager.IsInRunningState)
+            {
+                await m_RadioManager.RequestCancelAsync();
+            }
+            m_RadioManager.RadioStateStop();
+        }
+    }
+}
