@@ -1,9 +1,10 @@
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 
-namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
+namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 {
     /// <summary>
-    /// One message from the radio: an endpoint read, or an endpoint's two-way response.
+    /// A read the radio manager received (its RadioReadReceived event): the endpoint read, with
+    /// the endpoint's two-way response when it is one.
     /// </summary>
     public class RadioRead
     {

@@ -1,10 +1,10 @@
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 
-namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
+namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 {
     /// <summary>
-    /// A radio read after the radio manager saved it: the endpoint read, and whether it updated a
-    /// meter session of the read's endpoint.
+    /// What the radio manager's EndpointRead event hands on: the endpoint read it saved and
+    /// whether that updated a meter session of the active routes.
     /// </summary>
     public class SaveEndpointReadResult
     {
