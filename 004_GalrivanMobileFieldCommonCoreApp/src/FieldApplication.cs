@@ -129,6 +129,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IIMAServerHttpClient, IMAServerHttpClient>();
             SimpleIoc.Default.Register<IServerCommunicationController, ServerCommunicationController>();
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
+            SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
+            SimpleIoc.Default.Register<IDriveByState, DriveByState>();
         }
 
         /// <summary>
