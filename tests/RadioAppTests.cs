@@ -332,6 +332,30 @@ namespace Galrivan.Tests
             Assert.Equal(sent ? request.Id : null, answer?.TwoWayResponse.Request.Tag);
         }
 
+        // The radio helper's guards before the radio starts, each passed only when the user overrides it.
+        [Theory]
+        [InlineData(true, true, true, 2)]
+        [InlineData(true, false, false, 1)]
+        [InlineData(false, false, false, 1)]
+        public async Task RadioHelperStartsTheRadioOnlyPastItsChecks(bool brokenRadioMode, bool userOverrides, bool starts, int prompts)
+        {
+            var appSettings = SimpleIoc.Default.GetInstance<IAppSettings>();
+            appSettings.BrokenRadioModeEnabled = brokenRadioMode;
+            var user = LicenseCheckTests.Answering<IDialogs>.With(new Dictionary<string, Func<object>>
+            {
+                ["ConfirmAsync"] = () => Task.FromResult(userOverrides),
+            }, out var dialogs);
+            SimpleIoc.Default.Register(() => user);
+            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
+            SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
+
+            Assert.Equal(starts, await SimpleIoc.Default.GetInstance<IRadioHelper>().StartRadio(RadioCommandMode.ReadAny));
+            Assert.Equal(starts, SimpleIoc.Default.GetInstance<IRadioManager>().IsInRunningState);
+            Assert.Equal(prompts, dialogs.Calls.Count);
+            Assert.Equal(brokenRadioMode && !userOverrides, appSettings.BrokenRadioModeEnabled);
+            await SimpleIoc.Default.GetInstance<IRadioManager>().RequestCancelAsync();
+        }
+
         [Theory]
         [InlineData("DriveBy", RadioCommandMode.Continuous, true)]
         [InlineData("WalkBy", RadioCommandMode.Continuous, false)]

@@ -1,9 +1,7 @@
 using Galrivan.Mobile.Common.Interfaces;
-using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
-using System.Linq;
 using System.Threading.Tasks;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
@@ -19,16 +17,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private readonly IAppSettings m_AppSettings;
         private readonly IDialogs m_Dialogs;
         private readonly ICurrentModelManager m_CurrentModelManager;
-        private readonly IRepository m_Repository;
 
         public RadioHelper(IRadioManager radioManager, IAppSettings appSettings, IDialogs dialogs,
-            ICurrentModelManager currentModelManager, IRepository repository)
+            ICurrentModelManager currentModelManager)
         {
             m_RadioManager = radioManager;
             m_AppSettings = appSettings;
             m_Dialogs = dialogs;
             m_CurrentModelManager = currentModelManager;
-            m_Repository = repository;
         }
 
         public async Task<bool> IsRadioConfigured()
@@ -67,7 +63,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
         public async Task<bool> ActiveRoutesWithRFReadsCheckWithOverride()
         {
-            if (m_CurrentModelManager.ActiveRoutes.Any(route => m_Repository.HasRFReads(route.Id)))
+            if (m_CurrentModelManager.AtLeastOneActiveRouteHasRFReads)
             {
                 return true;
             }
