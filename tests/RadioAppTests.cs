@@ -243,6 +243,8 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register(() => m_Repository);
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
+            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
+            SimpleIoc.Default.Register<IDriveByState, DriveByState>();
         }
 
         public void Dispose()
@@ -346,7 +348,6 @@ namespace Galrivan.Tests
                 ["ConfirmAsync"] = () => Task.FromResult(userOverrides),
             }, out var dialogs);
             SimpleIoc.Default.Register(() => user);
-            SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
 
             Assert.Equal(starts, await SimpleIoc.Default.GetInstance<IRadioHelper>().StartRadio(RadioCommandMode.ReadAny));
@@ -367,6 +368,8 @@ namespace Galrivan.Tests
 
             Assert.Equal(starts, await manager.ExecuteAsync(mode));
             Assert.Equal(starts, manager.IsInRunningState);
+            Assert.Equal(starts && mode == RadioCommandMode.Continuous ? DriveByModeState.DriveByStarted : DriveByModeState.DriveByStopped,
+                SimpleIoc.Default.GetInstance<IDriveByState>().CurrentDrivebyState);
             await manager.RequestCancelAsync();
         }
     }

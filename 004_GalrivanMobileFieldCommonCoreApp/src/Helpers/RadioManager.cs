@@ -88,6 +88,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 if (Set(ref m_State, value))
                 {
                     RaisePropertyChanged(nameof(IsInRunningState));
+                    RaisePropertyChanged(nameof(IsInReadContinuousMode));
+                    RaisePropertyChanged(nameof(IsInTargetedReadMode));
+                    RaisePropertyChanged(nameof(IsInReadEndpointsMode));
                     RadioStateChanged?.Invoke(this, value);
                 }
             }
@@ -276,7 +279,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             }
             m_ReadCycle?.Cancel();
             State = RadioState.Stopped;
-            RaisePropertyChanged(nameof(IsInReadContinuousMode));
             List<MeterSessionInfoProxy> readSessions;
             lock (m_Lock)
             {
