@@ -27,6 +27,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.RouteListView, typeof(RouteListView));
             m_NavigationService.Configure(ViewConstants.MultiRouteSelectView, typeof(MultiRouteSelectView));
             m_NavigationService.Configure(ViewConstants.SettingsView, typeof(SettingsView));
+            m_NavigationService.Configure(ViewConstants.SyncDataView, typeof(SyncDataView));
+            m_NavigationService.Configure(ViewConstants.ManualLoadDataView, typeof(ManualLoadDataView));
+            m_NavigationService.Configure(ViewConstants.DeleteRoutesView, typeof(DeleteRoutesView));
+            m_NavigationService.Configure(ViewConstants.RestoreDeletedRoutesView, typeof(RestoreDeletedRoutesView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)
