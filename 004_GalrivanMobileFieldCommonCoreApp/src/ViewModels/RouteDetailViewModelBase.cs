@@ -22,15 +22,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     /// </summary>
     public abstract class RouteDetailViewModelBase : ViewModelBase
     {
+        // The radio, location, control, token and licence services are the subclasses' own; the
+        // base uses the repository, model manager, settings and drive-by state.
         protected readonly IRepository dpl;
-        protected readonly IServerCommunicationController m_ServerCommunicationController;
-        protected readonly IRadioHelper m_RadioHelperBase;
-        protected readonly ICurrentLocationManager m_CurrentLocationManager;
-        protected readonly IViewControlFactory m_ControlFactory;
-        protected readonly IAuthTokenHelper m_AuthTokenHelper;
-        protected readonly IRadioRegistrar m_RadioRegistrar;
-        protected readonly IRadioManager m_RadioManagerBase;
-        protected readonly ILicenseCheck m_LicenseCheckBase;
 
         // Name of the filter (in CurrentModelManager.Filters) whose routes the check list shows
         string m_FilterName;
@@ -45,14 +39,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             CurrentModelManager = currentModelManager;
             AppSettings = appSettings;
             DrivebyState = driveByState;
-            m_ServerCommunicationController = serverCommunicationController;
-            m_RadioManagerBase = radioManager;
-            m_RadioHelperBase = radioHelper;
-            m_CurrentLocationManager = currentLocationManager;
-            m_ControlFactory = controlFactory;
-            m_AuthTokenHelper = authTokenHelper;
-            m_LicenseCheckBase = licenseCheck;
-            m_RadioRegistrar = radioRegistrar;
 
             ApplyFilterCommand = new RelayCommand(async () => await ApplyFilter());
             ClearFilterCommand = new RelayCommand(async () => await ClearFilter());
