@@ -69,7 +69,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public ICommand ManualLoadCommand { get; }
 
-        public ImageSource SyncIcon => ImageSourceHelper.FromFile("Sync.png");
+        public ImageSource SyncIcon => ImageSourceHelper.FromFile("Refresh.png");
 
         public string Title => DeleteUnprocessedRoutes ? Resources.ManualLoadDataView_TitleDelete : Resources.ManualLoadDataView_Title;
 
