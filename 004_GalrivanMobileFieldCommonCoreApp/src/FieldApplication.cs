@@ -54,6 +54,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             RegisterPlatformServices(applicationObjects);
             RegisterServices();
             RegisterViewModels();
+            SimpleIoc.Default.GetInstance<IApplicationManager>().Initialize();
 
             LoadResources();
             ConfigurePages();
