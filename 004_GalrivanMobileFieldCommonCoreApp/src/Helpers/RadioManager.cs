@@ -7,7 +7,6 @@ using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Radio;
-using Galrivan.Mobile.Radio.Communication;
 using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.SRead;
