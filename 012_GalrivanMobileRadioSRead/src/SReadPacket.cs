@@ -17,7 +17,8 @@ namespace Galrivan.Mobile.Radio.SRead
         {
             Data = data ?? throw new ArgumentNullException(nameof(data));
             CollectionTimeUTC = DateTime.UtcNow;
-            if (data.Length < 3)
+            // A frame that does not open with a start byte is not decoded: its type stays Unknown.
+            if (data.Length < 3 || (data[0] != 0x68 && data[0] != LongFormatStartByte))
             {
                 return;
             }

@@ -166,6 +166,10 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// </summary>
         public static Dictionary<TamperType, byte> DecodeBubbleUpTampers(EndpointType endpointType, PacketType packetType, byte tamper1, byte tamper2, DeviceClass deviceClass)
         {
+            if (!packetType.IsBubbleUpPacket())
+            {
+                throw new NotSupportedException("T25 tampers are not supported");
+            }
             var tampers = new Dictionary<TamperType, byte>();
             if (packetType.IsTBUP() && deviceClass == DeviceClass.GGRD)
             {
