@@ -209,6 +209,8 @@ namespace PhoneHost
                     return;
 #pragma warning disable CS0618
                 case MasterDetailPage md:
+                    // The slide-out menu's button: `tap menu` opens or closes it.
+                    AddTap(() => md.IsPresented = !md.IsPresented, "menu");
                     Menu(md.Master);
                     WalkPage(md.Detail, toolbar.Concat(md.ToolbarItems).ToList());
                     return;
