@@ -54,6 +54,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             RegisterPlatformServices(applicationObjects);
             RegisterServices();
             RegisterViewModels();
+            SimpleIoc.Default.GetInstance<IApplicationManager>().Initialize();
 
             LoadResources();
             ConfigurePages();
@@ -128,6 +129,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IUserManager, UserManager>();
             SimpleIoc.Default.Register<IIMAServerHttpClient, IMAServerHttpClient>();
             SimpleIoc.Default.Register<IServerCommunicationController, ServerCommunicationController>();
+            SimpleIoc.Default.Register<IRadioManager, RadioManager>();
+            SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
+            SimpleIoc.Default.Register<IDriveByState, DriveByState>();
         }
 
         /// <summary>
