@@ -23,6 +23,29 @@ namespace Galrivan.Tests
         }
 
         [Fact]
+        public void FieldAppStartsWithTheSplashThenTheLogOnPage()
+        {
+            var context = System.Threading.SynchronizationContext.Current;
+            try
+            {
+                AndroidStandIn.MainLoop.Attach();
+                var splash = AndroidStandIn.Phone.Launch(typeof(Galrivan.Mobile.Field.Droid.MainActivity).Assembly);
+                Assert.IsType<InitialActivity>(splash);
+
+                AndroidStandIn.MainLoop.RunFor(600);
+                var main = Assert.IsType<Galrivan.Mobile.Field.Droid.MainActivity>(AndroidStandIn.Phone.CurrentActivity);
+                // NoHistory: the splash is gone from the back stack.
+                Assert.Equal(new Android.App.Activity[] { main }, AndroidStandIn.Phone.ActivityStack);
+                var page = Assert.IsType<Xamarin.Forms.NavigationPage>(main.Application.MainPage);
+                Assert.IsType<Galrivan.Mobile.Field.Common.CoreApplication.Views.LogonView>(page.CurrentPage);
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        [Fact]
         public void SecureSettingsKeepEachUsersSettingsAcrossInstancesWithKeysIgnoringCase()
         {
             new AndroidSecureSettings().AddOrUpdateSetting("bob", "Token", "a");

@@ -137,6 +137,9 @@ namespace AndroidStandIn
         public static void Install(Assembly app)
         {
             App = app;
+            ActivityStack.Clear();
+            Receivers.Clear();
+            RunningServices.Clear();
             var manifest = XDocument.Load(OpenResource("AndroidManifest.xml"));
             XNamespace android = "http://schemas.android.com/apk/res/android";
             PackageName = (string)manifest.Root.Attribute("package");
