@@ -55,6 +55,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             RegisterServices();
             RegisterViewModels();
 
+            IApplicationManager applicationManager = SimpleIoc.Default.GetInstance<IApplicationManager>();
+            applicationManager.Initialize();
+            applicationManager.StartApplication();
+
             LoadResources();
             ConfigurePages();
 

@@ -237,23 +237,23 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             // turn.
             if (!e.Handled)
             {
-                if (e.Key >= Key.D0 && e.Key <= Key.D9)
+                if (e.Key >= Key.Number0 && e.Key <= Key.Number9)
                 {
-                    // Turns the key code into a single digit string by its offset from D0, e.g. D7
-                    // - D0 = 7 gives "7". This relies on D0 to D9 being consecutive in the Key
+                    // Turns the key code into a single digit string by its offset from Number0, e.g. Number7
+                    // - Number0 = 7 gives "7". This relies on Number0 to Number9 being consecutive in the Key
                     // enum, which the range check above also assumes. The string matches the "0"
                     // to "9" CommandParameter values the on-screen buttons send, so the command
                     // gets one shape of input.
-                    this.InputKeyCommand?.Execute(((int)e.Key - (int)Key.D0).ToString());
+                    this.InputKeyCommand?.Execute(((int)e.Key - (int)Key.Number0).ToString());
                     e.Handled = true;
                     return;
                 }
                 
-                if (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)
+                if (e.Key >= Key.NumberPad0 && e.Key <= Key.NumberPad9)
                 {
-                    // Same offset mapping as the top-row digits, so NumPad7 - NumPad0 = 7 gives
-                    // "7". It likewise assumes NumPad0 to NumPad9 are consecutive.
-                    this.InputKeyCommand?.Execute(((int)e.Key - (int)Key.NumPad0).ToString());
+                    // Same offset mapping as the top-row digits, so NumberPad7 - NumberPad0 = 7 gives
+                    // "7". It likewise assumes NumberPad0 to NumberPad9 are consecutive.
+                    this.InputKeyCommand?.Execute(((int)e.Key - (int)Key.NumberPad0).ToString());
                     e.Handled = true;
                     return;
                 }
@@ -281,7 +281,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
                         this.NextKeyCommand?.Execute(PageChangeType.Next);
                         e.Handled = true;
                         break;
-                    case Key.X:
+                    case Key.XKey:
                         // Passes the same NextBy.MissedRead as NextMissedKeyClicked.
                         this.NextMissedKeyCommand?.Execute(NextBy.MissedRead);
                         e.Handled = true;

@@ -3,14 +3,12 @@ using System.Linq;
 using System.Collections.Generic;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
-using Galrivan.Mobile.GenericMap.View;
-using Galrivan.Mobile.Points;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Galrivan.Mobile.Common.Enumerations;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Interfaces;
-using ItemStatusDtoMessage = Galrivan.Mobile.Field.Common.CoreApplication.Messages.ItemStatusDtoMessage;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
@@ -79,7 +77,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
                 ToolbarItems.Remove(RouteMapItem);
             }
             // removing "Survey Item"
-            if (!ViewModel.Repository.CodesCache.IsFeatureFlagEnabled(FeatureFlags.SurveyReads))
+            if (!ViewModel.Repository.CodesCache.IsFeatureFlagEnabled(FeatureFlags.Surveys))
             {
                 // The null check keeps Remove from being handed a missing item when the toolbar
                 // has no "Survey" entry.

@@ -1,0 +1,240 @@
+using GalaSoft.MvvmLight.Command;
+using Galrivan.Mobile.Common.Enumerations;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
+using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
+{
+    /// <summary>
+    /// View Model for RouteDetailView, the meter-reading screen of the current meter session:
+    /// the reading panel, the read entry keyboard, paging through the meter sessions and the
+    /// pages of the current meter.
+    /// </summary>
+    public class RouteDetailViewModel : RouteDetailViewModelBase
+    {
+        public RouteDetailViewModel(IMobileNavigationService navigationService, IRepository repository, ICurrentModelManager currentModelManager,
+            IAppSettings appSettings, ITelemetryManager telemetryManager, IDriveByState driveByState, IServerCommunicationController serverCommunicationController, IDialogs dialogs,
+            IRadioManager radioManager, IRadioHelper radioHelper, ICurrentLocationManager currentLocationManager, IViewControlFactory controlFactory, IAuthTokenHelper authTokenHelper,
+            ILicenseCheck licenseCheck, IRadioRegistrar radioRegistrar)
+            : base(navigationService, repository, currentModelManager, appSettings, telemetryManager, serverCommunicationController, dialogs, driveByState, radioManager, radioHelper, currentLocationManager, controlFactory, authTokenHelper, licenseCheck, radioRegistrar)
+        {
+            AccountInfoCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CustomerInfoView));
+            MeterInfoCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MeterInfoView));
+            ShowCodesCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CodesView));
+            ShowTroubleCodesCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.EditTroubleCodesView));
+            PhotosCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.PhotoGridView));
+            MeterMapCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MapView, MapMode.Meter));
+            CaptureGpsCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CaptureGpsView));
+            ResequenceMeterCommand = new RelayCommand(async () => await m_NavigationService.PushModalAsync(ViewConstants.ResequenceView));
+            LogABreakCommand = new RelayCommand(async () => await m_NavigationService.PushModalAsync(ViewConstants.BreakView));
+            AamrListCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.AdvancedAMRListView));
+            DisplayAlertsCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.AlertsView));
+            SearchCommand = new RelayCommand(Search);
+            MenuCommand = new RelayCommand(async () => await ShowMenuAsync());
+            ChangeProcessingDirectionCommand = new RelayCommand(ChangeProcessingDirection);
+            ChangePageCommand = new RelayCommand<PageChangeType>(async type => await ChangePageAsync(type));
+            NextMissedPageCommand = new RelayCommand<NextBy>(async by => await MoveToAsync(by, null));
+            CustomKeyboardCommand = new RelayCommand<string>(key => MeterReadTextBoxContents += key);
+            CustomKeyboardBackCommand = new RelayCommand(RemoveLastKey);
+            ClearCurrentReadingCommand = new RelayCommand(() => MeterReadTextBoxContents = string.Empty);
+        }
+
+        #region commands
+        public ICommand AccountInfoCommand { get; }
+        public ICommand MeterInfoCommand { get; }
+        public ICommand ShowCodesCommand { get; }
+        public ICommand ShowTroubleCodesCommand { get; }
+        public ICommand PhotosCommand { get; }
+        public ICommand MeterMapCommand { get; }
+        public ICommand CaptureGpsCommand { get; }
+        public ICommand ResequenceMeterCommand { get; }
+        public ICommand LogABreakCommand { get; }
+        public ICommand AamrListCommand { get; }
+        public ICommand DisplayAlertsCommand { get; }
+        public ICommand SearchCommand { get; }
+        public ICommand MenuCommand { get; }
+        public ICommand ChangeProcessingDirectionCommand { get; }
+        public ICommand ChangePageCommand { get; }
+        public ICommand NextMissedPageCommand { get; }
+        public ICommand CustomKeyboardCommand { get; }
+        public ICommand CustomKeyboardBackCommand { get; }
+        public ICommand ClearCurrentReadingCommand { get; }
+        #endregion
+
+        public IRepository Repository => dpl;
+
+        /// <summary>
+        /// The page's read entry keyboard, handed over by the page once it is created.
+        /// </summary>
+        public IMeterReadKeyboard MeterReadKeyboard { get; set; }
+
+        /// <summary>
+        /// The toolbar's secondary items, which the page moves here where they go into the menu.
+        /// </summary>
+        public List<ToolbarItem> SecondaryItems { get; } = new List<ToolbarItem>();
+
+        View m_ReadingPanel;
+        /// <summary>
+        /// The content shown in the reading area (the read entry or a reading in progress).
+        /// </summary>
+        public View ReadingPanel
+        {
+            get => m_ReadingPanel;
+            set => Set(ref m_ReadingPanel, value);
+        }
+
+        string m_MeterReadTextBoxContents = string.Empty;
+        /// <summary>
+        /// The reading keyed so far.
+        /// </summary>
+        public string MeterReadTextBoxContents
+        {
+            get => m_MeterReadTextBoxContents;
+            set => Set(ref m_MeterReadTextBoxContents, value);
+        }
+
+        public string SearchIcon => "Action_Search.png";
+
+        ReadMethod? CurrentReadMethod => CurrentModelManager.CurrentMeterSessionInfo?.ReadMethod;
+
+        bool IsRadioRead => CurrentReadMethod == ReadMethod.WalkBy || CurrentReadMethod == ReadMethod.DriveBy;
+
+        public bool IsEndpointIdTextVisible => IsRadioRead;
+
+        public bool IsReadEndpointButtonVisible => IsRadioRead;
+
+        public bool IsReadAheadButtonVisible => IsRadioRead;
+
+        public bool IsReadAnyButtonVisible => IsRadioRead;
+
+        public bool HasNoOutstandingPromptedAAMRReads => CurrentModelManager.CurrentMeterSessionInfo?.HasOutstandingPrompted == false;
+
+        public bool IsWandReadActive => CurrentReadMethod == ReadMethod.ScannedRemote;
+
+        public bool IsOpticalReadActive => CurrentReadMethod == ReadMethod.Optical || CurrentReadMethod == ReadMethod.OpticalTOU;
+
+        public bool IsReadOpticalButtonVisible => IsOpticalReadActive;
+
+        public bool IsGen5ReadActive => CurrentReadMethod == ReadMethod.Gen5;
+
+        public bool IsReadGen5ButtonVisible => IsGen5ReadActive;
+
+        public bool IsMACAddressTextVisible => IsGen5ReadActive;
+
+        /// <summary>
+        /// The read entry keyboard shows for a meter read by hand; otherwise only the paging keys.
+        /// </summary>
+        public bool IsKeyboardVisible => CurrentReadMethod == ReadMethod.Manual;
+
+        public bool IsNavigationKeyboardVisible => !IsKeyboardVisible;
+
+        /// <summary>
+        /// The page shows the current meter session: it becomes the route's detail view and its
+        /// read-method dependent parts are read again.
+        /// </summary>
+        public override async Task OnAppearing()
+        {
+            await base.OnAppearing();
+            CurrentModelManager.CurrentRouteDetails = this;
+            MeterReadKeyboard?.RegisterHardwareKeyboard();
+            RaiseCurrentMeterSessionChanged();
+        }
+
+        public override async Task OnDisappearing()
+        {
+            MeterReadKeyboard?.UnRegisterHardwareKeyboard();
+            await base.OnDisappearing();
+        }
+
+        void RaiseCurrentMeterSessionChanged()
+        {
+            MeterReadTextBoxContents = string.Empty;
+            RaisePropertyChanged(nameof(CurrentModelManager));
+            foreach (string name in new[] { nameof(IsEndpointIdTextVisible), nameof(IsReadEndpointButtonVisible), nameof(IsReadAheadButtonVisible),
+                nameof(IsReadAnyButtonVisible), nameof(HasNoOutstandingPromptedAAMRReads), nameof(IsWandReadActive), nameof(IsOpticalReadActive),
+                nameof(IsReadOpticalButtonVisible), nameof(IsGen5ReadActive), nameof(IsReadGen5ButtonVisible), nameof(IsMACAddressTextVisible),
+                nameof(IsKeyboardVisible), nameof(IsNavigationKeyboardVisible) })
+            {
+                RaisePropertyChanged(name);
+            }
+        }
+
+        /// <summary>
+        /// Moves to the next meter session the paging key asks for: Next in the system's
+        /// processing direction, Previous against it.
+        /// </summary>
+        Task ChangePageAsync(PageChangeType type)
+        {
+            ProcessingDirection direction = CurrentModelManager.SystemProcessingDirection;
+            if (type == PageChangeType.Previous)
+            {
+                direction = direction == ProcessingDirection.FrontToBack ? ProcessingDirection.BackToFront : ProcessingDirection.FrontToBack;
+            }
+            return MoveToAsync(NextBy.MeterSession, direction);
+        }
+
+        async Task MoveToAsync(NextBy by, ProcessingDirection? direction)
+        {
+            await CurrentModelManager.GetNext(by, direction, ViewConstants.RouteDetailView);
+            RaiseCurrentMeterSessionChanged();
+        }
+
+        public override Task<PageChangeResult> GoToNextPage(NextBy by)
+        {
+            return GoToNextPageAsync(by);
+        }
+
+        async Task<PageChangeResult> GoToNextPageAsync(NextBy by)
+        {
+            PageChangeResult result = await base.GoToNextPage(by);
+            RaiseCurrentMeterSessionChanged();
+            return result;
+        }
+
+        void ChangeProcessingDirection()
+        {
+            CurrentModelManager.SystemProcessingDirection = CurrentModelManager.SystemProcessingDirection == ProcessingDirection.FrontToBack
+                ? ProcessingDirection.BackToFront : ProcessingDirection.FrontToBack;
+        }
+
+        void RemoveLastKey()
+        {
+            if (MeterReadTextBoxContents.Length > 0)
+            {
+                MeterReadTextBoxContents = MeterReadTextBoxContents.Substring(0, MeterReadTextBoxContents.Length - 1);
+            }
+        }
+
+        /// <summary>
+        /// Searching goes to the meter list, which has the search panel.
+        /// </summary>
+        void Search()
+        {
+            m_NavigationService.ThroSearch = true;
+            m_NavigationService.UpdateDetail(ViewConstants.RouteDetailListView, true);
+        }
+
+        /// <summary>
+        /// The menu (iOS): the secondary toolbar items as an action sheet; the one chosen runs its
+        /// command.
+        /// </summary>
+        async Task ShowMenuAsync()
+        {
+            string choice = await Dialogs.ActionSheetAsync(null, "Cancel", null, SecondaryItems.Select(item => item.Text).ToArray());
+            ToolbarItem chosen = SecondaryItems.FirstOrDefault(item => item.Text == choice);
+            if (chosen?.Command != null && chosen.Command.CanExecute(chosen.CommandParameter))
+            {
+                chosen.Command.Execute(chosen.CommandParameter);
+            }
+        }
+    }
+}
