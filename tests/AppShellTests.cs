@@ -1,10 +1,19 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Resources;
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
+using Galrivan.Mobile.Field.Common.CoreApplication.Views;
+using Galrivan.Mobile.Field.Droid;
 using Xamarin.Forms;
 using Xunit;
 
 namespace Galrivan.Tests
 {
+    [Collection("PhoneDataFolder")]
     public class AppShellTests
     {
         /// <summary>
@@ -27,6 +36,46 @@ namespace Galrivan.Tests
             var colour = new StatusToColorConverter().Convert(statusStamp, typeof(Color), null, null);
 
             Assert.Equal(successful ? Color.DeepSkyBlue : Color.Red, colour);
+        }
+
+        // Job: the field app starts: the splash hands over to MainActivity, whose FieldApplication
+        // shows the log-on page, and every view model and service it registers can be made.
+        [Fact]
+        public void TheFieldAppStartsOnTheLogOnPageWithEveryRegistrationResolvable()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "shell-tests-" + Guid.NewGuid().ToString("N")));
+            // A phone that has its database already (the new install's download is the sync's job).
+            AndroidStandIn.Phone.Install(typeof(MainActivity).Assembly);
+            var osSettings = new AndroidSettings();
+            Directory.CreateDirectory(osSettings.DataPath);
+            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
+            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
+            AndroidStandIn.MainLoop.Attach();
+            AndroidStandIn.Phone.Launch(typeof(MainActivity).Assembly);
+            for (int i = 0; i < 100 && !(AndroidStandIn.Phone.CurrentActivity is MainActivity); i++)
+            {
+                AndroidStandIn.MainLoop.RunFor(50);
+            }
+
+            try
+            {
+                var application = Assert.IsType<FieldApplication>(Application.Current);
+                Assert.IsType<LogonView>(Assert.IsType<NavigationPage>(application.MainPage).CurrentPage);
+
+                var isRegistered = typeof(SimpleIoc).GetMethods().Single(m => m.Name == nameof(SimpleIoc.IsRegistered) && m.GetParameters().Length == 0);
+                var registered = new[] { typeof(FieldApplication).Assembly, typeof(MainActivity).Assembly }.SelectMany(a => a.GetTypes())
+                    .Where(t => !t.IsGenericTypeDefinition && (t.IsInterface || !t.IsAbstract) && (bool)isRegistered.MakeGenericMethod(t).Invoke(SimpleIoc.Default, null))
+                    .ToList();
+                Assert.Contains(typeof(Galrivan.Mobile.Field.Common.CoreApplication.ViewModels.LogonViewModel), registered);
+                Assert.Contains(typeof(Galrivan.Mobile.Field.Common.CoreApplication.Interfaces.IMobileNavigationService), registered);
+                Assert.All(registered, type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
+            }
+            finally
+            {
+                AndroidStandIn.Phone.CurrentActivity?.Finish();
+                AndroidStandIn.MainLoop.RunPending();
+                Logger.Default?.CloseStream();
+            }
         }
     }
 }
