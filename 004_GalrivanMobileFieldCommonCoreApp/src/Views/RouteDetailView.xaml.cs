@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Galrivan.Mobile.Common.Enumerations;
 using GalaSoft.MvvmLight.Ioc;
-using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
