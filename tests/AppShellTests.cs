@@ -2,10 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Resources;
+using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
+using Galrivan.HeadEnd;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
 using Galrivan.Mobile.Field.Droid;
 using Xamarin.Forms;
@@ -43,39 +48,95 @@ namespace Galrivan.Tests
         [Fact]
         public void TheFieldAppStartsOnTheLogOnPageWithEveryRegistrationResolvable()
         {
-            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "shell-tests-" + Guid.NewGuid().ToString("N")));
             // A phone that has its database already (the new install's download is the sync's job).
-            AndroidStandIn.Phone.Install(typeof(MainActivity).Assembly);
-            var osSettings = new AndroidSettings();
+            var osSettings = InstallPhone();
             Directory.CreateDirectory(osSettings.DataPath);
             File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
             File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
-            AndroidStandIn.MainLoop.Attach();
-            AndroidStandIn.Phone.Launch(typeof(MainActivity).Assembly);
-            for (int i = 0; i < 100 && !(AndroidStandIn.Phone.CurrentActivity is MainActivity); i++)
-            {
-                AndroidStandIn.MainLoop.RunFor(50);
-            }
-
             try
             {
-                var application = Assert.IsType<FieldApplication>(Application.Current);
+                var application = LaunchFieldApp();
                 Assert.IsType<LogonView>(Assert.IsType<NavigationPage>(application.MainPage).CurrentPage);
 
                 var isRegistered = typeof(SimpleIoc).GetMethods().Single(m => m.Name == nameof(SimpleIoc.IsRegistered) && m.GetParameters().Length == 0);
                 var registered = new[] { typeof(FieldApplication).Assembly, typeof(MainActivity).Assembly }.SelectMany(a => a.GetTypes())
                     .Where(t => !t.IsGenericTypeDefinition && (t.IsInterface || !t.IsAbstract) && (bool)isRegistered.MakeGenericMethod(t).Invoke(SimpleIoc.Default, null))
                     .ToList();
-                Assert.Contains(typeof(Galrivan.Mobile.Field.Common.CoreApplication.ViewModels.LogonViewModel), registered);
-                Assert.Contains(typeof(Galrivan.Mobile.Field.Common.CoreApplication.Interfaces.IMobileNavigationService), registered);
+                Assert.Contains(typeof(LogonViewModel), registered);
+                Assert.Contains(typeof(IMobileNavigationService), registered);
                 Assert.All(registered, type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
             }
             finally
             {
-                AndroidStandIn.Phone.CurrentActivity?.Finish();
-                AndroidStandIn.MainLoop.RunPending();
-                Logger.Default?.CloseStream();
+                CloseFieldApp();
             }
+        }
+
+        // Job: on a new install the log-on page gets the users from the head-end; one of them
+        // signs on offline and the main page follows with the routes.
+        [Fact]
+        public void AHeadEndUserSignsOnOfflineAndTheMainPageFollows()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "shell-headend-" + Guid.NewGuid().ToString("N"));
+            int port = SignInTestsPort.Free();
+            var headEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), dir);
+            headEnd.StartAsync().GetAwaiter().GetResult();
+            var osSettings = InstallPhone();
+            new AppSettings(new AndroidSecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1" };
+            try
+            {
+                var application = LaunchFieldApp();
+                var logon = FieldApplication.Locator.GetViewModel<LogonViewModel>();
+                RunUntil(() => File.Exists(osSettings.DatabasePath) && !logon.IsLoading);
+                Assert.True(string.IsNullOrEmpty(logon.ErrorMessage), logon.ErrorMessage);
+
+                logon.UserName = "jsmith";
+                logon.SignOnCommand.Execute(null);
+                RunUntil(() => application.MainPage is MainView);
+
+                var main = Assert.IsType<MainView>(application.MainPage);
+                Assert.Equal("jsmith", SimpleIoc.Default.GetInstance<IAppSettings>().UserName);
+                Assert.IsType<RouteListView>(Assert.IsType<NavigationPage>(main.Detail).CurrentPage);
+            }
+            finally
+            {
+                CloseFieldApp();
+                // Off the phone's main thread, whose loop no longer runs.
+                Task.Run(() => headEnd.DisposeAsync().AsTask()).GetAwaiter().GetResult();
+            }
+        }
+
+        private static AndroidSettings InstallPhone()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "shell-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(MainActivity).Assembly);
+            return new AndroidSettings();
+        }
+
+        private static FieldApplication LaunchFieldApp()
+        {
+            AndroidStandIn.MainLoop.Attach();
+            AndroidStandIn.Phone.Launch(typeof(MainActivity).Assembly);
+            RunUntil(() => AndroidStandIn.Phone.CurrentActivity is MainActivity);
+            return Assert.IsType<FieldApplication>(Application.Current);
+        }
+
+        private static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                AndroidStandIn.MainLoop.RunFor(50);
+            }
+        }
+
+        private static void CloseFieldApp()
+        {
+            AndroidStandIn.Phone.CurrentActivity?.Finish();
+            AndroidStandIn.MainLoop.RunPending();
+            // The app and its application manager stop listening for log-ons (the messenger outlives them).
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(Application.Current);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(SimpleIoc.Default.GetInstance<IApplicationManager>());
+            Logger.Default?.CloseStream();
         }
     }
 }

@@ -1,11 +1,13 @@
 using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
+using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
@@ -63,6 +65,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             ConfigurePages();
 
             ShowLogonPage();
+            // After log-on the main page (menu and detail) follows the log-on page.
+            Messenger.Default.Register<ILogonSuccessfulEvent>(this, logon => Device.BeginInvokeOnMainThread(() => MainPage = new MainView()));
         }
 
         /// <summary>
