@@ -239,8 +239,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             {
                 if (e.Key >= Key.Number0 && e.Key <= Key.Number9)
                 {
-                    // Turns the key code into a single digit string by its offset from D0, e.g. D7
-                    // - D0 = 7 gives "7". This relies on D0 to D9 being consecutive in the Key
+                    // Turns the key code into a single digit string by its offset from Number0, e.g. Number7
+                    // - Number0 = 7 gives "7". This relies on Number0 to Number9 being consecutive in the Key
                     // enum, which the range check above also assumes. The string matches the "0"
                     // to "9" CommandParameter values the on-screen buttons send, so the command
                     // gets one shape of input.
@@ -251,8 +251,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
                 
                 if (e.Key >= Key.NumberPad0 && e.Key <= Key.NumberPad9)
                 {
-                    // Same offset mapping as the top-row digits, so NumPad7 - NumPad0 = 7 gives
-                    // "7". It likewise assumes NumPad0 to NumPad9 are consecutive.
+                    // Same offset mapping as the top-row digits, so NumberPad7 - NumberPad0 = 7 gives
+                    // "7". It likewise assumes NumberPad0 to NumberPad9 are consecutive.
                     this.InputKeyCommand?.Execute(((int)e.Key - (int)Key.NumberPad0).ToString());
                     e.Handled = true;
                     return;
