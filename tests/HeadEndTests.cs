@@ -208,7 +208,7 @@ namespace Galrivan.Tests
         public async Task TheLogOnPageGetsANewInstallsUsersFromTheServer(string deviceId, bool loaded)
         {
             m_Settings.DeviceId = deviceId;
-            var logon = new LogonViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), DialogsRecorder.Create(), m_Repository, null, m_Controller);
+            var logon = new LogonViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), DialogsRecorder.Create(), m_Repository, null, m_Controller, null, null);
 
             await logon.OnAppearing();
 

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.HeadEnd;
@@ -17,6 +19,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
+using Galrivan.Mobile.Field.Common.CoreApplication.Views;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.SignIn;
 using IdentityModel.OidcClient;
@@ -182,7 +185,8 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Unregister<IAppSettings>();
             SimpleIoc.Default.Register<IRepository>(() => repository);
             SimpleIoc.Default.Register<IAppSettings>(() => settings);
-            m_Logon = new LogonViewModel(Nothing<IMobileNavigationService>(), Nothing<ITelemetryManager>(), Nothing<IDialogs>(), repository, null, null);
+            m_Logon = new LogonViewModel(Nothing<IMobileNavigationService>(), Nothing<ITelemetryManager>(), Nothing<IDialogs>(), repository, null, null,
+                new IdentityConnectivityService(settings), null);
         }
 
         public async Task DisposeAsync()
@@ -221,6 +225,75 @@ namespace Galrivan.Tests
             public string SDCardPath => DataPath;
             public string BackupPath => Path.Combine(DataPath, "Backups");
             public int MaximumBackups => 3;
+        }
+    }
+
+    /// <summary>
+    /// The field app as the phone starts it (InitialActivity, then MainActivity builds
+    /// FieldApplication), on a new install from the head-end stand-in started here.
+    /// </summary>
+    [Collection("PhoneDataFolder")]
+    public class FieldAppLogOnTests
+    {
+        // Job: a known user reaches the main menu; log-out from the menu returns to the log-on page.
+        [Fact]
+        public void AKnownUserReachesTheMainMenuAndLogOutReturnsToTheLogOnPage()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "galrivan-app-logon-" + Guid.NewGuid().ToString("N"));
+            int port = SignInTestsPort.Free();
+            var headEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(dir, "server"));
+            headEnd.StartAsync().GetAwaiter().GetResult();
+            Exception failure = null;
+            // The phone's main thread, on which the app runs and its awaits come back.
+            var phone = new Thread(() =>
+            {
+                try
+                {
+                    AndroidStandIn.MainLoop.Attach();
+                    AndroidStandIn.MainLoop.UnhandledException = e => failure = failure ?? e;
+                    Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(dir, "phone"));
+                    AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
+                    // As the user sets them on the settings page before the new install.
+                    new AppSettings(new AndroidSecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1" };
+                    AndroidStandIn.Phone.Launch(typeof(AndroidSecureSettings).Assembly);
+
+                    var logon = RunUntil(() => (Xamarin.Forms.Application.Current?.MainPage as Xamarin.Forms.NavigationPage)?.CurrentPage?.BindingContext as LogonViewModel,
+                        vm => vm != null && !vm.IsLoading);
+                    Assert.Equal("", logon.ErrorMessage ?? "");
+                    logon.UserName = "jsmith";
+                    logon.SignOnCommand.Execute(null);
+
+                    var main = RunUntil(() => Xamarin.Forms.Application.Current.MainPage as MainView, page => page != null);
+                    var userManager = SimpleIoc.Default.GetInstance<IUserManager>();
+                    Assert.Equal("jsmith", userManager.CurrentUser?.UserName);
+
+                    ((MainViewModel)main.BindingContext).MenuItems.Single(item => item.Text == "Log Out").Command.Execute(null);
+
+                    var page = RunUntil(() => (Xamarin.Forms.Application.Current.MainPage as Xamarin.Forms.NavigationPage)?.CurrentPage, p => p != null);
+                    Assert.IsType<LogonView>(page);
+                    Assert.Null(userManager.CurrentUser);
+                }
+                catch (Exception e)
+                {
+                    failure = failure ?? e;
+                }
+            });
+            phone.Start();
+            phone.Join();
+            headEnd.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            Assert.Null(failure);
+        }
+
+        /// <summary>
+        /// Runs the phone's main loop until what it reads is as wanted (at most 20 seconds).
+        /// </summary>
+        private static T RunUntil<T>(Func<T> read, Func<T, bool> wanted)
+        {
+            for (int i = 0; i < 400 && !wanted(read()); i++)
+            {
+                AndroidStandIn.MainLoop.RunFor(50);
+            }
+            return read();
         }
     }
 

@@ -1,11 +1,13 @@
 using System;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
+using GalaSoft.MvvmLight.Messaging;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
+using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
@@ -23,7 +25,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
 {
     /// <summary>
     /// The field app (the Xamarin.Forms Application the platform head loads): its resources, the
-    /// composition root of services and view models, and the first page, LogonView.
+    /// composition root of services and view models, and the first page, LogonView, which gives way
+    /// to MainView on each log-on.
     /// </summary>
     public partial class FieldApplication : Application
     {
@@ -59,6 +62,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             LoadResources();
             ConfigurePages();
 
+            Messenger.Default.Register<ILogonSuccessfulEvent>(this, OnLogonSuccessful);
             ShowLogonPage();
         }
 
@@ -76,6 +80,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         public Task LogOutAsync()
         {
             return Device.InvokeOnMainThreadAsync(ShowLogonPage);
+        }
+
+        /// <summary>
+        /// The logged-on user becomes the current user, and the main menu page replaces the log-on
+        /// page.
+        /// </summary>
+        private void OnLogonSuccessful(ILogonSuccessfulEvent logon)
+        {
+            var repository = SimpleIoc.Default.GetInstance<IRepository>();
+            SimpleIoc.Default.GetInstance<IUserManager>().CurrentUser = repository.GetUser(logon.GetCurrentUsername(repository));
+            Device.BeginInvokeOnMainThread(() => MainPage = new MainView());
         }
 
         /// <summary>

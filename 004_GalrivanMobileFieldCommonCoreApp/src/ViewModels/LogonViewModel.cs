@@ -7,10 +7,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     using GalaSoft.MvvmLight.Ioc;
     using GalaSoft.MvvmLight.Messaging;
     using Galrivan.Mobile.Common.Repository;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
     using Galrivan.Mobile.Field.Common.CoreApplication.Events;
     using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
     using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
     using Galrivan.Mobile.Field.Common.CoreApplication.Properties;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
+    using IdentityModel.OidcClient;
     using Xamarin.Forms;
 
     /// <summary>
@@ -29,6 +32,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         private readonly IServerCommunicationController m_ServerCommunicationController;
 
+        /// <summary>
+        /// Tells whether the sign-in service answers, so the log-on goes online.
+        /// </summary>
+        private readonly IIdentityConnectivityService m_IdentityConnectivityService;
+
+        /// <summary>
+        /// Signs the user on at the sign-in service (OIDC).
+        /// </summary>
+        private readonly IOAuthOIDCHelper m_OAuthOIDCHelper;
+
         private string m_UserName;
         private string m_ErrorMessage;
 
@@ -40,10 +53,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                               IDialogs dialog,
                               IRepository repository,
                               IApplicationVersion appVersion,
-                              IServerCommunicationController serverCommunicationController) : base(navigationService, telemetryManager, dialog)
+                              IServerCommunicationController serverCommunicationController,
+                              IIdentityConnectivityService identityConnectivityService,
+                              IOAuthOIDCHelper oAuthOIDCHelper) : base(navigationService, telemetryManager, dialog)
         {
             m_Repository = repository;
             m_ServerCommunicationController = serverCommunicationController;
+            m_IdentityConnectivityService = identityConnectivityService;
+            m_OAuthOIDCHelper = oAuthOIDCHelper;
             AppVersion = appVersion;
             SignOnCommand = new RelayCommand(async () => await SignOnAsync());
             RefreshCommand = new RelayCommand(async () => await RefreshAsync());
@@ -101,9 +118,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         #region Commands
 
         /// <summary>
-        /// Signs the user on with the typed user name: an empty name and a user this device does
-        /// not know are refused with their messages; a known user's log-on is announced to the
-        /// log-on listeners.
+        /// Signs the user on: at the sign-in service while it answers, else with the typed user
+        /// name. An empty name and a user this device does not know are refused with their
+        /// messages; a known user's log-on is announced to the log-on listeners.
         /// </summary>
         private async Task SignOnAsync()
         {
@@ -117,6 +134,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             IsLoading = true;
             try
             {
+                if (await m_IdentityConnectivityService.IsIdentityServiceReachable())
+                {
+                    await SignOnOnlineAsync();
+                    return;
+                }
+
                 var userName = UserName.Trim();
                 var user = await Task.Run(() => m_Repository.GetUser(userName));
                 if (user == null)
@@ -137,6 +160,26 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IsLoading = false;
             }
+        }
+
+        /// <summary>
+        /// Signs the user on at the sign-in service; the identity's id must belong to a user of
+        /// this device.
+        /// </summary>
+        private async Task SignOnOnlineAsync()
+        {
+            var client = await m_OAuthOIDCHelper.GetOidcClient();
+            var loginResult = await client.LoginAsync(new LoginRequest());
+            var id = await m_OAuthOIDCHelper.ValidateLogon(loginResult);
+            var user = id == null ? null : await Task.Run(() => m_Repository.GetUserById(id));
+            if (user == null)
+            {
+                ErrorMessage = loginResult.IsError ? loginResult.Error : string.Format(Resources.LogonView_UnknownUser, UserName.Trim());
+                return;
+            }
+
+            m_TelemetryManager.TrackEvent("Online logon");
+            Messenger.Default.Send<ILogonSuccessfulEvent>(new OnlineLogonSuccessfulEvent(id));
         }
 
         /// <summary>

@@ -18,6 +18,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private readonly IAppSettings m_AppSettings;
         private string m_DeviceId;
         private string m_ServicesUrlString;
+        private string m_IdentityServerUrlString;
         private string m_ChoiceConnectRadioType;
         private bool m_CameraEnabled;
         private bool m_DriveByMissedAlertEnabled;
@@ -36,6 +37,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public string DeviceId { get => m_DeviceId; set => Set(ref m_DeviceId, value); }
 
         public string ServicesUrlString { get => m_ServicesUrlString; set => Set(ref m_ServicesUrlString, value); }
+
+        /// <summary>
+        /// The sign-in service; while it answers, log-on goes through it.
+        /// </summary>
+        public string IdentityServerUrlString { get => m_IdentityServerUrlString; set => Set(ref m_IdentityServerUrlString, value); }
 
         /// <summary>
         /// The radio the app reads through (Virtual: the simulated MC3).
@@ -66,6 +72,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             DeviceId = m_AppSettings.DeviceId;
             ServicesUrlString = m_AppSettings.ServicesUrlString;
+            IdentityServerUrlString = m_AppSettings.IdentityServerUrlString;
             ChoiceConnectRadioType = m_AppSettings.ChoiceConnectRadioType;
             CameraEnabled = m_AppSettings.CameraEnabled;
             DriveByMissedAlertEnabled = m_AppSettings.DriveByMissedAlertEnabled;
@@ -80,6 +87,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             m_AppSettings.DeviceId = DeviceId;
             m_AppSettings.ServicesUrlString = ServicesUrlString;
+            m_AppSettings.IdentityServerUrlString = IdentityServerUrlString;
             m_AppSettings.ChoiceConnectRadioType = ChoiceConnectRadioType;
             m_AppSettings.CameraEnabled = CameraEnabled;
             m_AppSettings.DriveByMissedAlertEnabled = DriveByMissedAlertEnabled;
