@@ -244,6 +244,7 @@ namespace Galrivan.Tests
             var headEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(dir, "server"));
             headEnd.StartAsync().GetAwaiter().GetResult();
             Exception failure = null;
+            var unhandled = AndroidStandIn.MainLoop.UnhandledException;
             // The phone's main thread, on which the app runs and its awaits come back.
             var phone = new Thread(() =>
             {
@@ -276,6 +277,12 @@ namespace Galrivan.Tests
                 catch (Exception e)
                 {
                     failure = failure ?? e;
+                }
+                finally
+                {
+                    // The app is gone: its log-on listeners must not answer the other tests' log-ons.
+                    GalaSoft.MvvmLight.Messaging.Messenger.Reset();
+                    AndroidStandIn.MainLoop.UnhandledException = unhandled;
                 }
             });
             phone.Start();
