@@ -25,7 +25,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
 {
     /// <summary>
     /// The field app (the Xamarin.Forms Application the platform head loads): its resources, the
-    /// composition root of services and view models, and the first page, LogonView.
+    /// composition root of services and view models, and the first page, LogonView, which gives way
+    /// to MainView on each log-on.
     /// </summary>
     public partial class FieldApplication : Application
     {
@@ -64,9 +65,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             LoadResources();
             ConfigurePages();
 
+            Messenger.Default.Register<ILogonSuccessfulEvent>(this, OnLogonSuccessful);
             ShowLogonPage();
-            // After log-on the main page (menu and detail) follows the log-on page.
-            Messenger.Default.Register<ILogonSuccessfulEvent>(this, logon => Device.BeginInvokeOnMainThread(() => MainPage = new MainView()));
         }
 
         /// <summary>
@@ -83,6 +83,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         public Task LogOutAsync()
         {
             return Device.InvokeOnMainThreadAsync(ShowLogonPage);
+        }
+
+        /// <summary>
+        /// The logged-on user becomes the current user, and the main menu page replaces the log-on
+        /// page.
+        /// </summary>
+        private void OnLogonSuccessful(ILogonSuccessfulEvent logon)
+        {
+            var repository = SimpleIoc.Default.GetInstance<IRepository>();
+            SimpleIoc.Default.GetInstance<IUserManager>().CurrentUser = repository.GetUser(logon.GetCurrentUsername(repository));
+            Device.BeginInvokeOnMainThread(() => MainPage = new MainView());
         }
 
         /// <summary>
