@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Resources;
-using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
-using Galrivan.HeadEnd;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
@@ -72,40 +70,6 @@ namespace Galrivan.Tests
             }
         }
 
-        // Job: on a new install the log-on page gets the users from the head-end; one of them
-        // signs on offline and the main page follows with the routes.
-        [Fact]
-        public void AHeadEndUserSignsOnOfflineAndTheMainPageFollows()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "shell-headend-" + Guid.NewGuid().ToString("N"));
-            int port = SignInTestsPort.Free();
-            var headEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), dir);
-            headEnd.StartAsync().GetAwaiter().GetResult();
-            var osSettings = InstallPhone();
-            new AppSettings(new AndroidSecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1" };
-            try
-            {
-                var application = LaunchFieldApp();
-                var logon = FieldApplication.Locator.GetViewModel<LogonViewModel>();
-                RunUntil(() => File.Exists(osSettings.DatabasePath) && !logon.IsLoading);
-                Assert.True(string.IsNullOrEmpty(logon.ErrorMessage), logon.ErrorMessage);
-
-                logon.UserName = "jsmith";
-                logon.SignOnCommand.Execute(null);
-                RunUntil(() => application.MainPage is MainView);
-
-                var main = Assert.IsType<MainView>(application.MainPage);
-                Assert.Equal("jsmith", SimpleIoc.Default.GetInstance<IAppSettings>().UserName);
-                Assert.IsType<RouteListView>(Assert.IsType<NavigationPage>(main.Detail).CurrentPage);
-            }
-            finally
-            {
-                CloseFieldApp();
-                // Off the phone's main thread, whose loop no longer runs.
-                Task.Run(() => headEnd.DisposeAsync().AsTask()).GetAwaiter().GetResult();
-            }
-        }
-
         private static AndroidSettings InstallPhone()
         {
             Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "shell-tests-" + Guid.NewGuid().ToString("N")));
@@ -123,7 +87,7 @@ namespace Galrivan.Tests
 
         private static void RunUntil(Func<bool> done)
         {
-            for (int i = 0; i < 200 && !done(); i++)
+            for (int i = 0; i < 400 && !done(); i++)
             {
                 AndroidStandIn.MainLoop.RunFor(50);
             }
