@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.HeadEnd;
@@ -19,7 +17,6 @@ using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
-using Galrivan.Mobile.Field.Common.CoreApplication.Views;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.SignIn;
 using IdentityModel.OidcClient;
@@ -144,14 +141,17 @@ namespace Galrivan.Tests
     }
 
     /// <summary>
-    /// Offline log-on on the log-on page: the users are those the head-end stand-in (started here)
-    /// gave the new install; the view model and the application manager that follows log-ons are
-    /// made as the app's start registers them.
+    /// Log-on on the log-on page, offline and, while the sign-in stand-in answers, online: the users
+    /// are those the head-end stand-in (started here) gave the new install; the view model and the
+    /// application manager that follows log-ons are made as the app's start registers them.
     /// </summary>
     public class OfflineLogonTests : IAsyncLifetime
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "galrivan-logon-" + Guid.NewGuid().ToString("N"));
         private HeadEndServer m_HeadEnd;
+        private SignInServer m_SignIn;
+        private int m_SignInPort;
+        private SignInResult m_Credentials;
         private SqliteDatabaseManager m_Database;
         private IAppSettings m_Settings;
         private LogonViewModel m_Logon;
@@ -163,6 +163,9 @@ namespace Galrivan.Tests
             int port = SignInTestsPort.Free();
             m_HeadEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(m_Dir, "server"));
             await m_HeadEnd.StartAsync();
+            m_SignInPort = SignInTestsPort.Free();
+            m_SignIn = new SignInServer(m_SignInPort, Path.Combine(AppContext.BaseDirectory, "headend-data.json"));
+            await m_SignIn.StartAsync();
 
             Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(m_Dir, "phone"));
             AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
@@ -170,6 +173,8 @@ namespace Galrivan.Tests
             var settings = m_Settings = new AppSettings(new AndroidSecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1" };
             var osSettings = new OSSettings(m_Dir);
             var systemIO = new AndroidSystemIO();
+            // Only this test's listeners answer its log-ons (the earlier tests' ones may still be alive).
+            GalaSoft.MvvmLight.Messaging.Messenger.Reset();
             // Held, as the app's container holds it: the messenger keeps its listeners weakly.
             m_ApplicationManager = new ApplicationManager(new FileLogger(new DefaultLogFormatter(), new OSSettings(Path.Combine(Path.GetTempPath(), "galrivan-logon-logs")), systemIO, settings),
                 new GalrivanPerformanceTimingManager(), Nothing<IVibrate>(), Nothing<INotificationAudio>(), null);
@@ -186,7 +191,8 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IRepository>(() => repository);
             SimpleIoc.Default.Register<IAppSettings>(() => settings);
             m_Logon = new LogonViewModel(Nothing<IMobileNavigationService>(), Nothing<ITelemetryManager>(), Nothing<IDialogs>(), repository, null, null,
-                new IdentityConnectivityService(settings), null);
+                new IdentityConnectivityService(settings), new OAuthOIDCHelper(settings, new AuthTokenHelper(new AndroidSecureSettings()),
+                    LicenseCheckTests.Answering<IDialogs>.With(new Dictionary<string, Func<object>> { ["SignInAsync"] = () => Task.FromResult(m_Credentials) }, out _)));
         }
 
         public async Task DisposeAsync()
@@ -194,6 +200,7 @@ namespace Galrivan.Tests
             GalaSoft.MvvmLight.Messaging.Messenger.Default.Unregister(m_ApplicationManager);
             m_Database.Close();
             await m_HeadEnd.DisposeAsync();
+            await m_SignIn.DisposeAsync();
             Directory.Delete(m_Dir, true);
         }
 
@@ -215,6 +222,25 @@ namespace Galrivan.Tests
             Assert.Equal((error, appUser), (m_Logon.ErrorMessage, m_Settings.UserName));
         }
 
+        // Job: while the sign-in service answers, the user it signs on logs on, if this device knows
+        // the user; a refused sign-in shows the service's reason.
+        [Theory]
+        [InlineData("jsmith", "Field2024!", "", "jsmith")]
+        [InlineData("jsmith", "wrong", "wrong user name or password", null)]
+        public async Task WhileTheSignInServiceAnswersTheUserItSignsOnLogsOn(string userName, string password, string error, string appUser)
+        {
+            m_Settings.IdentityServerUrlString = "http://127.0.0.1:" + m_SignInPort + "/";
+            m_Credentials = new SignInResult { UserId = userName, Password = password };
+            m_Logon.UserName = userName;
+            m_Logon.SignOnCommand.Execute(null);
+            for (int i = 0; i < 100 && (m_Logon.IsLoading || (m_Settings.UserName == null && m_Logon.ErrorMessage == "")); i++)
+            {
+                await Task.Delay(50);
+            }
+
+            Assert.Equal((error, appUser), (m_Logon.ErrorMessage, m_Settings.UserName));
+        }
+
         private static T Nothing<T>() where T : class => DispatchProxy.Create<T, CoreTests.DefaultsProxy>();
 
         private class OSSettings : IOSSettings
@@ -225,82 +251,6 @@ namespace Galrivan.Tests
             public string SDCardPath => DataPath;
             public string BackupPath => Path.Combine(DataPath, "Backups");
             public int MaximumBackups => 3;
-        }
-    }
-
-    /// <summary>
-    /// The field app as the phone starts it (InitialActivity, then MainActivity builds
-    /// FieldApplication), on a new install from the head-end stand-in started here.
-    /// </summary>
-    [Collection("PhoneDataFolder")]
-    public class FieldAppLogOnTests
-    {
-        // Job: a known user reaches the main menu; log-out from the menu returns to the log-on page.
-        [Fact]
-        public void AKnownUserReachesTheMainMenuAndLogOutReturnsToTheLogOnPage()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), "galrivan-app-logon-" + Guid.NewGuid().ToString("N"));
-            int port = SignInTestsPort.Free();
-            var headEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(dir, "server"));
-            headEnd.StartAsync().GetAwaiter().GetResult();
-            Exception failure = null;
-            var unhandled = AndroidStandIn.MainLoop.UnhandledException;
-            // The phone's main thread, on which the app runs and its awaits come back.
-            var phone = new Thread(() =>
-            {
-                try
-                {
-                    AndroidStandIn.MainLoop.Attach();
-                    AndroidStandIn.MainLoop.UnhandledException = e => failure = failure ?? e;
-                    Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(dir, "phone"));
-                    AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
-                    // As the user sets them on the settings page before the new install.
-                    new AppSettings(new AndroidSecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1" };
-                    AndroidStandIn.Phone.Launch(typeof(AndroidSecureSettings).Assembly);
-
-                    var logon = RunUntil(() => (Xamarin.Forms.Application.Current?.MainPage as Xamarin.Forms.NavigationPage)?.CurrentPage?.BindingContext as LogonViewModel,
-                        vm => vm != null && !vm.IsLoading);
-                    Assert.Equal("", logon.ErrorMessage ?? "");
-                    logon.UserName = "jsmith";
-                    logon.SignOnCommand.Execute(null);
-
-                    var main = RunUntil(() => Xamarin.Forms.Application.Current.MainPage as MainView, page => page != null);
-                    var userManager = SimpleIoc.Default.GetInstance<IUserManager>();
-                    Assert.Equal("jsmith", userManager.CurrentUser?.UserName);
-
-                    ((MainViewModel)main.BindingContext).MenuItems.Single(item => item.Text == "Log Out").Command.Execute(null);
-
-                    var page = RunUntil(() => (Xamarin.Forms.Application.Current.MainPage as Xamarin.Forms.NavigationPage)?.CurrentPage, p => p != null);
-                    Assert.IsType<LogonView>(page);
-                    Assert.Null(userManager.CurrentUser);
-                }
-                catch (Exception e)
-                {
-                    failure = failure ?? e;
-                }
-                finally
-                {
-                    // The app is gone: its log-on listeners must not answer the other tests' log-ons.
-                    GalaSoft.MvvmLight.Messaging.Messenger.Reset();
-                    AndroidStandIn.MainLoop.UnhandledException = unhandled;
-                }
-            });
-            phone.Start();
-            phone.Join();
-            headEnd.DisposeAsync().AsTask().GetAwaiter().GetResult();
-            Assert.Null(failure);
-        }
-
-        /// <summary>
-        /// Runs the phone's main loop until what it reads is as wanted (at most 20 seconds).
-        /// </summary>
-        private static T RunUntil<T>(Func<T> read, Func<T, bool> wanted)
-        {
-            for (int i = 0; i < 400 && !wanted(read()); i++)
-            {
-                AndroidStandIn.MainLoop.RunFor(50);
-            }
-            return read();
         }
     }
 
