@@ -97,7 +97,10 @@ namespace Xamarin.Forms.Platform.Android
             };
             application.PropertyChanged += (sender, e) =>
             {
-                if (e.PropertyName == nameof(Application.MainPage)) Appear(application.MainPage);
+                if (e.PropertyName != nameof(Application.MainPage)) return;
+                // A main page set after the start (no DescendantAdded for it) is shown with the pages it holds.
+                if (application.MainPage != null) foreach (var element in new Element[] { application.MainPage }.Concat(application.MainPage.Descendants())) Show(element);
+                Appear(application.MainPage);
             };
             application.ModalPushing += (sender, e) => Top(application)?.SendDisappearing();
             application.ModalPushed += (sender, e) => Appear(e.Modal);
