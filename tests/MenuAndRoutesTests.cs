@@ -18,6 +18,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Droid;
 using Xunit;
+using Views = Galrivan.Mobile.Field.Common.CoreApplication.Views;
 
 namespace Galrivan.Tests
 {
@@ -173,6 +174,58 @@ namespace Galrivan.Tests
             var stored = new AppSettings(new AndroidSecureSettings());
             Assert.Equal(("http://127.0.0.1:5081/", 5081, MissedAlertRangeUnit.Meters, true),
                 (stored.ServicesUrlString, stored.RemotePort, stored.DriveByMissedAlertRangeUnit, stored.HasShownSettingsPage));
+        }
+
+        // Fault: MainView comes on screen after the start (at log-on); each page its menu puts in the
+        // detail must still appear, as the routes page loads its routes when it appears.
+        [Fact]
+        public void AfterLogOnThePagesTheMenuOpensAppear()
+        {
+            AddRoute("R1", ReadCodeType.Missed);
+            m_Repository.Insert(new User { UserName = "jsmith" });
+            // No listener of an app an earlier test started hears this log-on.
+            GalaSoft.MvvmLight.Messaging.Messenger.Reset();
+            // The app installs the phone's platform again (a test's constructor may have set another).
+            FormsInitialized.SetValue(null, false);
+            var before = Xamarin.Forms.Application.Current;
+            AndroidStandIn.MainLoop.Attach();
+            AndroidStandIn.Phone.Launch(typeof(MainActivity).Assembly);
+            try
+            {
+                RunUntil(() => AndroidStandIn.Phone.CurrentActivity is MainActivity && Xamarin.Forms.Application.Current != before);
+                var logon = FieldApplication.Locator.GetViewModel<LogonViewModel>();
+                logon.UserName = "jsmith";
+                logon.SignOnCommand.Execute(null);
+                RunUntil(() => Xamarin.Forms.Application.Current.MainPage is Views.MainView);
+                var main = (Views.MainView)Xamarin.Forms.Application.Current.MainPage;
+
+                foreach (var text in new[] { "Sync", "Routes" })
+                {
+                    ((MainViewModel)main.BindingContext).MenuItems.Single(item => item.Text == text).Command.Execute(null);
+                }
+                var routes = (Views.RouteListView)((Xamarin.Forms.NavigationPage)main.Detail).CurrentPage;
+                RunUntil(() => routes.ViewModel.Routes.Count > 0);
+
+                Assert.Equal(new[] { "R1" }, routes.ViewModel.Routes.Select(r => r.DisplayId).ToArray());
+            }
+            finally
+            {
+                AndroidStandIn.Phone.CurrentActivity?.Finish();
+                AndroidStandIn.MainLoop.RunPending();
+                GalaSoft.MvvmLight.Messaging.Messenger.Reset();
+                FormsInitialized.SetValue(null, false);
+            }
+        }
+
+        private static readonly PropertyInfo FormsInitialized =
+            typeof(MainActivity).BaseType.Assembly.GetType("Xamarin.Forms.Forms").GetProperty("IsInitialized");
+
+        private static void RunUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 200 && !done(); i++)
+            {
+                AndroidStandIn.MainLoop.RunFor(50);
+            }
         }
 
         private Route AddRoute(string displayId, params ReadCodeType[] reads)
