@@ -129,7 +129,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 {
                     m_TelemetryManager.TrackEvent("Menu " + pageKey);
                     m_NavigationService.UpdateDetail(pageKey);
-                }),
+                }, keepTargetAlive: true),
             };
         }
     }
