@@ -50,7 +50,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 {
                     Text = Resources.MainView_Menu_LogOut,
                     Icon = "Disconnect.png",
-                    Command = new RelayCommand(async () => await userManager.LogOut()),
+                    Command = new RelayCommand(async () => await userManager.LogOut(), keepTargetAlive: true),
                 },
             };
 
