@@ -54,7 +54,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
 
             // One container per app: a head that builds the app again starts from a clean one.
             SimpleIoc.Default.Reset();
-            RegisterPlatformServices(applicationObjects);
+            new RegisterOSInterfaces(applicationObjects).Register();
             RegisterServices();
             RegisterViewModels();
 
@@ -94,32 +94,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             var repository = SimpleIoc.Default.GetInstance<IRepository>();
             SimpleIoc.Default.GetInstance<IUserManager>().CurrentUser = repository.GetUser(logon.GetCurrentUsername(repository));
             Device.BeginInvokeOnMainThread(() => MainPage = new MainView());
-        }
-
-        /// <summary>
-        /// The platform services, each registered as the one instance the head built.
-        /// </summary>
-        private static void RegisterPlatformServices(IApplicationObjects applicationObjects)
-        {
-            SimpleIoc.Default.Register(() => applicationObjects);
-            SimpleIoc.Default.Register(() => applicationObjects.OperatingSystemSettings);
-            SimpleIoc.Default.Register(() => applicationObjects.Notificationaudio);
-            SimpleIoc.Default.Register(() => applicationObjects.SettingsNavigator);
-            SimpleIoc.Default.Register(() => applicationObjects.Vibrate);
-            SimpleIoc.Default.Register(() => applicationObjects.GetGeoLocator());
-            SimpleIoc.Default.Register(() => applicationObjects.RadioRegistrar);
-            SimpleIoc.Default.Register(() => applicationObjects.ImageResizer);
-            SimpleIoc.Default.Register(() => applicationObjects.TelemetryManager);
-            SimpleIoc.Default.Register(() => applicationObjects.KeyboardManager);
-            SimpleIoc.Default.Register(() => applicationObjects.SystemIO);
-            SimpleIoc.Default.Register(() => applicationObjects.Dialogs);
-            SimpleIoc.Default.Register(() => applicationObjects.SecureSettings);
-            SimpleIoc.Default.Register(() => applicationObjects.Cryptography);
-            SimpleIoc.Default.Register(() => applicationObjects.CookieHelper);
-            SimpleIoc.Default.Register(() => applicationObjects.DisplayManager);
-            SimpleIoc.Default.Register(() => applicationObjects.Localize);
-            SimpleIoc.Default.Register(() => applicationObjects.Bluetooth);
-            SimpleIoc.Default.Register(() => applicationObjects.BluetoothSocket);
         }
 
         /// <summary>
