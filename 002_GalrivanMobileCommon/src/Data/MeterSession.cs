@@ -359,6 +359,14 @@ namespace Galrivan.Mobile.Common.Data
         {
             m_Repository.UpdateMeterSession(this);
         }
+
+        /// <summary>
+        /// Tells the bound views to read every property again, without changing any value.
+        /// </summary>
+        public void Refresh()
+        {
+            RaisePropertyChanged(string.Empty);
+        }
         #endregion
     }
 }

@@ -25,6 +25,11 @@ namespace Galrivan.Mobile.Common.Enumerations
         Alert,
         [Display(Description = "Not Mapped")]
         Not_Mapped,
+        /// <summary>
+        /// No status condition: every meter session passes, as with All.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        None,
         [EnumVisible(IsHidden = true)]
         For_Test_Do_Not_Use = 4096
     }

@@ -9,6 +9,10 @@ namespace Galrivan.Mobile.Common.Enumerations
         MeterProcessing,
         NewServiceSpotReadWorkFlow,
         NewServiceSpotReadProcessing,
-        BreakWorkFlow
+        BreakWorkFlow,
+        /// <summary>
+        /// No work flow under way (the meter list resets to it when it appears).
+        /// </summary>
+        None
     };
 }

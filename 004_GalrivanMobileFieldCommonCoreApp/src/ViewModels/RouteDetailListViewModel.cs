@@ -4,9 +4,8 @@ using GalaSoft.MvvmLight.Messaging;
 using Galrivan.Mobile.Common;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
-using Galrivan.Mobile.Common.Helpers.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Common.Interfaces;
-using Galrivan.Mobile.Common.Models;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
@@ -62,6 +61,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             // Set the default "Route Filter".
             SetRouteFilterList(METERLIST_FILTER_NAME);
+            CurrentModelManager.SetCurrentFilter(METERLIST_FILTER_NAME, StatusType.None, MeterSessionSearchFields.None, "",
+                MeterCategoryFilter.None, ReadMethodFilter.None, SortType.None).Wait();
 		}
 
         /// <summary>
@@ -392,7 +393,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 PerformanceTimingManager.Default.FinishTiming("LoadRouteDetailAsync");
 
                 //Attempt to show route startup surveys
-                if (CurrentModelManager.DisplayableMeterSessionInfoProxyList.Any() && CurrentModelManager.DisplayableMeterSessionInfoProxyList[0].Meter.SurveyModel.HasSurveysOfType(SurveyDisplayIndicator.OnRouteStartup, CurrentModelManager.ActiveRoutes))
+                if (CurrentModelManager.DisplayableMeterSessionInfoProxyList.Any() && CurrentModelManager.DisplayableMeterSessionInfoProxyList[0].Meter.SurveyModel.HasSurveysOfType(SurveyDisplayIndicator.RouteStartup, CurrentModelManager.ActiveRoutes))
                 {
                     foreach (Route route in CurrentModelManager.ActiveRoutes)
                     {
@@ -592,7 +593,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Throws if there is no current meter. Surveys are checked against that meter's survey
             // model for all active routes.
-            if (this.CurrentModelManager.CurrentMeterSessionInfo.Meter.SurveyModel.HasSurveysOfType(SurveyDisplayIndicator.OnRouteStartup, CurrentModelManager.ActiveRoutes))
+            if (this.CurrentModelManager.CurrentMeterSessionInfo.Meter.SurveyModel.HasSurveysOfType(SurveyDisplayIndicator.RouteStartup, CurrentModelManager.ActiveRoutes))
             {
                 m_NavigationService.NavigateTo("RouteStartUpSurveyView", false);
             }
@@ -609,7 +610,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Access is refused only when both the ad hoc and the unrouted reading permissions are
             // anything other than Allow. Either one alone is enough to continue.
-            if (DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.AdHocReading_Access) != RoleAuthorizationType.Allow && DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.UnrouttedReading_Access) != RoleAuthorizationType.Allow)
+            if (DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableCreateAdHoc) != RoleAuthorizationType.Enabled && DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableCreateNewService) != RoleAuthorizationType.Enabled)
             {
                 await Dialogs.AlertAsync(Resources.RouteDetailListView_NewService_NoAccessMessage, Resources.RouteDetailListView_NewService_MainTitle, "Ok", false, false, false);
             }
@@ -617,6 +618,33 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 m_NavigationService.NavigateTo("NewServiceSpotReadView", false);
             }
+        }
+
+        /// <summary>
+        /// The colour the list marks the current meter with; the view reads it again when the
+        /// current meter moves.
+        /// </summary>
+        public Color BackgroundColor => CurrentModelManager.CurrentMeterSessionInfo == null ? Color.Default : Color.LightBlue;
+
+        /// <summary>
+        /// The chosen meter becomes the current one and the reading screen shows it.
+        /// </summary>
+        public void OnRowSelected(MeterSessionInfoProxy meter)
+        {
+            if (meter == null)
+                return;
+            this.CurrentModelManager.CurrentMeterSessionInfo = meter;
+            this.RaisePropertyChanged(nameof(BackgroundColor));
+            m_NavigationService.UpdateDetail(ViewConstants.RouteDetailView);
+        }
+
+        /// <summary>
+        /// Switches the list between route sequence and newest read first, and applies it.
+        /// </summary>
+        public async void ToggleSortOrder()
+        {
+            this.CurrentSortByType = this.CurrentSortByType == SortType.ReadTime ? SortType.RouteSequence : SortType.ReadTime;
+            await ApplyFilter();
         }
 
         /// <summary>

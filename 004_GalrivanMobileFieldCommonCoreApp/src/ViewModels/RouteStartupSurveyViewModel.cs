@@ -38,7 +38,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_SurveyModel = new SurveyList(currentModelManager.DisplayableMeterSessionInfoProxyList[0].Meter, surveyHelper, repository);
 
             // Listeners are notified only when route startup surveys exist for the active routes.
-            if (m_SurveyModel.HasSurveysOfType(SurveyDisplayIndicator.RouteStartupSurveys, currentModelManager.ActiveRoutes))
+            if (m_SurveyModel.HasSurveysOfType(SurveyDisplayIndicator.RouteStartup, currentModelManager.ActiveRoutes))
             {
                 RaisePropertyChanged("SurveyModel");
             }
@@ -85,7 +85,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Freeform status is set before any completeness check so the checks below see it.
             SurveyModel.SetFreeformStatus();
-            if (SurveyModel.DisplayIndicator == SurveyDisplayIndicator.RouteStartupSurveys)
+            if (SurveyModel.DisplayIndicator == SurveyDisplayIndicator.RouteStartup)
             {
                 // For route startup surveys every survey must be answered, not just the required
                 // ones.
@@ -164,7 +164,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // With no surveys to display, earlier results are restored so abandoned edits are
             // thrown away.
-            if (SurveyModel.DisplayIndicator == SurveyDisplayIndicator.None)
+            if (SurveyModel.DisplayIndicator == SurveyDisplayIndicator.Any)
             {
                 foreach (SurveyItem nextSurvey in SurveyModel.MeterSurveys)
                 {
@@ -178,7 +178,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                  + "These surveys must be answered before continuing.", "Survey Error", "Ok");
                 return false;
             }
-            else if (SurveyModel.DisplayIndicator == SurveyDisplayIndicator.RouteStartupSurveys)
+            else if (SurveyModel.DisplayIndicator == SurveyDisplayIndicator.RouteStartup)
             {
                 await Dialogs.AlertAsync(Environment.NewLine + "Can't skip Route Startup surveys." + Environment.NewLine
                                 + "Answer all Route Startup surveys before continuing.", "Survey Error", "Ok");

@@ -397,15 +397,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             else
             {
-                // Unanswered items are marked ResultNotTaken before syncing, so the skip itself is
-                // recorded. Only the after-read skip is saved immediately.
-                SetSkipedStatus();
-
-                if (m_displayIndicator != SurveyDisplayIndicator.RouteStartup)
-                    SyncSurveyData();
-
-                if (m_displayIndicator == SurveyDisplayIndicator.AfterReading)
-                    SaveSurveyData();
+                SkipandSync();
                 return true;
             }
         }
@@ -459,17 +451,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     SetSkipedStatus();
                 }
 
-                // Edits are copied into m_AllMeterSurveys before saving, because SaveSurveyData
-                // writes from that list, not from MeterSurveys.
-                if (m_displayIndicator != SurveyDisplayIndicator.RouteStartup)
-                    SyncSurveyData();
-
-                if (m_displayIndicator == SurveyDisplayIndicator.Any || m_displayIndicator == SurveyDisplayIndicator.AfterReading)
-                    SaveSurveyData();
-
-                else if (m_displayIndicator == SurveyDisplayIndicator.BeforeReading)
-                    SaveCurrentResponses();
-
+                SyncAndSave();
                 return true;
             }
             else
@@ -477,6 +459,44 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 Dialogs.AlertAsync(Environment.NewLine + "Can't complete surveys." + Environment.NewLine + "Not all required surveys are complete." + Environment.NewLine + "Answer all required surveys before continuing.", "Survey Error", "Ok");
                 return false;
             }
+        }
+
+        /// <summary>
+        /// When the shown surveys are displayed (set by HasSurveysOfType).
+        /// </summary>
+        public SurveyDisplayIndicator DisplayIndicator => m_displayIndicator;
+
+        /// <summary>
+        /// Marks the unanswered surveys skipped and keeps the skip.
+        /// </summary>
+        public void SkipandSync()
+        {
+            // Unanswered items are marked ResultNotTaken before syncing, so the skip itself is
+            // recorded. Only the after-read skip is saved immediately.
+            SetSkipedStatus();
+
+            if (m_displayIndicator != SurveyDisplayIndicator.RouteStartup)
+                SyncSurveyData();
+
+            if (m_displayIndicator == SurveyDisplayIndicator.AfterReading)
+                SaveSurveyData();
+        }
+
+        /// <summary>
+        /// Keeps the answers given and saves them as the display mode asks.
+        /// </summary>
+        public void SyncAndSave()
+        {
+            // Edits are copied into m_AllMeterSurveys before saving, because SaveSurveyData
+            // writes from that list, not from MeterSurveys.
+            if (m_displayIndicator != SurveyDisplayIndicator.RouteStartup)
+                SyncSurveyData();
+
+            if (m_displayIndicator == SurveyDisplayIndicator.Any || m_displayIndicator == SurveyDisplayIndicator.AfterReading)
+                SaveSurveyData();
+
+            else if (m_displayIndicator == SurveyDisplayIndicator.BeforeReading)
+                SaveCurrentResponses();
         }
 
         /// <summary>
@@ -672,7 +692,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <summary>
         /// Sets the skipped status on surveys that are not processed.
         /// </summary>
-        void SetSkipedStatus()
+        public void SetSkipedStatus()
         {
             SetFreeformStatus();
 
@@ -688,7 +708,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <summary>
         /// Sets the freeform status if the user types a response.
         /// </summary>
-        void SetFreeformStatus()
+        public void SetFreeformStatus()
         {
             foreach (var survey in MeterSurveys)
             {
@@ -754,7 +774,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <summary>
         /// Update the survey helper class property.
         /// </summary>
-        void UpdateSurveyHelper()
+        public void UpdateSurveyHelper()
         {
             foreach (var item in MeterSurveys)
             {

@@ -6,9 +6,10 @@ using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Xaml.Diagnostics;
 
-using ForwardedEvent = Xamarin.Forms.Internals.EventArg<Galrivan.Mobile.Common.Routes.MeterState>;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using GalaSoft.MvvmLight.Command;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
+using System.Linq;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
@@ -32,19 +33,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 		/// </summary>
 		protected override void OnAppearing()
 		{
-			// This casts ItemsSource to IList and reads Count, so it needs an ItemsSource that
-			// implements IList. Selecting the first item before base.OnAppearing lets the page
-			// start with the first row already selected.
-			if (sourceGridView != null && (sourceGridView.ItemsSource as System.Collections.IList).Count > 0)
-			{
-				sourceGridView.SelectedItem = (sourceGridView.ItemsSource as System.Collections.IList)[0];
-			}
-
 			base.OnAppearing();
-
-			// Runs after base.OnAppearing, so the page's own appearing handling has already
-			// happened.
-			Init();
 		}
 
 		/// <summary>
@@ -55,11 +44,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 		{
 			// Detaching the handler first keeps taps from reaching the view model while it is
 			// being cleaned up.
-			myListView.ItemTapped -= MyListView_ItemTapped;
-			Cleanup();
-			// Bindings are removed after the view model cleanup and before base.OnDisappearing.
-			RemoveBindings();		
-	
+			ResultsList.SelectionChanged -= OnItemSelected;
+			CleanUp();
+
 			base.OnDisappearing();
 		}
 
@@ -68,7 +55,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 		/// <summary>
 		/// Cleanup this instance.
 		/// </summary>
-		public void Cleanup()
+		public void CleanUp()
 		{			
 			this.ViewModel.Cleanup();
 		}
@@ -81,103 +68,25 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 			this.ViewModel.ToggleSortOrder();
 		}
 
-		void MyListView_ItemTapped(object sender, ItemTappedEventArgs e)
+		void OnItemSelected(object sender, SelectionChangedEventArgs e)
 		{
 			if (ViewModel != null)
 			{
-				ViewModel.OnRowSelected((Models.MeterListItem)e.Item);
+				ViewModel.OnRowSelected((MeterSessionInfoProxy)e.CurrentSelection.FirstOrDefault());
 			}
 		}
 
 		/// <summary>
-		/// When a new meter item is selected, the view will scroll back to the meter selected.
+		/// The header's search bar searches as the user types.
 		/// </summary>
-		/// <param name="sender">Sender.</param>
-		/// <param name="argument">Argument.</param>
-		private void SelectedItem_MeterSelectionDidChange(object sender, ForwardedEvent argument)
+		void Search_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			GalrivanContentPage scrollContentPageCached = this.scrollContentPage;
-
-			if (scrollContentPageCached != null)
-			{
-				// The height used here is the requested height, not the laid-out height, so the
-				// result depends on HeightRequest being set.
-				double scrollHeight = myListView.HeightRequest;
-
-				// The list is scrolled into view within the outer page. If its top lies above the
-				// current offset, the page scrolls up so the top is shown; otherwise it scrolls
-				// down just enough to show the bottom edge.
-				if ((double)header.Y < scrollContentPageCached.GetScrollOffset().Y)
-				{
-					scrollContentPageCached.ScrollToAsync(0, header.Y, true);
-				}
-
-				else if ((header.Y + scrollHeight) > (scrollContentPageCached.GetScrollOffset().Y + scrollContentPageCached.Height))
-				{
-					// Aligns the bottom of the list with the bottom of the page. For example, with
-					// header.Y 400, a list height of 600 and a page height of 800, the page
-					// scrolls to offset 200.
-					scrollContentPageCached.ScrollToAsync(0, header.Y + scrollHeight - scrollContentPageCached.Height, true);
-				}
-			}
+			ViewModel.ApplySearch();
 		}
 
-		/// <summary>
-		/// Scrolls the meter list when route has been updated.
-		/// </summary>
-		/// <param name="sender">Sender.</param>
-		/// <param name="e">E.</param>
-		private void ViewModel_RouteWasUpdated(object sender, EventArgs e)
+		void SelectCheckbox_PropertyChanged(object sender, EventArgs e)
 		{
-			// This is used only the first time routes are updated after login.
-			if (ViewModel.IsFirstRouteUpdate && ViewModel.SelectedMeterItems.Count > 0)
-			{
-				// Centers the first selected meter without animation. Clearing the flag afterwards
-				// limits this to one automatic scroll, and only when there is at least one
-				// selected meter.
-				myListView.ScrollTo(ViewModel.SelectedMeterItems[0], ScrollToPosition.Center, false);
-				ViewModel.IsFirstRouteUpdate = false;
-			}
-		}
-
-		/// <summary>
-		/// Stops the scroll after style has beed applied in RouteDetailListView.xaml.
-		/// </summary>
-		/// <param name="sender">Sender.</param>
-		/// <param name="e">E.</param>
-		private void Button_HandlerChanged(object sender, EventArgs e)
-		{
-			// Clearing the flag here stops any later route update from scrolling the list.
-			ViewModel.IsFirstRouteUpdate = false;
-		}
-
-		/// <summary>
-		/// Refocus the page if back button is pressed when a meter is being clicked.
-		/// </summary>
-		/// <param name="sender">Sender.</param>
-		/// <param name="e">E.</param>
-		private void Back_Button_Pressed(object sender, EventArgs e)
-		{
-			if (scrollContentPage != null)
-			{
-				// Focus is taken only when a scroll page is present.
-				this.Focus();
-			}
-		}
-
-		/// <summary>
-		/// Scrolls the meter list when meter sort order has changed.
-		/// </summary>
-		/// <param name="sender">Sender.</param>
-		/// <param name="e">E.</param>
-		private void ViewModel_MeterSortOrderDidChange(object sender, EventArgs e)
-		{
-			if (ViewModel.SelectedMeterItems.Count > 0)
-			{
-				// After a re-sort, this keeps the first selected meter centered, with no
-				// animation. Nothing happens when no meter is selected.
-				myListView.ScrollTo(ViewModel.SelectedMeterItems[0], ScrollToPosition.Center, false);
-			}
+			ViewModel.PerformSelectAllSelection(((GalrivanCheckBox.CheckChangedArgs)e).IsChecked);
 		}
 		#endregion
 
@@ -187,6 +96,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 		/// </summary>
 		private sealed partial class MeterItemTemplate
 		{
+			internal RouteDetailListView root;
+
 			/// <summary>
 			/// Builds one row as a three-by-three grid: a status icon in the first column spanning
 			/// all rows, then name, address and meter number stacked in the middle column, then the
@@ -359,6 +270,38 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 				}
 
 				return Application.Current.Resources[key];
+			}
+		}
+		#endregion
+
+		#region Route item template
+		/// <summary>
+		/// Builds the row of a route in the filter's route check list: a check box bound to the
+		/// route's check item.
+		/// </summary>
+		private sealed class RouteItemTemplate
+		{
+			internal RouteDetailListView root;
+
+			internal object LoadDataTemplate()
+			{
+				GalrivanCheckBox checkBox = new GalrivanCheckBox
+				{
+					DarkModeTextColor = Color.White,
+					HorizontalOptions = LayoutOptions.FillAndExpand,
+					IsBold = false,
+					TextColor = Color.Black,
+					VerticalOptions = LayoutOptions.StartAndExpand
+				};
+				checkBox.SetBinding(Element.AutomationIdProperty, new Binding("Description",
+					converter: (IValueConverter)Application.Current.Resources["ObjectToElementIdentifierConverter"],
+					converterParameter: "FilterRouteList"));
+				checkBox.SetBinding(GalrivanCheckBox.CheckedProperty, new Binding("Checked"));
+				checkBox.SetBinding(GalrivanCheckBox.CheckedTextProperty, new Binding("Description"));
+				checkBox.SetBinding(GalrivanCheckBox.DefaultTextProperty, new Binding("Description"));
+				checkBox.SetBinding(GalrivanCheckBox.UncheckedTextProperty, new Binding("Description"));
+
+				return new ViewCell { View = checkBox };
 			}
 		}
 		#endregion

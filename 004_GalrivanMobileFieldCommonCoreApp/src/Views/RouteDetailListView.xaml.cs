@@ -8,6 +8,19 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
 	public partial class RouteDetailListView : GalrivanContentPage<RouteDetailListViewModel>, ICleanUp
 	{
+		private RouteDetailListView RDetailList;
+		private Image FilterExpandImage;
+		private Grid FilterLayout;
+		private Image ArrowImage;
+		private GalrivanCheckBox SelectAllCheckBox;
+		private CheckboxListView Codes;
+		private Entry filterBar;
+		private SearchBar SearchCriteria;
+		private Image SearchExpandImage;
+		private Grid SearchLayout;
+		private Entry searchBar;
+		private CollectionView ResultsList;
+
 		/// <summary>
 		/// Builds the page in code; bindings resolve against the RouteDetailListViewModel set as
 		/// BindingContext.
@@ -160,7 +173,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 			Grid.SetRow(Codes, 1);
 			Grid.SetColumn(Codes, 1);
 			Codes.SetBinding(ListView.ItemsSourceProperty, new Binding("ActiveRouteList"));
-			Codes.RowHeight = Device.RuntimePlatform == Device.Android ? 40 : (Device.RuntimePlatform == Device.WinPhone ? 35 : 40);
+			Codes.RowHeight = Device.RuntimePlatform == Device.Android ? 40 : (Device.RuntimePlatform == Device.UWP ? 35 : 40);
 			Codes.ItemTemplate = new DataTemplate(new RouteItemTemplate { root = this }.LoadDataTemplate);
 			routeExpandView.Children.Add(Codes);
 

@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile;
+using Galrivan.Mobile.Common.Data;
+using Galrivan.Mobile.Common.Enumerations;
+using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
+using Galrivan.Mobile.Field.Droid;
+using Xunit;
+
+namespace Galrivan.Tests
+{
+    /// <summary>
+    /// The meter list (RouteDetailListViewModel) of the active routes on the app's repository and a
+    /// SQLite database: its search, filters and sort order. The services the list does not use are
+    /// left out; the navigation service is a recorder.
+    /// </summary>
+    [Collection("PhoneDataFolder")]
+    public class RouteDetailListTests : IDisposable
+    {
+        private readonly SqliteDatabaseManager m_Database;
+        private readonly DataRepository m_Repository;
+        private readonly AppSettings m_AppSettings;
+        private readonly CurrentModelManager m_Manager;
+        private readonly List<string> m_Navigation = new List<string>();
+        private readonly RouteDetailListViewModel m_MeterList;
+
+        public RouteDetailListTests()
+        {
+            Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(Path.GetTempPath(), "meterlist-tests-" + Guid.NewGuid().ToString("N")));
+            AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
+            var osSettings = new AndroidSettings();
+            var systemIO = new AndroidSystemIO();
+            m_AppSettings = new AppSettings(new AndroidSecureSettings());
+            var logger = new FileLogger(new DefaultLogFormatter(), osSettings, systemIO, m_AppSettings);
+            logger.Initialize();
+            Logger.Initialize(logger);
+            PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
+            // The test thread is the app's main thread: the list is filled on it.
+            ThreadHelper.Initialize();
+            Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
+
+            Directory.CreateDirectory(osSettings.DataPath);
+            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
+            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
+            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
+            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Repository = new DataRepository(m_Database, m_AppSettings);
+
+            var navigation = DispatchProxy.Create<IMobileNavigationService, MenuAndRoutesTests.NavigationRecorder>();
+            ((MenuAndRoutesTests.NavigationRecorder)(object)navigation).Calls = m_Navigation;
+            var dialogs = DispatchProxy.Create<IDialogs, CoreTests.DefaultsProxy>();
+            SimpleIoc.Default.Reset();
+            // What a meter's survey model looks up.
+            SimpleIoc.Default.Register(() => dialogs);
+            SimpleIoc.Default.Register<IRepository>(() => m_Repository);
+            SimpleIoc.Default.Register(() => DispatchProxy.Create<ISurveyHelper, CoreTests.DefaultsProxy>());
+
+            m_Manager = new CurrentModelManager(m_Repository, m_AppSettings);
+            m_MeterList = new RouteDetailListViewModel(navigation, m_Repository, m_Manager, m_AppSettings,
+                DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), DispatchProxy.Create<IDriveByState, CoreTests.DefaultsProxy>(),
+                null, dialogs, null, null, null, null, null, null, null);
+        }
+
+        public void Dispose()
+        {
+            m_Database.Close();
+            Logger.Default.CloseStream();
+        }
+
+        // Job: a route is chosen and the meter list shows its meters, in route order; choosing a
+        // meter makes it the current one and opens the reading screen.
+        [Fact]
+        public async Task MeterListShowsTheMetersOfTheActiveRoute()
+        {
+            var route = AddRoute();
+            m_Manager.ActiveRoutes.Add(route);
+
+            await m_MeterList.OnAppearing();
+
+            Assert.Equal("R1F", m_MeterList.Title);
+            Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
+            Assert.Equal(new[] { route.Id }, m_MeterList.ActiveRouteList.Select(item => item.Item).ToArray());
+
+            var chosen = m_MeterList.MetersToDisplay.MainMeterList[1];
+            m_MeterList.OnRowSelected(chosen);
+            Assert.Same(chosen, m_Manager.CurrentMeterSessionInfo);
+            Assert.Equal(new[] { "UpdateDetail RouteDetailView" }, m_Navigation);
+        }
+
+        // Rule: the search keeps the meters whose chosen field contains the text (any case); a
+        // search that finds nothing says so; clearing it shows every meter again.
+        [Theory]
+        [InlineData(MeterSessionSearchFields.CustomerName, "ANN", new[] { "M-1" }, false)]
+        [InlineData(MeterSessionSearchFields.CustomerAddress, "elm", new[] { "M-2", "M-3" }, false)]
+        [InlineData(MeterSessionSearchFields.All, "m-3", new[] { "M-3" }, false)]
+        [InlineData(MeterSessionSearchFields.MeterNumber, "zz", new string[0], true)]
+        [InlineData(MeterSessionSearchFields.None, "ann", new[] { "M-1", "M-2", "M-3" }, false)]
+        public async Task SearchNarrowsTheList(MeterSessionSearchFields field, string text, string[] expected, bool failed)
+        {
+            m_Manager.ActiveRoutes.Add(AddRoute());
+            await m_MeterList.OnAppearing();
+
+            m_MeterList.SearchByField = field;
+            m_MeterList.SearchByFieldValue = text;
+            m_MeterList.ApplySearchCommand.Execute(null);
+
+            Assert.Equal(expected, Shown());
+            Assert.Equal(failed, m_MeterList.DisplaySearchFailedMessage);
+
+            m_MeterList.ClearSearchCommand.Execute(null);
+            Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
+        }
+
+        // Rule: the status and category pickers of the filter keep the matching meters; the sort
+        // shows the newest read first and toggles back to route order.
+        [Theory]
+        [InlineData(StatusType.Done, MeterCategoryFilter.All, new[] { "M-1", "M-2" })]
+        [InlineData(StatusType.Missed, MeterCategoryFilter.All, new[] { "M-3" })]
+        [InlineData(StatusType.Skipped, MeterCategoryFilter.All, new[] { "M-2" })]
+        [InlineData(StatusType.All, MeterCategoryFilter.Gas, new[] { "M-2" })]
+        public async Task FilterKeepsTheMatchingMeters(StatusType status, MeterCategoryFilter category, string[] expected)
+        {
+            m_Manager.ActiveRoutes.Add(AddRoute());
+            await m_MeterList.OnAppearing();
+
+            m_MeterList.CurrentMeterSessionFilter = status;
+            m_MeterList.CurrentMeterCategoryFilter = category;
+            m_MeterList.CurrentReadMethodFilter = ReadMethodFilter.AllFilters;
+            m_MeterList.ApplyFilterCommand.Execute(null);
+
+            Assert.Equal(expected, Shown());
+
+            m_MeterList.ClearFilterCommand.Execute(null);
+            Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
+        }
+
+        [Fact]
+        public async Task SortTogglesBetweenNewestReadAndRouteOrder()
+        {
+            m_Manager.ActiveRoutes.Add(AddRoute());
+            await m_MeterList.OnAppearing();
+
+            m_MeterList.ToggleSortOrder();
+            Assert.Equal(SortType.ReadTime, m_MeterList.CurrentSortByType);
+            Assert.Equal(new[] { "M-2", "M-1", "M-3" }, Shown());
+
+            m_MeterList.ToggleSortOrder();
+            Assert.Equal(SortType.RouteSequence, m_MeterList.CurrentSortByType);
+            Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
+        }
+
+        private string[] Shown()
+        {
+            return m_MeterList.MetersToDisplay.MainMeterList.Select(item => item.MeterNumber).ToArray();
+        }
+
+        /// <summary>
+        /// Route R1: Ann's water meter read first, Bob's gas meter skipped later, Cy's water meter missed.
+        /// </summary>
+        private Route AddRoute()
+        {
+            var route = new Route { DisplayId = "R1", FileId = "F" };
+            route.RouteId = route.Id;
+            m_Repository.Insert(route);
+            AddMeter(route, 1, "Ann", "1 Oak Street", MeterCategoryType.Water, ReadCodeType.Keyed, 100);
+            AddMeter(route, 2, "Bob", "2 Elm Street", MeterCategoryType.Gas, ReadCodeType.Skipped, 200);
+            AddMeter(route, 3, "Cy", "3 Elm Street", MeterCategoryType.Water, ReadCodeType.Missed, 0);
+            // As the routes page has it: read back from the repository.
+            return m_Repository.GetRoutes().Single(r => r.Id == route.Id);
+        }
+
+        private void AddMeter(Route route, int sequence, string name, string address, MeterCategoryType category, ReadCodeType read, long readTicks)
+        {
+            var customer = new Customer { RouteId = route.Id, FullName = name, FullAddress = address, SequenceNumber = sequence };
+            m_Repository.Insert(customer);
+            var meter = new Meter { RouteId = route.Id, CustomerId = customer.Id, MeterNumber = "M-" + sequence, GalrivanSequenceNumber = sequence, MeterCategory = category };
+            m_Repository.InsertMeter(meter);
+            m_Repository.InsertMeterSession(new MeterSession { RouteId = route.Id, MeterId = meter.Id, ReadCode = read, SequenceNumber = sequence, ReadDateTimeTicks = readTicks });
+        }
+    }
+}
