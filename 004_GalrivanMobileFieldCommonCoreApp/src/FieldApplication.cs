@@ -147,6 +147,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IUserManager, UserManager>();
             SimpleIoc.Default.Register<IIMAServerHttpClient, IMAServerHttpClient>();
             SimpleIoc.Default.Register<IServerCommunicationController, ServerCommunicationController>();
+            SimpleIoc.Default.Register<IRouteStatisticsManager, RouteStatisticsManager>();
+            SimpleIoc.Default.Register<IMeterSessionHelper, MeterSessionHelper>();
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();

@@ -107,6 +107,7 @@ namespace Galrivan.Mobile.Common.Data
         private List<TOUEnergyRead> m_TOUEnergyReads;
         private List<TotalDemandResult> m_TotalDemandResults;
         private List<TotalEnergyRead> m_TotalEnergyReads;
+        private List<LeakSensorOutputReading> m_LeakSensorOutputReadings;
         #endregion
 
         public MeterSession() : base() { }
@@ -255,6 +256,8 @@ namespace Galrivan.Mobile.Common.Data
         public List<EndpointEventLog> EndpointEventLogs { get => m_EndpointEventLogs ?? (m_EndpointEventLogs = new List<EndpointEventLog>()); set => m_EndpointEventLogs = value; }
         [Ignore]
         public List<LeakSensorOutput> LeakSensorOutputs { get => m_LeakSensorOutputs ?? (m_LeakSensorOutputs = new List<LeakSensorOutput>()); set => m_LeakSensorOutputs = value; }
+        [Ignore]
+        public List<LeakSensorOutputReading> LeakSensorOutputReadings { get => m_LeakSensorOutputReadings ?? (m_LeakSensorOutputReadings = new List<LeakSensorOutputReading>()); set => m_LeakSensorOutputReadings = value; }
         [Ignore]
         public List<TOUEnergyRead> TOUEnergyReads { get => m_TOUEnergyReads ?? (m_TOUEnergyReads = new List<TOUEnergyRead>()); set => m_TOUEnergyReads = value; }
         [Ignore]

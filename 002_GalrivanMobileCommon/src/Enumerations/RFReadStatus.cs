@@ -19,6 +19,10 @@ namespace Galrivan.Mobile.Common.Enumerations
         EkaReadFailed,
         EkaMeterProtocolError,
         EkaMeterPasswordError,
-        DecryptionError
+        DecryptionError,
+        /// <summary>
+        /// The FSU processed the session (its read is "Processed").
+        /// </summary>
+        Processed
     }
 }

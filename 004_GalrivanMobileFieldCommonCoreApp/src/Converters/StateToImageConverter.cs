@@ -22,15 +22,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Converters
             {
                 switch ((MeterSessionState)value)
                 {
-                    case MeterSessionState.Read_Failed:
+                    case MeterSessionState.ReadAlarm:
                         // The check and the add are not atomic. If two threads add the same key at
                         // once, Add throws.
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.Read_Failed))
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.ReadAlarm))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.Read_Failed, ImageSourceHelper.FromFile("Done_Meter_with_alarm.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.ReadAlarm, ImageSourceHelper.FromFile("Done_Meter_with_alarm.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.Read_Failed];
+                        return _meterSessionStateImgs[MeterSessionState.ReadAlarm];
                     case MeterSessionState.Unread:
                         if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.Unread))
                         {
@@ -38,69 +38,69 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Converters
                         }
 
                         return _meterSessionStateImgs[MeterSessionState.Unread];
-                    case MeterSessionState.Undone_AMR:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.Undone_AMR))
+                    case MeterSessionState.UnreadPriority:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadPriority))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.Undone_AMR, ImageSourceHelper.FromFile("Not_Done_basic_AMR_Meter_HP.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadPriority, ImageSourceHelper.FromFile("Not_Done_basic_AMR_Meter_HP.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.Undone_AMR];
-                    case MeterSessionState.CodedOnly:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.CodedOnly))
+                        return _meterSessionStateImgs[MeterSessionState.UnreadPriority];
+                    case MeterSessionState.Skipped:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.Skipped))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.CodedOnly, ImageSourceHelper.FromFile("Skip_Coded_Meter.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.Skipped, ImageSourceHelper.FromFile("Skip_Coded_Meter.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.CodedOnly];
-                    case MeterSessionState.ManualPrompted:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.ManualPrompted))
+                        return _meterSessionStateImgs[MeterSessionState.Skipped];
+                    case MeterSessionState.UnreadManual:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadManual))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.ManualPrompted, ImageSourceHelper.FromFile("Manual_Prompted_Meter.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadManual, ImageSourceHelper.FromFile("Manual_Prompted_Meter.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.ManualPrompted];
-                    case MeterSessionState.Undone_ManualPrompted:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.Undone_ManualPrompted))
+                        return _meterSessionStateImgs[MeterSessionState.UnreadManual];
+                    case MeterSessionState.UnreadPriorityManual:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadPriorityManual))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.Undone_ManualPrompted, ImageSourceHelper.FromFile("Not_Done_Manual_Prompted_Meter_HP.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadPriorityManual, ImageSourceHelper.FromFile("Not_Done_Manual_Prompted_Meter_HP.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.Undone_ManualPrompted];
-                    case MeterSessionState.UnreadOnDemandRequest:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadOnDemandRequest))
+                        return _meterSessionStateImgs[MeterSessionState.UnreadPriorityManual];
+                    case MeterSessionState.UnreadRequired2Way:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadRequired2Way))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.UnreadOnDemandRequest, ImageSourceHelper.FromFile("Unread_Meter_with_AAMR.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadRequired2Way, ImageSourceHelper.FromFile("Unread_Meter_with_AAMR.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.UnreadOnDemandRequest];
-                    case MeterSessionState.UndoneOnDemandRequest:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UndoneOnDemandRequest))
+                        return _meterSessionStateImgs[MeterSessionState.UnreadRequired2Way];
+                    case MeterSessionState.UnreadPriorityRequired2Way:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadPriorityRequired2Way))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.UndoneOnDemandRequest, ImageSourceHelper.FromFile("Not_Done_Meter_with_AAMR_HP.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadPriorityRequired2Way, ImageSourceHelper.FromFile("Not_Done_Meter_with_AAMR_HP.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.UndoneOnDemandRequest];
-                    case MeterSessionState.UnreadOnDemandRequestFull:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadOnDemandRequestFull))
+                        return _meterSessionStateImgs[MeterSessionState.UnreadPriorityRequired2Way];
+                    case MeterSessionState.UnreadRequiredExtended2Way:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadRequiredExtended2Way))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.UnreadOnDemandRequestFull, ImageSourceHelper.FromFile("Unread_Meter_with_Extended_AAMR.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadRequiredExtended2Way, ImageSourceHelper.FromFile("Unread_Meter_with_Extended_AAMR.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.UnreadOnDemandRequestFull];
-                    case MeterSessionState.UndoneOnDemandRequestFull:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UndoneOnDemandRequestFull))
+                        return _meterSessionStateImgs[MeterSessionState.UnreadRequiredExtended2Way];
+                    case MeterSessionState.UnreadPriorityRequiredExtended2Way:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadPriorityRequiredExtended2Way))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.UndoneOnDemandRequestFull, ImageSourceHelper.FromFile("Not_Done_Meter_with_AAMR_All_Intervals_With_HP.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadPriorityRequiredExtended2Way, ImageSourceHelper.FromFile("Not_Done_Meter_with_AAMR_All_Intervals_With_HP.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.UndoneOnDemandRequestFull];
-                    case MeterSessionState.Unread_AMR5Pass:
-                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.Unread_AMR5Pass))
+                        return _meterSessionStateImgs[MeterSessionState.UnreadPriorityRequiredExtended2Way];
+                    case MeterSessionState.UnreadPassbyMeter:
+                        if (!_meterSessionStateImgs.ContainsKey(MeterSessionState.UnreadPassbyMeter))
                         {
-                            _meterSessionStateImgs.Add(MeterSessionState.Unread_AMR5Pass, ImageSourceHelper.FromFile("Unread_PassbyMeter.png"));
+                            _meterSessionStateImgs.Add(MeterSessionState.UnreadPassbyMeter, ImageSourceHelper.FromFile("Unread_PassbyMeter.png"));
                         }
 
-                        return _meterSessionStateImgs[MeterSessionState.Unread_AMR5Pass];
+                        return _meterSessionStateImgs[MeterSessionState.UnreadPassbyMeter];
                     default:
                         // Every unlisted state, including any new enum member, is cached and shown
                         // under the Read key with the read-meter icon.
@@ -118,18 +118,18 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Converters
                 // A direction with no case here falls through to the shared blank image.
                 switch ((ProcessingDirection)value)
                 {
-                    case ProcessingDirection.Forward:
-                        if (!_processingDirectionImgs.ContainsKey(ProcessingDirection.Forward))
+                    case ProcessingDirection.FrontToBack:
+                        if (!_processingDirectionImgs.ContainsKey(ProcessingDirection.FrontToBack))
                         {
-                            _processingDirectionImgs.Add(ProcessingDirection.Forward, ImageSourceHelper.FromFile("Route_Processing_Direction_Forward.png"));
+                            _processingDirectionImgs.Add(ProcessingDirection.FrontToBack, ImageSourceHelper.FromFile("Route_Processing_Direction_Forward.png"));
                         }
-                        return _processingDirectionImgs[ProcessingDirection.Forward];
-                    case ProcessingDirection.Backward:
-                        if (!_processingDirectionImgs.ContainsKey(ProcessingDirection.Backward))
+                        return _processingDirectionImgs[ProcessingDirection.FrontToBack];
+                    case ProcessingDirection.BackToFront:
+                        if (!_processingDirectionImgs.ContainsKey(ProcessingDirection.BackToFront))
                         {
-                            _processingDirectionImgs.Add(ProcessingDirection.Backward, ImageSourceHelper.FromFile("Route_Processing_Direction_Backward.png"));
+                            _processingDirectionImgs.Add(ProcessingDirection.BackToFront, ImageSourceHelper.FromFile("Route_Processing_Direction_Backward.png"));
                         }
-                        return _processingDirectionImgs[ProcessingDirection.Backward];
+                        return _processingDirectionImgs[ProcessingDirection.BackToFront];
                 }
             }
             return _blank;

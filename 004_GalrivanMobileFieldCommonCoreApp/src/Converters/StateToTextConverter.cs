@@ -50,7 +50,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Converters
                     case BillingCodeType.Residential:
                         result = "Residential";
                         break;
-                    case BillingCodeType.UnKnown:
+                    case BillingCodeType.NotDefined:
                         result = "Unknown";
                         break;
                 }
@@ -72,12 +72,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Converters
                     case MeterCategoryType.Irrigation:
                         result = "Irrigation";
                         break;
-                    case MeterCategoryType.Steam:
-                        // The Steam member is shown with the combined label "Steam/Sewer".
+                    case MeterCategoryType.SteamOrSewer:
+                        // The SteamOrSewer member is shown with the combined label "Steam/Sewer".
                         result = "Steam/Sewer";
                         break;
-                    case MeterCategoryType.Heat:
-                        // The Heat member is shown as "Thermal".
+                    case MeterCategoryType.Thermal:
+                        // The Thermal member is shown as "Thermal".
                         result = "Thermal";
                         break;
                     case MeterCategoryType.Other:

@@ -92,6 +92,34 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// <summary>
         /// Overflow
         /// </summary>
-        Overflow = 21
+        Overflow = 21,
+        /// <summary>
+        /// Data before an error: the interval is not stored
+        /// </summary>
+        Data_Before_Error = 22,
+        /// <summary>
+        /// Good interval during which the time changed
+        /// </summary>
+        GoodInterval_TimeChanged = 23,
+        /// <summary>
+        /// Good interval during which the consumption changed
+        /// </summary>
+        GoodInterval_ConsumptionChanged = 24,
+        /// <summary>
+        /// Good interval during which the consumption and the time changed
+        /// </summary>
+        GoodInterval_ConsumptionTimeChanged = 25,
+        /// <summary>
+        /// Good interval whose read is calculated from the good read after a changed one
+        /// </summary>
+        CalculatedInterval = 26,
+        /// <summary>
+        /// Good interval before a bad one: its read is not usable
+        /// </summary>
+        MeterRolloverGain = 27,
+        /// <summary>
+        /// Good interval after changed ones, before a bad one
+        /// </summary>
+        MeterRolloverLoss = 28
     }
 }
