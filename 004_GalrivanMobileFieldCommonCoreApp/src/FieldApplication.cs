@@ -161,6 +161,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add(nameof(MultiRouteBoolToImageConverter), new MultiRouteBoolToImageConverter());
             Resources.Add(nameof(ReadContinuousStateToImageConverter), new ReadContinuousStateToImageConverter());
             Resources.Add(nameof(ReadContinuousStateToTextConverter), new ReadContinuousStateToTextConverter());
+            Resources.Add("StateToImage", new StateToImageConverter());
         }
 
         /// <summary>
