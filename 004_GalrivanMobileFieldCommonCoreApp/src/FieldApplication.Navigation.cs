@@ -31,6 +31,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.ManualLoadDataView, typeof(ManualLoadDataView));
             m_NavigationService.Configure(ViewConstants.DeleteRoutesView, typeof(DeleteRoutesView));
             m_NavigationService.Configure(ViewConstants.RestoreDeletedRoutesView, typeof(RestoreDeletedRoutesView));
+            m_NavigationService.Configure(ViewConstants.RouteDetailView, typeof(RouteDetailView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -6,6 +6,7 @@ using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
+using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
@@ -14,6 +15,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.DriveByMissedAlert;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
@@ -150,6 +152,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
+            SimpleIoc.Default.Register<IViewControlFactory, ViewControlFactory>();
+            SimpleIoc.Default.Register<IRouteStatisticsManager, RouteStatisticsManager>();
+            SimpleIoc.Default.Register<IMissedAlertService, MissedAlertService>();
         }
 
         /// <summary>
@@ -167,6 +172,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<ManualLoadDataViewModel>();
             SimpleIoc.Default.Register<DeleteRoutesViewModel>();
             SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
+            SimpleIoc.Default.Register<RouteDetailViewModel>();
         }
 
         /// <summary>
@@ -185,6 +191,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add(nameof(MultiRouteBoolToImageConverter), new MultiRouteBoolToImageConverter());
             Resources.Add(nameof(ReadContinuousStateToImageConverter), new ReadContinuousStateToImageConverter());
             Resources.Add(nameof(ReadContinuousStateToTextConverter), new ReadContinuousStateToTextConverter());
+            Resources.Add(nameof(MeterValueToFormattedTextConverter), new MeterValueToFormattedTextConverter());
         }
 
         /// <summary>

@@ -36,6 +36,8 @@ namespace Galrivan.Mobile.Common.Enumerations
         [Display(Description = "Gas TR")]
         GasTR = 10,
         [Display(Description = "TOU")]
-        TOU = 11
+        TOU = 11,
+        [Display(Description = "Telemetry")]
+        Telemetry = 12
     }
 }

@@ -41,6 +41,10 @@ namespace Galrivan.Mobile.Common.Enumerations
         /// <summary>
         /// Read taken from an electronic meter.
         /// </summary>
-        EMeter = 10
+        EMeter = 10,
+        /// <summary>
+        /// The read method is not known (the reading indicators treat it as a handheld read).
+        /// </summary>
+        Unknown = 11
     };
 }

@@ -1,8 +1,6 @@
 using System;
 
 using GalaSoft.MvvmLight.Ioc;
-using Galrivan.Mobile.Field.Common.CoreApplication.Views.Interfaces;
-using Galrivan.Mobile.Field.Common.Utilities;
 using Galrivan.Mobile.Radio.Communication;
 using Xamarin.Forms;
 

@@ -5,6 +5,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Xamarin.Forms;
 
@@ -194,9 +195,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         private void UpdateAMRIcon(MeterSessionInfoProxy proxy)
         {
             bool pass = true;
-            bool isOpticalProbeRequiredAndEnabled = (proxy.ReadMethod == ReadMethod.OpticalProbe);
-            bool isRadioToolRequiredAndEnabled = (proxy.ReadMethod == ReadMethod.RF || proxy.ReadMethod == ReadMethod.FieldProbe);
-            bool isHandheldRequiredAndEnabled = (proxy.ReadMethod == ReadMethod.Handheld || proxy.ReadMethod == ReadMethod.Unknown);
+            bool isOpticalProbeRequiredAndEnabled = (proxy.ReadMethod == ReadMethod.Optical);
+            bool isRadioToolRequiredAndEnabled = (proxy.ReadMethod == ReadMethod.WalkBy || proxy.ReadMethod == ReadMethod.DriveBy);
+            bool isHandheldRequiredAndEnabled = (proxy.ReadMethod == ReadMethod.ScannedRemote || proxy.ReadMethod == ReadMethod.Unknown);
             // Assumes BindingContext is a RouteDetailViewModel; any other context makes this cast
             // throw.
             IAppSettings appSettings = ((RouteDetailViewModel)BindingContext).AppSettings;
@@ -288,7 +289,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
                     this._MeterActiveIndicatorIcon.Source = _MeterActiveIndicator_Active; break;
                 case MeterActiveIndicator.Inactive:
                     this._MeterActiveIndicatorIcon.Source = _MeterActiveIndicator_Inactive; break;
-                case MeterActiveIndicator.Seaonsal:
+                case MeterActiveIndicator.Seasonal:
                     this._MeterActiveIndicatorIcon.Source = _MeterActiveIndicator_Seasonal; break;
             }
 
@@ -320,7 +321,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
                     this._MeterCategoryTypeIcon.Source = _MeterCategoryType_Water; break;
                 case MeterCategoryType.Irrigation:
                     this._MeterCategoryTypeIcon.Source = _MeterCategoryType_Irrigation; break;
-                case MeterCategoryType.SewerStream:
+                case MeterCategoryType.SteamOrSewer:
                     this._MeterCategoryTypeIcon.Source = _MeterCategoryType_SewerStream; break;
                 case MeterCategoryType.Thermal:
                     this._MeterCategoryTypeIcon.Source = _MeterCategoryType_Thermal; break;

@@ -6,7 +6,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
   /// <summary>
   /// Class to return Custom Controls needed to be shrown on different Screens
   /// </summary>
-  public class ViewControlFactory : IViewControlFactory
+  public partial class ViewControlFactory : IViewControlFactory
   {
     /// <summary>
     /// Constant to Identify Main Meter Reading Control
@@ -115,13 +115,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       {
         resultView = new ReadingDialog ();
       }
-      else if ( controlName == ViewControlFactory.GPS_DIALOG_CONTROL )
-      {
-        resultView = new GPSCaptureControl ();
-      }
       else if ( controlName == ViewControlFactory.Multiplier_Validation_CONTROL )
       {
         resultView = new MultiplierValidationControl ();
+      }
+      else
+      {
+        // The GPS dialog control (ViewControlFactory.2.cs, out of the build until its map is).
+        CreateControlNotInBuild ( controlName, ref resultView );
       }
       // Casting null gives null. A matched view that does not implement IReadingDialog throws
       // InvalidCastException here.
@@ -152,12 +153,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       {
         resultView = new Controls.NewServiceSpotRead.MeterInfoControl ();
       }
-      else if ( controlName == ViewControlFactory.SIMPLE_GPS_CAPTURE_CONTROL )
-      {
-        // Same type as GPS_DIALOG_CONTROL but under a different key. GPSCaptureControl must
-        // implement both IReadingDialog and ISimpleNavigationControl or one of the casts throws.
-        resultView = new GPSCaptureControl ();
-      }
       else if ( controlName == ViewControlFactory.SIMPLE_READ_INFO_CONTROL )
       {
         resultView = new Controls.NewServiceSpotRead.ReadInfoControl ();
@@ -166,21 +161,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       {
         resultView = new Controls.ChangeMeter.ChangeCustomerMessageControl ();
       }
-      else if ( controlName == ViewControlFactory.METER_DATA_CONTROL )
+      else
       {
-        resultView = new Controls.ChangeMeter.ChangeMeterDataControl ();
-      }
-      else if ( controlName == ViewControlFactory.CHANGE_METER_READITEM_CONTROL )
-      {
-        resultView = new Controls.ChangeMeter.ChangeMeterReadItemControl ();
-      }
-      else if ( controlName == ViewControlFactory.Route_Selection_Control )
-      {
-        resultView = new Controls.SkipAllMissedReads.RouteSelectionControl ();
-      }
-      else if ( controlName == ViewControlFactory.SkipCode_Selection_Control )
-      {
-        resultView = new Controls.SkipAllMissedReads.SkipCodeSelectionControl ();
+        // The GPS capture, change-meter data and read item, route and skip code selection
+        // controls (ViewControlFactory.2.cs, out of the build until their view models are).
+        CreateSimpleNavigationControlNotInBuild ( controlName, ref resultView );
       }
 
 
@@ -188,5 +173,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       // ISimpleNavigationControl throws here. Every call builds a new view instance.
       return (ISimpleNavigationControl)resultView;
     }
+
+    partial void CreateControlNotInBuild ( string controlName, ref View resultView );
+
+    partial void CreateSimpleNavigationControlNotInBuild ( string controlName, ref View resultView );
   }
 }

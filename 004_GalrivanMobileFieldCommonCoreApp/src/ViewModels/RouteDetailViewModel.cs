@@ -1,4 +1,6 @@
 using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
@@ -6,6 +8,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -21,12 +24,19 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     /// </summary>
     public class RouteDetailViewModel : RouteDetailViewModelBase
     {
+        readonly IViewControlFactory m_ControlFactory;
+
+        // The read entry panel, made once by the control factory and shown again after each dialog
+        View m_MainReadEntry;
+
         public RouteDetailViewModel(IMobileNavigationService navigationService, IRepository repository, ICurrentModelManager currentModelManager,
             IAppSettings appSettings, ITelemetryManager telemetryManager, IDriveByState driveByState, IServerCommunicationController serverCommunicationController, IDialogs dialogs,
             IRadioManager radioManager, IRadioHelper radioHelper, ICurrentLocationManager currentLocationManager, IViewControlFactory controlFactory, IAuthTokenHelper authTokenHelper,
             ILicenseCheck licenseCheck, IRadioRegistrar radioRegistrar)
             : base(navigationService, repository, currentModelManager, appSettings, telemetryManager, serverCommunicationController, dialogs, driveByState, radioManager, radioHelper, currentLocationManager, controlFactory, authTokenHelper, licenseCheck, radioRegistrar)
         {
+            m_ControlFactory = controlFactory;
+            DisplayConfig = new DisplayConfigurationManager(currentModelManager, repository);
             AccountInfoCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CustomerInfoView));
             MeterInfoCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MeterInfoView));
             ShowCodesCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CodesView));
@@ -46,6 +56,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             CustomKeyboardCommand = new RelayCommand<string>(key => MeterReadTextBoxContents += key);
             CustomKeyboardBackCommand = new RelayCommand(RemoveLastKey);
             ClearCurrentReadingCommand = new RelayCommand(() => MeterReadTextBoxContents = string.Empty);
+            CustomKeyboardDoneCommand = new RelayCommand(async () => await SaveKeyedReadAsync());
         }
 
         #region commands
@@ -68,7 +79,38 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ICommand CustomKeyboardCommand { get; }
         public ICommand CustomKeyboardBackCommand { get; }
         public ICommand ClearCurrentReadingCommand { get; }
+        public ICommand CustomKeyboardDoneCommand { get; }
         #endregion
+
+        /// <summary>
+        /// The rows of the read entry panel, laid out as the display configuration says.
+        /// </summary>
+        public DisplayConfigurationManager DisplayConfig { get; }
+
+        public int AllActiveRoutesReadMeterSessionCount => CurrentModelManager.ActiveRoutes.Sum(route => route.ReadMeterSessionCount);
+
+        public int AllActiveRoutesSkippedMeterSessionCount => CurrentModelManager.ActiveRoutes.Sum(route => route.SkippedMeterSessionCount);
+
+        public int AllActiveRoutesMissedMeterSessionCount => CurrentModelManager.ActiveRoutes.Sum(route => route.MissedMeterSessionCount);
+
+        MeterSession CurrentMeterSession => CurrentModelManager.CurrentMeterSessionInfo?.MeterSession;
+
+        /// <summary>
+        /// The current meter session holds no read or skip yet.
+        /// </summary>
+        public bool IsNotProcessed => CurrentMeterSession?.ReadCode == ReadCodeType.Missed;
+
+        /// <summary>
+        /// The keyed reading shows while the meter is not processed; afterwards its stored read or
+        /// skip reason does.
+        /// </summary>
+        public bool IsMeterReadTextBoxVisible => IsNotProcessed;
+
+        public bool IsSkipReasonVisible => CurrentMeterSession?.IsSkipped == true;
+
+        public bool DisplayReadEntry => CurrentMeterSession != null && !IsNotProcessed && !IsSkipReasonVisible;
+
+        public string ClearReconnectText => "Clear";
 
         public IRepository Repository => dpl;
 
@@ -145,6 +187,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             await base.OnAppearing();
             CurrentModelManager.CurrentRouteDetails = this;
+            ShowMainReadEntry();
             MeterReadKeyboard?.RegisterHardwareKeyboard();
             RaiseCurrentMeterSessionChanged();
         }
@@ -155,14 +198,32 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             await base.OnDisappearing();
         }
 
+        /// <summary>
+        /// The reading area shows the read entry panel of the current meter.
+        /// </summary>
+        void ShowMainReadEntry()
+        {
+            if (m_MainReadEntry == null)
+            {
+                m_MainReadEntry = (View)m_ControlFactory.GetControlByName(ViewControlFactory.MAIN_METER_READING_CONTROL);
+            }
+            ReadingPanel = m_MainReadEntry;
+        }
+
         void RaiseCurrentMeterSessionChanged()
         {
             MeterReadTextBoxContents = string.Empty;
+            if (CurrentModelManager.CurrentMeterSessionInfo != null)
+            {
+                DisplayConfig.Reload();
+            }
             RaisePropertyChanged(nameof(CurrentModelManager));
             foreach (string name in new[] { nameof(IsEndpointIdTextVisible), nameof(IsReadEndpointButtonVisible), nameof(IsReadAheadButtonVisible),
                 nameof(IsReadAnyButtonVisible), nameof(HasNoOutstandingPromptedAAMRReads), nameof(IsWandReadActive), nameof(IsOpticalReadActive),
                 nameof(IsReadOpticalButtonVisible), nameof(IsGen5ReadActive), nameof(IsReadGen5ButtonVisible), nameof(IsMACAddressTextVisible),
-                nameof(IsKeyboardVisible), nameof(IsNavigationKeyboardVisible) })
+                nameof(IsKeyboardVisible), nameof(IsNavigationKeyboardVisible), nameof(IsNotProcessed), nameof(IsMeterReadTextBoxVisible),
+                nameof(IsSkipReasonVisible), nameof(DisplayReadEntry), nameof(AllActiveRoutesReadMeterSessionCount),
+                nameof(AllActiveRoutesSkippedMeterSessionCount), nameof(AllActiveRoutesMissedMeterSessionCount) })
             {
                 RaisePropertyChanged(name);
             }
@@ -198,6 +259,29 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             PageChangeResult result = await base.GoToNextPage(by);
             RaiseCurrentMeterSessionChanged();
             return result;
+        }
+
+        /// <summary>
+        /// Done on the read keyboard: the keyed reading becomes the meter session's keyed read, the
+        /// best read of the session is worked out and saved (IMeterSessionHelper), the meter list
+        /// takes it, and the next meter session comes up.
+        /// </summary>
+        async Task SaveKeyedReadAsync()
+        {
+            MeterSessionInfoProxy info = CurrentModelManager.CurrentMeterSessionInfo;
+            if (info == null || string.IsNullOrEmpty(MeterReadTextBoxContents))
+            {
+                return;
+            }
+
+            MeterSession meterSession = info.MeterSession;
+            meterSession.MeterValue = MeterReadTextBoxContents;
+            meterSession.ReadCode = ReadCodeType.Keyed;
+            meterSession.ReadDateTime = DateTimeOffset.Now;
+            SimpleIoc.Default.GetInstance<IMeterSessionHelper>().ApplyReadStatistics(meterSession);
+            CurrentModelManager.UpdateMeterInformation(info.Meter, meterSession);
+
+            await ChangePageAsync(PageChangeType.Next);
         }
 
         void ChangeProcessingDirection()

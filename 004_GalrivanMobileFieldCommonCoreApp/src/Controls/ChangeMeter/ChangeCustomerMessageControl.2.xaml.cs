@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls.ChangeMeter
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChangeCustomerMessageControl : ContentView, ISimpleNavigationControl
     {
         #region ISimpleNavigationControl

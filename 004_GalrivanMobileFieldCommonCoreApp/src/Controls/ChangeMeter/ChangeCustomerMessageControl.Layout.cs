@@ -7,6 +7,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls.ChangeMeter
 {
     public partial class ChangeCustomerMessageControl : ContentView
     {
+        private GalrivanCheckBox BeepCheckBox;
+        private GalrivanCheckBox VibrateCheckBox;
+        private GalrivanCheckBox MMBeepCheckBox;
+        private GalrivanCheckBox MMVibrateCheckBox;
+
         /// <summary>
         /// Builds the view in code; all bindings are string paths resolved against the inherited
         /// BindingContext, so renaming a view-model property silently breaks the binding rather

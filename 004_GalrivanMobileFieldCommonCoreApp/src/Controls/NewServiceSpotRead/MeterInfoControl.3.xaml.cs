@@ -1,5 +1,3 @@
-using Galrivan.Common.Forms.Controls;
-using Galrivan.Mobile.Common.MeterComms.Radio;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -8,7 +6,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls.NewServiceSpotRe
     /// <summary>
     /// The MeterInfo view.
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MeterInfoControl : ContentView , ISimpleNavigationControl
     {
         /// <summary>

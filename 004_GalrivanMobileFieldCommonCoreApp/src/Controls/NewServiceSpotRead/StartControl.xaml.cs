@@ -1,8 +1,4 @@
-using Galrivan.Mobile.Field.Common.CoreApplication.Implementations;
-using Galrivan.Mobile.Field.Common.CoreApplication.Stores;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
-using Galrivan.Mobile.Field.Common.CoreApplication.Views.NewServiceSpotRead;
-using Galrivan.Mobile.Infrastructure;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
