@@ -157,7 +157,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         #region Radio, wand and probe
         public string ChoiceConnectRadioPort { get => GetValue<string>(null); set => SetValue(value); }
 
-        public string ChoiceConnectRadioName { get => GetValue<string>(null); set => SetValue(value); }
+        // Empty, not null, until a radio is chosen: DriveByState tests it with StartsWith.
+        public string ChoiceConnectRadioName { get => GetValue(string.Empty); set => SetValue(value); }
 
         public string ChoiceConnectRadioType { get => GetValue<string>(null); set => SetValue(value); }
 
