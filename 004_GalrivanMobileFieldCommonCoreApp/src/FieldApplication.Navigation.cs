@@ -32,6 +32,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.DeleteRoutesView, typeof(DeleteRoutesView));
             m_NavigationService.Configure(ViewConstants.RestoreDeletedRoutesView, typeof(RestoreDeletedRoutesView));
             m_NavigationService.Configure(ViewConstants.RouteDetailListView, typeof(RouteDetailListView));
+            m_NavigationService.Configure(ViewConstants.RouteDetailView, typeof(RouteDetailView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -6,6 +6,7 @@ using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
+using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
@@ -14,6 +15,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.DeviceSettings;
+using Galrivan.Mobile.Field.Common.CoreApplication.Services.DriveByMissedAlert;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Styles;
@@ -126,6 +128,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
+            SimpleIoc.Default.Register<IViewControlFactory, ViewControlFactory>();
+            SimpleIoc.Default.Register<IMissedAlertService, MissedAlertService>();
         }
 
         /// <summary>
@@ -143,6 +147,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<ManualLoadDataViewModel>();
             SimpleIoc.Default.Register<DeleteRoutesViewModel>();
             SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
+            SimpleIoc.Default.Register<RouteDetailViewModel>();
+            SimpleIoc.Default.Register<RouteDetailListViewModel>();
         }
 
         /// <summary>
@@ -162,6 +168,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add(nameof(ReadContinuousStateToImageConverter), new ReadContinuousStateToImageConverter());
             Resources.Add(nameof(ReadContinuousStateToTextConverter), new ReadContinuousStateToTextConverter());
             Resources.Add("StateToImage", new StateToImageConverter());
+            Resources.Add(nameof(MeterValueToFormattedTextConverter), new MeterValueToFormattedTextConverter());
         }
 
         /// <summary>
