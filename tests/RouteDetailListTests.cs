@@ -146,17 +146,17 @@ namespace Galrivan.Tests
         }
 
         [Fact]
-        public async Task SortTogglesBetweenNewestReadAndRouteOrder()
+        public async Task SortByReadTimePutsTheNewestReadFirst()
         {
             m_Manager.ActiveRoutes.Add(AddRoute());
             await m_MeterList.OnAppearing();
 
-            m_MeterList.ToggleSortOrder();
-            Assert.Equal(SortType.ReadTime, m_MeterList.CurrentSortByType);
+            m_MeterList.CurrentSortByType = SortType.ReadTime;
+            m_MeterList.ApplyFilterCommand.Execute(null);
             Assert.Equal(new[] { "M-2", "M-1", "M-3" }, Shown());
 
-            m_MeterList.ToggleSortOrder();
-            Assert.Equal(SortType.RouteSequence, m_MeterList.CurrentSortByType);
+            m_MeterList.CurrentSortByType = SortType.RouteSequence;
+            m_MeterList.ApplyFilterCommand.Execute(null);
             Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
         }
 

@@ -639,15 +639,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         }
 
         /// <summary>
-        /// Switches the list between route sequence and newest read first, and applies it.
-        /// </summary>
-        public async void ToggleSortOrder()
-        {
-            this.CurrentSortByType = this.CurrentSortByType == SortType.ReadTime ? SortType.RouteSequence : SortType.ReadTime;
-            await ApplyFilter();
-        }
-
-        /// <summary>
         /// Scroll To top
         /// </summary>
         private void GoToTopOfTheList()

@@ -65,7 +65,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 		#region Event Handlers
 		void TapGestureRecognizer_Tapped(object sender, EventArgs e)
 		{
-			this.ViewModel.ToggleSortOrder();
+			this.ViewModel.OnRowSelected((MeterSessionInfoProxy)((BindableObject)sender).BindingContext);
 		}
 
 		void OnItemSelected(object sender, SelectionChangedEventArgs e)
@@ -142,8 +142,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 				meterItemGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
 				TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
-				// Tapping anywhere on a row toggles the list's sort order through the page
-				// handler.
+				// Tapping anywhere on a row opens its meter through the page handler.
 				tapGestureRecognizer.Tapped += root.TapGestureRecognizer_Tapped;
 				meterItemGrid.GestureRecognizers.Add(tapGestureRecognizer);
 
