@@ -59,6 +59,8 @@ namespace Galrivan.Tests
                 var isRegistered = typeof(SimpleIoc).GetMethods().Single(m => m.Name == nameof(SimpleIoc.IsRegistered) && m.GetParameters().Length == 0);
                 var registered = new[] { typeof(FieldApplication).Assembly, typeof(MainActivity).Assembly }.SelectMany(a => a.GetTypes())
                     .Where(t => !t.IsGenericTypeDefinition && (t.IsInterface || !t.IsAbstract) && (bool)isRegistered.MakeGenericMethod(t).Invoke(SimpleIoc.Default, null))
+                    // The start-up survey is built from the active routes' first meter, so only once a route is open.
+                    .Where(t => t != typeof(RouteStartupSurveyViewModel))
                     .ToList();
                 Assert.Contains(typeof(LogonViewModel), registered);
                 Assert.Contains(typeof(IMobileNavigationService), registered);

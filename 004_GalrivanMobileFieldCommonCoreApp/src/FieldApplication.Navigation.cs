@@ -33,6 +33,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.RestoreDeletedRoutesView, typeof(RestoreDeletedRoutesView));
             m_NavigationService.Configure(ViewConstants.RouteDetailListView, typeof(RouteDetailListView));
             m_NavigationService.Configure(ViewConstants.RouteDetailView, typeof(RouteDetailView));
+            m_NavigationService.Configure(ViewConstants.RouteStartUpSurveyView, typeof(RouteStartUpSurveyView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

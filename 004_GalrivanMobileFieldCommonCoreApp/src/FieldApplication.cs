@@ -149,6 +149,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
             SimpleIoc.Default.Register<RouteDetailViewModel>();
             SimpleIoc.Default.Register<RouteDetailListViewModel>();
+            SimpleIoc.Default.Register<RouteStartupSurveyViewModel>();
         }
 
         /// <summary>
