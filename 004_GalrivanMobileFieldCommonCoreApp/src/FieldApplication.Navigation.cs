@@ -32,6 +32,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.DeleteRoutesView, typeof(DeleteRoutesView));
             m_NavigationService.Configure(ViewConstants.RestoreDeletedRoutesView, typeof(RestoreDeletedRoutesView));
             m_NavigationService.Configure(ViewConstants.RouteDetailListView, typeof(RouteDetailListView));
+            m_NavigationService.Configure(ViewConstants.BreakView, typeof(BreakView));
+            m_NavigationService.Configure(ViewConstants.ResequenceView, typeof(ResequenceView));
+            m_NavigationService.Configure(ViewConstants.CustomerInfoView, typeof(CustomerInfoView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -143,6 +143,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<ManualLoadDataViewModel>();
             SimpleIoc.Default.Register<DeleteRoutesViewModel>();
             SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
+            SimpleIoc.Default.Register<BreakViewModel>();
+            SimpleIoc.Default.Register<ResequenceViewModel>();
+            SimpleIoc.Default.Register<CustomerInfoViewModel>();
         }
 
         /// <summary>

@@ -75,6 +75,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 
         public Customer Customer => m_Customer ?? (m_Customer = Repository.GetCustomer(CustomerId));
 
+        /// <summary>
+        /// Drops the loaded session, meter and customer, so the next use reads them again.
+        /// </summary>
+        public void ForceMeterSessionRefresh()
+        {
+            m_MeterSession = null;
+            m_Meter = null;
+            m_Customer = null;
+        }
+
         private IRepository Repository => m_Repository ?? (m_Repository = SimpleIoc.Default.GetInstance<IRepository>());
     }
 }

@@ -12,8 +12,8 @@ using Xamarin.Forms;
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
     /// <summary>
-    /// Edits the customer of the current meter session; building it sets the shared workflow to
-    /// Break, so the view model should only be built when a break starts.
+    /// Edits the customer of the current meter session; building it starts the break and sets the
+    /// shared workflow to Break, so the view model should only be built when a break starts.
     /// </summary>
     public class BreakViewModel : EditableViewModelBase<Customer>
     {
@@ -32,7 +32,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             base(navigationService, currentModelManager, telemetryManager, repository, dialog, currentModelManager.CurrentMeterSessionInfo.Customer, radioHelper)
         {
             m_CurrentModelManager = currentModelManager;
-            m_CurrentModelManager.CurrentWorkFlow = WorkFlowType.Break;
+            m_CurrentModelManager.CurrentWorkFlow = WorkFlowType.BreakWorkFlow;
+            m_CurrentModelManager.StartBreak();
             SaveCommand = new RelayCommand(async () => await Save());
         }
 
@@ -94,7 +95,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // The break is stopped and the workflow reset before the page closes, so no screen
             // shown after the pop still sees the Break workflow.
             m_CurrentModelManager.StopBreak();
-            m_CurrentModelManager.CurrentWorkFlow = WorkFlowType.NotSet;
+            m_CurrentModelManager.CurrentWorkFlow = WorkFlowType.None;
             Comment = string.Empty;
             await m_NavigationService.PopModalAsync(false);
         }

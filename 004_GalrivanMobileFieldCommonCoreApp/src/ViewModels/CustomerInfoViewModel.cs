@@ -5,6 +5,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     using Galrivan.Mobile.Common.Enumerations;
     using Galrivan.Mobile.Common.Interfaces;
     using Galrivan.Mobile.Common.Repository;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Data;
     using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
     using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
     using GalaSoft.MvvmLight.Ioc;
@@ -90,7 +91,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 // Falls back to 160 characters both when the parameter is absent and when reading
                 // it throws.
-                m_CustMessageMaxLength = (int)m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerMessageMaxLength, DEFAULT_CUST_MESSAGE_LENGTH);
+                m_CustMessageMaxLength = (int)m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_CustomerMsgLength, DEFAULT_CUST_MESSAGE_LENGTH);
             }
             catch
             {
@@ -102,29 +103,29 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                  // Each role is read separately, so a failure on one permission only makes that
                  // group read-only.
-                 m_CanEditCustomerMessageRole = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EditCustomerMessage);
+                 m_CanEditCustomerMessageRole = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableEditCustomerMessage);
             }
             catch (Exception e)
             {
-                m_CanEditCustomerMessageRole = RoleAuthorizationType.ReadOnly;
+                m_CanEditCustomerMessageRole = RoleAuthorizationType.Disabled;
             }
 
             try
             {
-                m_CanEditCustomerInfoRole = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EditCustomerInformation);
+                m_CanEditCustomerInfoRole = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableEditCustomerInformation);
             }
             catch (Exception e)
             {
-                m_CanEditCustomerInfoRole = RoleAuthorizationType.ReadOnly;
+                m_CanEditCustomerInfoRole = RoleAuthorizationType.Disabled;
             }
 
             try
             {
-                m_CanEditCustomerAdditionalInfoRole = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EditCustomerAdditionalInformation);
+                m_CanEditCustomerAdditionalInfoRole = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableEditCustomerAdditionalInformation);
             }
             catch (Exception e)
             {
-                m_CanEditCustomerAdditionalInfoRole = RoleAuthorizationType.ReadOnly;
+                m_CanEditCustomerAdditionalInfoRole = RoleAuthorizationType.Disabled;
             }
 
         }
@@ -237,7 +238,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 m_Repository.UpdateCustomer(Model);
                 // The model goes to the repository first, then the in-memory session is told about
                 // the updated customer so other screens see it.
-                CurrentModelManager.UpdateCustomerInformation(m_CurrentMeterSessionInfoProxy.Customer);
+                CurrentModelManager.UpdateCustomerInformation(CurrentModelManager.CurrentMeterSessionInfo.Customer);
             }
 
             this.Refresh();
@@ -456,7 +457,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 // New-service accounts never allow message edits, whatever the role; isNewService
                 // is fixed when the view model is constructed.
-                return !IsReadOnlyMode && m_CanEditCustomerMessageRole == RoleAuthorizationType.Full && !isNewService;
+                return !IsReadOnlyMode && m_CanEditCustomerMessageRole == RoleAuthorizationType.Enabled && !isNewService;
             }
         }
         #endregion
@@ -472,7 +473,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return !IsReadOnlyMode && m_CanEditCustomerInfoRole == RoleAuthorizationType.Full;
+                return !IsReadOnlyMode && m_CanEditCustomerInfoRole == RoleAuthorizationType.Enabled;
             }
         }
 
@@ -501,7 +502,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Full && !isNewService;
+                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Enabled && !isNewService;
             }
         }
         #endregion
@@ -511,14 +512,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                // The beep and vibrate options are enabled only in edit mode, only for a Beep or
-                // BeepVibrate indicator, and only with full message rights.
+                // The beep and vibrate options are enabled only in edit mode, only when the message
+                // is shown before or after the read (the dialog that beeps and vibrates), and only
+                // with full message rights.
                 if (!IsReadOnlyMode)
                 {
-                    if (Model.MessageDisplayIndicator == DisplayIndicator.Beep ||
-                        Model.MessageDisplayIndicator == DisplayIndicator.BeepVibrate)
+                    if (Model.MessageDisplayIndicator == DisplayIndicator.Before ||
+                        Model.MessageDisplayIndicator == DisplayIndicator.After)
                     {
-                        return m_CanEditCustomerMessageRole == RoleAuthorizationType.Full;
+                        return m_CanEditCustomerMessageRole == RoleAuthorizationType.Enabled;
                     }
                 }
 
@@ -681,9 +683,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                // The field can be changed only when the role is Full and the handheld parameter
+                // The field can be changed only when the role is Enabled and the handheld parameter
                 // marks it as updatable; the parameter defaults to false.
-                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Full && m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.CustomerInfoField1Updatable, false);
+                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Enabled && m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.AdditionalInfo_AllUpdateCustomerInfoField1, false);
             }
         }
         #endregion
@@ -697,7 +699,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.CustomerInfoField1Name, null);
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionCustomerInfoField1, null);
             }
         }
         #endregion
@@ -711,7 +713,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerInfoField1Length, 0);
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfCustomerInfoField1, 0);
             }
         }
         #endregion
@@ -725,7 +727,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Full && m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.CustomerInfoField2Updatable, false);
+                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Enabled && m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.AdditionalInfo_AllUpdateCustomerInfoField2, false);
             }
         }
         #endregion
@@ -739,7 +741,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.CustomerInfoField2Name, null);
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionCustomerInfoField2, null);
             }
         }
         #endregion
@@ -753,7 +755,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerInfoField2Length, 0);
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfCustomerInfoField2, 0);
             }
         }
         #endregion
@@ -767,7 +769,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Full && m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.CustomerInfoField3Updatable, false);
+                return !IsReadOnlyMode && m_CanEditCustomerAdditionalInfoRole == RoleAuthorizationType.Enabled && m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.AdditionalInfo_AllUpdateCustomerInfoField3, false);
             }
         }
         #endregion
@@ -781,7 +783,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.CustomerInfoField3Name, null);
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionCustomerInfoField3, null);
             }
         }
         #endregion
@@ -795,7 +797,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerInfoField3Length, 0);
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfCustomerInfoField3, 0);
             }
         }
         #endregion
@@ -811,7 +813,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 // Configured positions count from 1, while the string methods count from 0: 1
                 // becomes 0. An unset parameter gives -1.
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerInfoField1StartPosition, 0) - 1;
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionCustomerInfoField1, 0) - 1;
             }
         }
         #endregion
@@ -825,7 +827,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerInfoField2StartPosition, 0) - 1;
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionCustomerInfoField2, 0) - 1;
             }
         }
         #endregion
@@ -839,7 +841,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerInfoField3StartPosition, 0) - 1;
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionCustomerInfoField3, 0) - 1;
             }
         }
         #endregion

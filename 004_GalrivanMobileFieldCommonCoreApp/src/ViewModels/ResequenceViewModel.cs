@@ -54,13 +54,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 					await m_NavigationService.PopModalAsync(false);
                 });
 
-			m_currentRouteId = bhm.CurrentMeterSessionInfo.RouteId;
-            var fieldLength = m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.UTILITY_SEQUENCE_NUMBER_FIELD_LENGTH, 8);
+			m_currentRouteId = CurrentModelManager.CurrentMeterSessionInfo.RouteId;
+            var fieldLength = m_Repository.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_NumOfDigitsInUtilitySeqNum, 8);
             // A field length of 8 gives "99999999", the maximum; Convert.ToInt32 overflows once
             // the length goes past 9 digits.
             var highestUtilSeqNum = 9.ToString().PadLeft(fieldLength, '9');
             m_MaxUtilitySeqNum  = Convert.ToInt32(highestUtilSeqNum);
-            m_AllowDupUtilitySeqNum = m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.UTILITY_SEQUENCE_NUMBER_ALLOW_DUPLICATES, false);
+            m_AllowDupUtilitySeqNum = m_Repository.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.HHCGen_AllowDuplicateResequenceNumbers, false);
 		}
 
 		#endregion
@@ -93,9 +93,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
 
             //The new number is Valid! Save it
-            bhm.CurrentMeterSessionInfo.Meter.UtilitySequenceNumber = Convert.ToInt32(m_NewSequence);
-			bhm.CurrentMeterSessionInfo.Meter.UtilitySequenceNumberChanged = true;
-            bhm.CurrentMeterSessionInfo.Meter.Save();
+            CurrentModelManager.CurrentMeterSessionInfo.Meter.UtilitySequenceNumber = Convert.ToInt32(m_NewSequence);
+			CurrentModelManager.CurrentMeterSessionInfo.Meter.UtilitySequenceNumberChanged = true;
+            CurrentModelManager.CurrentMeterSessionInfo.Meter.Save();
 
             await m_NavigationService.PopModalAsync(false);
 			return;
@@ -134,7 +134,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			{
 				// Takes the meter with the highest read order in this route; First throws if the
 				// route has no entries in a non-null list.
-				var meterSessionInfo = bhm.DisplayableMeterSessionInfoProxyList?.Where(item => item.RouteId == m_currentRouteId).OrderByDescending(item => item.MeterSessionReadOrder).First();
+				var meterSessionInfo = CurrentModelManager.DisplayableMeterSessionInfoProxyList?.Where(item => item.RouteId == m_currentRouteId).OrderByDescending(item => item.MeterSessionReadOrder).First();
 
 				if (meterSessionInfo == null)
 					return m_LastProcessedSeqNum;
@@ -152,9 +152,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		{
             get
             {
-                var meterSession = bhm.CurrentMeterSessionInfo;
+                var meterSession = CurrentModelManager.CurrentMeterSessionInfo;
 
-                return bhm.CurrentMeterSessionInfo.Meter.UtilitySequenceNumber;
+                return CurrentModelManager.CurrentMeterSessionInfo.Meter.UtilitySequenceNumber;
             }
 		}
 

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
-    [XamlFilePath("Views/CustomerInfoView.xaml")]
     public partial class CustomerInfoView : TelemetryContentPage<CustomerInfoViewModel>
     {
         /// <summary>
