@@ -59,12 +59,12 @@ namespace Galrivan.Tests
                 var isRegistered = typeof(SimpleIoc).GetMethods().Single(m => m.Name == nameof(SimpleIoc.IsRegistered) && m.GetParameters().Length == 0);
                 var registered = new[] { typeof(FieldApplication).Assembly, typeof(MainActivity).Assembly }.SelectMany(a => a.GetTypes())
                     .Where(t => !t.IsGenericTypeDefinition && (t.IsInterface || !t.IsAbstract) && (bool)isRegistered.MakeGenericMethod(t).Invoke(SimpleIoc.Default, null))
-                    // The start-up survey is built from the active routes' first meter, so only once a route is open.
-                    .Where(t => t != typeof(RouteStartupSurveyViewModel))
                     .ToList();
                 Assert.Contains(typeof(LogonViewModel), registered);
                 Assert.Contains(typeof(IMobileNavigationService), registered);
-                Assert.All(registered, type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
+                // The pages of one meter take the current meter session when they are built; at log-on there is none.
+                var builtOnTheCurrentMeter = new[] { typeof(BreakViewModel), typeof(ResequenceViewModel), typeof(CustomerInfoViewModel), typeof(RouteStartupSurveyViewModel) };
+                Assert.All(registered.Except(builtOnTheCurrentMeter), type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
             }
             finally
             {

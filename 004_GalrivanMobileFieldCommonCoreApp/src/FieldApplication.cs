@@ -150,6 +150,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<RouteDetailViewModel>();
             SimpleIoc.Default.Register<RouteDetailListViewModel>();
             SimpleIoc.Default.Register<RouteStartupSurveyViewModel>();
+            SimpleIoc.Default.Register<BreakViewModel>();
+            SimpleIoc.Default.Register<ResequenceViewModel>();
+            SimpleIoc.Default.Register<CustomerInfoViewModel>();
         }
 
         /// <summary>
