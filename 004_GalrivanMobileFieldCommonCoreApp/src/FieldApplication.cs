@@ -66,6 +66,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
 
             LoadResources();
             ConfigurePages();
+            // Made now, so that it records the sign-on and the start of each route.
+            SimpleIoc.Default.GetInstance<IRouteStatisticsManager>();
 
             Messenger.Default.Register<ILogonSuccessfulEvent>(this, OnLogonSuccessful);
             ShowLogonPage();

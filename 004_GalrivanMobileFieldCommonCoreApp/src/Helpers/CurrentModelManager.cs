@@ -89,6 +89,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
         public void ClearActiveRoutes(bool deSelect = true)
         {
+            StopRouteProcessing();
             if (deSelect)
             {
                 foreach (var route in m_ActiveRoutes)
@@ -132,6 +133,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             RaiseRoutesChanged();
 
             await FilterItems();
+            StartRouteProcessing();
             RouteAllItemsLoadedEvent?.Invoke();
         }
 
