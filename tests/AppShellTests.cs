@@ -62,7 +62,10 @@ namespace Galrivan.Tests
                     .ToList();
                 Assert.Contains(typeof(LogonViewModel), registered);
                 Assert.Contains(typeof(IMobileNavigationService), registered);
-                Assert.All(registered, type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
+                // The pages of one meter take the current meter session when they are built; at log-on there is none.
+                var builtOnTheCurrentMeter = new[] { typeof(CodesViewModel), typeof(EditCodesViewModel), typeof(EditTroubleCodesViewModel),
+                    typeof(MeterTypeCodesViewModel), typeof(SkipCodesViewModel) };
+                Assert.All(registered.Except(builtOnTheCurrentMeter), type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
             }
             finally
             {

@@ -33,6 +33,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.RestoreDeletedRoutesView, typeof(RestoreDeletedRoutesView));
             m_NavigationService.Configure(ViewConstants.RouteDetailListView, typeof(RouteDetailListView));
             m_NavigationService.Configure(ViewConstants.RouteDetailView, typeof(RouteDetailView));
+            m_NavigationService.Configure(ViewConstants.CodesView, typeof(CodesView));
+            m_NavigationService.Configure(ViewConstants.EditCodesView, typeof(EditCodesView));
+            m_NavigationService.Configure(ViewConstants.EditTroubleCodesView, typeof(EditTroubleCodesView));
+            m_NavigationService.Configure(ViewConstants.MeterTypeCodesView, typeof(MeterTypeCodesView));
+            m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
+            m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

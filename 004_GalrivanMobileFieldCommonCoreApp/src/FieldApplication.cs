@@ -149,6 +149,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<RestoreDeletedRoutesViewModel>();
             SimpleIoc.Default.Register<RouteDetailViewModel>();
             SimpleIoc.Default.Register<RouteDetailListViewModel>();
+            SimpleIoc.Default.Register<CodesViewModel>();
+            SimpleIoc.Default.Register<EditCodesViewModel>();
+            SimpleIoc.Default.Register<EditTroubleCodesViewModel>();
+            SimpleIoc.Default.Register<MeterTypeCodesViewModel>();
+            SimpleIoc.Default.Register<SkipCodesViewModel>();
+            SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
         }
 
         /// <summary>

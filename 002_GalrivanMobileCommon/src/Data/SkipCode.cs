@@ -9,7 +9,7 @@ namespace Galrivan.Mobile.Common.Data
 	/// <summary>
 	/// Class to hold the Skip Code Object
 	/// </summary>
-	public class SkipCode : NestedCodesWrapper, ICode, INotifyPropertyChanged
+	public class SkipCode : NestedCodesWrapper, INestedCodes, ICode, INotifyPropertyChanged
 	{
 		private string m_Code;
 

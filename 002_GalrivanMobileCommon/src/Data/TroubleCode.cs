@@ -8,7 +8,7 @@ namespace Galrivan.Mobile.Common.Data
     /// <summary>
     /// Code table row of a trouble code; Checked marks it chosen on the trouble-code page.
     /// </summary>
-    public class TroubleCode : AzureTableEntityBase, ICode, INotifyPropertyChanged
+    public class TroubleCode : NestedCodesWrapper, INestedCodes, ICode, INotifyPropertyChanged
     {
         private string m_Code;
         private string m_Translation;

@@ -7,6 +7,10 @@ namespace Galrivan.Mobile.Common.Enumerations
     {
         Enabled,
         Disabled,
-        Password
+        Password,
+        /// <summary>
+        /// The page opens, but what is changed there is not stored (the codes editor).
+        /// </summary>
+        ReadOnly
     };
 }

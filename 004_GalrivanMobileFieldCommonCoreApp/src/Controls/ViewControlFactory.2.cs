@@ -4,9 +4,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
 {
   /// <summary>
   /// The controls of ViewControlFactory whose classes are not in the build yet (the GPS capture
-  /// control needs the map control GalrivanMap; the change-meter controls ChangeMeterViewModel; the
-  /// skip code selection control SkipAllMissedReadsViewModel; RouteSelectionControl is written
-  /// nowhere). This piece comes into the build with them.
+  /// control needs the map control GalrivanMap; the change-meter controls ChangeMeterViewModel).
+  /// This piece comes into the build with them.
   /// </summary>
   public partial class ViewControlFactory
   {
@@ -33,14 +32,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       else if ( controlName == ViewControlFactory.CHANGE_METER_READITEM_CONTROL )
       {
         resultView = new Controls.ChangeMeter.ChangeMeterReadItemControl ();
-      }
-      else if ( controlName == ViewControlFactory.Route_Selection_Control )
-      {
-        resultView = new Controls.SkipAllMissedReads.RouteSelectionControl ();
-      }
-      else if ( controlName == ViewControlFactory.SkipCode_Selection_Control )
-      {
-        resultView = new Controls.SkipAllMissedReads.SkipCodeSelectionControl ();
       }
     }
   }

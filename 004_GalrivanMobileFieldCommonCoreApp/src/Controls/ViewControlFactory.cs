@@ -161,10 +161,18 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       {
         resultView = new Controls.ChangeMeter.ChangeCustomerMessageControl ();
       }
+      else if ( controlName == ViewControlFactory.Route_Selection_Control )
+      {
+        resultView = new Controls.SkipAllMissedReads.RouteSelectionControl ();
+      }
+      else if ( controlName == ViewControlFactory.SkipCode_Selection_Control )
+      {
+        resultView = new Controls.SkipAllMissedReads.SkipCodeSelectionControl ();
+      }
       else
       {
-        // The GPS capture, change-meter data and read item, route and skip code selection
-        // controls (ViewControlFactory.2.cs, out of the build until their view models are).
+        // The GPS capture, change-meter data and read item controls (ViewControlFactory.2.cs,
+        // out of the build until their view models are).
         CreateSimpleNavigationControlNotInBuild ( controlName, ref resultView );
       }
 

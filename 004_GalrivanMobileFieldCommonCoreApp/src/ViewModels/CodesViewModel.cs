@@ -79,13 +79,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         private async System.Threading.Tasks.Task DoEditReadInstructionCodes()
         {
-            if (CanEditRILCodes == RoleAuthorizationType.Full)
+            if (CanEditRILCodes == RoleAuthorizationType.Enabled)
             {
                 // Code type 1 opens the editor on read-instruction codes; Full and ReadOnly both
                 // navigate here, so read-only enforcement is left to the editor page.
                 m_NavigationService.NavigateTo("EditCodesView", new EditCodesViewNavigationParam { CodeEnumType = 1, CodeType = typeof(InstructionLocationCode) });
             }
-            else if (CanEditRILCodes == RoleAuthorizationType.Denied)
+            else if (CanEditRILCodes == RoleAuthorizationType.Disabled)
             {
                 await Dialogs.AlertAsync("Edit Read Instruction Codes is not permitted.", "Authorization Failed", "Ok", false, false, false);
             }
@@ -153,7 +153,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 // Queried fresh on every read, so a role change takes effect on the next tap; both
                 // code editors share the read-instruction permission.
-                return DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EditReadInstructionCodes);
+                return DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableEditMeterLocationAndReadInstructionCodes);
             }
         }
 
@@ -162,13 +162,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         private async System.Threading.Tasks.Task DoEditLocationCodes()
         {
-            if (CanEditRILCodes == RoleAuthorizationType.Full)
+            if (CanEditRILCodes == RoleAuthorizationType.Enabled)
             {
                 // Code type 2 selects meter location codes in the same editor; the code type class
                 // is the same as for read instructions.
                 m_NavigationService.NavigateTo("EditCodesView", new EditCodesViewNavigationParam { CodeEnumType = 2, CodeType = typeof(InstructionLocationCode) });
             }
-            else if (CanEditRILCodes == RoleAuthorizationType.Denied)
+            else if (CanEditRILCodes == RoleAuthorizationType.Disabled)
             {
                 // Any permission value other than Full, Denied or ReadOnly falls through all
                 // branches and the tap does nothing.

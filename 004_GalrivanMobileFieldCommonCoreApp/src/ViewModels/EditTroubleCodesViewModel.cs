@@ -9,7 +9,6 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
-using Galrivan.Mobile.Common.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
@@ -90,7 +89,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             try
             {
                 // If the read throws, the catch below uses the default instead.
-                m_TroubleMessageLength = m_Repository.DataCollectorCache.GetHandheldParameterValue<Int32>(DataCollectorParameterNames.StdTroubleMsgLen, DEFAULT_TROUBLE_MSG_LENGTH);
+                m_TroubleMessageLength = m_Repository.DataCollectorCache.GetHandheldParameterValue<Int32>(DataCollectorParameterNames.AdditionalInfo_TroubleMsgLength, DEFAULT_TROUBLE_MSG_LENGTH);
             }
             catch
             {
@@ -101,7 +100,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             try
             {
                 // If the read throws, the catch below uses the default instead.
-                m_NumOfTroubleCodes = m_Repository.DataCollectorCache.GetHandheldParameterValue<Int32>(DataCollectorParameterNames.NumTroubleCodes, DEFAULT_NUM_OF_TROUBLE_CODES);
+                m_NumOfTroubleCodes = m_Repository.DataCollectorCache.GetHandheldParameterValue<Int32>(DataCollectorParameterNames.AdditionalInfo_NumOfTroubleCodes, DEFAULT_NUM_OF_TROUBLE_CODES);
             }
             catch
             {
@@ -472,7 +471,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             // None and ApplyToMeterSessionOnly update only this session. The other methods write
             // the codes to every session of every meter of the current customer.
-            if (saveMethod == CodesApplyMethod.ApplyToMeterSessionOnly ||
+            if (saveMethod == CodesApplyMethod.PerReading ||
                 saveMethod == CodesApplyMethod.None)
             {
                 TroubleCodesSaveMeterSession(saveMethod);
@@ -489,11 +488,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 codes.Add(IsValidTroubleCode(Model.TroubleCode5) ? Model.TroubleCode5 : string.Empty);
                 codes.Add(IsValidTroubleCode(Model.TroubleCode6) ? Model.TroubleCode6 : string.Empty);
 
-                if (saveMethod == CodesApplyMethod.ApplyToAllMeterSessions)
+                if (saveMethod == CodesApplyMethod.PerMeter)
                 {
                     ApplyTroubleCodes(codes, Model.TroubleMessage);
                 }
-                else if (saveMethod == CodesApplyMethod.ApplyToCustomer)
+                else if (saveMethod == CodesApplyMethod.PerCustomer)
                 {
                     ApplyTroubleCodes(codes, Model.TroubleMessage);
                 }
@@ -509,15 +508,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <param name="message"></param>
         private void ApplyTroubleCodes(Collection<string> codes, string message)
         {
-            // Save needs the device id and user name from the app settings.
-            var appsettings = SimpleIoc.Default.GetInstance<IAppSettings>();
-
             foreach (Meter m in m_CurrentModelManager.CurrentMeterSessionInfo.Customer.CustomerMeters)
             {
                 foreach (MeterSession ms in m.MeterMeterSessions)
                 {
                     ms.ApplyTroubleCodes(codes, message);
-                    ms.Save(appsettings.DeviceId, appsettings.UserName);
+                    ms.Save();
                 }
             }
      
@@ -757,7 +753,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Only ApplyToMeterSessionOnly moves to the next meter session. Every other method,
             // including None, moves by customer.
-            if (navigationMode == CodesApplyMethod.ApplyToMeterSessionOnly)
+            if (navigationMode == CodesApplyMethod.PerReading)
             {
                 m_CurrentModelManager.CurrentRouteDetails.GoToNextPage(NextBy.MeterSession);
             }

@@ -260,7 +260,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repository.DataCollectorCache.GetHandheldParameterValue(DataCollectorParameterNames.DefaultMeterType, string.Empty);
+                return m_Repository.DataCollectorCache.GetHandheldParameterValue(DataCollectorParameterNames.NewService_DefaultMeterType, string.Empty);
             }
         }
 

@@ -375,12 +375,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 foreach (Route route in m_Routes)
                 {
                     // Select-all touches only routes that are available to the user under the
-                    // handheld's scheduled-read-date validation setting (Disable if unset) and not
+                    // handheld's scheduled-read-date validation setting (None if unset) and not
                     // complete. Other routes keep their current selection.
                     var checkISRouteAvailable = ScheduledReadDateHelper.IsRouteAvailableToUser(route,
                         this.m_Repository.DataCollectorCache.GetHandheldParameterValue
-                        <ScheduledReadDateValidationType>(DataCollectorParameterNames.ScheduledReadDateValidationType,
-                            ScheduledReadDateValidationType.Disable));
+                        <ScheduledReadDateValidationType>(DataCollectorParameterNames.SignOnSignOff_ScheduledReadDateValidation,
+                            ScheduledReadDateValidationType.None));
                     if (checkISRouteAvailable && !route.IsRouteComplete)
                         route.IsSelected = value;
                 }

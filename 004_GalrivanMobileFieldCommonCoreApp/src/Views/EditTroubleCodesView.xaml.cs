@@ -10,9 +10,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
     public partial class EditTroubleCodesView : TelemetryContentPage<EditTroubleCodesViewModel>
     {
         /// <summary>
-        /// Opens the screen with CodesApplyMethod.DoNothing as the save method.
+        /// Opens the screen with CodesApplyMethod.None as the save method.
         /// </summary>
-        public EditTroubleCodesView() : this(CodesApplyMethod.DoNothing)
+        public EditTroubleCodesView() : this(CodesApplyMethod.None)
         {
         }
 
