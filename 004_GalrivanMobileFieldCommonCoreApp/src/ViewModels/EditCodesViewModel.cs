@@ -26,6 +26,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private InstructionLocationCodeType m_CodeType;
         private bool m_IsChanging;
         private bool m_IsDirty;
+        private bool m_CanSave;
         private bool entryfocus;
 
         [PreferredConstructor]
@@ -48,6 +49,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public void Initialize(EditCodesViewNavigationParam param)
         {
             m_CodeType = param.CodeEnumType == 2 ? InstructionLocationCodeType.Location : InstructionLocationCodeType.Instruction;
+            // Only a user with full rights changes the codes; a read-only user sees them.
+            m_CanSave = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableEditMeterLocationAndReadInstructionCodes) == RoleAuthorizationType.Enabled;
 
             m_IsChanging = true;
             InstructionLocationCodes.Clear();
@@ -67,11 +70,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public string Title => m_CodeType == InstructionLocationCodeType.Location ? "Meter Location Codes" : "Read Instruction Codes";
 
         public string SectionTitle => m_CodeType == InstructionLocationCodeType.Location ? "Location Codes" : "Instruction Codes";
-
-        /// <summary>
-        /// Only a user with full rights to edit the codes stores them.
-        /// </summary>
-        private bool CanSave => DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableEditMeterLocationAndReadInstructionCodes) == RoleAuthorizationType.Enabled;
 
         public string FirstCode
         {
@@ -107,6 +105,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private void SetCode(string value, bool first)
         {
             value = value?.ToUpper() ?? string.Empty;
+            if (!m_CanSave)
+            {
+                // The entry shows the meter's code again.
+                RaisePropertyChanged(first ? nameof(FirstCode) : nameof(SecondCode));
+                return;
+            }
             if (m_CodeType == InstructionLocationCodeType.Location)
             {
                 if (first) Model.FirstLocationCode = value; else Model.SecondLocationCode = value;
@@ -163,10 +167,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     {
                         SecondCode = code.Code;
                     }
-                    else
-                    {
-                        code.Checked = false;
-                    }
                 }
                 else if (string.Equals(code.Code, FirstCode, StringComparison.OrdinalIgnoreCase))
                 {
@@ -179,6 +179,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             finally
             {
+                // A code that found no free entry (or a read-only user's choice) is unchecked again.
+                foreach (var item in InstructionLocationCodes)
+                {
+                    item.Checked = IsCurrentCode(item.Code);
+                }
                 m_IsChanging = false;
             }
         }
@@ -203,7 +208,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public override async Task OnDisappearing()
         {
-            if (m_IsDirty && CanSave)
+            if (m_IsDirty)
             {
                 m_IsChanging = true;
                 if (GetCode(FirstCode) == null) FirstCode = string.Empty;

@@ -320,8 +320,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 foreach (var route in routes?.Where(p => p.DeviceId.Equals(m_AppSettings.DeviceId, StringComparison.CurrentCultureIgnoreCase)).OrderBy(x => x.DisplayId).ThenBy(x => x.FileId))
                 {
                     // The matching route helper is initialised with each route before the route is
-                    // used; Find returning null would throw here.
-                    await m_CurrentModelManager.RouteHelpers.Find(x => x.Model.Id == route.Id).Initialize(route);
+                    // used; a route that is not active has none, so a helper is made for it.
+                    await (m_CurrentModelManager.RouteHelpers.Find(x => x.Model.Id == route.Id) ?? new RouteHelper(m_Repository, route)).Initialize(route);
 
                     // A completed route cannot stay selected from an earlier session, so its stale
                     // selection is cleared.
