@@ -41,6 +41,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             MeterInfoCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MeterInfoView));
             ShowCodesCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CodesView));
             ShowTroubleCodesCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.EditTroubleCodesView));
+            SkipReadingCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.SkipCodesView));
             PhotosCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.PhotoGridView));
             MeterMapCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MapView, MapMode.Meter));
             CaptureGpsCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CaptureGpsView));
@@ -64,6 +65,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ICommand MeterInfoCommand { get; }
         public ICommand ShowCodesCommand { get; }
         public ICommand ShowTroubleCodesCommand { get; }
+        public ICommand SkipReadingCommand { get; }
         public ICommand PhotosCommand { get; }
         public ICommand MeterMapCommand { get; }
         public ICommand CaptureGpsCommand { get; }
