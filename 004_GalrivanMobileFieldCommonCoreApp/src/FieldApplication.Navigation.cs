@@ -37,6 +37,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.BreakView, typeof(BreakView));
             m_NavigationService.Configure(ViewConstants.ResequenceView, typeof(ResequenceView));
             m_NavigationService.Configure(ViewConstants.CustomerInfoView, typeof(CustomerInfoView));
+            m_NavigationService.Configure(ViewConstants.CodesView, typeof(CodesView));
+            m_NavigationService.Configure(ViewConstants.EditCodesView, typeof(EditCodesView));
+            m_NavigationService.Configure(ViewConstants.EditTroubleCodesView, typeof(EditTroubleCodesView));
+            m_NavigationService.Configure(ViewConstants.MeterTypeCodesView, typeof(MeterTypeCodesView));
+            m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
+            m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -155,6 +155,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<BreakViewModel>();
             SimpleIoc.Default.Register<ResequenceViewModel>();
             SimpleIoc.Default.Register<CustomerInfoViewModel>();
+            SimpleIoc.Default.Register<CodesViewModel>();
+            SimpleIoc.Default.Register<EditCodesViewModel>();
+            SimpleIoc.Default.Register<EditTroubleCodesViewModel>();
+            SimpleIoc.Default.Register<MeterTypeCodesViewModel>();
+            SimpleIoc.Default.Register<SkipCodesViewModel>();
+            SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
         }
 
         /// <summary>
