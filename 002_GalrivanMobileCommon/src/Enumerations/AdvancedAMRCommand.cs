@@ -210,5 +210,9 @@ namespace Galrivan.Mobile.Common.Enumerations
         IntervalReadRequest = 46,
         [EnumVisible(IsHidden = true)]
         PowerControl = 47,
+        [EnumVisible(IsHidden = true)]
+        ExtendedEndpoint = 48,
+        [EnumVisible(IsHidden = true)]
+        GGRDStatus = 49,
     }
 }

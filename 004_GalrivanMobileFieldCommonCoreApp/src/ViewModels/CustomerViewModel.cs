@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
+using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Common.Enumerations;
-using Galrivan.Mobile.Field.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using System.Linq;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using System.Collections.ObjectModel;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
@@ -26,7 +27,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public List<MeterViewModel> CustomerMeters => SimpleIoc.Default.GetInstance<ICurrentModelManager>()
             .DisplayableMeterSessionInfoProxyList.Where(msp => msp.CustomerId == Model.Id)
-            .Select(msp => msp.Meter).Distinct().ToList();
+            .Select(msp => msp.Meter).Distinct().Select(NewMeterViewModel).ToList();
+
+        /// <summary>
+        /// Wraps a stored meter in a view model, with the settings and survey helper the container
+        /// holds.
+        /// </summary>
+        private MeterViewModel NewMeterViewModel(Meter meter)
+        {
+            return new MeterViewModel(m_NavigationService, m_Repository, m_TelemetryManager, SimpleIoc.Default.GetInstance<IAppSettings>(),
+                Dialogs, SimpleIoc.Default.GetInstance<ISurveyHelper>(), m_controlFactory, meter);
+        }
 
         #endregion
 
@@ -101,7 +112,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             bool bMessages = false;
             // Any indicator other than None counts as having messages even when the message text
             // is empty.
-            if (Model.MessageDisplayIndicator != DisplayIndicator.None)
+            if (Model.MessageDisplayIndicator != DisplayIndicator.NoMessage)
             {
                 bMessages = true;
             }
@@ -150,7 +161,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // session of every meter must still be in the read-required state.
             if (CustomerMeters.Count > 1)
             {
-                canSkip = CustomerMeters.SelectMany(meter => meter.MeterMeterSessions).All(meterSession => meterSession.Model.ReadCode == ReadCodeType.ReadRequired);
+                canSkip = CustomerMeters.SelectMany(meter => meter.MeterMeterSessions).All(meterSession => meterSession.Model.ReadCode == ReadCodeType.Missed);
             }
             return canSkip;
         }

@@ -3,35 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
 using Galrivan.Mobile.Common;
-using Galrivan.Mobile.Common.Collections;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Extensions;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Field.Common.Core;
-using Galrivan.Mobile.Field.Common.Core.EventArguments;
 using Galrivan.Mobile.Field.Common.Core.Logging;
-using Galrivan.Mobile.Field.Common.Core.ManagedTransactions;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
-using Galrivan.Mobile.Field.Common.CoreApplication.EventArguments;
 using Galrivan.Mobile.Field.Common.CoreApplication.Extensions;
-using Galrivan.Mobile.MobileApplicationController;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
-using Galrivan.Mobile.Radio.Communication.SRead.FlexNet;
-using Galrivan.Mobile.Radio.Communication.SRead.Messages;
-using Galrivan.Mobile.Radio.Communication.SRead.Simulator.CPS.Messages;
 using Galrivan.Mobile.Radio.SRead;
-using Galrivan.Mobile.Radio.SRead.Messaging;
-using Galrivan.Mobile.Radio.SRead.Simulator;
-using Galrivan.Mobile.Radio.SRead.Simulator.EncoderReadings;
-using Galrivan.Mobile.Radio.SRead.Simulator.FlexNet.EndpointBehaviors;
-using Galrivan.Mobile.Radio.SRead.Simulator.FlexNet.Operations;
-using Galrivan.Mobile.Radio.SRead.Simulator.FlexNet.ResponsePolicies;
-using Galrivan.Mobile.Radio.SRead.Simulator.FlexNet.ResponseRules;
-using SFlag = Galrivan.Mobile.Radio.Communication.SRead.Endpoints.StatusFlag;
-using Galrivan.Mobile.AppFoundationAppContracts.Enumerations;
-using Galrivan.Mobile.Common.Data.SRead.Linear;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
@@ -46,7 +28,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			DateTime? timeOfRead)
 		{
 			SetResponseValuesAndStatus(advAMR, response, (int)response.EndpointType, response.CollectionTimeUTC,
-				AdvancedAMRCommandIdType.AdvAMRRead);
+				AdvancedAMRCommandIdType.MIMO);
 			if (timeOfRead != null)
 			{
 				// A caller-supplied time is only a default here. It is replaced only when it is
@@ -91,7 +73,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			{
 				rawRead = mimoResponse.MimoReading.ToString();
 			}
-			SetMIMOResponseStatus(advAMR, mimoResponse, rawRead, AdvancedAMRCommandIdType.AdvAMRRead);
+			SetMIMOResponseStatus(advAMR, mimoResponse, rawRead, AdvancedAMRCommandIdType.MIMO);
 			advAMR.ReadingDateTimeUTC = mimoResponse.MimoReadingDateTime;
 
 			advAMR.Tamper1 = (int)mimoResponse.Tamper1;
@@ -114,7 +96,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			{
 				rawRead = mimoResponse.ChannelizedEmimoReading.ToString();
 			}
-			SetMIMOResponseStatus(advAMR, mimoResponse, rawRead, AdvancedAMRCommandIdType.AdvAMRRead);
+			SetMIMOResponseStatus(advAMR, mimoResponse, rawRead, AdvancedAMRCommandIdType.MIMO);
 			advAMR.ReadingDateTimeUTC = mimoResponse.ChannelizedEmimoReadingDateTime;
 
 			advAMR.Tamper1 = (int)mimoResponse.Tamper1;
@@ -138,7 +120,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			{
 				rawRead = mimoResponse.MimoReading.ToString();
 			}
-			SetMIMOResponseStatus(advAMR, mimoResponse, rawRead, AdvancedAMRCommandIdType.AdvAMRRead);
+			SetMIMOResponseStatus(advAMR, mimoResponse, rawRead, AdvancedAMRCommandIdType.MIMO);
 			advAMR.ReadingDateTimeUTC = mimoResponse.MimoReadingDateTime;
 
 			advAMR.Tamper1 = (int)mimoResponse.Tamper1;
@@ -161,7 +143,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			{
 				rawRead = emimoResponse.EmimoReading.ToString();
 			}
-			SetMIMOResponseStatus(advAMR, emimoResponse, rawRead, AdvancedAMRCommandIdType.SetEmimoContent);
+			SetMIMOResponseStatus(advAMR, emimoResponse, rawRead, AdvancedAMRCommandIdType.ExtendedMIMO);
 			// When a reading time was requested and the reply carries a different time, the
 			// command is recorded as FailedCRC even though the status was set to success just
 			// before.
@@ -271,7 +253,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			for (int i = 0; i < response.Readings.Count; i++)
 			{
 				// Any reading that has a good DC reading is like a basic AMR response
-				if (response.Readings[i].DcStatus == IntervalStatus.GoodInterval)
+				if (response.Readings[i].DcStatus == IntervalStatus.Success)
 				{
 					goodDcValue = i;
 					break;
@@ -305,7 +287,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		{
 			// Intervals with no DC read are dropped. The return value tells the caller whether a
 			// row was added.
-			if (intervalRead.DcStatus != IntervalStatus.NoReads)
+			if (intervalRead.DcStatus != IntervalStatus.ReadingNotCollected)
 			{
 				AdvancedAMRRead airead = new AdvancedAMRRead();
 
@@ -407,7 +389,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			int referenceIndex = -1;
 			for (int i = AdvancedAMRReads.Count - 1; i >= 0; i--)
 			{
-				if (AdvancedAMRReads[i].IntervalStatus == (int)IntervalStatus.GoodInterval)
+				if (AdvancedAMRReads[i].IntervalStatus == (int)IntervalStatus.Success)
 				{
 					if (nextIsBad)
 					{
@@ -508,7 +490,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 					case IntervalType.Daily:
 						r = new TimeSpan(1, 0, 0, 0);
 						break;
-					case IntervalType.NIC15MIN:
+					case IntervalType.FifteenMinute:
 						r = new TimeSpan(0, 15, 0);
 						break;
 				}
@@ -542,7 +524,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		{
 			// The cast picks the IIntervalResponse overload, so the historic reading, rollover and
 			// multiplier get set.
-			SetResponseValuesAndStatus(advAMR, (IIntervalResponse)twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType, twentyFourHourlyResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.IntervalsHourly);
+			SetResponseValuesAndStatus(advAMR, (IIntervalResponse)twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType, twentyFourHourlyResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.TwentyFourHour);
 			// The reads list is shared state. It is cleared so that the start-read walk only sees
 			// this reply's intervals.
 			AdvancedAMRReads.Clear();
@@ -579,7 +561,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		{
 			// The cast picks the IIntervalResponse overload, which is the same as for the 100G
 			// response.
-			SetResponseValuesAndStatus(advAMR, (IIntervalResponse)twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType, twentyFourHourlyResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.IntervalsHourly);
+			SetResponseValuesAndStatus(advAMR, (IIntervalResponse)twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType, twentyFourHourlyResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.TwentyFourHour);
 			AdvancedAMRReads.Clear();
 
 			for (int i = twentyFourHourlyResponse.Intervals.Count - 1; i >= 0; i--)
@@ -609,7 +591,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		{
 			// The cast picks the IIntervalResponse overload. For a bridge this also sets pressure
 			// compensation and energy type.
-			SetResponseValuesAndStatus(advAMR, (IIntervalResponse)twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType, twentyFourHourlyResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.IntervalsHourly);
+			SetResponseValuesAndStatus(advAMR, (IIntervalResponse)twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType, twentyFourHourlyResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.TwentyFourHour);
 			AdvancedAMRReads.Clear();
 
 			for (int i = twentyFourHourlyResponse.Intervals.Count - 1; i >= 0; i--)

@@ -1,14 +1,11 @@
 using System.Linq;
 using Galrivan.Mobile.Common.Data;
-using Galrivan.Mobile.Common.DataProvider;
 using Galrivan.Mobile.Common.Enumerations;
-using Galrivan.Mobile.Common.Exceptions;
 using Galrivan.Mobile.Common.Helpers;
 using Galrivan.Mobile.Comms;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
-using SkiaSharp;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
@@ -69,7 +66,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // Forty_DailyIntervals.
             SetResponseValuesAndStatus(advAMR, fortyDaily100GResponse, (int)fortyDaily100GResponse.EndpointType,
                                        fortyDaily100GResponse.CollectionTimeUTC,
-                                       AdvancedAMRCommandIdType.Forty_DailyIntervals);
+                                       AdvancedAMRCommandIdType.FortyDay);
 
             // This clears the previous reads so the list reflects only this response.
             AdvancedAMRReads.Clear();
@@ -102,7 +99,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // This records status under Forty_DailyIntervals before touching the reads.
             SetResponseValuesAndStatus(advAMR, fortyDaily100WResponse, (int)fortyDaily100WResponse.EndpointType,
                                        fortyDaily100WResponse.CollectionTimeUTC,
-                                       AdvancedAMRCommandIdType.Forty_DailyIntervals);
+                                       AdvancedAMRCommandIdType.FortyDay);
 
             AdvancedAMRReads.Clear();
 
@@ -135,7 +132,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // This records status under Forty_DailyIntervals before the reads are rebuilt.
             SetResponseValuesAndStatus(advAMR, fortyDailyCB1Response, (int)fortyDailyCB1Response.EndpointType,
                                        fortyDailyCB1Response.CollectionTimeUTC,
-                                       AdvancedAMRCommandIdType.Forty_DailyIntervals);
+                                       AdvancedAMRCommandIdType.FortyDay);
 
             AdvancedAMRReads.Clear();
 
@@ -167,7 +164,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // Status is tagged Forty_DailyIntervals for this response type too.
             SetResponseValuesAndStatus(advAMR, fortyDailyCB2Response, (int)fortyDailyCB2Response.EndpointType,
                                        fortyDailyCB2Response.CollectionTimeUTC,
-                                       AdvancedAMRCommandIdType.Forty_DailyIntervals);
+                                       AdvancedAMRCommandIdType.FortyDay);
 
             AdvancedAMRReads.Clear();
 
@@ -199,7 +196,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // This records status under TableReadIntervals before the reads are rebuilt.
             SetResponseValuesAndStatus(advAMR, tableRead100GResponse, (int)tableRead100GResponse.EndpointType,
                                        tableRead100GResponse.CollectionTimeUTC,
-                                       AdvancedAMRCommandIdType.TableReadIntervals);
+                                       AdvancedAMRCommandIdType.TableRead);
 
             AdvancedAMRReads.Clear();
 
@@ -262,7 +259,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // This records status under TableReadIntervals before the reads are rebuilt.
             SetResponseValuesAndStatus(advAMR, tableRead100WResponse, (int) tableRead100WResponse.EndpointType,
                 tableRead100WResponse.CollectionTimeUTC,
-                AdvancedAMRCommandIdType.TableReadIntervals);
+                AdvancedAMRCommandIdType.TableRead);
 
             AdvancedAMRReads.Clear();
 
@@ -294,7 +291,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // This records status under TableReadIntervals before the reads are rebuilt.
             SetResponseValuesAndStatus(advAMR, tableReadCB1Response, (int)tableReadCB1Response.EndpointType,
                                        tableReadCB1Response.CollectionTimeUTC,
-                                       AdvancedAMRCommandIdType.TableReadIntervals);
+                                       AdvancedAMRCommandIdType.TableRead);
 
             AdvancedAMRReads.Clear();
 
@@ -326,7 +323,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // This records status under TableReadIntervals before the reads are rebuilt.
             SetResponseValuesAndStatus(advAMR, tableReadCB2Response, (int)tableReadCB2Response.EndpointType,
                                        tableReadCB2Response.CollectionTimeUTC,
-                                       AdvancedAMRCommandIdType.TableReadIntervals);
+                                       AdvancedAMRCommandIdType.TableRead);
 
             AdvancedAMRReads.Clear();
 

@@ -14,40 +14,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
     public partial class MeterSessionViewModel : ViewModelBase<MeterSession>
     {
-        public MobileEnums.MeterReadStatus ReadStatus
-        {
-            get
-            {
-                // Complete only when endpoint responses, successful commands and bad reads
-                // together equal the total command requests; any null count counts as 0. Example:
-                // 3 + 1 + 1 against 5 gives Complete, and 3 + 1 + 0 against 5 gives NotRead. When
-                // all four counts are null, 0 equals 0 and the session reports Complete.
-                if ((Model.EndpointResponseCount.GetValueOrDefault(0) + Model.SuccessfulCommandCount.GetValueOrDefault(0) + Model.BadReadCount.GetValueOrDefault()) != Model.TotalCommandRequestsCount.GetValueOrDefault())
-                {
-                    return MeterReadStatus.NotRead;
-                }
-                else if ((Model.EndpointResponseCount.GetValueOrDefault(0) + Model.SuccessfulCommandCount.GetValueOrDefault(0) + Model.BadReadCount.GetValueOrDefault()) == Model.TotalCommandRequestsCount.GetValueOrDefault())
-                {
-                    return MeterReadStatus.Complete;
-                }
-                else
-                {
-                    return MeterReadStatus.NotRead;
-                }
-            }
-        }
-
-        /// <summary>
-        /// These lists collect the rows built from radio replies. Each handler appends exactly one
-        /// row per response, except the Add methods, which append one row per record.
-        /// </summary>
-        private List<EndpointEventLog> EndpointEventLogs { get; }
-        private List<LeakSensorOutput> LeakSensorOutputs { get; }
-        private List<DemandResult> DemandResults { get; }
-        private List<TotalDemandResult> TotalDemandResults { get; }
-        private List<TotalEnergyRead> TotalEnergyReads { get; }
-        private List<TOUEnergyRead> TOUEnergyReads { get; }
-
         /// <summary>
         /// Flattens one event log response into a single EndpointEventLog row with sixteen fixed
         /// event and time pairs.
@@ -58,13 +24,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // already updated if the event indexing below throws.
             SetResponseValuesAndStatus(advAMR, eventLog100WResponse,
                                         (int)(eventLog100WResponse.EndpointType),
-                                        eventLog100WResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.EventLog);
+                                        eventLog100WResponse.CollectionTimeUTC, AdvancedAMRCommandIdType.EventLog100W);
 
             EndpointEventLog endpointEventLog = new EndpointEventLog();
             SetRouteRecordIndexes(endpointEventLog, advAMR);
             // The whole record is marked InvalidResponse only when the first entry is Unknown.
             // Unknown entries in later slots still leave the record as Pass.
-            if (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.Unknown)
+            if (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.NoEvent)
                 endpointEventLog.CommandStatus = (int)AdvancedResponseCodes.InvalidResponse;
             else endpointEventLog.CommandStatus = (int)AdvancedResponseCodes.Pass;
             endpointEventLog.ReadStatus = (int)ReadStatuses.Good;
@@ -74,52 +40,52 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // to null. Any other time is converted to local time even though the field names end
             // in UTC. The response must carry at least sixteen entries, or indexing throws before
             // anything is added.
-            endpointEventLog.Event1 = (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[0].EventLog;
+            endpointEventLog.Event1 = (eventLog100WResponse.EventLogEntries[0].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[0].EventLog;
             endpointEventLog.Event1DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[0].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[0].EventTime.ToLocalTime();
-            endpointEventLog.Event2 = (eventLog100WResponse.EventLogEntries[1].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[1].EventLog;
+            endpointEventLog.Event2 = (eventLog100WResponse.EventLogEntries[1].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[1].EventLog;
             endpointEventLog.Event2DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[1].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[1].EventTime.ToLocalTime();
-            endpointEventLog.Event3 = (eventLog100WResponse.EventLogEntries[2].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[2].EventLog;
+            endpointEventLog.Event3 = (eventLog100WResponse.EventLogEntries[2].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[2].EventLog;
             endpointEventLog.Event3DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[2].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[2].EventTime.ToLocalTime();
-            endpointEventLog.Event4 = (eventLog100WResponse.EventLogEntries[3].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[3].EventLog;
+            endpointEventLog.Event4 = (eventLog100WResponse.EventLogEntries[3].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[3].EventLog;
             endpointEventLog.Event4DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[3].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[3].EventTime.ToLocalTime();
-            endpointEventLog.Event5 = (eventLog100WResponse.EventLogEntries[4].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[4].EventLog;
+            endpointEventLog.Event5 = (eventLog100WResponse.EventLogEntries[4].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[4].EventLog;
             endpointEventLog.Event5DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[4].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[4].EventTime.ToLocalTime();
-            endpointEventLog.Event6 = (eventLog100WResponse.EventLogEntries[5].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[5].EventLog;
+            endpointEventLog.Event6 = (eventLog100WResponse.EventLogEntries[5].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[5].EventLog;
             endpointEventLog.Event6DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[5].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[5].EventTime.ToLocalTime();
-            endpointEventLog.Event7 = (eventLog100WResponse.EventLogEntries[6].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[6].EventLog;
+            endpointEventLog.Event7 = (eventLog100WResponse.EventLogEntries[6].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[6].EventLog;
             endpointEventLog.Event7DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[6].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[6].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event8 = (eventLog100WResponse.EventLogEntries[7].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[7].EventLog;
+            endpointEventLog.Event8 = (eventLog100WResponse.EventLogEntries[7].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[7].EventLog;
             endpointEventLog.Event8DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[7].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[7].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event9 = (eventLog100WResponse.EventLogEntries[8].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[8].EventLog;
+            endpointEventLog.Event9 = (eventLog100WResponse.EventLogEntries[8].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[8].EventLog;
             endpointEventLog.Event9DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[8].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[8].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event10 = (eventLog100WResponse.EventLogEntries[9].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[9].EventLog;
+            endpointEventLog.Event10 = (eventLog100WResponse.EventLogEntries[9].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[9].EventLog;
             endpointEventLog.Event10DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[9].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[9].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event11 = (eventLog100WResponse.EventLogEntries[10].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[10].EventLog;
+            endpointEventLog.Event11 = (eventLog100WResponse.EventLogEntries[10].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[10].EventLog;
             endpointEventLog.Event11DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[10].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[10].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event12 = (eventLog100WResponse.EventLogEntries[11].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[11].EventLog;
+            endpointEventLog.Event12 = (eventLog100WResponse.EventLogEntries[11].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[11].EventLog;
             endpointEventLog.Event12DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[11].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[11].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event13 = (eventLog100WResponse.EventLogEntries[12].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[12].EventLog;
+            endpointEventLog.Event13 = (eventLog100WResponse.EventLogEntries[12].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[12].EventLog;
             endpointEventLog.Event13DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[12].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[12].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event14 = (eventLog100WResponse.EventLogEntries[13].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[13].EventLog;
+            endpointEventLog.Event14 = (eventLog100WResponse.EventLogEntries[13].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[13].EventLog;
             endpointEventLog.Event14DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[13].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[13].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event15 = (eventLog100WResponse.EventLogEntries[14].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[14].EventLog;
+            endpointEventLog.Event15 = (eventLog100WResponse.EventLogEntries[14].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[14].EventLog;
             endpointEventLog.Event15DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[14].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[14].EventTime.ToLocalTime(); ;
-            endpointEventLog.Event16 = (eventLog100WResponse.EventLogEntries[15].EventLog == EventLog.Unknown) ? 255 : (int)eventLog100WResponse.EventLogEntries[15].EventLog;
+            endpointEventLog.Event16 = (eventLog100WResponse.EventLogEntries[15].EventLog == EventLog.NoEvent) ? 255 : (int)eventLog100WResponse.EventLogEntries[15].EventLog;
             endpointEventLog.Event16DateTimeUTC =
                 (eventLog100WResponse.EventLogEntries[15].EventTime == DateTime.MinValue) ? (DateTime?)null : eventLog100WResponse.EventLogEntries[15].EventTime.ToLocalTime(); ;
 
@@ -243,7 +209,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             SetResponseValuesAndStatus(advAMR, response,
                                         (int)response.EndpointType,
                                         response.CollectionTimeUTC,
-                                        AdvancedAMRCommandIdType.ResetDemand);
+                                        AdvancedAMRCommandIdType.DemandResets);
             DemandResult demandResult = new DemandResult();
             demandResult.CommandStatus = (int)response.PassFailCode;
 
@@ -359,7 +325,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         private void ProcessDemandResetTotalResponses(MeterSessionAdvancedAMR advAMR, AdvancedTotalDemandResetCentronBridgeResponse response)
         {
-            SetResponseValuesAndStatus(advAMR, response, (int)response.EndpointType, response.CollectionTimeUTC, AdvancedAMRCommandIdType.ResetDemand);
+            SetResponseValuesAndStatus(advAMR, response, (int)response.EndpointType, response.CollectionTimeUTC, AdvancedAMRCommandIdType.DemandResets);
             DemandResult demand = this.SetDemandResultRecord<AdvancedTotalDemandResetCentronBridgeResponse>(response, advAMR);
             SetRouteRecordIndexes(demand, advAMR);
 

@@ -5,7 +5,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     using System.Linq;
     using Galrivan.Mobile.Common.Data;
     using Galrivan.Mobile.Common.Enumerations;
-    using Galrivan.Mobile.Field.Common.Core.Helpers;
     using Galrivan.Mobile.Field.Common.Core.Logging;
     using Galrivan.Mobile.Field.Common.CoreApplication.Data;
     using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
@@ -336,7 +335,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 advAMR.EndpointTypeResponse = (int)cosemResponse.EndpointType;
                 advAMR.CollectionDateTimeOffset = cosemResponse.CollectionTimeUTC.ToLocalTime();
                 advAMR.EndpointSubtype = cosemResponse.EndpointSubtype;
-                advAMR.ResponseCommandType = AdvancedAMRCommandIdType.AdvancedAMR_Command_PassFail_Response;
+                advAMR.ResponseCommandType = AdvancedAMRCommandIdType.PassFail;
 
                 // SecurityFailed maps to BadAuth with a Valid command code. ActionFailed maps to
                 // AuthenticationRequired with NotSupported. Any other result clears both codes to
@@ -390,7 +389,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             advAMR.EndpointTypeResponse = (int)passFailResponse.EndpointType;
             advAMR.CollectionDateTimeOffset = passFailResponse.CollectionTimeUTC.ToLocalTime();
-            advAMR.ResponseCommandType = AdvancedAMRCommandIdType.AdvancedAMR_Command_PassFail_Response;
+            advAMR.ResponseCommandType = AdvancedAMRCommandIdType.PassFail;
             // A pass/fail reply leaves StatusCode at None. The outcome lives only in
             // CommandStatusCode.
             advAMR.StatusCode = AdvAMRStatusCode.None;
@@ -408,7 +407,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             advAMR.EndpointTypeResponse = (int)errorResponse.EndpointType;
             advAMR.CollectionDateTimeOffset = errorResponse.CollectionTimeUTC.ToLocalTime();
-            advAMR.ResponseCommandType = AdvancedAMRCommandIdType.AdvancedAMR_Command_UnsupportedError;
+            advAMR.ResponseCommandType = AdvancedAMRCommandIdType.UnsupportedCommand;
             // An unsupported-command reply is recorded as Unknown status with NotSupported as the
             // command code. This is the same pair InternalMarkMeterSessionNotSupported writes.
             advAMR.StatusCode = AdvAMRStatusCode.Unknown;
@@ -437,11 +436,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     unsupportedReconAAMR = AdvancedAMRs
                         .Where(item => item.RequestType != AdvancedAMRRequestTypes.Reconfiguration_Request &&
                         item.RequestType != AdvancedAMRRequestTypes.Meter_Session_Reconfiguration_Request &&
-                        item.ResponseCommandType == AdvancedAMRCommandIdType.AdvancedAMR_Command_None).ToList();
+                        item.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse).ToList();
 
                     List<MeterSessionAdvancedAMR> reconfigAAMR = AdvancedAMRs.Where(item => 
                         item.RequestType == AdvancedAMRRequestTypes.Meter_Session_Reconfiguration_Request  
-                        && item.ResponseCommandType == AdvancedAMRCommandIdType.AdvancedAMR_Command_None)
+                        && item.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse)
                         .ToList();
 
                     if (reconfigAAMR.Any())
@@ -453,7 +452,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 {
                     unsupportedReconAAMR = AdvancedAMRs
                         .Where(item => item.RequestType == AdvancedAMRRequestTypes.Reconfiguration_Request
-                        && item.ResponseCommandType == AdvancedAMRCommandIdType.AdvancedAMR_Command_None).ToList();
+                        && item.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse).ToList();
                 }
 
                 // The list stays null for any other marker value, and nothing is marked as not
@@ -496,7 +495,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             foreach (MeterSessionAdvancedAMR aamr in aamrToBeMarked)
             {
                 // Not Supported (LP/RS not supported on registers)
-                aamr.ResponseCommandType = AdvancedAMRCommandIdType.AdvancedAMR_Command_UnsupportedError;
+                aamr.ResponseCommandType = AdvancedAMRCommandIdType.UnsupportedCommand;
                 aamr.StatusCode = AdvAMRStatusCode.Unknown;
                 aamr.CommandStatusCode = Radio.SRead.PassFailErrorCode.NotSupported;
                 aamr.CollectionDateTimeOffset = DateTime.Now.ToLocalTime();

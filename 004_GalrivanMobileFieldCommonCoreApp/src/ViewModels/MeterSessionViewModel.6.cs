@@ -2,24 +2,16 @@ using System;
 using System.Linq;
 using GalaSoft.MvvmLight.Command;
 using Galrivan.Mobile.Common;
-using Galrivan.Mobile.Common.Common;
-using Galrivan.Mobile.Common.Constants;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
-using Galrivan.Mobile.Field.Common.Constants;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
-using Galrivan.Mobile.Field.Common.CoreApplication.ITRIS;
-using Galrivan.Mobile.Field.Common.CoreApplication.MultiRead;
 using Galrivan.Mobile.Field.Common.CoreApplication.Wand;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
-using Galrivan.Mobile.Radio.Communication.SRead.Helpers;
 using Galrivan.Mobile.Radio.SRead;
-using Galrivan.Mobile.Radio.SRead.Messaging;
-using UnitStatusCodeValues = Galrivan.Mobile.Field.Common.CoreApplication.Data.UnitStatusCodeValues;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
@@ -170,19 +162,19 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             // When validateRead is false, Validate is not called, so this tests whatever
             // ReadCondition the model already held. NonStandardRead is not counted as a failure.
-            if (Model.ReadCondition != ReadConditionType.Normal && Model.ReadCondition != ReadConditionType.NonStandardRead)
+            if (Model.ReadCondition != ReadConditionType.None && Model.ReadCondition != ReadConditionType.NonStandardRead)
             {
                 Model.CurrentValidationFailureCount += 1;
             }
 
             // Protocol is tested before SetReadCode below overwrites ReadCode, so this check must
             // stay ahead of it. Otherwise the skip code of a protocol read would survive.
-            if (Model.ReadCode == ReadCodeType.Protocol)
+            if (Model.ReadCode == ReadCodeType.Optical)
             {
                 Model.SkipCode = string.Empty;
             }
 
-            SetReadCode(ReadCodeType.Wand_Reading);
+            SetReadCode(ReadCodeType.Wand);
 
             // The new device ID is stored only on a mismatch. Otherwise ChangedWandDeviceId keeps
             // its prior value.
@@ -268,7 +260,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             Logger.Default.Debug(string.Format("SaveRadioRead: {0}", endpointRead.EndpointId));
             // Continuous mode gets its own read code, and every other mode is recorded as RF_Read.
-            var newReadCode = radioMode == RadioCommandMode.Continuous ? ReadCodeType.RF_Continuous_Read : ReadCodeType.RF_Read;
+            var newReadCode = radioMode == RadioCommandMode.Continuous ? ReadCodeType.DriveBy : ReadCodeType.WalkBy;
             ISupportConsumption sCommRead = endpointRead as ISupportConsumption;
             string reading = string.Empty;
             if (sCommRead != null)
@@ -381,7 +373,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         Model.MeterValue = string.Empty;
                         Model.MeterValue = WalkByController.ConvertWalkByRead(Model, reading, endpointRead.EndpointType);
                         Validate();
-                        if (Model.ReadCondition != ReadConditionType.Normal && Model.ReadCondition != ReadConditionType.NonStandardRead)
+                        if (Model.ReadCondition != ReadConditionType.None && Model.ReadCondition != ReadConditionType.NonStandardRead)
                         {
                             Model.CurrentValidationFailureCount += 1;
                         }
@@ -390,7 +382,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                 // This runs before SetReadCode further down replaces ReadCode. Moving it after
                 // would stop clearing the skip code for protocol reads.
-                if (Model.ReadCode == ReadCodeType.Protocol)
+                if (Model.ReadCode == ReadCodeType.Optical)
                 {
                     Model.SkipCode = string.Empty;
                 }

@@ -46,7 +46,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                 this.Dialogs.AlertAsync(string.Format(Resources.MeterSessionViewModel_FailedToSaveMeterSession, mtrNumber), Resources.Error, "Ok");
                 //Clear the read
-                this.Model.ReadCode = ReadCodeType.UnRead;
+                this.Model.ReadCode = ReadCodeType.Missed;
                 // ReadCode is set to UnRead just before ClearRead, so ClearRead does not increment
                 // ReadClearCount for this path.
                 this.ClearRead();
@@ -84,7 +84,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // Statistics are applied before the read code and skip code are set, so ReadOrder is
             // assigned even when the session is being skipped.
             this.ApplyReadStatistics();
-            this.SetReadCode(ReadCodeType.Skip);
+            this.SetReadCode(ReadCodeType.Skipped);
             this.SetSkipCode(skipCode);
         }
 
@@ -102,7 +102,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             Model.DataCollectorID = m_appSetting.DeviceId;
             Model.DataCollectorUserID = m_appSetting.UserName;
             Model.ReadDateTime = DateTimeOffset.Now;
-            Model.ReadCode = ReadCodeType.Skip;
+            Model.ReadCode = ReadCodeType.Skipped;
             Model.SkipCode = skipCode;
             RaisePropertyChanged("SkipCode");
         }
@@ -177,7 +177,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Clearing to UnRead leaves the collector and time fields alone here; ClearRead blanks
             // them itself afterwards.
-            if (readCode != ReadCodeType.UnRead)
+            if (readCode != ReadCodeType.Missed)
             {
                 Model.DataCollectorID = m_appSetting.DeviceId;
                 Model.DataCollectorUserID = m_appSetting.UserName;
@@ -255,7 +255,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // The clear count only counts clears of a session that actually held a read, skip or
             // other non-UnRead code.
-            if (this.Model.ReadCode != ReadCodeType.UnRead)
+            if (this.Model.ReadCode != ReadCodeType.Missed)
             {
                 Model.ReadClearCount++;
             }
@@ -264,7 +264,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // SetReadCode raises "ReadStatus", but ReadDateTime is nulled again below and
             // DataCollectorID/DataCollectorUserID are blanked, so no collector stamp survives a
             // clear.
-            this.SetReadCode(ReadCodeType.UnRead);
+            this.SetReadCode(ReadCodeType.Missed);
             this.IsReEntry = false;
             Model.MeterValue = string.Empty;
             Model.RawRead = string.Empty;
@@ -335,7 +335,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // outcome on the model.
             if (!string.IsNullOrEmpty(this.Model.MeterValue))
             {
-                if (this.Model.ReadCode == ReadCodeType.UnRead)
+                if (this.Model.ReadCode == ReadCodeType.Missed)
                 {
                     var meter = m_Repository.GetMeterByMeterId(this.Model.MeterId);
 

@@ -4,20 +4,17 @@ using System.Linq;
 using Galrivan.Mobile.Common;
 using GalaSoft.MvvmLight.Messaging;
 using Galrivan.Mobile.Common.Data;
+using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Logging;
-using Galrivan.Mobile.Common.Storage;
-using Galrivan.Mobile.Common.TextManager;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
-using Galrivan.Mobile.Field.Common.CoreApplication.Exceptions;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Radio.Communication;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.SRead;
 
-using Galrivan.Mobile.Radio.Communication.SRead.Common.Enumerations;
 using System.ComponentModel.DataAnnotations;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
@@ -26,7 +23,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     /// Wraps one MeterSession. Read state comes from Model.ReadCode and from the session's advanced
     /// AMR requests, filtered from AMRTwoWayHelper by Model.Id.
     /// </summary>
-    public class MeterSessionViewModel : ViewModelBase<MeterSession>
+    public partial class MeterSessionViewModel : ViewModelBase<MeterSession>
     {   
         #region Constants
         /// <summary>
@@ -62,8 +59,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         #region Properties
 
-        public bool IsRightToLeft { get; }
-
         public bool IsReadDirty
         {
             get
@@ -89,7 +84,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 // All returns true for an empty sequence, so a meter with no requests counts as
                 // having none processed.
-                return AdvancedAMRs.All(aamr => aamr.ResponseCommandType == AdvancedAMRCommandIdType.NotProcessed);
+                return AdvancedAMRs.All(aamr => aamr.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse);
             }
         }
 
@@ -100,7 +95,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return Model.ReadCode == ReadCodeType.NotProcessed;
+                return Model.ReadCode == ReadCodeType.Missed;
             }
         }
 
@@ -142,9 +137,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 {
                     status = MeterReadStatus.Skipped;
                 }
-                else if ((Model.ReadCode == ReadCodeType.NotProcessed) || HasOutstandingRequiredAdvancedAMRs || HasSAWithoutConsumption)
+                else if ((Model.ReadCode == ReadCodeType.Missed) || HasOutstandingRequiredAdvancedAMRs || HasSAWithoutConsumption)
                 {
-                    status = MeterReadStatus.Unread;
+                    status = MeterReadStatus.Missed;
                 }
                 else
                 {
@@ -163,25 +158,25 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 // An already skipped meter also qualifies.
-                return Model.ReadCode == ReadCodeType.NotProcessed || Model.ReadCode == ReadCodeType.Skipped;
+                return Model.ReadCode == ReadCodeType.Missed || Model.ReadCode == ReadCodeType.Skipped;
             }
         }
 
         public bool IsMustRead()
         {
-            return Model.ReadPriority == ReadPriorityType.MustRead;
+            return Model.ReadPriority == ReadPriorityType.Must;
         }
 
         public bool IsForcedRead()
         {
-            return Model.ReadPriority == ReadPriorityType.ForcedRead;
+            return Model.ReadPriority == ReadPriorityType.Force;
         }
 
         public bool IsPassby
         {
             get
             {
-                return Model.ReadPriority == ReadPriorityType.InfoRead;
+                return Model.ReadPriority == ReadPriorityType.PassBy;
             }
         }
 
@@ -244,9 +239,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 // can turn from Read to Unread once the clock passes that time, with no change to
                 // the data.
                 return AdvancedAMRs.Any(x => x.RequiredFlag
-                                             && (x.RequestType == AdvancedAMRRequestTypes.Endpoint //Should be able to capture without a timer
+                                             && (x.RequestType == AdvancedAMRRequestTypes.MIMO //Should be able to capture without a timer
                                                  || (x.RequestedDateTimeUTC == null || x.RequestedDateTimeUTC <= DateTime.UtcNow))
-                                             && x.ResponseCommandType == AdvancedAMRCommandIdType.NotProcessed);
+                                             && x.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse);
             }
         }
 
@@ -260,7 +255,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 }
 
                 return AdvancedAMRs.Any(x => x.RequiredFlag &&
-                                             x.RequestType == AdvancedAMRRequestTypes.GenericSA &&
+                                             x.RequestType == AdvancedAMRRequestTypes.SignedAuthorization &&
                                              x.StatusCode == AdvAMRStatusCode.InprogressWithErrors);
             }
         }
@@ -282,9 +277,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 // lets every outstanding x count.
                 return AdvancedAMRs.Where((item) => item.MeterSessionId == Model.Id).Any((x) =>
                       x.RequiredFlag
-                      && (x.RequestType == AdvancedAMRRequestTypes.Endpoint //Should be able to capture without a timer
+                      && (x.RequestType == AdvancedAMRRequestTypes.MIMO //Should be able to capture without a timer
                           || (x.RequestedDateTimeUTC == null || x.RequestedDateTimeUTC <= DateTime.UtcNow))
-                      && x.ResponseCommandType == AdvancedAMRCommandIdType.NotProcessed && AMRTwoWayHelper.Instance.ActiveUnreadMeterSessionAdvancedAMR.Exists((item) =>
+                      && x.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse && AMRTwoWayHelper.Instance.ActiveUnreadMeterSessionAdvancedAMR.Exists((item) =>
                       item.MeterSessionId == Model.Id && string.IsNullOrEmpty(item.SkipCodeForPromptedRequest) && item.RequiredFlag));
             }
         }
@@ -299,9 +294,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 }
 
                 return AdvancedAMRs.Any(x => x.RequiredFlag
-                                             && x.IsAutoProcess == false && x.ResponseCommandType == AdvancedAMRCommandIdType.NotProcessed
-                                             && (x.RequestType == AdvancedAMRRequestTypes.ConnectSwitch
-                                                 || x.RequestType == AdvancedAMRRequestTypes.DisconnectSwitch));
+                                             && x.IsAutoProcess == false && x.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse
+                                             && (x.RequestType == AdvancedAMRRequestTypes.Connect
+                                                 || x.RequestType == AdvancedAMRRequestTypes.Disconnect));
             }
         }
 
@@ -318,7 +313,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                 return AdvancedAMRs.Any(x => x.RequiredFlag
                                              && x.IsAutoProcess == false
-                                             && x.RequestType == AdvancedAMRRequestTypes.ConnectSwitch);
+                                             && x.RequestType == AdvancedAMRRequestTypes.Connect);
             }
         }
 
@@ -333,7 +328,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                 return AdvancedAMRs.Any(x => x.RequiredFlag
                                              && x.IsAutoProcess == false
-                                             && x.RequestType == AdvancedAMRRequestTypes.DisconnectSwitch);
+                                             && x.RequestType == AdvancedAMRRequestTypes.Disconnect);
             }
         }
 
@@ -350,8 +345,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 // status, so it stays true after the switch request is processed.
                 return AdvancedAMRs.Any(x => x.RequiredFlag
                                              && x.IsAutoProcess == false
-                                             && (x.RequestType == AdvancedAMRRequestTypes.ConnectSwitch
-                                                 || x.RequestType == AdvancedAMRRequestTypes.DisconnectSwitch));
+                                             && (x.RequestType == AdvancedAMRRequestTypes.Connect
+                                                 || x.RequestType == AdvancedAMRRequestTypes.Disconnect));
             }
         }
 
@@ -367,11 +362,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 // Counts only unprocessed required requests of these four types. Connect and
                 // disconnect switches are covered by HasOutstandingPromptedAdvancedAMRs.
                 return AdvancedAMRs.Any(x => x.RequiredFlag
-                                             && x.ResponseCommandType == AdvancedAMRCommandIdType.NotProcessed
+                                             && x.ResponseCommandType == AdvancedAMRCommandIdType.NoResponse
                                              && (x.RequestType == AdvancedAMRRequestTypes.ExtendedEndpoint
-                                                 || x.RequestType == AdvancedAMRRequestTypes.GetTamper
+                                                 || x.RequestType == AdvancedAMRRequestTypes.TampersAndStatus
                                                  || x.RequestType == AdvancedAMRRequestTypes.GGRDStatus
-                                                 || x.RequestType == AdvancedAMRRequestTypes.GenericSA));
+                                                 || x.RequestType == AdvancedAMRRequestTypes.SignedAuthorization));
             }
         }
 
@@ -405,7 +400,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         public bool HasFailedReadCondition
         {
-            get { return Model.ReadCondition != MRReadCondition.None; }
+            get { return Model.ReadCondition != ReadConditionType.None; }
         }
 
         public bool HasTroubleMessage
@@ -438,7 +433,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                        AdvancedAMRs.Any(
                            x =>
                                x.RequiredFlag &&
-                               x.ResponseCommandType != AdvancedAMRCommandIdType.NotProcessed &&
+                               x.ResponseCommandType != AdvancedAMRCommandIdType.NoResponse &&
                                x.CommandStatusCode != PassFailErrorCode.Success);
             }
         }
@@ -563,39 +558,39 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             item => item.MeterSessionId == Model.Id);
 
                     //Set to see if any contingency reads were done
-                    if (m_AdvancedAMRs.Any(x => x.RequestType == AdvancedAMRRequestTypes.GenericSA))
+                    if (m_AdvancedAMRs.Any(x => x.RequestType == AdvancedAMRRequestTypes.SignedAuthorization))
                         HasAnyContingencyReads = true;
 
                     // A required GenericSA makes this true even when it is auto-processed.
                     // Otherwise only required, non-auto connect or disconnect switch requests
                     // count.
                     if (m_AdvancedAMRs.Any(x => x.RequiredFlag
-                         && x.RequestType == AdvancedAMRRequestTypes.GenericSA))
+                         && x.RequestType == AdvancedAMRRequestTypes.SignedAuthorization))
                         HasAnyPromptedAdvancedAMRs = true;
                     else
                     {
                         HasAnyPromptedAdvancedAMRs = m_AdvancedAMRs.Any(x =>
                                                 x.RequiredFlag
                                             && x.IsAutoProcess == false
-                                            && (x.RequestType == AdvancedAMRRequestTypes.ConnectSwitch
-                                                || x.RequestType == AdvancedAMRRequestTypes.DisconnectSwitch));
+                                            && (x.RequestType == AdvancedAMRRequestTypes.Connect
+                                                || x.RequestType == AdvancedAMRRequestTypes.Disconnect));
                     }
 
                     HasConnectAmr = m_AdvancedAMRs.Any(x =>
                                 x.RequiredFlag
                             && x.IsAutoProcess == false
-                            && x.RequestType == AdvancedAMRRequestTypes.ConnectSwitch);
+                            && x.RequestType == AdvancedAMRRequestTypes.Connect);
 
                     // Unlike HasConnectAmr, the arm and disconnect flags do not look at
                     // IsAutoProcess.
                     HasArmConnectAmr = m_AdvancedAMRs.Any(x =>
                                 x.RequiredFlag
-                            && x.RequestType == AdvancedAMRRequestTypes.ConnectSwitch 
+                            && x.RequestType == AdvancedAMRRequestTypes.Connect 
                             && x.IsArmServiceSwitch);
 
                     HasDisconnectAmr = m_AdvancedAMRs.Any(x =>
                                 x.RequiredFlag
-                            && x.RequestType == AdvancedAMRRequestTypes.DisconnectSwitch);
+                            && x.RequestType == AdvancedAMRRequestTypes.Disconnect);
                 }
 
                 return m_AdvancedAMRs;
@@ -788,7 +783,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 var result = false;
                 // True only for the exact, case-sensitive skip code "QF" together with the top bit
                 // (0x80) of Tamper1, which is what position 7 maps to in CheckBitSet.
-                if (Model.SkipCode == "QF" && CheckBitSet(Model.Tamper1, 7))
+                if (Model.SkipCode == "QF" && CheckBitSet((byte)Model.Tamper1, 7))
                 {
                     result = true;
                 }

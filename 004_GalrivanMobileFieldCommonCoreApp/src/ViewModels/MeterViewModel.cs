@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
+using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
@@ -30,7 +31,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             this.m_Repository = repository;
             this.m_AppSettings = appSettings;
-            this.SurveyModel = new SurveyList(this, dialog, repository, surveyHelper);
+            this.SurveyModel = new SurveyList(initialOrder, dialog, repository, surveyHelper);
             m_controlFactory = controlFactory;
         }
 
@@ -45,7 +46,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 // calls.
                 return SimpleIoc.Default.GetInstance<ICurrentModelManager>().DisplayableMeterSessionInfoProxyList
                     .Where(msp => msp.MeterId == this.Model.Id)
-                    .Select(msp=>msp.MeterSession).ToList();
+                    .Select(msp => NewMeterSessionViewModel(msp.MeterSession)).ToList();
             }              
         }
 
@@ -60,24 +61,33 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 var result = SimpleIoc.Default.GetInstance<ICurrentModelManager>().AllMeterSessionInfoProxyList
                     .Where(msp => msp.MeterId == this.Model.Id)
-                    .Select(msp => msp.MeterSession).ToList();
+                    .Select(msp => NewMeterSessionViewModel(msp.MeterSession)).ToList();
 
                 return result;
             }
+        }
+
+        /// <summary>
+        /// The model manager's rows hold the stored sessions; each is wrapped in a new view model
+        /// per read, as the repository's view-model getter did.
+        /// </summary>
+        private MeterSessionViewModel NewMeterSessionViewModel(MeterSession meterSession)
+        {
+            return new MeterSessionViewModel(m_NavigationService, m_Repository, m_AppSettings, m_TelemetryManager, Dialogs, meterSession, m_Repository.RouteStatsManager);
         }
 
         public bool IsProcessed
         {
             // A meter with no sessions counts as processed, because Any over an empty list is
             // false.
-            get { return MeterAllMeterSessions.Any((ms) => { return ms.Model.ReadCode == ReadCodeType.Unknown; }) == false; }
+            get { return MeterAllMeterSessions.Any((ms) => { return ms.Model.ReadCode == ReadCodeType.Missed; }) == false; }
         }
 
         public bool IsAtleastPartiallyProcessed
         {
             // With no sessions this is false, so an empty meter is processed but not partially
             // processed.
-            get { return MeterAllMeterSessions.Any((ms) => { return ms.Model.ReadCode != ReadCodeType.Unknown; }) == true; }
+            get { return MeterAllMeterSessions.Any((ms) => { return ms.Model.ReadCode != ReadCodeType.Missed; }) == true; }
         }
 
         /// <summary>
@@ -211,7 +221,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         private bool PromptedPhotoExists(PromptIndicator promptIndicator)
         {
-            var descriptionToFind = promptIndicator == PromptIndicator.AsFound ? "As Found Meter" : "As Left Meter";
+            var descriptionToFind = promptIndicator == PromptIndicator.Before ? "As Found Meter" : "As Left Meter";
             var photosForMeter = m_Repository.GetMeterPhotos(this.Model.Id);
             // If the repository returns null, the result compares as not equal to true, so the
             // method reports no photo.
@@ -226,12 +236,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public async Task ProcessPhoto(PromptIndicator promptIndicator)
         {
-            var promptModeAppParam = AppDataController.Instance.GetHandheldParameterValue(DataCollectorParameterNames.PromptForPhoto, PromptForPhoto.DeviceControlled);
+            var promptModeAppParam = AppDataController.Instance.GetHandheldParameterValue(DataCollectorParameterNames.Photos_PromptForAllMeters, PromptForPhoto.Flag);
             // The DeviceControlled branch does not check for an existing photo, so it can prompt
             // again after a photo was taken.
-            bool IsValidPromptMode = (promptModeAppParam == PromptForPhoto.DeviceControlled && this.Model.PhotoPromptIndicator == promptIndicator)
-                                     || (((promptModeAppParam == PromptForPhoto.PerMeterAndMSI && promptIndicator == PromptIndicator.AsFound)
-                                          || (promptModeAppParam == PromptForPhoto.PerMeter && promptIndicator == PromptIndicator.AsLeft))
+            bool IsValidPromptMode = (promptModeAppParam == PromptForPhoto.Flag && this.Model.PhotoPromptIndicator == promptIndicator)
+                                     || (((promptModeAppParam == PromptForPhoto.Before && promptIndicator == PromptIndicator.Before)
+                                          || (promptModeAppParam == PromptForPhoto.After && promptIndicator == PromptIndicator.After))
                                          && !PromptedPhotoExists(promptIndicator));
 
             if (IsValidPromptMode)
@@ -248,12 +258,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         private async Task TakePhoto(PromptIndicator promptIndicator)
         {
-            var description = promptIndicator == PromptIndicator.AsFound ? "As Found Meter" : "As Left Meter";
+            var description = promptIndicator == PromptIndicator.Before ? "As Found Meter" : "As Left Meter";
             var photo = await PhotoGridViewModel.TakePicture(this.Model, description);
 
             // A null result and a canceled capture both go to the failure path, which offers to
             // turn the camera off globally.
-            if (photo != null && photo.PhotoStatus != TakePhotoStatus.Canceled)
+            if (photo != null && photo.PhotoStatus != TakePhotoStatus.Error_Not_Taken)
             {
                 // HasPhotos is raised by name so bound views query the repository again.
                 RaisePropertyChanged("HasPhotos");
@@ -348,10 +358,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public IReadingDialog GetPromptForPhoto(PromptIndicator promptIndicator)
         {
-            var promptModeAppParam = AppDataController.Instance.GetHandheldParameterValue(DataCollectorParameterNames.PromptForPhoto, PromptForPhoto.DeviceControlled);
-            var isValidPromptMode = (promptModeAppParam == PromptForPhoto.DeviceControlled && this.Model.PhotoPromptIndicator == promptIndicator)
-                                     || (((promptModeAppParam == PromptForPhoto.PerMeterAndMSI && promptIndicator == PromptIndicator.AsFound)
-                                          || (promptModeAppParam == PromptForPhoto.PerMeter && promptIndicator == PromptIndicator.AsLeft))
+            var promptModeAppParam = AppDataController.Instance.GetHandheldParameterValue(DataCollectorParameterNames.Photos_PromptForAllMeters, PromptForPhoto.Flag);
+            var isValidPromptMode = (promptModeAppParam == PromptForPhoto.Flag && this.Model.PhotoPromptIndicator == promptIndicator)
+                                     || (((promptModeAppParam == PromptForPhoto.Before && promptIndicator == PromptIndicator.Before)
+                                          || (promptModeAppParam == PromptForPhoto.After && promptIndicator == PromptIndicator.After))
                                          && !this.PromptedPhotoExists(promptIndicator));
 
             if (isValidPromptMode)
@@ -417,7 +427,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// The cast assumes the factory returns a SurveyControl for SURVEY_CONTROL. Any other type
         /// throws instead of giving null.
         /// </summary>
-        public SurveyControl GetSurvey(SurveyDisplayIndicator whenToDisplay, List<RouteViewModel> activeRoutes)
+        public SurveyControl GetSurvey(SurveyDisplayIndicator whenToDisplay, List<Route> activeRoutes)
         {
             if (this.SurveyModel.HasSurveysOfType(whenToDisplay, activeRoutes))
             {
@@ -483,7 +493,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             foreach (var meterSession in MeterAllMeterSessions)
             {
                 // AMRDirect is handled together with Optical here and in OpticalCanReadManual.
-                if (meterSession.Model.ReadMethod == ReadMethod.Optical || meterSession.Model.ReadMethod == ReadMethod.AMRDirect)
+                if (meterSession.Model.ReadMethod == ReadMethod.Optical || meterSession.Model.ReadMethod == ReadMethod.OpticalTOU)
                 {
                     meterSession.Skip(skipCode);
                     meterSession.Save();
@@ -497,9 +507,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // Message uses a null or empty test, unlike GetMessage's whitespace test. A
             // whitespace-only message therefore counts here but is never displayed.
             if ((this.Model.Message != null && this.Model.Message != string.Empty
-                && this.Model.MessageDisplayIndicator != DisplayIndicator.None)
+                && this.Model.MessageDisplayIndicator != DisplayIndicator.NoMessage)
                 || (this.Model.UtilityCustomData != null && this.Model.UtilityCustomData != string.Empty
-                 && this.Model.UtilityCustomDataDisplayIndicator != DisplayIndicator.None))
+                 && this.Model.UtilityCustomDataDisplayIndicator != DisplayIndicator.NoMessage))
             {
                 hasMessages = true;
             }
@@ -562,7 +572,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // unread. A single session is never skippable here.
             if (this.MeterMeterSessions.Count > 1)
             {
-                canSkip = MeterMeterSessions.All(meterSession => meterSession.Model.ReadCode == ReadCodeType.Unknown);
+                canSkip = MeterMeterSessions.All(meterSession => meterSession.Model.ReadCode == ReadCodeType.Missed);
             }
             return canSkip;
 
@@ -575,7 +585,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             var result = false;
             foreach (var meterSession in this.MeterAllMeterSessions)
             {
-                if (meterSession.Model.ReadMethod == ReadMethod.Optical || meterSession.Model.ReadMethod == ReadMethod.AMRDirect)
+                if (meterSession.Model.ReadMethod == ReadMethod.Optical || meterSession.Model.ReadMethod == ReadMethod.OpticalTOU)
                 {
                     // The first optical or AMRDirect session that is already processed ends the
                     // whole search with false, even if a later session would allow a manual read.
