@@ -12,6 +12,7 @@ using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Extensions;
 using Galrivan.Mobile.Radio;
+using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.SRead;
 
@@ -154,8 +155,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 			advAMR.ReadingDateTimeUTC = emimoResponse.EmimoReadingDateTime;
 			advAMR.BcdReading = emimoResponse.RequestedReading;
 
-			advAMR.Tamper1 = (int)emimoResponse.Tamper1;
-			advAMR.Tamper2 = (int)emimoResponse.Tamper2;
+			advAMR.Tamper1 = emimoResponse.Tamper >> 0x08;
+			advAMR.Tamper2 = emimoResponse.Tamper & 0xFF;
 		}
 
 		private void SetResponseValuesAndStatus(MeterSessionAdvancedAMR advAMR, IIntervalResponse response, int endpointType, 

@@ -6,6 +6,7 @@ using Galrivan.Mobile.Comms;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
+using Galrivan.Mobile.Radio.SRead;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
@@ -20,9 +21,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Status and collection time are set before the reads are rebuilt, so they are
             // recorded even when the response has no intervals.
-            SetResponseValuesAndStatus(advAMR, twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)twentyFourHourlyResponse, (int)twentyFourHourlyResponse.EndpointType,
                 twentyFourHourlyResponse.CollectionTimeUTC,
-                AdvancedAMRCommandIdType.TwentyFour_Hourly_ChannelIntervals);
+                AdvancedAMRCommandIdType.TwentyFourHour);
 
             // Clearing first means reads from an earlier response never mix with this one, because
             // the list always holds only the reads of the response being processed.
@@ -35,7 +36,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalReadCentronBridge interval = twentyFourHourlyResponse.Intervals[i];
 
-                AddIntervalRead(advAMR, twentyFourHourlyResponse.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)twentyFourHourlyResponse.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             // This check looks at AdvancedAMRReads rather than at the response, so it catches any
@@ -50,7 +51,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // This runs after the loop, and it runs even when RawRead was set to "-1", so the
             // formatted start read is set for empty results as well. It takes the multiplier and
             // interval type from the response, not from the reads.
-            SetFormattedIntervalStartReadFromAMR(advAMR, twentyFourHourlyResponse.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)twentyFourHourlyResponse.EndpointBaseType,
                 twentyFourHourlyResponse.ActualConsumptionMultiplier, twentyFourHourlyResponse.IntervalType);
         }
 
@@ -64,7 +65,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {    
             // Status is recorded first, the same way as in the other handlers, tagged with
             // Forty_DailyIntervals.
-            SetResponseValuesAndStatus(advAMR, fortyDaily100GResponse, (int)fortyDaily100GResponse.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)fortyDaily100GResponse, (int)fortyDaily100GResponse.EndpointType,
                                        fortyDaily100GResponse.CollectionTimeUTC,
                                        AdvancedAMRCommandIdType.FortyDay);
 
@@ -76,7 +77,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalRead100G interval = fortyDaily100GResponse.Intervals[i];
 
-                AddIntervalRead(advAMR, fortyDaily100GResponse.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)fortyDaily100GResponse.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -84,7 +85,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 advAMR.RawRead = "-1";
             }
 
-            SetFormattedIntervalStartReadFromAMR(advAMR, fortyDaily100GResponse.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)fortyDaily100GResponse.EndpointBaseType,
                                                  fortyDaily100GResponse.ActualConsumptionMultiplier, fortyDaily100GResponse.IntervalType);
         }
 
@@ -97,7 +98,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                                      FortyDaily100WResponse fortyDaily100WResponse)
         {
             // This records status under Forty_DailyIntervals before touching the reads.
-            SetResponseValuesAndStatus(advAMR, fortyDaily100WResponse, (int)fortyDaily100WResponse.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)fortyDaily100WResponse, (int)fortyDaily100WResponse.EndpointType,
                                        fortyDaily100WResponse.CollectionTimeUTC,
                                        AdvancedAMRCommandIdType.FortyDay);
 
@@ -108,7 +109,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalRead100W interval = fortyDaily100WResponse.Intervals[i];
 
-                AddIntervalRead(advAMR, fortyDaily100WResponse.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)fortyDaily100WResponse.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -117,7 +118,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 advAMR.RawRead = "-1";
             }
 
-            SetFormattedIntervalStartReadFromAMR(advAMR, fortyDaily100WResponse.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)fortyDaily100WResponse.EndpointBaseType,
                                                  fortyDaily100WResponse.ActualConsumptionMultiplier, fortyDaily100WResponse.IntervalType);
         }
 
@@ -130,7 +131,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                                      FortyDailyCentronBridgeResponse fortyDailyCB1Response)
         {
             // This records status under Forty_DailyIntervals before the reads are rebuilt.
-            SetResponseValuesAndStatus(advAMR, fortyDailyCB1Response, (int)fortyDailyCB1Response.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)fortyDailyCB1Response, (int)fortyDailyCB1Response.EndpointType,
                                        fortyDailyCB1Response.CollectionTimeUTC,
                                        AdvancedAMRCommandIdType.FortyDay);
 
@@ -141,7 +142,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalReadCentronBridge interval = fortyDailyCB1Response.Intervals[i];
 
-                AddIntervalRead(advAMR, fortyDailyCB1Response.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)fortyDailyCB1Response.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -149,7 +150,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 advAMR.RawRead = "-1";
             }
 
-            SetFormattedIntervalStartReadFromAMR(advAMR, fortyDailyCB1Response.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)fortyDailyCB1Response.EndpointBaseType,
                                                  fortyDailyCB1Response.ActualConsumptionMultiplier, fortyDailyCB1Response.IntervalType);
         }
 
@@ -162,7 +163,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                                      FortyDailyChannelIntervalsCentronBridgeResponse fortyDailyCB2Response)
         {
             // Status is tagged Forty_DailyIntervals for this response type too.
-            SetResponseValuesAndStatus(advAMR, fortyDailyCB2Response, (int)fortyDailyCB2Response.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)fortyDailyCB2Response, (int)fortyDailyCB2Response.EndpointType,
                                        fortyDailyCB2Response.CollectionTimeUTC,
                                        AdvancedAMRCommandIdType.FortyDay);
 
@@ -173,7 +174,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalReadCentronBridge interval = fortyDailyCB2Response.Intervals[i];
 
-                AddIntervalRead(advAMR, fortyDailyCB2Response.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)fortyDailyCB2Response.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -181,7 +182,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 advAMR.RawRead = "-1";
             }
 
-            SetFormattedIntervalStartReadFromAMR(advAMR, fortyDailyCB2Response.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)fortyDailyCB2Response.EndpointBaseType,
                                                  fortyDailyCB2Response.ActualConsumptionMultiplier, fortyDailyCB2Response.IntervalType);
         }
 
@@ -194,7 +195,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                                        TableRead100GResponse tableRead100GResponse)
         {
             // This records status under TableReadIntervals before the reads are rebuilt.
-            SetResponseValuesAndStatus(advAMR, tableRead100GResponse, (int)tableRead100GResponse.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)tableRead100GResponse, (int)tableRead100GResponse.EndpointType,
                                        tableRead100GResponse.CollectionTimeUTC,
                                        AdvancedAMRCommandIdType.TableRead);
 
@@ -205,7 +206,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalRead100G interval = tableRead100GResponse.Intervals[i];
 
-                AddIntervalRead(advAMR, tableRead100GResponse.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)tableRead100GResponse.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -214,7 +215,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
 
             // The formatted start read is set even when RawRead is "-1".
-            SetFormattedIntervalStartReadFromAMR(advAMR, tableRead100GResponse.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)tableRead100GResponse.EndpointBaseType,
                                                  tableRead100GResponse.ActualConsumptionMultiplier, tableRead100GResponse.IntervalType);
         }
 
@@ -226,7 +227,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private void ProcessCPTableAnd20DailyResponse(MeterSessionAdvancedAMR advAMR,
                                              CPCommonResponseBase response, AdvancedAMRCommandIdType commandType)
         {
-            SetResponseValuesAndStatus(advAMR, response, (int)response.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)response, (int)response.EndpointType,
                 response.CollectionTimeUTC, commandType);
 
             AdvancedAMRReads.Clear();
@@ -257,7 +258,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                                        TableRead100WResponse tableRead100WResponse)
         {
             // This records status under TableReadIntervals before the reads are rebuilt.
-            SetResponseValuesAndStatus(advAMR, tableRead100WResponse, (int) tableRead100WResponse.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)tableRead100WResponse, (int) tableRead100WResponse.EndpointType,
                 tableRead100WResponse.CollectionTimeUTC,
                 AdvancedAMRCommandIdType.TableRead);
 
@@ -268,7 +269,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalRead100W interval = tableRead100WResponse.Intervals[i];
 
-                AddIntervalRead(advAMR, tableRead100WResponse.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)tableRead100WResponse.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -276,7 +277,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 advAMR.RawRead = "-1";
             }
 
-            SetFormattedIntervalStartReadFromAMR(advAMR, tableRead100WResponse.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)tableRead100WResponse.EndpointBaseType,
                 tableRead100WResponse.ActualConsumptionMultiplier, tableRead100WResponse.IntervalType);
         }
 
@@ -289,7 +290,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                                        TableReadCentronBridgeResponse tableReadCB1Response)
         {
             // This records status under TableReadIntervals before the reads are rebuilt.
-            SetResponseValuesAndStatus(advAMR, tableReadCB1Response, (int)tableReadCB1Response.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)tableReadCB1Response, (int)tableReadCB1Response.EndpointType,
                                        tableReadCB1Response.CollectionTimeUTC,
                                        AdvancedAMRCommandIdType.TableRead);
 
@@ -300,7 +301,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalReadCentronBridge interval = tableReadCB1Response.Intervals[i];
 
-                AddIntervalRead(advAMR, tableReadCB1Response.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)tableReadCB1Response.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -308,7 +309,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 advAMR.RawRead = "-1";
             }
 
-            SetFormattedIntervalStartReadFromAMR(advAMR, tableReadCB1Response.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)tableReadCB1Response.EndpointBaseType,
                                                  tableReadCB1Response.ActualConsumptionMultiplier, tableReadCB1Response.IntervalType);
         }
 
@@ -321,7 +322,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                                        TableReadChannelIntervalsCentronBridgeResponse tableReadCB2Response)
         {
             // This records status under TableReadIntervals before the reads are rebuilt.
-            SetResponseValuesAndStatus(advAMR, tableReadCB2Response, (int)tableReadCB2Response.EndpointType,
+            SetResponseValuesAndStatus(advAMR, (IIntervalResponse)tableReadCB2Response, (int)tableReadCB2Response.EndpointType,
                                        tableReadCB2Response.CollectionTimeUTC,
                                        AdvancedAMRCommandIdType.TableRead);
 
@@ -332,7 +333,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 IntervalReadCentronBridge interval = tableReadCB2Response.Intervals[i];
 
-                AddIntervalRead(advAMR, tableReadCB2Response.EndpointBaseType, interval, interval.ReadDateTime);
+                AddIntervalRead(advAMR, (EndpointType)tableReadCB2Response.EndpointBaseType, interval, interval.ReadDateTime);
             }
 
             if (!AdvancedAMRReads.Any())
@@ -341,7 +342,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
 
             // The formatted start read is set even when no reads were added.
-            SetFormattedIntervalStartReadFromAMR(advAMR, tableReadCB2Response.EndpointBaseType,
+            SetFormattedIntervalStartReadFromAMR(advAMR, (EndpointType)tableReadCB2Response.EndpointBaseType,
                                                  tableReadCB2Response.ActualConsumptionMultiplier, tableReadCB2Response.IntervalType);
         }
     }
