@@ -161,6 +161,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<MeterTypeCodesViewModel>();
             SimpleIoc.Default.Register<SkipCodesViewModel>();
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
+            SimpleIoc.Default.Register<MeterNumberValidationViewModel>();
+            SimpleIoc.Default.Register<ReadValidationReEntryViewModel>();
         }
 
         /// <summary>

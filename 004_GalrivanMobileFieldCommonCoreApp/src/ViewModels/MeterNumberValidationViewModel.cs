@@ -95,7 +95,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_Repo = repository;
             // The verification length comes from a handheld parameter, with 4 passed as the
             // default.
-            m_MeterNumLength = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MeterNumberLocationVerificationLength, 4);
+            m_MeterNumLength = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AuditOptions_NumberOfMeterDigitsCheckedOnVerify, 4);
             Initialize();
         }
 
@@ -197,7 +197,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 else
                 {
                     // Placeholder substitution is on unless the handheld parameter says otherwise.
-                    if (m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.SpecialCharacterSubstitution, true))
+                    if (m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.AuditOptions_AllowXMeterNumberOnVerify, true))
                     {
 
                         // An all-X entry is accepted in place of the real digits and is recorded

@@ -3,6 +3,7 @@ using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
@@ -264,9 +265,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         }
 
         /// <summary>
-        /// Done on the read keyboard: the keyed reading becomes the meter session's keyed read, the
-        /// best read of the session is worked out and saved (IMeterSessionHelper), the meter list
-        /// takes it, and the next meter session comes up.
+        /// Done on the read keyboard: the keyed reading becomes the meter session's keyed read; out
+        /// of its high/low limits it goes to re-entry, else the best read of the session is worked
+        /// out and saved (IMeterSessionHelper), the meter list takes it, and the next meter session
+        /// comes up.
         /// </summary>
         async Task SaveKeyedReadAsync()
         {
@@ -278,6 +280,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             MeterSession meterSession = info.MeterSession;
             meterSession.MeterValue = MeterReadTextBoxContents;
+            // A read outside its limits is keyed again (after the meter number, when the session
+            // validates by it) before it is saved.
+            meterSession.ReadCondition = ReadValidator.GetReadConditionType(info.Meter, meterSession, ReadCalculator.ConvertRead(MeterReadTextBoxContents));
+            if (meterSession.HasFailedReadCondition)
+            {
+                meterSession.CurrentValidationFailureCount += 1;
+                m_NavigationService.NavigateTo(meterSession.TypeOfReadValidation == ReadValidationType.MeterNumber ? ViewConstants.MeterNumberValidationView : ViewConstants.ReadValidationReEntryView);
+                return;
+            }
             meterSession.ReadCode = ReadCodeType.Keyed;
             meterSession.ReadDateTime = DateTimeOffset.Now;
             SimpleIoc.Default.GetInstance<IMeterSessionHelper>().ApplyReadStatistics(meterSession);

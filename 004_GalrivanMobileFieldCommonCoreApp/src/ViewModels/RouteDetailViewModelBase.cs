@@ -252,6 +252,21 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         }
 
         /// <summary>
+        /// Clears the reading of the current meter session not saved yet (a keyed read waiting for
+        /// its validation) and what its validation set. True once it is cleared.
+        /// </summary>
+        public Task<bool> ClearCurrentReading()
+        {
+            MeterSession meterSession = CurrentModelManager.CurrentMeterSessionInfo.MeterSession;
+            meterSession.MeterValue = string.Empty;
+            meterSession.ReadCondition = ReadConditionType.None;
+            meterSession.CurrentValidationFailureCount = 0;
+            meterSession.IsReEntry = false;
+            meterSession.UsedSpecCharOnMtrNumVerify = false;
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
         /// Moves to the next meter session of the filtered list (by session, meter, customer or
         /// missed read) in the system's processing direction.
         /// </summary>
