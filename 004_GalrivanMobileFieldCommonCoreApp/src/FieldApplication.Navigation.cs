@@ -43,6 +43,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.MeterTypeCodesView, typeof(MeterTypeCodesView));
             m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
             m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
+            m_NavigationService.Configure(ViewConstants.IncomingReadsView, typeof(IncomingReadsView));
+            m_NavigationService.Configure(ViewConstants.ReadResultsView, typeof(ReadResultsView));
+            m_NavigationService.Configure(ViewConstants.AlertsView, typeof(AlertsView));
+            m_NavigationService.Configure(ViewConstants.AdvancedAMRListView, typeof(AdvancedAMRListView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -161,6 +161,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<MeterTypeCodesViewModel>();
             SimpleIoc.Default.Register<SkipCodesViewModel>();
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
+            SimpleIoc.Default.Register<IncomingReadsViewModel>();
+            SimpleIoc.Default.Register<ReadResultsViewModel>();
+            SimpleIoc.Default.Register<AlertsViewModel>();
+            SimpleIoc.Default.Register<AdvancedAMRListViewModel>();
         }
 
         /// <summary>

@@ -30,6 +30,13 @@ namespace Galrivan.Mobile.Common.Enumerations
         /// </summary>
         [EnumVisible(IsHidden = true)]
         None,
+        /// <summary>
+        /// Read over the radio (walk-by or drive-by) and no longer missed: the incoming reads
+        /// list's own status, hidden from the meter list's choices.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        [Display(Description = "Incoming")]
+        Incoming,
         [EnumVisible(IsHidden = true)]
         For_Test_Do_Not_Use = 4096
     }

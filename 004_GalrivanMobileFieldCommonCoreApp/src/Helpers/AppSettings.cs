@@ -194,6 +194,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         public bool FilterPanelOpen { get => GetValue(false); set => SetValue(value); }
 
         public bool EndpointToolsFilterPanelOpen { get => GetValue(false); set => SetValue(value); }
+        public bool AlertsFilterPanelOpen { get => GetValue(false); set => SetValue(value); }
 
         public float LastMapViewZoomLevel { get => GetValue(0f); set => SetValue(value); }
 

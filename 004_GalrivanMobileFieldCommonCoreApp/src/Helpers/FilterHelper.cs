@@ -49,6 +49,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     return item.ReadStatus == MeterReadStatus.Missed || item.ReadStatus == MeterReadStatus.Skipped;
                 case StatusType.Alert:
                     return item.HasTamper || !string.IsNullOrEmpty(item.ListOfAlerts);
+                case StatusType.Incoming:
+                    return item.ReadStatus != MeterReadStatus.Missed && (item.ReadMethod == ReadMethod.WalkBy || item.ReadMethod == ReadMethod.DriveBy);
                 case StatusType.Not_Mapped:
                     return item.Latitude == 0 && item.Longitude == 0;
                 default:

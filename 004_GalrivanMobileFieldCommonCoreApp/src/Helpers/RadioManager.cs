@@ -449,6 +449,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 foreach (var msi in sessions)
                 {
                     meterSessionHelper.SaveRadioRead(endpoint, RFReadStatus.ReadSuccessful, Mode, position?.Latitude, position?.Longitude, isBeacon, msi.MeterSession);
+                    // The meter lists show the session as read.
+                    SimpleIoc.Default.GetInstance<ICurrentModelManager>().UpdateMeterInformation(msi.Meter, msi.MeterSession);
                     lock (m_Lock)
                     {
                         m_ReadSessions.Add(msi);

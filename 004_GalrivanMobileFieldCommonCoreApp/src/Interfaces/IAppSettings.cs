@@ -102,6 +102,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         /// </summary>
         bool EndpointToolsFilterPanelOpen { get; set; }
 
+        bool AlertsFilterPanelOpen { get; set; }
+
         /// <summary>
         /// Gets or sets the last MapView zoom level.
         /// </summary>

@@ -2,6 +2,10 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
+using GalaSoft.MvvmLight.Command;
+using System.Windows.Input;
+using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {   
@@ -13,6 +17,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
          public EndpointReadViewModel(IMobileNavigationService navigationService, ITelemetryManager telemetryManager, IDialogs dialogs, EndpointRead initialOrder)
              : base(navigationService, telemetryManager, dialogs, initialOrder)
          {
+            ExpandDetailsCommand = new RelayCommand(() => ExpandDetailsFlag = !ExpandDetailsFlag);
         }
 
         /// <summary>
@@ -20,5 +25,23 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// model.
         /// </summary>
         public ChoiceConnectEndpoint Endpoint { get; set; }
+
+        // The radio reads list's row: the endpoint, its read and, opened, its details.
+        public uint EndpointID => Model.EndpointId;
+
+        public uint? ReadValue => (Endpoint as ISupportConsumption)?.Reading.Read;
+
+        public string EndpointTypeStr => Endpoint?.EndpointType.ToString();
+
+        bool m_ExpandDetailsFlag;
+        public bool ExpandDetailsFlag
+        {
+            get => m_ExpandDetailsFlag;
+            set => Set(ref m_ExpandDetailsFlag, value);
+        }
+
+        public ICommand ExpandDetailsCommand { get; }
+
+        public ImageSource ToggleList => ImageSourceHelper.FromFile("upArrowBig.png");
     }
 }

@@ -97,16 +97,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // over.
             await CurrentModelManager.SetCurrentFilter(INCOMINGLIST_FILTER_NAME,
                 StatusType.Incoming,
-                MeterSessionSearchFields.CodeValue,
+                MeterSessionSearchFields.All,
                 "",
                 MeterCategoryFilter.All,
                 ReadMethodFilter.AllFilters,
-                SortType.LocationOrder);
+                SortType.RouteSequence);
 
 			CurrentMeterSessionFilter = CurrentModelManager.CurrentFilter.MeterStatus;
             CurrentMeterCategoryFilter = CurrentModelManager.CurrentFilter.MeterCategory;
             CurrentReadMethodFilter = CurrentModelManager.CurrentFilter.ReadMethod;
-            CurrentSortByType = SortType.LocationOrder;
+            CurrentSortByType = SortType.RouteSequence;
             MeterSessionSearchField = CurrentModelManager.CurrentFilter.SearchField;
             MeterSessionSearchValue = CurrentModelManager.CurrentFilter.SearchText;
 
@@ -172,7 +172,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         internal void ClearSearch()
         {
-            SearchByField = MeterSessionSearchFields.CodeValue;
+            SearchByField = MeterSessionSearchFields.All;
             SearchByFieldValue = string.Empty;
 
             ApplySearch();
@@ -195,8 +195,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             CurrentMeterSessionFilter = StatusType.Incoming;
             CurrentMeterCategoryFilter = MeterCategoryFilter.All;
             CurrentReadMethodFilter = ReadMethodFilter.AllFilters;
-            MeterSessionSearchField = MeterSessionSearchFields.CodeValue;
-            CurrentSortByType = SortType.LocationOrder;
+            MeterSessionSearchField = MeterSessionSearchFields.All;
+            CurrentSortByType = SortType.RouteSequence;
             MeterSessionSearchValue = string.Empty;
 
             // Runs the same path as the Apply button, so it also toggles the route and filter
@@ -297,8 +297,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 // Otherwise the total counts displayable sessions that are not incomplete and were
                 // read by walk or drive-by.
                 panelRightCount = m_CurrentModelManager.DisplayableMeterSessionInfoProxyList
-                    .Count(x => !x.ReadStatus.Equals(MeterReadStatus.Incomplete) && 
-                                (x.ReadMethod.Equals(ReadMethod.Walk) || x.ReadMethod.Equals(ReadMethod.DriveBy)));
+                    .Count(x => !x.ReadStatus.Equals(MeterReadStatus.Missed) && 
+                                (x.ReadMethod.Equals(ReadMethod.WalkBy) || x.ReadMethod.Equals(ReadMethod.DriveBy)));
             }
 
             // update the list
@@ -345,7 +345,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 if (m_statusTypes == null)
                 {
-                    m_statusTypes = new List<StatusType> { StatusType.Incoming, StatusType.Completed, StatusType.Lost };
+                    m_statusTypes = new List<StatusType> { StatusType.Incoming, StatusType.Done, StatusType.Missed };
                 }
                 return m_statusTypes;
             }
@@ -407,6 +407,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         private void GoToTopOfTheList()
         {
+        }
+
+        /// <summary>
+        /// The tapped read's meter becomes the current one and the reading screen shows it.
+        /// </summary>
+        public void OnRowSelected(MeterSessionInfoProxy meter)
+        {
+            if (meter == null)
+                return;
+            CurrentModelManager.CurrentMeterSessionInfo = meter;
+            m_NavigationService.UpdateDetail(ViewConstants.RouteDetailView);
         }
 
         internal void ToggleSearchPanel()

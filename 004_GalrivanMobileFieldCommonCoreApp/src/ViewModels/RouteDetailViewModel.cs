@@ -58,6 +58,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             CustomKeyboardBackCommand = new RelayCommand(RemoveLastKey);
             ClearCurrentReadingCommand = new RelayCommand(() => MeterReadTextBoxContents = string.Empty);
             CustomKeyboardDoneCommand = new RelayCommand(async () => await SaveKeyedReadAsync());
+            InitializeReadButtons(radioManager, radioHelper);
         }
 
         #region commands
@@ -322,5 +323,77 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 chosen.Command.Execute(chosen.CommandParameter);
             }
         }
+
+        #region radio read buttons
+        // Read Endpoint (ReadAMRCommand), Read Ahead, Read Any and drive-by (ReadContinuousCommand):
+        // the meter sessions to read go to the radio manager's endpoint list, then the radio helper
+        // starts the radio in the button's mode. A targeted read stops once the meter is read.
+        IRadioManager m_RadioManager;
+        IRadioHelper m_RadioHelper;
+
+        public ICommand ReadAMRCommand { get; private set; }
+        public ICommand ReadAheadCommand { get; private set; }
+        public ICommand ReadAnyCommand { get; private set; }
+        public ICommand ReadContinuousCommand { get; private set; }
+
+        void InitializeReadButtons(IRadioManager radioManager, IRadioHelper radioHelper)
+        {
+            m_RadioManager = radioManager;
+            m_RadioHelper = radioHelper;
+            ReadAMRCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.TargetedRead));
+            ReadAheadCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.ReadAhead));
+            ReadAnyCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.ReadAny));
+            ReadContinuousCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.Continuous));
+        }
+
+        /// <summary>
+        /// Starts the radio in the mode, or stops it when it already reads in that mode. Read
+        /// Endpoint reads the current meter; Read Ahead the current and the following missed radio
+        /// meters; Read Any and drive-by every radio meter of the active routes.
+        /// </summary>
+        internal async Task<bool> ReadRadioAsync(RadioCommandMode mode)
+        {
+            if (m_RadioManager.IsInRunningState && m_RadioManager.Mode == mode)
+            {
+                m_RadioHelper.CancelRadio();
+                return false;
+            }
+            MeterSessionInfoProxy current = CurrentModelManager.CurrentMeterSessionInfo;
+            IEnumerable<MeterSessionInfoProxy> sessions;
+            if (mode == RadioCommandMode.TargetedRead)
+            {
+                sessions = current == null ? Enumerable.Empty<MeterSessionInfoProxy>() : new[] { current };
+            }
+            else
+            {
+                sessions = CurrentModelManager.AllMeterSessionInfoProxyList
+                    .Where(item => item.ReadMethod == ReadMethod.WalkBy || item.ReadMethod == ReadMethod.DriveBy);
+                if (mode == RadioCommandMode.ReadAhead)
+                {
+                    sessions = sessions.Where(item => item == current || item.ReadStatus == MeterReadStatus.Missed);
+                }
+            }
+            foreach (var item in sessions.ToList())
+            {
+                m_RadioManager.ProcessMSIFromBuffer(item, mode);
+            }
+            if (mode == RadioCommandMode.TargetedRead)
+            {
+                m_RadioManager.EndpointRead -= TargetedEndpointRead;
+                m_RadioManager.EndpointRead += TargetedEndpointRead;
+            }
+            return await m_RadioHelper.StartRadio(mode);
+        }
+
+        void TargetedEndpointRead(object sender, SaveEndpointReadResult result)
+        {
+            if (result.MSIUpdated && m_RadioManager.TargetedReadFound)
+            {
+                m_RadioManager.EndpointRead -= TargetedEndpointRead;
+                m_RadioHelper.CancelRadio();
+                ThreadHelper.RunOnMainThread(RaiseCurrentMeterSessionChanged);
+            }
+        }
+        #endregion
     }
 }

@@ -9,6 +9,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
     {
         private sealed partial class AlertsHeaderTemplate
         {
+            internal AlertsView root;
+
             /// <summary>
             /// Builds a new header tree on every call, so no view is shared between headers. Every
             /// binding path below is resolved against the BindingContext the header receives, and a

@@ -37,7 +37,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         {
             // The search bar is subscribed to Search_TextChanged in the layout code; CleanUp hands
             // its teardown to the search bar itself.
-            SearchCriteria.CleanUp();
+            SearchCriteria.TextChanged -= Search_TextChanged;
         }
 
         #region Event Handlers
@@ -48,7 +48,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            (ParentViewModel as AlertsViewModel).IsSettingsViewVisible = false;
+            ViewModel.IsSettingsViewVisible = false;
             return base.OnBackButtonPressed();
         }
 
@@ -58,7 +58,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         /// </summary>
         protected void OnItemSelected(object sender, SelectionChangedEventArgs changedEventArgs)
         {
-            ((AlertsViewModel)ParentViewModel).DisplayDetailsPageAsync((ViewableMeter)changedEventArgs.CurrentSelection.FirstOrDefault());
+            ViewModel.DisplayDetailsPageAsync((Data.MeterSessionInfoProxy)changedEventArgs.CurrentSelection.FirstOrDefault());
+        }
+
+        /// <summary>
+        /// A tapped row of the alerts list opens its meter.
+        /// </summary>
+        void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            ViewModel.DisplayDetailsPageAsync((Data.MeterSessionInfoProxy)((BindableObject)sender).BindingContext);
         }
 
         /// <summary>
@@ -67,17 +75,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         /// </summary>
         protected void RouteSelectCheckbox_PropertyChanged(object sender, EventArgs changedEventArgs)
         {
-            ((AlertsViewModel)ParentViewModel).ToggleRouteSelectCheckBox();
+            ViewModel.ToggleRouteSelectCheckBox();
         }
 
         protected void ValidationSelectCheckbox_PropertyChanged(object sender, EventArgs changedEventArgs)
         {
-            ((AlertsViewModel)ParentViewModel).ToggleValidationSelectCheckBox();
+            ViewModel.ToggleValidationSelectCheckBox();
         }
 
         protected void TamperSelectCheckbox_PropertyChanged(object sender, EventArgs changedEventArgs)
         {
-            ((AlertsViewModel)ParentViewModel).ToggleTamperSelectCheckBox();
+            ViewModel.ToggleTamperSelectCheckBox();
         }
 
         /// <summary>
@@ -86,7 +94,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         /// </summary>
         protected void Search_TextChanged(object sender, EventArgs changedEventArgs)
         {
-            ((AlertsViewModel)ParentViewModel).AlertsSearchTextChanged();
+            ViewModel.AlertsSearchTextChanged();
         }
         #endregion
 
@@ -99,7 +107,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(Page.TitleProperty, "Title");
+            SetBinding(Page.TitleProperty, new Binding("Title"));
 
             var driveByItem = new HideableToolbarItem
             {
@@ -170,7 +178,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             SelectAllCheckBoxRoute = new GalrivanCheckBox();
             CodesRoute = new CheckboxListView();
             FilterLayout.Children.Add(CreateCodesPanel(1, "RouteTamperPanelOpen", SelectAllCheckBoxRoute, "RouteSelectAllChecked",
-                RouteSelectCheckbox_PropertyChanged, CodesRoute, "RouteAlertsList", new DataTemplate(LoadRouteCodeTemplate)));
+                RouteSelectCheckbox_PropertyChanged, CodesRoute, "RouteAlertsList", new DataTemplate(LoadCodeTemplate)));
 
             // Validation codes
             FilterLayout.Children.Add(CreateGroupLabel("Validation", 2));
@@ -179,7 +187,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             SelectAllCheckBoxValidation = new GalrivanCheckBox();
             CodesValidation = new CheckboxListView();
             FilterLayout.Children.Add(CreateCodesPanel(3, "ValidationPanelOpen", SelectAllCheckBoxValidation, "ValidationSelectAllChecked",
-                ValidationSelectCheckbox_PropertyChanged, CodesValidation, "ValidationList", new DataTemplate(LoadValidationCodeTemplate)));
+                ValidationSelectCheckbox_PropertyChanged, CodesValidation, "ValidationList", new DataTemplate(LoadCodeTemplate)));
 
             // Tamper codes
             FilterLayout.Children.Add(CreateGroupLabel("Tampers", 4));
@@ -188,7 +196,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             SelectAllCheckBoxTamper = new GalrivanCheckBox();
             CodesTamper = new CheckboxListView();
             FilterLayout.Children.Add(CreateCodesPanel(5, "TamperPanelOpen", SelectAllCheckBoxTamper, "TamperSelectAllChecked",
-                TamperSelectCheckbox_PropertyChanged, CodesTamper, "TamperList", new DataTemplate(LoadTamperCodeTemplate)));
+                TamperSelectCheckbox_PropertyChanged, CodesTamper, "TamperList", new DataTemplate(LoadCodeTemplate)));
 
             // Relation
             var relationLabel = new Label
@@ -383,7 +391,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
                     WinPhone = ScrollBarVisibility.Default
                 },
                 ItemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical) { Span = 1 },
-                ItemTemplate = new DataTemplate(LoadAlertTemplate)
+                ItemTemplate = new DataTemplate(new AlertsHeaderTemplate { root = this }.LoadDataTemplate)
             };
             AlertsList.SetBinding(ItemsView.ItemsSourceProperty, "MetersToDisplay.MainMeterList");
             AlertsList.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsLoading", converter: GetConverter("NegativeBooleanConverter")));
@@ -400,6 +408,28 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         private static IValueConverter GetConverter(string key)
         {
             return (IValueConverter)Application.Current.Resources[key];
+        }
+
+        /// <summary>
+        /// A row of the route, validation and tamper lists: a check box with the item's
+        /// description.
+        /// </summary>
+        private static object LoadCodeTemplate()
+        {
+            var checkBox = new GalrivanCheckBox
+            {
+                AutomationId = "MarketTypeFilterCheckbox",
+                DarkModeTextColor = Color.White,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                IsBold = false,
+                TextColor = Color.Black,
+                VerticalOptions = LayoutOptions.StartAndExpand
+            };
+            checkBox.SetBinding(GalrivanCheckBox.CheckedProperty, new Binding("Checked"));
+            checkBox.SetBinding(GalrivanCheckBox.CheckedTextProperty, new Binding("Description"));
+            checkBox.SetBinding(GalrivanCheckBox.DefaultTextProperty, new Binding("Description"));
+            checkBox.SetBinding(GalrivanCheckBox.UncheckedTextProperty, new Binding("Description"));
+            return new ViewCell { View = checkBox };
         }
 
         private static TapGestureRecognizer CreateTap(string commandPath)

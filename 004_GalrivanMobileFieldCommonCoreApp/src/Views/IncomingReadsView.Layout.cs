@@ -216,15 +216,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             Grid.SetColumn(statusLabel, 0);
             FilterLayout.Children.Add(statusLabel);
 
-            var statusPicker = new BindablePicker
+            var statusPicker = new Picker
             {
                 Title = "",
                 AutomationId = "FilterByStatus"
             };
             Grid.SetRow(statusPicker, 3);
             Grid.SetColumn(statusPicker, 1);
-            statusPicker.SetBinding(BindablePicker.ItemsSourceProperty, "StatusTypeList");
-            statusPicker.SetBinding(BindablePicker.SelectedItemProperty, "CurrentMeterSessionFilter", BindingMode.TwoWay);
+            statusPicker.SetBinding(Picker.ItemsSourceProperty, "StatusTypeList");
+            statusPicker.SetBinding(Picker.SelectedItemProperty, "CurrentMeterSessionFilter", BindingMode.TwoWay);
             FilterLayout.Children.Add(statusPicker);
 
             var categoryLabel = new Label

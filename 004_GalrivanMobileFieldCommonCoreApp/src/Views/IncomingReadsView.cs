@@ -11,12 +11,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 	{
 		private sealed partial class br
 		{
+			internal object[] parentValues;
+			internal IncomingReadsView root;
+
 			internal object LoadDataTemplate()
 			{
 				Grid grid = new Grid();
 				// Each call builds a fresh tree with its own NameScope. That way the same names
 				// can be registered in every row without clashing.
-				NameScope nameScope = new NameScope();
+				INameScope nameScope = new NameScope();
 				NameScope.SetNameScope(grid, nameScope);
 
 				Image image = new Image();

@@ -3,10 +3,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Galrivan.Mobile.Field.Common.CoreApplication.Extensions;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
-using Galrivan.Mobile.Comms.Services.Javascript.Entities.Request.Models;
 using System.ComponentModel;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
-using Galrivan.Mobile.Field.Common.CoreApplication.XamlUtilities;
 using Galrivan.Mobile.Common.Enumerations;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
@@ -14,6 +12,18 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class IncomingReadsView : TelemetryContentPage<IncomingReadsViewModel>
     {
+        private Image FilterExpandImage;
+        private Grid FilterLayout;
+        private Image ArrowImage;
+        private GalrivanCheckBox SelectAllCheckBox;
+        private CheckboxListView Codes;
+        private Entry filterBar;
+        private SearchBar SearchCriteria;
+        private Image SearchExpandImage;
+        private Grid SearchLayout;
+        private Entry searchBar;
+        private CollectionView EndpointList;
+
         public IncomingReadsView() : base()
         {
             InitializeComponent();
@@ -49,6 +59,46 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             checkBox.SetValue(View.VerticalOptionsProperty, LayoutOptions.StartAndExpand);
 
             return new ViewCell { View = checkBox };
+        }
+
+        void GoToTop_Clicked(object sender, System.EventArgs e)
+        {
+            if (ViewModel.EndpointCollection.Count > 0)
+            {
+                EndpointList.ScrollTo(0);
+            }
+        }
+
+        void Search_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            ViewModel.ApplySearch();
+        }
+
+        void SelectCheckbox_PropertyChanged(object sender, System.EventArgs e)
+        {
+            ViewModel.PerformSelectAllSelection(((GalrivanCheckBox.CheckChangedArgs)e).IsChecked);
+        }
+
+        /// <summary>
+        /// A tapped read opens its meter.
+        /// </summary>
+        void TapGestureRecognizer_Tapped(object sender, System.EventArgs e)
+        {
+            ViewModel.OnRowSelected((Data.MeterSessionInfoProxy)((BindableObject)sender).BindingContext);
+        }
+
+        /// <summary>
+        /// The route filter list's rows (CreateCodeCell).
+        /// </summary>
+        private sealed class bq
+        {
+            internal object[] parentValues;
+            internal IncomingReadsView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateCodeCell();
+            }
         }
     }
 }
