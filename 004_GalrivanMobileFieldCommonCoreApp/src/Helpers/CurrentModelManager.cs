@@ -487,6 +487,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 item.MeterReadStatus = meterSession.ReadCode == ReadCodeType.Skipped ? MeterReadStatus.Skipped
                     : meterSession.ReadCode == ReadCodeType.Missed ? MeterReadStatus.Missed : MeterReadStatus.Read;
                 item.ReadTime = meterSession.ReadDateTimeTicks;
+                item.HasTamper = meterSession.HasTamper;
+                item.ListOfAlerts = meterSession.Alerts;
                 UpdateFilteredLists(item);
                 m_RouteHelpers.FirstOrDefault(helper => helper.Model.Id == item.RouteId)?
                     .UpdateRouteDetails(AllMeterSessionInfoProxyList, m_Repository.GetMeterSessionAdvancedAMRs());
