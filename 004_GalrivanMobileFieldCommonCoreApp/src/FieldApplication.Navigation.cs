@@ -45,6 +45,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
             m_NavigationService.Configure(ViewConstants.MeterNumberValidationView, typeof(MeterNumberValidationView));
             m_NavigationService.Configure(ViewConstants.ReadValidationReEntryView, typeof(ReadValidationReEntryView));
+            m_NavigationService.Configure(ViewConstants.IncomingReadsView, typeof(IncomingReadsView));
+            m_NavigationService.Configure(ViewConstants.ReadResultsView, typeof(ReadResultsView));
+            m_NavigationService.Configure(ViewConstants.AlertsView, typeof(AlertsView));
+            m_NavigationService.Configure(ViewConstants.AdvancedAMRListView, typeof(AdvancedAMRListView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

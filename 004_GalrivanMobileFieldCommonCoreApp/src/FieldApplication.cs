@@ -163,6 +163,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
             SimpleIoc.Default.Register<MeterNumberValidationViewModel>();
             SimpleIoc.Default.Register<ReadValidationReEntryViewModel>();
+            SimpleIoc.Default.Register<IncomingReadsViewModel>();
+            SimpleIoc.Default.Register<ReadResultsViewModel>();
+            SimpleIoc.Default.Register<AlertsViewModel>();
+            SimpleIoc.Default.Register<AdvancedAMRListViewModel>();
         }
 
         /// <summary>
