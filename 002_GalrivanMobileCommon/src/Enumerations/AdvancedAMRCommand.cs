@@ -210,5 +210,13 @@ namespace Galrivan.Mobile.Common.Enumerations
         IntervalReadRequest = 46,
         [EnumVisible(IsHidden = true)]
         PowerControl = 47,
+        /// <summary>
+        /// Requests whose time (27-day assignment data) or date and time (also pre-assignment set
+        /// data) are not chosen on the new service read screen.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        GetData27DayAssignmentData = 48,
+        [EnumVisible(IsHidden = true)]
+        GetPreAssignmentSetData = 49,
     }
 }

@@ -2,7 +2,7 @@ namespace Galrivan.Mobile.Common.Enumerations
 {
     /// <summary>
     /// None is 99, not 0. The default value is therefore Consumption. ResetDemand through
-    /// MeterNumber are implicit 1 to 4, PreviousRead is 7, and 5 and 6 are unassigned.
+    /// MeterNumber are implicit 1 to 4, Manual is 5, TryAllReadItemsInList 6, PreviousRead 7.
     /// </summary>
     public enum ReadValidationType
     {
@@ -16,6 +16,11 @@ namespace Galrivan.Mobile.Common.Enumerations
         /// The reading is entered by hand; no previous read is used.
         /// </summary>
         Manual = 5,
+        /// <summary>
+        /// The reading is checked against every read item of the meter's read item list (new
+        /// service and spot read sessions).
+        /// </summary>
+        TryAllReadItemsInList = 6,
         PreviousRead = 7
     };
 }

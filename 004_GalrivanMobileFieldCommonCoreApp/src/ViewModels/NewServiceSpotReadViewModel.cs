@@ -90,8 +90,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             ButtonOneText = Resources.NewServiceSpotReadView_Label_NewService;
             ButtonTwoText = Resources.NewServiceSpotReadView_Label_SpotRead;
             ButtonThreeText = Resources.Cancel;
-            m_CanExecuteFirstButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.NewServiceIndicatorWork);
-            m_CanExecuteSecondButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.SpotRead);
+            m_CanExecuteFirstButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableCreateNewService);
+            m_CanExecuteSecondButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableCreateAdHoc);
 
             m_currMM = currMM;
             m_Repo = repo;
@@ -113,8 +113,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             // Message limits are read once here. The address and meter number limits are fixed
             // constants.
-            m_CustMessageMaxLength = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MaxCharsCustomerMessage, DEFAULT_CUST_MESSAGE_LENGTH);
-            m_MeterMsgMaxLength = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MaxCharsOfMeterMessage, DEFAULT_METER_MSG_MAX_LENGTH); 
+            m_CustMessageMaxLength = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_CustomerMsgLength, DEFAULT_CUST_MESSAGE_LENGTH);
+            m_MeterMsgMaxLength = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_MeterMsgLength, DEFAULT_METER_MSG_MAX_LENGTH); 
         }
 
         #region · UX Properties ·
@@ -150,28 +150,28 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-               return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.UseCustomerMessaging, true);
+               return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_CollectCustomerMessage, true);
             }
         }
         public bool IsMeterMessageEnabled
         {
             get
             {
-               return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.UseMeterMessaging, true);
+               return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_CollectMeterMessage, true);
             }
         }
         public bool IsRILEnabled
         {
             get
             {
-               return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.UseMeterInterrogation, false);
+               return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_UseRIL, false);
             }
         }
         public bool IsConstantMultiplierEnabled
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.UseConstantMultiplier, false);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_CollectConstantMuliplier, false);
             }
         }
         public bool IsWalkByReading
@@ -186,7 +186,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return IsWalkByReading && m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.UseDataLogging, false);
+                return IsWalkByReading && m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_CollectDatalogReads, false);
 
             }
         }
@@ -194,7 +194,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return IsDataloggingEnabled && NewMeterSessionAdvAMR.RequestType != AdvancedAMRRequestTypes.NoAMRRequest;
+                return IsDataloggingEnabled && NewMeterSessionAdvAMR.RequestType != AdvancedAMRRequestTypes.None;
 
             }
         }
@@ -210,7 +210,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.UseGPSCapture, false);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_CollectGPSCoordinates, false);
             }
         }
         public bool AdvAMRTimeOption
@@ -430,7 +430,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     NewMeterSession.ReadMethod = value.RMethod;
                 }
                 else
-                    NewMeterSession.ReadMethod = ReadMethod.SRV;
+                    NewMeterSession.ReadMethod = ReadMethod.Manual;
 
 
                 // With data logging on, the request type follows the handheld parameter. Otherwise
@@ -439,10 +439,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 {
                     if (IsDataloggingEnabled)
                     {
-                        NewMeterSessionAdvAMR.RequestType = (AdvancedAMRRequestTypes)m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.DataLogRequestType, 0);
+                        NewMeterSessionAdvAMR.RequestType = (AdvancedAMRRequestTypes)m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.NewService_DefaultDatalogRequestType, 0);
                     }
                     else
-                        NewMeterSessionAdvAMR.RequestType = AdvancedAMRRequestTypes.NoAMRRequest;
+                        NewMeterSessionAdvAMR.RequestType = AdvancedAMRRequestTypes.None;
                 }
             }
         }
@@ -783,10 +783,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             MeterSession newMeterSession = new MeterSession();
             newMeterSession.MeterId = NewMeter.Id;
             newMeterSession.RouteId = NewCustomer.RouteId;
-            newMeterSession.NumberDials = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.DefaultDialCountNewService, 4);
-            newMeterSession.NumberDecimals = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.DefaultDecimalCountNewService, 0);
-            newMeterSession.ReadMethod = ReadMethod.SRV;
-            newMeterSession.ReadType = m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.DefaultReadType, "00");
+            newMeterSession.NumberDials = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.NewService_DefaultNumDials, 4);
+            newMeterSession.NumberDecimals = m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.NewService_DefaultNumDecimals, 0);
+            newMeterSession.ReadMethod = ReadMethod.Manual;
+            newMeterSession.ReadType = m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.NewService_DefaultReadType, "00");
             // Per-meter session sequence starts at 1 and increases for every session added.
             // ClearPreviousMeterSessionRecords resets it to 1.
             newMeterSession.SequenceNumber = m_meterSessionSequenceNum++;
@@ -821,7 +821,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             //We have established that we are at the MeterSessionTable Record level. 
             //On RIL, there is no way to determine what level of Meter Session we are at yet 
             //in regards to MeterSessionTable and MeterSessionTOU tables.
-            if (mainMeterSession != null && mainMeterSession.ReadMethod == ReadMethod.RIL)
+            if (mainMeterSession != null && mainMeterSession.ReadMethod == ReadMethod.Optical)
             {
                 // A main read is taken from the list only when the list does not read load
                 // profile. With load profile, every read item becomes its own additional session.
@@ -845,7 +845,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                     // Visual-read items leave the main session's read method as it was. Any other
                     // method on the first item replaces RIL on the main session.
-                    if (readItem.ReadMethod != (int)Galrivan.Mobile.Common.Enumerations.ReadMethod.VisualRead)
+                    if (readItem.ReadMethod != (int)Galrivan.Mobile.Common.Enumerations.ReadMethod.Manual)
                         mainMeterSession.ReadMethod = (ReadMethod)readItem.ReadMethod;
 
                     //One of the entries has been used for the meter session. Need to offset
@@ -864,7 +864,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         mainMeterSession.NumberDials = readItem.Dials;
                         mainMeterSession.NumberDecimals = readItem.Decimals;
                         mainMeterSession.ReadType = readItem.ReadType;
-                        mainMeterSession.ReadMethod = ReadMethod.RIL;
+                        mainMeterSession.ReadMethod = ReadMethod.Optical;
                         mainMeterSession.ReadType = readItem.ReadType;
                         mainMeterSession.TypeOfReadValidation = ReadValidationType.TryAllReadItemsInList;
                         // With load profile, all items, including the first, produce additional
@@ -893,7 +893,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 MeterSession meterSession;
 
-                if ((i == 0 && mainMeterSession?.ReadMethod != ReadMethod.RIL) && hasMainRead)
+                if ((i == 0 && mainMeterSession?.ReadMethod != ReadMethod.Optical) && hasMainRead)
                 {
                     meterSession = NewMeterSession;
                     multi = NewMeterSession.ConstantMultiplier;
@@ -920,13 +920,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                 // Under a RIL main session, visual-read items and RIL items both become
                 // visual-read TOU entries. Other methods are copied from the item as they stand.
-                if (mainMeterSession?.ReadMethod == ReadMethod.RIL &&
-                    AllReadItems[i].ReadMethod == (int)ReadMethod.VisualRead)
-                    meterSession.ReadMethod = (ReadMethod)ReadTOUMethodType.VisualRead;
-                else if (AllReadItems[i].ReadMethod != (int)ReadMethod.VisualRead)
+                if (mainMeterSession?.ReadMethod == ReadMethod.Optical &&
+                    AllReadItems[i].ReadMethod == (int)ReadMethod.Manual)
+                    meterSession.ReadMethod = ReadMethod.Manual;
+                else if (AllReadItems[i].ReadMethod != (int)ReadMethod.Manual)
                 {
-                    if (AllReadItems[i].ReadMethod == (int)ReadMethod.RIL)
-                        meterSession.ReadMethod = (ReadMethod)ReadTOUMethodType.VisualRead;
+                    if (AllReadItems[i].ReadMethod == (int)ReadMethod.Optical)
+                        meterSession.ReadMethod = ReadMethod.Manual;
                     else
                     meterSession.ReadMethod = (ReadMethod)(AllReadItems[i].ReadMethod);
                 }
@@ -943,7 +943,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     NewMeterSessions = new List<MeterSession>();
 
                 //NewMeterSessions is the parent of NewMeterSessionTOUs
-                if (mainMeterSession?.ReadMethod == ReadMethod.RIL)
+                if (mainMeterSession?.ReadMethod == ReadMethod.Optical)
                     CreateNewMeterSessionTOU(meterSession, AllReadItems[i]);
 
 
@@ -974,10 +974,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             Regex rex = new Regex(@"[0-9]{1,2}:[0-9]{2}(:[0-9]{2})?(\.[0-9]{1,3})?(([ ,-,/])?[AaPp][Mm])?", RegexOptions.IgnoreCase);
             // The extracted token is parsed with the invariant culture, so AM/PM markers and
             // separators do not depend on the device locale. An empty match makes Parse throw.
-            DateTime param_time = DateTime.Parse(rex.Match(m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.DefaultDefaultAdvancedAMLTime, "12:00 PM")).ToString(), CultureInfo.InvariantCulture);
+            DateTime param_time = DateTime.Parse(rex.Match(m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.NewService_DefaultDatalogTimeOfDay, "12:00 PM")).ToString(), CultureInfo.InvariantCulture);
             // The day offset counts backwards from today's local date. An offset of 2 on the 10th
             // gives the 8th, and 0 gives today.
-            DateTime todayMinusOffset = DateTime.Now.Date.AddDays(-m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.DefaultDayOffset, 0));
+            DateTime todayMinusOffset = DateTime.Now.Date.AddDays(-m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.NewService_DefaultDatalogDayOffset, 0));
             // Combines the offset date with the parameter's time of day. For example, offset 1 and
             // "12:00 PM" on the 10th gives the 9th at 12:00:00.
             DateTime sentDate = new DateTime(todayMinusOffset.Year, todayMinusOffset.Month, todayMinusOffset.Day, param_time.Hour,param_time.Minute,param_time.Second);
@@ -1009,7 +1009,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 HHFFieldPosition = readItem.HHFFieldPosition,
                 DateTimeIndicator = readItem.DateTimeIndicator,
                 RequiredReadItem = readItem.RequiredReadItem,
-                MeterNumber = meterSession.MeterNumber,
+                MeterNumber = NewMeter.MeterNumber,
                 NumberDials = readItem.Dials,
                 NumberDecimals = readItem.Decimals,
                 IsMainReading = readItem.IsMainReading,
@@ -1026,15 +1026,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         private void CreateOpticalRead(MeterSession meterSession)
         {
-            Galrivan.Mobile.Common.Enumerations.LoadProfileType lp = Galrivan.Mobile.Common.Enumerations.LoadProfileType.No;
+            Galrivan.Mobile.Common.Enumerations.LoadProfileType lp = Galrivan.Mobile.Common.Enumerations.LoadProfileType.None;
             bool hasMainRead = false;
 
             if (SelectedReadItemList.ReadLoadProfile)
             {
 
-                lp = Galrivan.Mobile.Common.Enumerations.LoadProfileType.Yes;
+                lp = Galrivan.Mobile.Common.Enumerations.LoadProfileType.Complete;
                 // Load profile reading marks the session for RID load profile.
-                meterSession.ReadLoadProfileFlag = ReadLoadProfileType.RID;
+                meterSession.ReadLoadProfileFlag = ReadLoadProfileType.AllLoadProfileData;
             }
 
             // Any read item in the list turns on TOU register reading.
@@ -1053,7 +1053,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 VisualReadFlag = false,  
 
                 ReadLoadProfieIndicator = lp,
-                DaylightSavingTimeFlag = m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.DefaultUseDST, true),
+                DaylightSavingTimeFlag = m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.OpticalProbe_NSSRDSTFlag, true),
                 MeterIdMismatchIndicator = 1, //This need to be set to the Id of the text (which have also existe,) to improve perf.
                                               //Using "ANY" to that it doesnt do a lookup in file during comm setup in MID
                 TIMName = "ANY",
@@ -1114,8 +1114,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             NewMeter.CustomerId = NewCustomer.Id;
             NewMeter.RouteId = NewCustomer.RouteId;
-            NewMeter.MeterCategory = (MeterCategoryType)m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.DefaultMeterCategory, 4);
-            NewMeter.MeterType = m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.DefaultMeterTypeNewService, "00");
+            NewMeter.MeterCategory = (MeterCategoryType)m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.NewService_DefaultMeterCategory, 4);
+            NewMeter.MeterType = m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.NewService_DefaultMeterType, "00");
             NewMeter.NewServiceFlag = true;
             NewMeter.SequenceWithinCustomer = 1;
             NewMeter.GalrivanSequenceNumber = nextGalrivanSequenceNumber+1;
@@ -1184,7 +1184,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         private async void ExecuteSecondButtonCommand()
         {
-            if (m_CanExecuteSecondButtonCommand == RoleAuthorizationType.Authorized)
+            if (m_CanExecuteSecondButtonCommand == RoleAuthorizationType.Enabled)
             {
                 await ExecuteWorkFlowAction(NewServiceType.SpotRead, WorkFlowDirection.Fore);
             }
@@ -1197,7 +1197,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         private async void ExecuteFirstButtonCommand()
         {
-            if (m_CanExecuteFirstButtonCommand == RoleAuthorizationType.Authorized)
+            if (m_CanExecuteFirstButtonCommand == RoleAuthorizationType.Enabled)
             {
                 // Passes Back, which is ignored in the Initial state because the first step always
                 // moves forward. After that, this button acts as Previous.
@@ -1226,8 +1226,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                 // Once past the start screen the buttons become Previous and Next, which every
                 // user may use. Role checks apply only to choosing new service or spot read.
-                m_CanExecuteFirstButtonCommand = RoleAuthorizationType.Authorized;
-                m_CanExecuteSecondButtonCommand = RoleAuthorizationType.Authorized;
+                m_CanExecuteFirstButtonCommand = RoleAuthorizationType.Enabled;
+                m_CanExecuteSecondButtonCommand = RoleAuthorizationType.Enabled;
 
                 // Records must exist before the first screen change, because the customer screen
                 // binds to NewCustomer.
@@ -1423,7 +1423,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             NewMeterSession.NumberDecimals = CurrentReadItem.Decimals;
             NewMeterSession.NumberDials = CurrentReadItem.Dials;
 
-            if (CurrentReadItem.ReadMethod != (int)Galrivan.Mobile.Common.Enumerations.ReadMethod.VisualRead)
+            if (CurrentReadItem.ReadMethod != (int)Galrivan.Mobile.Common.Enumerations.ReadMethod.Manual)
                 NewMeterSession.ReadMethod = (ReadMethod)CurrentReadItem.ReadMethod;
 
             NewMeterSession.Prompt = CurrentReadItem.TextPrompt;
@@ -1433,10 +1433,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             //Auto create Base Advanced AMR Request
             if (IsDataloggingEnabled)
             {
-                NewMeterSessionAdvAMR.RequestType = (AdvancedAMRRequestTypes)m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.DataLogRequestType, 0);
+                NewMeterSessionAdvAMR.RequestType = (AdvancedAMRRequestTypes)m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.NewService_DefaultDatalogRequestType, 0);
             }
             else
-                NewMeterSessionAdvAMR.RequestType = AdvancedAMRRequestTypes.NoAMRRequest;
+                NewMeterSessionAdvAMR.RequestType = AdvancedAMRRequestTypes.None;
         }
 
         /// <summary>
@@ -1562,8 +1562,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 ButtonTwoText = Resources.NewServiceSpotReadView_Label_SpotRead;
                 Title = Resources.RouteDetailListView_NewService_MainTitle;
 
-                m_CanExecuteFirstButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.NewServiceIndicatorWork);
-                m_CanExecuteSecondButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.SpotRead);
+                m_CanExecuteFirstButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableCreateNewService);
+                m_CanExecuteSecondButtonCommand = DataCollectorRoleManager.Default.GetCurrentUserRolePermissionByName(RoleOperationType.EnableCreateAdHoc);
                 m_WorkFlowCurrentState = WorkFlowStateMachine.Initial;
                 ClearPreviousMeterSessionRecords(false);
                 ContentViewContent = InternalContentFactory(m_WorkFlowCurrentState);
@@ -1632,7 +1632,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         // copied onto the request at save time. The endpoint entered on the read
                         // screen therefore wins over the value captured when the request was
                         // created.
-                        if (currentMeterSessionAdvAMR!=null && currentMeterSessionAdvAMR.RequestType != AdvancedAMRRequestTypes.NoAMRRequest)
+                        if (currentMeterSessionAdvAMR!=null && currentMeterSessionAdvAMR.RequestType != AdvancedAMRRequestTypes.None)
                         {
                             ms.NumberOfAdvancedAMR = 1;
                             currentMeterSessionAdvAMR.AssociatedEndpointId = ms.EndpointId;
@@ -1698,19 +1698,19 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                 ms.TypeOfEndpoint = EndpointType.SiteScan;
                             ms.AssociatedMeterCategory = MeterCategoryType.Irrigation;
                         }
-                        else if (NewMeter.MeterCategory == MeterCategoryType.Steam)
+                        else if (NewMeter.MeterCategory == MeterCategoryType.SteamOrSewer)
                         {
                             ms.Prompt = "STM";
                             if (ms.ReadMethod == ReadMethod.WalkBy)
                                 ms.TypeOfEndpoint = EndpointType.SiteScan;
-                            ms.AssociatedMeterCategory = MeterCategoryType.Steam;
+                            ms.AssociatedMeterCategory = MeterCategoryType.SteamOrSewer;
                         }
-                        else if (NewMeter.MeterCategory == MeterCategoryType.ThermalLoop)
+                        else if (NewMeter.MeterCategory == MeterCategoryType.Thermal)
                         {
                             ms.Prompt = "TML";
                             if (ms.ReadMethod == ReadMethod.WalkBy)
                                 ms.TypeOfEndpoint = EndpointType.SiteScan;
-                            ms.AssociatedMeterCategory = MeterCategoryType.ThermalLoop;
+                            ms.AssociatedMeterCategory = MeterCategoryType.Thermal;
                         }
                         else
                             ms.Prompt = "KWH";
@@ -1725,14 +1725,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     foreach (MeterSessionAdvancedAMR mSAmr in NewMeterSessionAdvAMRs)
                     {
 
-                        if (mSAmr.RequestType != AdvancedAMRRequestTypes.NoAMRRequest)
+                        if (mSAmr.RequestType != AdvancedAMRRequestTypes.None)
                         {
                             // Sessions are created with ANSI format. Only electric meters keep it.
                             if (NewMeter.MeterCategory != MeterCategoryType.Electric)
                                 mSAmr.CommandFormat = AdvAMRCommandFormat.None;
 
-                            if (NewMeter.MeterCategory != MeterCategoryType.ALLS)
-                                mSAmr.DeviceClass = FCSDeviceClass.NotOnFCS;
+                            if (NewMeter.MeterCategory != MeterCategoryType.GasTR)
+                                mSAmr.DeviceClass = FCSDeviceClass.None;
 
                             // The server request type mirrors the request type as an integer.
                             mSAmr.ServerRequestType = (int)mSAmr.RequestType;
@@ -1752,12 +1752,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             // Index 0 assumes the repository returns at least one session for the
                             // new meter. An empty result throws here after the records are already
                             // stored.
-                            result[0].MeterSession.ReadCode = ReadCodeType.NoReadCodeDesignated;
-                result[0].MeterSession.ReadCondition = ReadConditionType.Normal;
+                            result[0].MeterSession.ReadCode = ReadCodeType.Missed;
+                result[0].MeterSession.ReadCondition = ReadConditionType.None;
 
                 m_currMM.AddNewMeterSessionRecords(result);
 
-                m_currMM.CurrentWorkFlow = WorkFlowType.NewServiceOrSpotRead;
+                m_currMM.CurrentWorkFlow = WorkFlowType.NewServiceSpotReadProcessing;
 
                 if (isAMRRequested)
                 {
@@ -1915,7 +1915,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     // FirstOrDefault().Used throws if the method is not in the list. The RIL entry
                     // exists only when interrogation was enabled at construction.
                     m_ReadMethodsCurrent
-                        .Where(m => m.RMethod == ReadMethod.SRV)
+                        .Where(m => m.RMethod == ReadMethod.Manual)
                         .FirstOrDefault()
                         .Used = true;
                 }
@@ -1929,14 +1929,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 if (SelectedReadItemList.SupportWandRead)
                 {
                     m_ReadMethodsCurrent
-                        .Where(m => m.RMethod == ReadMethod.Wand)
+                        .Where(m => m.RMethod == ReadMethod.ScannedRemote)
                         .FirstOrDefault()
                         .Used = true;
                 }
                 if (SelectedReadItemList.SupportOpticalRead)
                 {
                     m_ReadMethodsCurrent
-                        .Where(m => m.RMethod == ReadMethod.RIL)
+                        .Where(m => m.RMethod == ReadMethod.Optical)
                         .FirstOrDefault()
                         .Used = true;
                 }
@@ -1951,20 +1951,20 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             m_ReadMethodsCurrent.Clear();
 
-            ReadMethodsNSHelper myMethod = new ReadMethodsNSHelper(ReadMethod.SRV);
+            ReadMethodsNSHelper myMethod = new ReadMethodsNSHelper(ReadMethod.Manual);
             m_ReadMethodsCurrent.Add(myMethod);
 
             myMethod = new ReadMethodsNSHelper(ReadMethod.WalkBy);
             m_ReadMethodsCurrent.Add(myMethod);
 
-            myMethod = new ReadMethodsNSHelper(ReadMethod.Wand);
+            myMethod = new ReadMethodsNSHelper(ReadMethod.ScannedRemote);
             m_ReadMethodsCurrent.Add(myMethod);
 
             // The RIL method is offered only when meter interrogation is enabled when the view
             // model is built.
             if (IsRILEnabled)
             {
-                myMethod = new ReadMethodsNSHelper(ReadMethod.RIL);
+                myMethod = new ReadMethodsNSHelper(ReadMethod.Optical);
                 m_ReadMethodsCurrent.Add(myMethod);
             }
         }
@@ -1980,7 +1980,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         public async override Task OnAppearing()
         {
-            m_currMM.CurrentWorkFlow = WorkFlowType.NewServiceOrSpotReadSetup;
+            m_currMM.CurrentWorkFlow = WorkFlowType.NewServiceSpotReadWorkFlow;
             Messenger.Default.Send(new HideBackButtonEvent(true));
             if (!string.IsNullOrEmpty(m_currMM.ChangedMeterType))
             {
@@ -1996,7 +1996,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // The workflow is reset only if no later step changed it. After a save it stays
             // NewServiceOrSpotRead.
-            if (m_currMM.CurrentWorkFlow == WorkFlowType.NewServiceOrSpotReadSetup)
+            if (m_currMM.CurrentWorkFlow == WorkFlowType.NewServiceSpotReadWorkFlow)
             {
                 m_currMM.CurrentWorkFlow = WorkFlowType.None;
             }
@@ -2117,7 +2117,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.AdditionalInfoCollectionCustomer, false);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_CollectCustomerAdditionalInfo, false);
             }
         }
 
@@ -2125,7 +2125,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.AdditionalInfoCollectionMeter, false);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.NewService_CollectMeterAdditionalInfo, false);
             }
         }
 
@@ -2133,77 +2133,77 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.MeterDescriptionField1, null);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionMeterInfoField1, null);
             }
         }
         public int Length_MeterInfoField1
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MeterLengthField1, 0);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfMeterInfoField1, 0);
             }
         }
         public string Description_MeterInfoField2
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.MeterDescriptionField2, null);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionMeterInfoField2, null);
             }
         }
         public int Length_MeterInfoField2
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MeterLengthField2, 0);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfMeterInfoField2, 0);
             }
         }
         public string Description_MeterInfoField3
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.MeterDescriptionField3, null);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionMeterInfoField3, null);
             }
         }
         public int Length_MeterInfoField3
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MeterLengthField3, 0);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfMeterInfoField3, 0);
             }
         }
         public string Description_CustomerInfoField1
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.CustomerDescriptionField1, null);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionCustomerInfoField1, null);
             }
         }
         public int Length_CustomerInfoField1
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerLengthField1, 0);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfCustomerInfoField1, 0);
             }
         }
         public string Description_CustomerInfoField2
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.CustomerDescriptionField2, null);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionCustomerInfoField2, null);
             }
         }
         public int Length_CustomerInfoField2
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerLengthField2, 0);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfCustomerInfoField2, 0);
             }
         }
         public string Description_CustomerInfoField3
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.CustomerDescriptionField3, null);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<string>(DataCollectorParameterNames.AdditionalInfo_TextDescriptionCustomerInfoField3, null);
             }
         }
 
@@ -2211,7 +2211,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerLengthField3, 0);
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_LengthOfCustomerInfoField3, 0);
             }
         }
 
@@ -2333,7 +2333,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 //the parameter value need to be subtracted by 1 as parameter values are zero based while the calling methods assume one based
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerStartPosition1, 0) - 1;
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionCustomerInfoField1, 0) - 1;
             }
         }
 
@@ -2342,7 +2342,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 //the parameter value need to be subtracted by 1 as parameter values are zero based while the calling methods assume one based
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerStartPosition2, 0) - 1;
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionCustomerInfoField2, 0) - 1;
             }
         }
         public int CustomerStartPosition3
@@ -2350,7 +2350,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 //the parameter value need to be subtracted by 1 as parameter values are zero based while the calling methods assume one based
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.CustomerStartPosition3, 0) - 1;
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionCustomerInfoField3, 0) - 1;
             }
         }
 
@@ -2359,7 +2359,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 //the parameter value need to be subtracted by 1 as parameter values are zero based while the calling methods assume one based
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MeterStartPosition1, 0) - 1;
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionMeterInfoField1, 0) - 1;
             }
         }
 
@@ -2368,7 +2368,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 //the parameter value need to be subtracted by 1 as parameter values are zero based while the calling methods assume one based
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MeterStartPosition2, 0) - 1;
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionMeterInfoField2, 0) - 1;
             }
         }
         public int MeterStartPosition3
@@ -2376,7 +2376,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 //the parameter value need to be subtracted by 1 as parameter values are zero based while the calling methods assume one based
-                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.MeterStartPosition3, 0) - 1;
+                return m_Repo.DataCollectorCache.GetHandheldParameterValue<int>(DataCollectorParameterNames.AdditionalInfo_StartPositionMeterInfoField3, 0) - 1;
             }
         }
 

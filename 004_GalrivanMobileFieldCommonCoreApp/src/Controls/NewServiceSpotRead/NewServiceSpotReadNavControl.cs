@@ -1,4 +1,3 @@
-using Galrivan.Common.Forms.Resources.Localization;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
