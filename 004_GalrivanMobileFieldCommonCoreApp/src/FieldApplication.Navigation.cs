@@ -44,6 +44,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
             m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
             m_NavigationService.Configure(ViewConstants.NewServiceSpotReadView, typeof(NewServiceSpotReadView));
+            m_NavigationService.Configure(ViewConstants.MeterInfoView, typeof(MeterInfoView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

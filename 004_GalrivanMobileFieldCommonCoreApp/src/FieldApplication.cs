@@ -162,6 +162,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<SkipCodesViewModel>();
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
             SimpleIoc.Default.Register<NewServiceSpotReadViewModel>();
+            SimpleIoc.Default.Register<MeterInfoViewModel>();
         }
 
         /// <summary>

@@ -1,6 +1,4 @@
-using Galrivan.Mobile.Common.Shared;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
-using Galrivan.Mobile.Field.Common.CoreApplication.Language;
 
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using System.Timers;
@@ -9,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
-    [XamlFilePath("Views/MeterInfoView.xaml")]
     public partial class MeterInfoView : Controls.GalrivanContentPage<MeterInfoViewModel>
     {
         public MeterInfoView()
