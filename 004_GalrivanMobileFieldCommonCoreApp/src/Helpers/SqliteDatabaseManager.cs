@@ -197,6 +197,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             typeof(DataCollectorRole),
             typeof(DemandResult),
             typeof(EndpointEventLog),
+            typeof(EndpointFunctionality),
             typeof(EndpointRead),
             typeof(EndpointTranslation),
             typeof(FeatureFlag),

@@ -1029,7 +1029,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             Galrivan.Mobile.Common.Enumerations.LoadProfileType lp = Galrivan.Mobile.Common.Enumerations.LoadProfileType.None;
             bool hasMainRead = false;
 
-            if (SelectedReadItemList.ReadLoadProfile)
+            if (SelectedReadItemList?.ReadLoadProfile == true)
             {
 
                 lp = Galrivan.Mobile.Common.Enumerations.LoadProfileType.Complete;
@@ -1038,7 +1038,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
 
             // Any read item in the list turns on TOU register reading.
-            if (AllReadItems.Count > 0)
+            if (AllReadItems?.Count > 0)
             {
                 hasMainRead = true;
             }
