@@ -49,6 +49,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.ReadResultsView, typeof(ReadResultsView));
             m_NavigationService.Configure(ViewConstants.AlertsView, typeof(AlertsView));
             m_NavigationService.Configure(ViewConstants.AdvancedAMRListView, typeof(AdvancedAMRListView));
+            m_NavigationService.Configure(ViewConstants.NewServiceSpotReadView, typeof(NewServiceSpotReadView));
+            m_NavigationService.Configure(ViewConstants.MeterInfoView, typeof(MeterInfoView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

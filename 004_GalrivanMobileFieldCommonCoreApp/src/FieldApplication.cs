@@ -167,6 +167,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<ReadResultsViewModel>();
             SimpleIoc.Default.Register<AlertsViewModel>();
             SimpleIoc.Default.Register<AdvancedAMRListViewModel>();
+            SimpleIoc.Default.Register<NewServiceSpotReadViewModel>();
+            SimpleIoc.Default.Register<MeterInfoViewModel>();
         }
 
         /// <summary>

@@ -214,5 +214,13 @@ namespace Galrivan.Mobile.Common.Enumerations
         ExtendedEndpoint = 48,
         [EnumVisible(IsHidden = true)]
         GGRDStatus = 49,
+        /// <summary>
+        /// Requests whose time (27-day assignment data) or date and time (also pre-assignment set
+        /// data) are not chosen on the new service read screen.
+        /// </summary>
+        [EnumVisible(IsHidden = true)]
+        GetData27DayAssignmentData = 50,
+        [EnumVisible(IsHidden = true)]
+        GetPreAssignmentSetData = 51,
     }
 }
