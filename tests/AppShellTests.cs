@@ -64,7 +64,8 @@ namespace Galrivan.Tests
                 Assert.Contains(typeof(IMobileNavigationService), registered);
                 // The pages of one meter take the current meter session when they are built; at log-on there is none.
                 var builtOnTheCurrentMeter = new[] { typeof(BreakViewModel), typeof(ResequenceViewModel), typeof(CustomerInfoViewModel), typeof(RouteStartupSurveyViewModel),
-                    typeof(CodesViewModel), typeof(EditCodesViewModel), typeof(EditTroubleCodesViewModel), typeof(MeterTypeCodesViewModel), typeof(SkipCodesViewModel) };
+                    typeof(CodesViewModel), typeof(EditCodesViewModel), typeof(EditTroubleCodesViewModel), typeof(MeterTypeCodesViewModel), typeof(SkipCodesViewModel),
+                    typeof(CaptureGpsViewModel) };
                 Assert.All(registered.Except(builtOnTheCurrentMeter), type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
             }
             finally

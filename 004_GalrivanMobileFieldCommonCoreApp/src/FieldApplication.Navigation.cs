@@ -43,6 +43,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.MeterTypeCodesView, typeof(MeterTypeCodesView));
             m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
             m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
+            m_NavigationService.Configure(ViewConstants.CaptureGpsView, typeof(CaptureGpsView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -161,6 +161,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<MeterTypeCodesViewModel>();
             SimpleIoc.Default.Register<SkipCodesViewModel>();
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
+            SimpleIoc.Default.Register<CaptureGpsViewModel>();
         }
 
         /// <summary>

@@ -119,10 +119,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       {
         resultView = new MultiplierValidationControl ();
       }
-      else
+      else if ( controlName == ViewControlFactory.GPS_DIALOG_CONTROL )
       {
-        // The GPS dialog control (ViewControlFactory.2.cs, out of the build until its map is).
-        CreateControlNotInBuild ( controlName, ref resultView );
+        resultView = new GPSCaptureControl ();
       }
       // Casting null gives null. A matched view that does not implement IReadingDialog throws
       // InvalidCastException here.
@@ -169,10 +168,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       {
         resultView = new Controls.SkipAllMissedReads.SkipCodeSelectionControl ();
       }
+      else if ( controlName == ViewControlFactory.SIMPLE_GPS_CAPTURE_CONTROL )
+      {
+        // Same type as GPS_DIALOG_CONTROL but under a different key. GPSCaptureControl must
+        // implement both IReadingDialog and ISimpleNavigationControl or one of the casts throws.
+        resultView = new GPSCaptureControl ();
+      }
       else
       {
-        // The GPS capture, change-meter data and read item controls (ViewControlFactory.2.cs,
-        // out of the build until their view models are).
+        // The change-meter data and read item controls (ViewControlFactory.2.cs, out of the
+        // build until their view models are).
         CreateSimpleNavigationControlNotInBuild ( controlName, ref resultView );
       }
 
@@ -181,8 +186,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       // ISimpleNavigationControl throws here. Every call builds a new view instance.
       return (ISimpleNavigationControl)resultView;
     }
-
-    partial void CreateControlNotInBuild ( string controlName, ref View resultView );
 
     partial void CreateSimpleNavigationControlNotInBuild ( string controlName, ref View resultView );
   }
