@@ -9,7 +9,6 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
-using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
@@ -115,6 +114,52 @@ namespace Galrivan.Tests
             Assert.Equal((latitude, longitude), (StoredMeter(3).Latitude, StoredMeter(3).Longitude));
             Assert.Equal(fix == null, page.GPSCaptureMgr.GPSCaptureError != null);
             Assert.Equal(fix == null ? new[] { "OpenSettings GPS" } : new string[0], m_Navigation);
+        }
+
+        // Job: the route map shows a pin for each meter with a location; the meters without one
+        // are listed on the missing pins page, whose Make Current makes that meter current and
+        // goes back to the page that opened the map.
+        [Fact]
+        public async Task TheRouteMapPinsTheMetersWithALocationAndListsTheOthers()
+        {
+            await OpenMeterAsync(1);
+            var map = new MeterMapViewModel(m_NavigationService, Proxy<ITelemetryManager>(), Proxy<IDialogs>(), m_Manager, Proxy<IDriveByState>());
+            map.Initialize(MapMode.Route);
+
+            Assert.Equal(new[] { "C1", "C2" }, map.PinLocations.Select(pin => pin.Name));
+            Assert.Equal("1 of 3 meters have no location", map.PinsLoadedMessage);
+            map.MissingPinsCommand.Execute(null);
+
+            var missing = new MissingPinsViewModel(m_NavigationService, Proxy<ITelemetryManager>(), Proxy<IDialogs>(), m_Manager) { TimesToNavigateBack = 2 };
+            await missing.OnAppearing();
+            Assert.Equal(new[] { "3 Oak Street" }, missing.MeterPinList.Select(pin => pin.Address));
+            missing.MeterPinList.Single().MakeCurrentMeterCommand.Execute(missing.TimesToNavigateBack);
+
+            Assert.Equal("M-3", m_Manager.CurrentMeterSessionInfo.MeterNumber);
+            Assert.Equal(new[] { "NavigateTo MissingPinsView 2", "GoBack", "GoBack" }, m_Navigation);
+        }
+
+        // Rules: the meter map shows only the current meter; a tapped pin offers Make Current
+        // unless it is already the current meter, which Make Current then becomes.
+        [Theory]
+        [InlineData(MapMode.Meter, 2, "C2", false)]
+        [InlineData(MapMode.Route, 2, "C1", true)]
+        [InlineData(MapMode.Route, 3, "C2", true)]
+        public async Task ATappedPinCanBeMadeTheCurrentMeter(MapMode mode, int current, string tapped, bool offered)
+        {
+            await OpenMeterAsync(current);
+            var map = new MeterMapViewModel(m_NavigationService, Proxy<ITelemetryManager>(), Proxy<IDialogs>(), m_Manager, Proxy<IDriveByState>());
+            map.Initialize(mode);
+            Assert.Equal(mode == MapMode.Meter ? 1 : 2, map.MeterPins.Count);
+
+            var pin = map.MeterPins.Single(p => p.Name == tapped);
+            map.ShowDetailCommand.Execute(new Galrivan.Mobile.Field.Common.CoreApplication.AppControllers.ExtendedPin { Name = pin.Name, Address = pin.Address, Latitude = pin.Latitude, Longitude = pin.Longitude });
+            Assert.True(map.HasSelectedPin);
+            Assert.Equal(offered, map.ShowMakeCurrentMeter);
+            map.MakeCurrentMeter.Execute(null);
+
+            Assert.Equal("M-" + tapped.Substring(1), m_Manager.CurrentMeterSessionInfo.MeterNumber);
+            Assert.Equal(new[] { "GoBack" }, m_Navigation);
         }
 
         private CaptureGpsViewModel NewCaptureGpsPage()

@@ -44,6 +44,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
             m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
             m_NavigationService.Configure(ViewConstants.CaptureGpsView, typeof(CaptureGpsView));
+            m_NavigationService.Configure(ViewConstants.MapView, typeof(MapView));
+            m_NavigationService.Configure(ViewConstants.MissingPinsView, typeof(MissingPinsView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

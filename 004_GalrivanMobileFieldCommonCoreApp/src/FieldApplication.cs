@@ -162,6 +162,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<SkipCodesViewModel>();
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
             SimpleIoc.Default.Register<CaptureGpsViewModel>();
+            SimpleIoc.Default.Register<MeterMapViewModel>();
+            SimpleIoc.Default.Register<MissingPinsViewModel>();
         }
 
         /// <summary>
