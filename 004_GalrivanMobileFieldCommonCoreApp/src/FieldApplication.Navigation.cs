@@ -43,6 +43,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.MeterTypeCodesView, typeof(MeterTypeCodesView));
             m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
             m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
+            m_NavigationService.Configure(ViewConstants.RouteStatisticsView, typeof(RouteStatisticsView));
+            m_NavigationService.Configure(ViewConstants.ReseqByReadOrderSelectView, typeof(ReseqByReadOrderSelectView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -161,6 +161,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<MeterTypeCodesViewModel>();
             SimpleIoc.Default.Register<SkipCodesViewModel>();
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
+            SimpleIoc.Default.Register<RouteStatisticsViewModel>();
+            SimpleIoc.Default.Register<ReseqByReadOrderSelectViewModel>();
         }
 
         /// <summary>
