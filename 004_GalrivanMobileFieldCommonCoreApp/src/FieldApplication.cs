@@ -172,6 +172,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<CaptureGpsViewModel>();
             SimpleIoc.Default.Register<MeterMapViewModel>();
             SimpleIoc.Default.Register<MissingPinsViewModel>();
+            SimpleIoc.Default.Register<RouteStatisticsViewModel>();
+            SimpleIoc.Default.Register<ReseqByReadOrderSelectViewModel>();
         }
 
         /// <summary>
