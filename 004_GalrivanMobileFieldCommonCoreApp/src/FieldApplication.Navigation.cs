@@ -43,6 +43,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.MeterTypeCodesView, typeof(MeterTypeCodesView));
             m_NavigationService.Configure(ViewConstants.SkipCodesView, typeof(SkipCodesView));
             m_NavigationService.Configure(ViewConstants.SkipAllMissedReadsView, typeof(SkipAllMissedReadsView));
+            m_NavigationService.Configure(ViewConstants.PhotoGridView, typeof(PhotoGridView));
+            m_NavigationService.Configure(ViewConstants.PhotoCarouselView, typeof(PhotoCarouselView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

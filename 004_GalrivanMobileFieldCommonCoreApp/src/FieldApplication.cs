@@ -161,6 +161,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<MeterTypeCodesViewModel>();
             SimpleIoc.Default.Register<SkipCodesViewModel>();
             SimpleIoc.Default.Register<SkipAllMissedReadsViewModel>();
+            SimpleIoc.Default.Register<PhotoGridViewModel>();
+            SimpleIoc.Default.Register<PhotoCarouselViewModel>();
         }
 
         /// <summary>
@@ -181,6 +183,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add(nameof(ReadContinuousStateToTextConverter), new ReadContinuousStateToTextConverter());
             Resources.Add("StateToImage", new StateToImageConverter());
             Resources.Add(nameof(MeterValueToFormattedTextConverter), new MeterValueToFormattedTextConverter());
+            Resources.Add(nameof(DateTimeUTCToLocalTimeConverter), new DateTimeUTCToLocalTimeConverter());
         }
 
         /// <summary>

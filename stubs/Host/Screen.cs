@@ -297,6 +297,16 @@ namespace PhoneHost
                     Line("button: [" + (button.Text ?? button.AutomationId ?? button.StyleId) + "]" + (button.IsEnabled ? "" : "(off)"));
                     if (button.IsEnabled) AddTap(() => button.SendClicked(), button.Text, button.AutomationId, button.StyleId);
                     return;
+                case Image picture:
+                {
+                    // A picture made from data (a stream, e.g. a photo) or a tappable image; not
+                    // the icons of list rows.
+                    var gesture = GestureOf(picture);
+                    if (picture.Source == null || m_Row != null || (gesture == null && !(picture.Source is StreamImageSource))) return;
+                    Line("image" + Id(picture));
+                    if (gesture != null) AddTap(gesture, picture.AutomationId, picture.StyleId);
+                    return;
+                }
                 case ImageButton image:
                     Line("button: [" + (image.AutomationId ?? image.StyleId ?? "image") + "]");
                     if (image.IsEnabled) AddTap(() => image.SendClicked(), image.AutomationId, image.StyleId);

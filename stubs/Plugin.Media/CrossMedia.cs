@@ -5,6 +5,6 @@ namespace Plugin.Media
 {
     public static class CrossMedia
     {
-        public static IMedia Current { get; } = new NoCameraMedia();
+        public static IMedia Current { get; } = new PhoneCamera();
     }
 }

@@ -1,6 +1,9 @@
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
+using System;
+using System.IO;
 using SQLite;
+using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Common.Data
 {
@@ -17,6 +20,8 @@ namespace Galrivan.Mobile.Common.Data
         private bool m_IsDirty;
         private bool m_IsUpdating;
         private TakePhotoStatus m_PhotoStatus;
+        private DateTime m_DateTimeUTC;
+        private string m_Comments;
 
         public Photo() : base() { }
 
@@ -44,6 +49,22 @@ namespace Galrivan.Mobile.Common.Data
         /// The picture as it is stored (JPEG bytes).
         /// </summary>
         public byte[] Image { get => m_Image; set => Set(ref m_Image, value); }
+
+        /// <summary>
+        /// When the picture was taken (UTC).
+        /// </summary>
+        public DateTime DateTimeUTC { get => m_DateTimeUTC; set => Set(ref m_DateTimeUTC, value); }
+
+        /// <summary>
+        /// The reader's comments on the photo.
+        /// </summary>
+        public string Comments { get => m_Comments; set { if (Set(ref m_Comments, value)) IsDirty = true; } }
+
+        /// <summary>
+        /// The picture for an Image view (null while there is none); not stored.
+        /// </summary>
+        [Ignore]
+        public ImageSource ImageSource => Image == null ? null : ImageSource.FromStream(() => new MemoryStream(Image));
 
         /// <summary>
         /// Set when the description changed since the photo was last saved; not stored.

@@ -1,3 +1,4 @@
+using System;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Interfaces;
@@ -11,13 +12,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
     public static class ImageHelper
     {
         /// <summary>
-        /// Reads the captured file into photo.Image. The caller stores the photo and then deletes
-        /// the file.
+        /// Reads the captured file into photo.Image and stamps the time it was taken. The caller
+        /// stores the photo and then deletes the file.
         /// </summary>
         public static void UpdateMetaData(Photo photo, MediaFile mediaFile)
         {
             var systemIO = SimpleIoc.Default.GetInstance<ISystemIO>();
             photo.Image = systemIO.FileReadAllBytes(mediaFile.Path);
+            photo.DateTimeUTC = DateTime.UtcNow;
         }
     }
 }

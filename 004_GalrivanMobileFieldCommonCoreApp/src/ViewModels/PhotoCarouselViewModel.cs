@@ -8,11 +8,11 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Properties;
 using Xamarin.Forms;
-using PreferredConstructor = GalaSoft.MvvmLight.Ioc.PreferredConstructorAttribute;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
@@ -24,8 +24,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     {
         private IRepository m_Repository;
 
-        private ObservableCollection<Photo> m_Photos;
-        private Photo m_CurrentItem;
+        private ObservableCollection<PhotoViewModel> m_Photos;
+        private PhotoViewModel m_CurrentItem;
         private ICommand m_DeleteCommand;
         private readonly ICurrentModelManager m_CurrentModelManager;
         private readonly IImageResizer m_ImageResizer;
@@ -39,7 +39,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_Repository = repository;
             m_CurrentModelManager = currentModelManager;
             m_ImageResizer = imageResizer;
-            m_Photos = new ObservableCollection<Photo>();
+            m_Photos = new ObservableCollection<PhotoViewModel>();
             m_DeleteCommand = new RelayCommand(async () => await DeletePhoto());
         }
 
@@ -74,13 +74,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // instance lists each photo twice.
             foreach (var item in m_Repository.GetMeterPhotos(Meter.Id))
             {
-                Photos.Add(item);
+                Photos.Add(new PhotoViewModel(m_NavigationService, m_CurrentModelManager, m_ImageResizer, m_TelemetryManager, m_Repository, Dialogs, item));
             }
 
             CurrentItem = m_Photos[startingIndex - 1];
         }
 
-        public ObservableCollection<Photo> Photos
+        public ObservableCollection<PhotoViewModel> Photos
         {
             get { return m_Photos; }
         }
@@ -94,7 +94,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // flagged IsDirty.
             foreach (var photo in Photos)
             {
-                m_Repository.Update(photo);
+                m_Repository.Update(photo.Model);
             }
         }
 
@@ -104,7 +104,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 if (photo.IsDirty)
                 {
-                    m_Repository.Update(photo);
+                    m_Repository.Update(photo.Model);
                     // The flag is cleared only after Update returns, so a photo whose update
                     // throws stays dirty for the next call.
                     photo.IsDirty = false;
@@ -112,7 +112,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
         }
 
-        public Photo CurrentItem
+        public PhotoViewModel CurrentItem
         {
             get { return m_CurrentItem; }
             set { Set(ref m_CurrentItem, value); }
@@ -139,7 +139,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                var requireValidationPhoto = DataCollectorProfileManager.Default.GetProfilePropertyValue(Galrivan.Mobile.Common.Enumerations.ProfilePropertyNames.RequireValidationPhoto, false);
+                var requireValidationPhoto = DataCollectorProfileManager.Default.GetProfilePropertyValue(Galrivan.Mobile.Common.Enumerations.ProfilePropertyNames.RequirePhotoValidation, false);
                 if (requireValidationPhoto)
                 {
                     if (m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.ReadMethod.Equals(ReadMethod.Manual) && !m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.IsMSINotProcessed)
@@ -163,19 +163,19 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 var description = "Validation";
                 if (string.Equals(description, CurrentItem.Description) 
-                    && m_Repository.GetMeterPhotoCountByDescription(CurrentItem.Id, description) == 1)
+                    && m_Repository.GetMeterPhotoCountByDescription(CurrentItem.Model.MeterId, description) == 1)
                 {
                     await Dialogs.AlertAsync(string.Format("One \"{0}\" photo must remain for this meter.", description), CANNOT_DELETE_PHOTO_TITLE, "Ok");
                     return;
                 }
             }
-            if (PromptedPhoto != PromptIndicator.None)
+            if (PromptedPhoto != PromptIndicator.Never)
             {
                 // Any prompt other than AsFound is matched against the "As Left Meter"
                 // description.
-                string description = (PromptedPhoto == PromptIndicator.AsFound ? PhotoGridViewModel.AS_FOUND_METER_DESCRIPTION : PhotoGridViewModel.AS_LEFT_METER_DESCRIPTION);
+                string description = (PromptedPhoto == PromptIndicator.Before ? PhotoGridViewModel.AS_FOUND_METER_DESCRIPTION : PhotoGridViewModel.AS_LEFT_METER_DESCRIPTION);
                 if (string.Equals(description, CurrentItem.Description)
-                     && m_Repository.GetMeterPhotoCountByDescription(CurrentItem.Id, description) == 1)
+                     && m_Repository.GetMeterPhotoCountByDescription(CurrentItem.Model.MeterId, description) == 1)
                 {
                     await Dialogs.AlertAsync(string.Format("One \"{0}\" photo must remain for this meter.", description), CANNOT_DELETE_PHOTO_TITLE, "Ok");
                     return;
@@ -189,7 +189,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 var description = PhotoGridViewModel.SKIP_DESCRIPTION;
                 if (string.Equals(description, CurrentItem.Description)
-                     && m_Repository.GetMeterPhotoCountByDescription(CurrentItem.Id, description) == 1)
+                     && m_Repository.GetMeterPhotoCountByDescription(CurrentItem.Model.MeterId, description) == 1)
                 {
                     await Dialogs.AlertAsync(string.Format("One \"{0}\" photo must remain for this meter.", description), CANNOT_DELETE_PHOTO_TITLE, "Ok");
                     return;
@@ -200,7 +200,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 // The repository row goes first, then the in-memory item, then navigation returns
                 // to the grid, which reloads its photos when it appears again.
-                m_Repository.Delete(CurrentItem);
+                m_Repository.Delete(CurrentItem.Model);
                 Photos.Remove(CurrentItem);
                 m_NavigationService.GoBack();
             }

@@ -18,7 +18,6 @@ using System.Collections.Specialized;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using PreferredConstructor = GalaSoft.MvvmLight.Ioc.PreferredConstructorAttribute;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
@@ -168,7 +167,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public static int MaxPhotos(IRepository repo)
         {
-            return repo.DataCollectorCache.GetHandheldParameterValue(DataCollectorParameterNames.PhotosMeter, 12);
+            return repo.DataCollectorCache.GetHandheldParameterValue(DataCollectorParameterNames.Photos_MaximumPhotosPerMeter, 12);
         }
 
         public void LoadPhotos()
@@ -253,12 +252,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             if (!AppSettings.CameraEnabled)
             {
-                Dialogs.ShowToast("Please enable the camera in global settings.", "Camera disabled", ToastType.Warning);
+                Dialogs.ShowToast("Please enable the camera in global settings.", "Camera disabled", ToastType.Warn);
                 return;
             }
             Photo photo = await TakePicture(Meter, m_NavigationService, m_CurrentModelManager, m_ImageResizer, m_TelemetryManager, m_Repository, Dialogs, m_Description);
             // A cancelled or failed capture is not added to the grid.
-            if (photo == null || photo.PhotoStatus == TakePhotoStatus.Cancelled)
+            if (photo == null || photo.PhotoStatus == TakePhotoStatus.Error_Not_Taken)
             {
                 return;
             }
@@ -496,7 +495,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         /// <summary>
         /// Never returns null: when no picture is taken or capture fails, it returns a fresh Photo
-        /// built with the default constructor. awaitUpdate decides whether the caller waits for
+        /// marked Error_Not_Taken. awaitUpdate decides whether the caller waits for
         /// UpdateMetadata to finish.
         /// </summary>
         public static async Task<Photo> TakePicture(Meter meter
@@ -509,11 +508,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             , string description = null
             , bool awaitUpdate = false)
         {
-            Photo Photo = new Photo();
+            Photo Photo = new Photo() { PhotoStatus = TakePhotoStatus.Error_Not_Taken };
 
             // Anything other than LowResolution takes the full-size branch; both branches cap the
             // image at 400 pixels on the longer side.
-            var m_photosize = repository.DataCollectorCache.GetHandheldParameterValue(DataCollectorParameterNames.PhotoSize, Galrivan.Mobile.Common.Enumerations.PhotoSize.LowResolution);
+            var m_photosize = repository.DataCollectorCache.GetHandheldParameterValue(DataCollectorParameterNames.Photos_PhotoSize, Galrivan.Mobile.Common.Enumerations.PhotoSize.Compressed);
             try
             {
                 // Marks the read as dirty while the camera is open; the finally block always sends
@@ -533,7 +532,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 }
 
                 MediaFile photo;
-                if (m_photosize == Galrivan.Mobile.Common.Enumerations.PhotoSize.LowResolution)
+                if (m_photosize == Galrivan.Mobile.Common.Enumerations.PhotoSize.Compressed)
                 {
                     photo = await Media.Instance.TakePhotoAsync(new StoreCameraMediaOptions()
                     {
@@ -548,7 +547,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     {
                         // The description is set before the metadata update, so the update sees
                         // the chosen description.
-                        Photo = new Photo(meter.Id, PhotoType.AbsolutePath, meter.RouteId);
+                        Photo = new Photo(meter.Id, PhotoType.AdHoc, meter.RouteId);
                         m_PhotoHelper.SetPhotoDescription(description, Photo, meter, repository, dialog, currentModelManager);
                         if (awaitUpdate)
                         {
@@ -574,7 +573,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
                     if (photoFile != null)
                     {
-                        Photo = new Photo(meter.Id, PhotoType.AbsolutePath, meter.RouteId);
+                        Photo = new Photo(meter.Id, PhotoType.AdHoc, meter.RouteId);
                         m_PhotoHelper.SetPhotoDescription(description, Photo, meter, repository, dialog, currentModelManager);
                         if (awaitUpdate)
                         {
@@ -589,11 +588,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             catch (TaskCanceledException ex)
             {
-                telemetryManager.TrackManagedException(ex);
+                telemetryManager.TrackManagedException(ex, true);
             }
             catch (Exception ex)
             {
-                telemetryManager.TrackManagedException(ex);
+                telemetryManager.TrackManagedException(ex, true);
 
                 Messenger.Default.Send(new PhotoErrorEvent());
             }

@@ -5,6 +5,7 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Plugin.Media.Abstractions;
 using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Common.Repository;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
@@ -99,7 +100,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Reads through the current meter session each time, so it follows whichever session
             // is current when it is read.
-            get { return this.m_CurrentModelManager.CurrentMeterSessionInfo.Meter.Model; }
+            get { return this.m_CurrentModelManager.CurrentMeterSessionInfo.Meter; }
         }
 
         #region Data Properties - used for data-bindings on the page
@@ -155,6 +156,23 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         }
 
         /// <summary>
+        /// The photo's comments; a change marks the photo for saving.
+        /// </summary>
+        public string Comments
+        {
+            get { return Model.Comments; }
+            set
+            {
+                if (!string.Equals(Model.Comments, value))
+                {
+                    Model.Comments = value;
+                    IsDirty = true;
+                    RaisePropertyChanged(nameof(Comments));
+                }
+            }
+        }
+
+        /// <summary>
         /// Checks if the existing photo value can be changed to the given value.
         /// </summary>
         /// <param name="description">New value</param>
@@ -177,7 +195,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     }
 
                     //check that there is at least one meter photo of this kind
-                    var meterPhotoDescription = Meter.PhotoPromptIndicator == PromptIndicator.Always ?
+                    var meterPhotoDescription = Meter.PhotoPromptIndicator == PromptIndicator.Before ?
                         AS_FOUND_METER_DESCRIPTION : AS_LEFT_METER_DESCRIPTION;
 
                     // A count of 1 means this is the only stored photo with the required
@@ -197,8 +215,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     {
                         // Skip photos are required only when the session has a skip code and that
                         // code prompts for a photo. Otherwise the description is free to change.
-                        if (string.IsNullOrEmpty(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.Model.SkipCode) ||
-                            !AppDataController.Instance.GetSkipCode(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.Model.SkipCode).PromptForPhoto)
+                        if (string.IsNullOrEmpty(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.SkipCode) ||
+                            !AppDataController.Instance.GetSkipCode(m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.SkipCode).PromptForPhoto)
                             break;
                     }
 
@@ -240,9 +258,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             get
             {
                 // Check if the profile, validation photo, and read method are configured
-                if (DataCollectorProfileManager.Default.GetProfilePropertyValue<bool>(ProfilePropertyNames.RequireValidationPhotoForValidationMethod))
+                if (DataCollectorProfileManager.Default.GetProfilePropertyValue<bool>(ProfilePropertyNames.RequirePhotoValidation))
                 {
-                    if (m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.Model.ReadMethod.Equals(ReadMethod.Validation) &&
+                    if (m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.ReadMethod.Equals(ReadMethod.Manual) &&
                         !m_CurrentModelManager.CurrentMeterSessionInfo.MeterSession.IsMSINotProcessed)
                     {
                         return true;
