@@ -1,3 +1,4 @@
+using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -232,6 +233,8 @@ namespace Galrivan.Tests
             m_Repository.Insert(new DataCollector { AddBufferedReadsUnattended = false });
             Register<IRepository>(m_Repository);
             Register<IAppSettings>(m_AppSettings);
+            // A fresh controller, on this test's repository (an earlier test's may be cached).
+            typeof(AppDataController).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
             string deltaFile = m_Database.GenerateDeltaDatabase(new[] { new RouteBaseInfo { Id = route.Id, DisplayId = "R1", FileId = "F1" } }, CommunicationSessionTypes.ManualUnload);
 

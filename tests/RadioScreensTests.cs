@@ -1,3 +1,4 @@
+using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -100,6 +101,8 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IMeterSessionHelper>(() => new MeterSessionHelper(m_Repository, m_AppSettings,
                 DispatchProxy.Create<IRouteStatisticsManager, CoreTests.DefaultsProxy>()));
             SimpleIoc.Default.Register(() => DispatchProxy.Create<ISurveyHelper, CoreTests.DefaultsProxy>());
+            // A fresh data controller, on this test's repository (an earlier test's may be cached).
+            typeof(AppDataController).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         public void Dispose()

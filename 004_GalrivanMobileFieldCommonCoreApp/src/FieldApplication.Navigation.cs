@@ -56,6 +56,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.MissingPinsView, typeof(MissingPinsView));
             m_NavigationService.Configure(ViewConstants.RouteStatisticsView, typeof(RouteStatisticsView));
             m_NavigationService.Configure(ViewConstants.ReseqByReadOrderSelectView, typeof(ReseqByReadOrderSelectView));
+            m_NavigationService.Configure(ViewConstants.PhotoGridView, typeof(PhotoGridView));
+            m_NavigationService.Configure(ViewConstants.PhotoCarouselView, typeof(PhotoCarouselView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

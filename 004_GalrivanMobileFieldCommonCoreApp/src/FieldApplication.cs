@@ -174,6 +174,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<MissingPinsViewModel>();
             SimpleIoc.Default.Register<RouteStatisticsViewModel>();
             SimpleIoc.Default.Register<ReseqByReadOrderSelectViewModel>();
+            SimpleIoc.Default.Register<PhotoGridViewModel>();
+            SimpleIoc.Default.Register<PhotoCarouselViewModel>();
         }
 
         /// <summary>
@@ -194,6 +196,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add(nameof(ReadContinuousStateToTextConverter), new ReadContinuousStateToTextConverter());
             Resources.Add("StateToImage", new StateToImageConverter());
             Resources.Add(nameof(MeterValueToFormattedTextConverter), new MeterValueToFormattedTextConverter());
+            Resources.Add(nameof(DateTimeUTCToLocalTimeConverter), new DateTimeUTCToLocalTimeConverter());
         }
 
         /// <summary>
