@@ -97,7 +97,9 @@ namespace PhoneHost
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("! " + e.GetType().Name + ": " + e.Message);
+                    // A page or view model that failed to build says why (its innermost exception).
+                    var cause = e.GetBaseException();
+                    Console.WriteLine("! " + cause.GetType().Name + ": " + cause.Message);
                 }
                 // Lets the work the command started (commands, navigation, awaits) run before the next one.
                 Pump(100);
