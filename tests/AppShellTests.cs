@@ -66,7 +66,7 @@ namespace Galrivan.Tests
                 var builtOnTheCurrentMeter = new[] { typeof(BreakViewModel), typeof(ResequenceViewModel), typeof(CustomerInfoViewModel), typeof(RouteStartupSurveyViewModel),
                     typeof(CodesViewModel), typeof(EditCodesViewModel), typeof(EditTroubleCodesViewModel), typeof(MeterTypeCodesViewModel), typeof(SkipCodesViewModel),
                     typeof(MeterNumberValidationViewModel), typeof(ReadValidationReEntryViewModel),
-                    typeof(NewServiceSpotReadViewModel), typeof(MeterInfoViewModel), typeof(CaptureGpsViewModel) };
+                    typeof(NewServiceSpotReadViewModel), typeof(MeterInfoViewModel), typeof(CaptureGpsViewModel), typeof(ChangeMeterViewModel) };
                 Assert.All(registered.Except(builtOnTheCurrentMeter), type => Assert.NotNull(SimpleIoc.Default.GetInstance(type)));
             }
             finally

@@ -51,6 +51,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.AdvancedAMRListView, typeof(AdvancedAMRListView));
             m_NavigationService.Configure(ViewConstants.NewServiceSpotReadView, typeof(NewServiceSpotReadView));
             m_NavigationService.Configure(ViewConstants.MeterInfoView, typeof(MeterInfoView));
+            m_NavigationService.Configure(ViewConstants.ChangeMeterView, typeof(ChangeMeterView));
             m_NavigationService.Configure(ViewConstants.CaptureGpsView, typeof(CaptureGpsView));
             m_NavigationService.Configure(ViewConstants.MapView, typeof(MapView));
             m_NavigationService.Configure(ViewConstants.MissingPinsView, typeof(MissingPinsView));

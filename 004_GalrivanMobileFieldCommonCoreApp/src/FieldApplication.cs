@@ -169,6 +169,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<AdvancedAMRListViewModel>();
             SimpleIoc.Default.Register<NewServiceSpotReadViewModel>();
             SimpleIoc.Default.Register<MeterInfoViewModel>();
+            SimpleIoc.Default.Register<ChangeMeterViewModel>();
             SimpleIoc.Default.Register<CaptureGpsViewModel>();
             SimpleIoc.Default.Register<MeterMapViewModel>();
             SimpleIoc.Default.Register<MissingPinsViewModel>();

@@ -160,6 +160,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
       {
         resultView = new Controls.ChangeMeter.ChangeCustomerMessageControl ();
       }
+      else if ( controlName == ViewControlFactory.METER_DATA_CONTROL )
+      {
+        resultView = new Controls.ChangeMeter.ChangeMeterDataControl ();
+      }
+      else if ( controlName == ViewControlFactory.CHANGE_METER_READITEM_CONTROL )
+      {
+        resultView = new Controls.ChangeMeter.ChangeMeterReadItemControl ();
+      }
       else if ( controlName == ViewControlFactory.Route_Selection_Control )
       {
         resultView = new Controls.SkipAllMissedReads.RouteSelectionControl ();
@@ -174,19 +182,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         // implement both IReadingDialog and ISimpleNavigationControl or one of the casts throws.
         resultView = new GPSCaptureControl ();
       }
-      else
-      {
-        // The change-meter data and read item controls (ViewControlFactory.2.cs, out of the
-        // build until their view models are).
-        CreateSimpleNavigationControlNotInBuild ( controlName, ref resultView );
-      }
 
 
       // Null passes through the cast. A matched view that does not implement
       // ISimpleNavigationControl throws here. Every call builds a new view instance.
       return (ISimpleNavigationControl)resultView;
     }
-
-    partial void CreateSimpleNavigationControlNotInBuild ( string controlName, ref View resultView );
   }
 }
