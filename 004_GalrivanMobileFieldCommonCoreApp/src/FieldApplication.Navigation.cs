@@ -58,6 +58,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.ReseqByReadOrderSelectView, typeof(ReseqByReadOrderSelectView));
             m_NavigationService.Configure(ViewConstants.PhotoGridView, typeof(PhotoGridView));
             m_NavigationService.Configure(ViewConstants.PhotoCarouselView, typeof(PhotoCarouselView));
+            m_NavigationService.Configure(ViewConstants.EndpointTrackingView, typeof(EndpointTrackingView));
+            m_NavigationService.Configure(ViewConstants.EndpointTrackingDetailView, typeof(EndpointTrackingDetailView));
         }
 
         partial void InitializeNavigation(NavigationPage navigationPage)

@@ -154,6 +154,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<RouteStartupSurveyViewModel>();
             SimpleIoc.Default.Register<BreakViewModel>();
             SimpleIoc.Default.Register<ResequenceViewModel>();
+            SimpleIoc.Default.Register<EndpointTrackingViewModel>();
+            SimpleIoc.Default.Register<EndpointTrackingDetailViewModel>();
             SimpleIoc.Default.Register<CustomerInfoViewModel>();
             SimpleIoc.Default.Register<CodesViewModel>();
             SimpleIoc.Default.Register<EditCodesViewModel>();
@@ -197,6 +199,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add("StateToImage", new StateToImageConverter());
             Resources.Add(nameof(MeterValueToFormattedTextConverter), new MeterValueToFormattedTextConverter());
             Resources.Add(nameof(DateTimeUTCToLocalTimeConverter), new DateTimeUTCToLocalTimeConverter());
+            Resources.Add(nameof(LostMeterStateToImageConverter), new LostMeterStateToImageConverter());
+            Resources.Add("MarketTypeToImage", new MarketTypeToImageConverter());
+            Resources.Add(nameof(DateTimeOffsetConverter), new DateTimeOffsetConverter());
+            Resources.Add(nameof(MapOrientationToImageConverter), new MapOrientationToImageConverter());
+            Resources.Add(nameof(CurrentFollowGpsToImageConverter), new CurrentFollowGpsToImageConverter());
+            Resources.Add(nameof(CurrentMapModeToImageConverter), new CurrentMapModeToImageConverter());
         }
 
         /// <summary>

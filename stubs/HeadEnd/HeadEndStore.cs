@@ -30,6 +30,12 @@ namespace Galrivan.HeadEnd
             "GenXRegisterRead", "GenXScalarConfig"
         };
 
+        /// <summary>
+        /// The lost meters for endpoint tracking: the app clears them before it merges any file, so
+        /// they go with the routes, the session's last file.
+        /// </summary>
+        public static readonly string[] TrackingTables = { "LostMeter", "LostMeterRead" };
+
         /// <summary>The tables a new install's empty.sqlite carries rows of.</summary>
         public static readonly string[] InstallTables = { "User", "FeatureFlag" };
 
@@ -60,7 +66,7 @@ namespace Galrivan.HeadEnd
 
             var data = JObject.Parse(File.ReadAllText(dataFile));
             MinimumAppVersion = (string)data["MinimumAppVersion"] ?? "0.0";
-            foreach (var name in RouteTables.Concat(InstallTables).Concat(UserDataTables).Append("DCDataRevInfo"))
+            foreach (var name in RouteTables.Concat(InstallTables).Concat(UserDataTables).Concat(TrackingTables).Append("DCDataRevInfo"))
             {
                 CreateTable(m_Db, name);
             }
@@ -68,7 +74,7 @@ namespace Galrivan.HeadEnd
             {
                 foreach (var table in ((JObject)data["Tables"]).Properties())
                 {
-                    if (!RouteTables.Concat(InstallTables).Concat(UserDataTables).Contains(table.Name) && table.Name != "DCDataRevInfo")
+                    if (!RouteTables.Concat(InstallTables).Concat(UserDataTables).Concat(TrackingTables).Contains(table.Name) && table.Name != "DCDataRevInfo")
                     {
                         CreateTable(m_Db, table.Name);
                         m_CodeTables.Add(table.Name);
@@ -192,7 +198,12 @@ namespace Galrivan.HeadEnd
             {
                 m_Db.Execute("UPDATE Route SET DeviceId = ? WHERE Id IN (" + Placeholders(ids.Length) + ")", new[] { (object)deviceId }.Concat(ids).ToArray());
             }
-            return WriteFile(RouteTables, RouteTables.ToDictionary(t => t, t => ("RouteId IN (" + Placeholders(ids.Length) + ")", ids)));
+            var fill = RouteTables.ToDictionary(t => t, t => ("RouteId IN (" + Placeholders(ids.Length) + ")", ids));
+            foreach (var table in TrackingTables)
+            {
+                fill[table] = All;
+            }
+            return WriteFile(fill.Keys, fill);
         }
 
         /// <summary>

@@ -154,6 +154,8 @@ namespace Galrivan.Mobile.Common.Enumerations
         OpticalProbe_AllowDeviceIDMismatchAfterFailureFlag,
         OpticalProbe_WKeyReadingTypeIndicator,
         OpticalProbe_NSMeterIDInRecIdFlag,
-        OpticalProbe_NSSRDSTFlag
+        OpticalProbe_NSSRDSTFlag,
+        /// <summary>Whether a lost meter's location may be assigned from the GPS (endpoint tracking).</summary>
+        BoolAllowEnterLocation
     }
 }

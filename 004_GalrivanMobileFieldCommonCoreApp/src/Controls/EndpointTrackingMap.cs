@@ -136,7 +136,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
                             return LostMeterImageState.Multiple_Estimated_Transmitting;
                         else if (Children.Any(x => x.ImageState == LostMeterImageState.Located_ReadingReceived))
                             return LostMeterImageState.Multiple_Located_ReadingReceived;
-                        else if (Children.Any(x => x.ImageState == LostMeterImageState.Normal_ReadingReceived))
+                        else if (Children.Any(x => x.ImageState == LostMeterImageState.Heard))
                             return LostMeterImageState.Multiple_Normal_ReadingReceived;
                         else if (Children.Any(x => x.ImageState == LostMeterImageState.Estimated_ReadingReceived))
                             return LostMeterImageState.Multiple_Estimated_ReadingReceived;

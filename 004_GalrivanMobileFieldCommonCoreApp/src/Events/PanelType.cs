@@ -13,6 +13,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Events
         Routeopen,
         Tamper,
         Validation,
-        MeterCategory
+        MeterCategory,
+        AssignLocation
     }
 }

@@ -131,7 +131,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     GPSCaptureStarted = true;
                 }
                 RaisePropertyChanged("IsGPSCaptureVisible");
-                MessengerInstance.Send<PanelShowHideEvent>(new PanelShowHideEvent(PanelType.Filter));
+                MessengerInstance.Send<PanelShowHideEvent>(new PanelShowHideEvent(PanelType.AssignLocation));
 
             }
         }

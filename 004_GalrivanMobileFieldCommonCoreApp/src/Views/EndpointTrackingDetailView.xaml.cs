@@ -4,13 +4,13 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
+using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/EndpointTrackingDetailView.xaml")]
     public partial class EndpointTrackingDetailView : TelemetryContentPage<EndpointTrackingDetailViewModel>
     {
         #region Public Constructors

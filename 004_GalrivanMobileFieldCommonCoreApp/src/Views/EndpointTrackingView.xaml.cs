@@ -12,7 +12,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
     public partial class EndpointTrackingView : TelemetryContentPage<EndpointTrackingViewModel>
     {
-        private EndpointTrackingView Page;
+        private TelemetryContentPage<EndpointTrackingViewModel> Page;
         private Grid TrackerLayout;
         private EndpointTrackingMap EndpointTrackingMap;
         private Image FilterExpandImage;
@@ -418,6 +418,53 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             TrackerLayout.Children.Add(popupLayout);
 
             Content = TrackerLayout;
+        }
+
+        /// <summary>
+        /// The view model is the binding context from the base constructor on, before this page
+        /// listens for its change; so the size handling that opens the popup list as a bottom sheet
+        /// in portrait is joined here.
+        /// </summary>
+        private void SetupBottomSheet()
+        {
+            endpointTrackingView_BindingContextChanged(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The lost-meter list's rows (LoadDataTemplate).
+        /// </summary>
+        private sealed class LostMeterItemTemplate
+        {
+            internal object[] parentValues;
+            internal EndpointTrackingView root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.LoadDataTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// The signal strength list's rows: a pin's reads, with their icon and signal strength.
+        /// </summary>
+        private sealed class GroupItemTemplate
+        {
+            internal object[] parentValues;
+            internal EndpointTrackingView root;
+
+            internal object LoadDataTemplate()
+            {
+                var grid = new Grid { RowSpacing = 1, HorizontalOptions = LayoutOptions.FillAndExpand };
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                var image = new Image { WidthRequest = 32, HeightRequest = 32, VerticalOptions = LayoutOptions.Center };
+                image.SetBinding(Image.SourceProperty, new Binding("ImageState", converter: root.FindConverter("LostMeterStateToImageConverter")));
+                grid.Children.Add(image, 0, 0);
+                var rssiLabel = new Label { VerticalTextAlignment = TextAlignment.Center };
+                rssiLabel.SetBinding(Label.TextProperty, "DisplayRSSI");
+                grid.Children.Add(rssiLabel, 1, 0);
+                return new ViewCell { View = grid };
+            }
         }
     }
 }
