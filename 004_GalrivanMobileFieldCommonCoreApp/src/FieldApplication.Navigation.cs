@@ -53,6 +53,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             m_NavigationService.Configure(ViewConstants.MeterInfoView, typeof(MeterInfoView));
             m_NavigationService.Configure(ViewConstants.CaptureGpsView, typeof(CaptureGpsView));
             m_NavigationService.Configure(ViewConstants.MapView, typeof(MapView));
+            m_NavigationService.Configure(ViewConstants.MeterMapView, typeof(MeterMapView));
             m_NavigationService.Configure(ViewConstants.MissingPinsView, typeof(MissingPinsView));
             m_NavigationService.Configure(ViewConstants.RouteStatisticsView, typeof(RouteStatisticsView));
             m_NavigationService.Configure(ViewConstants.ReseqByReadOrderSelectView, typeof(ReseqByReadOrderSelectView));

@@ -171,6 +171,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<MeterInfoViewModel>();
             SimpleIoc.Default.Register<CaptureGpsViewModel>();
             SimpleIoc.Default.Register<MeterMapViewModel>();
+            SimpleIoc.Default.Register<MapViewModel>();
             SimpleIoc.Default.Register<MissingPinsViewModel>();
             SimpleIoc.Default.Register<RouteStatisticsViewModel>();
             SimpleIoc.Default.Register<ReseqByReadOrderSelectViewModel>();
@@ -197,6 +198,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             Resources.Add("StateToImage", new StateToImageConverter());
             Resources.Add(nameof(MeterValueToFormattedTextConverter), new MeterValueToFormattedTextConverter());
             Resources.Add(nameof(DateTimeUTCToLocalTimeConverter), new DateTimeUTCToLocalTimeConverter());
+            Resources.Add(nameof(MapOrientationToImageConverter), new MapOrientationToImageConverter());
+            Resources.Add(nameof(CurrentFollowGpsToImageConverter), new CurrentFollowGpsToImageConverter());
+            Resources.Add(nameof(CurrentMapModeToImageConverter), new CurrentMapModeToImageConverter());
         }
 
         /// <summary>

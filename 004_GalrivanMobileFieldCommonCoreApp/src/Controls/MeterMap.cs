@@ -12,6 +12,7 @@ using System.Collections.ObjectModel;
 
 using System.Windows.Input;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
 {
@@ -125,23 +126,23 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
 
 
         /// <summary>
-        /// Binding for ObservableCollection of MeterPins.
+        /// Binding for ObservableCollection of MeterPinModels.
         /// </summary>
         public static BindableProperty MetersProperty =
-            BindableProperty.Create("Meters", typeof(ObservableCollection<MeterPin>), typeof(GalrivanMap), null, BindingMode.OneWay);
+            BindableProperty.Create("Meters", typeof(ObservableCollection<MeterPinModel>), typeof(GalrivanMap), null, BindingMode.OneWay);
 
 
 
         /// <summary>
-        /// Accessor for Meters, which contains an ObservableCollection of MeterPins bound to the map.
+        /// Accessor for Meters, which contains an ObservableCollection of MeterPinModels bound to the map.
         /// </summary>
-        public ObservableCollection<MeterPin> Meters
+        public ObservableCollection<MeterPinModel> Meters
         {
             get
             {
                 // This is null until a collection is bound or set, because the property's default
                 // value is null.
-                return (ObservableCollection<MeterPin>)GetValue(MetersProperty);
+                return (ObservableCollection<MeterPinModel>)GetValue(MetersProperty);
             }
             set
             {

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Resx;
 using Galrivan.Mobile.Field.Common.CoreApplication.Utilities;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
@@ -14,6 +15,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
     public partial class MeterMapView : GalrivanContentPage<MapViewModel>
     {
+        private Grid MapSection;
+        private Image FilterExpandImage;
+        private Grid FilterLayout;
+        private Image ArrowImage;
+        private GalrivanCheckBox SelectAllCheckBox;
+        private CheckboxListView Codes;
+        private Entry filterBar;
+        private MeterMap MeterMap;
+        private StackLayout MeterListSection;
+        private GalrivanListView AlertingMetersList;
+
         #region Constructor
 
         public MeterMapView()
@@ -27,7 +39,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 
         private void InitializeComponent()
         {
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
 
             var mapOrientationItem = new ToolbarItem
             {
@@ -254,7 +266,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
                 RowHeight = routeRowHeight
             };
             Codes.SetBinding(ListView.ItemsSourceProperty, "ActiveRouteList");
-            Codes.ItemTemplate = new DataTemplate(new RouteTemplateLoader { root = this }.LoadDataTemplate);
+            Codes.ItemTemplate = CreateCodeItemTemplate();
             routeGrid.Children.Add(Codes, 1, 1);
 
             FilterLayout.Children.Add(routeGrid, 1, 2);
@@ -500,7 +512,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             AlertingMetersList = new GalrivanListView { StyleId = "AlertingMetersList" };
             AlertingMetersList.SetBinding(ListView.ItemsSourceProperty, "AlertingMetersList");
             AlertingMetersList.SetBinding(GalrivanListView.ItemClickCommandProperty, "ItemClickedCommand");
-            AlertingMetersList.ItemTemplate = new DataTemplate(new AlertingMeterTemplateLoader { root = this }.LoadDataTemplate);
+            AlertingMetersList.ItemTemplate = new DataTemplate(new ca().LoadDataTemplate);
             meterListLayout.Children.Add(AlertingMetersList);
 
             MeterListSection.Children.Add(meterListLayout);
@@ -601,9 +613,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         {
             if (e.PropertyName == "MapOrientation")
             {
-                // Labels name the action a tap would take: in Auto or North the button offers
+                // Labels name the action a tap would take: in north-up the button offers
                 // heading-up, otherwise north-up.
-                ViewModel.MapOrientationLabel = (ViewModel.MapOrientation == MapOrientation.Auto || ViewModel.MapOrientation == MapOrientation.North) ?
+                ViewModel.MapOrientationLabel = ViewModel.MapOrientation == MapOrientation.NorthUp ?
                     MapViewModelR.HeadingUp : MapViewModelR.HeadingNorth;
             }
             else if (e.PropertyName == "FollowGPS")
