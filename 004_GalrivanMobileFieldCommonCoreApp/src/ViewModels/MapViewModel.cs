@@ -61,7 +61,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             ClearFilterCommand = new RelayCommand(async () => { await ClearFilter(); LoadMeters(); });
             RouteExpandCommand = new RelayCommand(ToggleRoutePanel);
             SelectAllRouteCommand = new RelayCommand<bool>(SelectAllRoutes);
-            ShowDetailCommand = new RelayCommand<MeterPinModel>(ShowDetail);
+            ShowDetailCommand = new RelayCommand<IMeterPinModel>(ShowDetail);
             ClosePopupCommand = new RelayCommand(() => IsPopupVisible = false);
             ItemClickedCommand = new RelayCommand<MeterSessionInfoProxy>(MakeCurrentMeter);
             MapOrientationCommand = new RelayCommand(() => MapOrientation = MapOrientation == MapOrientation.NorthUp ? MapOrientation.HeadingUp : MapOrientation.NorthUp);
@@ -224,7 +224,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <summary>
         /// Opens the popup with the filtered meters at the pin's location.
         /// </summary>
-        private void ShowDetail(MeterPinModel pin)
+        private void ShowDetail(IMeterPinModel pin)
         {
             if (pin == null)
             {
