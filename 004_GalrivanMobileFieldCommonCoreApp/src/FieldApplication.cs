@@ -174,6 +174,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<ChangeMeterViewModel>();
             SimpleIoc.Default.Register<CaptureGpsViewModel>();
             SimpleIoc.Default.Register<MeterMapViewModel>();
+            SimpleIoc.Default.Register<MapViewModel>();
             SimpleIoc.Default.Register<MissingPinsViewModel>();
             SimpleIoc.Default.Register<RouteStatisticsViewModel>();
             SimpleIoc.Default.Register<ReseqByReadOrderSelectViewModel>();
