@@ -20,6 +20,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private string m_ServicesUrlString;
         private string m_IdentityServerUrlString;
         private string m_ChoiceConnectRadioType;
+        private string m_ChoiceConnectRadioName;
+        private string m_ChoiceConnectRadioPort;
         private bool m_CameraEnabled;
         private bool m_DriveByMissedAlertEnabled;
         private MissedAlertRangeUnit m_DriveByMissedAlertRangeUnit;
@@ -48,6 +50,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public string ChoiceConnectRadioType { get => m_ChoiceConnectRadioType; set => Set(ref m_ChoiceConnectRadioType, value); }
 
+        /// <summary>
+        /// The radio's name and port (its Bluetooth address; the simulated MC3 is "MC3 Simulator" on "Fake01").
+        /// </summary>
+        public string ChoiceConnectRadioName { get => m_ChoiceConnectRadioName; set => Set(ref m_ChoiceConnectRadioName, value); }
+
+        public string ChoiceConnectRadioPort { get => m_ChoiceConnectRadioPort; set => Set(ref m_ChoiceConnectRadioPort, value); }
+
         public List<string> RadioTypes { get; } = Enum.GetNames(typeof(RadioType)).ToList();
 
         public bool CameraEnabled { get => m_CameraEnabled; set => Set(ref m_CameraEnabled, value); }
@@ -74,6 +83,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             ServicesUrlString = m_AppSettings.ServicesUrlString;
             IdentityServerUrlString = m_AppSettings.IdentityServerUrlString;
             ChoiceConnectRadioType = m_AppSettings.ChoiceConnectRadioType;
+            ChoiceConnectRadioName = m_AppSettings.ChoiceConnectRadioName;
+            ChoiceConnectRadioPort = m_AppSettings.ChoiceConnectRadioPort;
             CameraEnabled = m_AppSettings.CameraEnabled;
             DriveByMissedAlertEnabled = m_AppSettings.DriveByMissedAlertEnabled;
             DriveByMissedAlertRangeUnit = m_AppSettings.DriveByMissedAlertRangeUnit;
@@ -89,6 +100,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_AppSettings.ServicesUrlString = ServicesUrlString;
             m_AppSettings.IdentityServerUrlString = IdentityServerUrlString;
             m_AppSettings.ChoiceConnectRadioType = ChoiceConnectRadioType;
+            m_AppSettings.ChoiceConnectRadioName = ChoiceConnectRadioName;
+            m_AppSettings.ChoiceConnectRadioPort = ChoiceConnectRadioPort;
             m_AppSettings.CameraEnabled = CameraEnabled;
             m_AppSettings.DriveByMissedAlertEnabled = DriveByMissedAlertEnabled;
             m_AppSettings.DriveByMissedAlertRangeUnit = DriveByMissedAlertRangeUnit;
