@@ -102,16 +102,16 @@ namespace Galrivan.Tests
         [Fact]
         public async Task ChangeMeterStoresTheFinalReadAndTheNewMeter()
         {
-            var change = await OpenChangeMeter("route-r100-m1");
+            var change = await OpenChangeMeter("route-r100-m2");
             change.ChangeMeterMeterNumber = "CM-2001";
             change.ChangeMeterOkCommand.Execute(null);
             Assert.Equal(ViewControlFactory.CHANGE_METER_READITEM_CONTROL, ((Step)change.ContentViewContent).Name);
             change.ChangeMeterReadItemDials = "6";
             change.ChangeMeterOkCommand.Execute(null);
 
-            var oldSession = m_Database.GetWhere<MeterSession>(item => item.MeterId == "route-r100-m1").Single();
+            var oldSession = m_Database.GetWhere<MeterSession>(item => item.MeterId == "route-r100-m2").Single();
             Assert.Equal(("0123", ReadCodeType.Keyed), (oldSession.MeterValue, oldSession.ReadCode));
-            var oldMeter = m_Database.GetWhere<Meter>(item => item.Id == "route-r100-m1").Single();
+            var oldMeter = m_Database.GetWhere<Meter>(item => item.Id == "route-r100-m2").Single();
             Assert.Equal(("CM-2001", true), (oldMeter.ChangedMeterNumber, oldMeter.IsMeterDataChangedByChangeMeter));
             var meter = m_Database.GetWhere<Meter>(item => item.MeterNumber == "CM-2001").Single();
             Assert.Equal(oldMeter.CustomerId, meter.CustomerId);
@@ -136,8 +136,8 @@ namespace Galrivan.Tests
         public async Task ChangeMeterEntriesAreChecked(string number, string dials, string decimals, bool walkBy, string finalRead, bool passes)
         {
             m_FinalRead = finalRead;
-            var change = await OpenChangeMeter("route-r100-m1");
-            string oldNumber = m_Repository.GetMeter("route-r100-m1").MeterNumber;
+            var change = await OpenChangeMeter("route-r100-m2");
+            string oldNumber = m_Repository.GetMeter("route-r100-m2").MeterNumber;
             change.ChangeMeterMeterNumber = number == "M1001" ? oldNumber : number;
             change.ChangeMeterReadItemDials = dials;
             change.ChangeMeterReadItemDecimals = decimals;
@@ -147,7 +147,7 @@ namespace Galrivan.Tests
 
             Assert.Equal(passes ? ViewControlFactory.CHANGE_METER_READITEM_CONTROL : ViewControlFactory.METER_DATA_CONTROL, ((Step)change.ContentViewContent).Name);
             Assert.Equal(!passes, m_Calls.Any(call => call.StartsWith("AlertAsync")));
-            Assert.Equal(passes ? ReadCodeType.Keyed : ReadCodeType.Missed, m_Database.GetWhere<MeterSession>(item => item.MeterId == "route-r100-m1").Single().ReadCode);
+            Assert.Equal(passes ? ReadCodeType.Keyed : ReadCodeType.Missed, m_Database.GetWhere<MeterSession>(item => item.MeterId == "route-r100-m2").Single().ReadCode);
         }
 
         private async Task<ChangeMeterViewModel> OpenChangeMeter(string meterId)
