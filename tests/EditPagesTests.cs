@@ -407,23 +407,5 @@ namespace Galrivan.Tests
                 return base.Invoke(targetMethod, args);
             }
         }
-
-        private class MemorySecureSettings : ISecureSettings
-        {
-            private readonly Dictionary<string, string> m_Values = new Dictionary<string, string>();
-            public string GetSetting(string userName, string key) => m_Values.TryGetValue(userName + "/" + key, out var value) ? value : null;
-            public void AddOrUpdateSetting(string userName, string key, string value) => m_Values[userName + "/" + key] = value;
-            public void RemoveSetting(string userName, string key) => m_Values.Remove(userName + "/" + key);
-        }
-
-        private class DirOSSettings : IOSSettings
-        {
-            public DirOSSettings(string dir) { DataPath = dir; }
-            public string DataPath { get; }
-            public string DatabasePath => Path.Combine(DataPath, "field.sqlite");
-            public string SDCardPath => DataPath;
-            public string BackupPath => Path.Combine(DataPath, "Backups");
-            public int MaximumBackups => 3;
-        }
     }
 }

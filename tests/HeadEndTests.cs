@@ -325,17 +325,6 @@ namespace Galrivan.Tests
             }
         }
 
-        /// <summary>
-        /// The platform's settings store, kept in memory.
-        /// </summary>
-        private class MemorySecureSettings : ISecureSettings
-        {
-            private readonly Dictionary<string, string> m_Values = new Dictionary<string, string>();
-            public string GetSetting(string userName, string key) => m_Values.TryGetValue(userName + "/" + key, out var value) ? value : null;
-            public void AddOrUpdateSetting(string userName, string key, string value) => m_Values[userName + "/" + key] = value;
-            public void RemoveSetting(string userName, string key) => m_Values.Remove(userName + "/" + key);
-        }
-
         private class LogFileRow
         {
             public string DeviceId { get; set; }
