@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
-using Galrivan.HeadEnd;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
@@ -36,7 +33,7 @@ namespace Galrivan.Tests
         private const string RouteId = "route-r100";
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "galrivan-change-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> m_Calls = new List<string>();
-        private HeadEndServer m_HeadEnd;
+        private SyncedPhone m_Phone;
         private SqliteDatabaseManager m_Database;
         private DataRepository m_Repository;
         private ServerCommunicationController m_Controller;
@@ -47,38 +44,20 @@ namespace Galrivan.Tests
 
         public async Task InitializeAsync()
         {
-            Directory.CreateDirectory(Path.Combine(m_Dir, "app"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            m_HeadEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(m_Dir, "server"));
-            await m_HeadEnd.StartAsync();
-
-            var settings = new AppSettings(new MemorySecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1", UserName = "jsmith" };
-            var osSettings = new DirOSSettings(Path.Combine(m_Dir, "app"));
-            var systemIO = new AndroidSystemIO();
-            if (Logger.Default == null)
-            {
-                var logger = new FileLogger(new DefaultLogFormatter(), new DirOSSettings(Path.GetTempPath()), systemIO, settings);
-                logger.Initialize();
-                Logger.Initialize(logger);
-            }
-            PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
+            var settings = new AppSettings(new MemorySecureSettings());
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, WizardTests.PlatformProxy>();
-
-            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
-            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null);
-            var repository = m_Repository = new DataRepository(m_Database, settings);
-            SimpleIoc.Default.Reset();
-            SimpleIoc.Default.Register<IRepository>(() => repository);
-            SimpleIoc.Default.Register<IAppSettings>(() => settings);
-            SimpleIoc.Default.Register(() => DispatchProxy.Create<ISurveyHelper, CoreTests.DefaultsProxy>());
-            var dialogs = m_Dialogs = PromptAnswer.Create(m_Calls, () => m_FinalRead);
-            SimpleIoc.Default.Register(() => dialogs);
-
-            Assert.True(await m_Controller.InitializeDatabase(true));
-            Assert.True((await m_Controller.SynchronizeDataAsync("device-1", false)).IsOk);
+            m_Phone = await SyncedPhone.StartAsync(m_Dir, settings, phone =>
+            {
+                var repository = m_Repository = phone.Repository;
+                SimpleIoc.Default.Reset();
+                SimpleIoc.Default.Register<IRepository>(() => repository);
+                SimpleIoc.Default.Register<IAppSettings>(() => settings);
+                SimpleIoc.Default.Register(() => DispatchProxy.Create<ISurveyHelper, CoreTests.DefaultsProxy>());
+                var dialogs = m_Dialogs = PromptAnswer.Create(m_Calls, () => m_FinalRead);
+                SimpleIoc.Default.Register(() => dialogs);
+            });
+            m_Database = m_Phone.Database;
+            m_Controller = m_Phone.Controller;
 
             m_Navigation = EditPagesTests.Recorder.Create<IMobileNavigationService>(m_Calls);
             NotificationHelper.Initialize(EditPagesTests.Recorder.Create<IVibrate>(m_Calls), EditPagesTests.Recorder.Create<INotificationAudio>(m_Calls));
@@ -90,10 +69,7 @@ namespace Galrivan.Tests
 
         public async Task DisposeAsync()
         {
-            m_Controller.Dispose();
-            m_Database.Close();
-            await m_HeadEnd.DisposeAsync();
-            Directory.Delete(m_Dir, true);
+            await m_Phone.DisposeAsync();
         }
 
         // Job: Change Meter on an unread meter: the new meter number, OK, the final read keyed in

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
@@ -33,7 +31,7 @@ namespace Galrivan.Tests
     public class MeterSessionHelperTests : IAsyncLifetime
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "galrivan-msh-" + Guid.NewGuid().ToString("N"));
-        private HeadEndServer m_HeadEnd;
+        private SyncedPhone m_Phone;
         private SqliteDatabaseManager m_Database;
         private DataRepository m_Repository;
         private ServerCommunicationController m_Controller;
@@ -41,49 +39,28 @@ namespace Galrivan.Tests
 
         public async Task InitializeAsync()
         {
-            Directory.CreateDirectory(Path.Combine(m_Dir, "app"));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            m_HeadEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(m_Dir, "server"));
-            await m_HeadEnd.StartAsync();
-
-            IAppSettings settings = new AppSettings(new MemorySecureSettings()) { ServicesUrlString = "http://127.0.0.1:" + port + "/", DeviceId = "device-1", UserName = "jsmith" };
-            var osSettings = new DirOSSettings(Path.Combine(m_Dir, "app"));
-            var systemIO = new AndroidSystemIO();
-            if (Logger.Default == null)
-            {
-                var logger = new FileLogger(new DefaultLogFormatter(), new DirOSSettings(Path.GetTempPath()), systemIO, settings);
-                logger.Initialize();
-                Logger.Initialize(logger);
-            }
-            PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
+            IAppSettings settings = new AppSettings(new MemorySecureSettings());
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
-
-            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
-            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null);
-            var repository = m_Repository = new DataRepository(m_Database, settings);
-            SimpleIoc.Default.Unregister<IRepository>();
-            SimpleIoc.Default.Unregister<IAppSettings>();
-            SimpleIoc.Default.Register<IRepository>(() => repository);
-            SimpleIoc.Default.Register<IAppSettings>(() => settings);
-
-            Assert.True(await m_Controller.InitializeDatabase(true));
-            Assert.True((await m_Controller.SynchronizeDataAsync("device-1", false)).IsOk);
+            m_Phone = await SyncedPhone.StartAsync(m_Dir, settings, phone =>
+            {
+                var repository = m_Repository = phone.Repository;
+                SimpleIoc.Default.Unregister<IRepository>();
+                SimpleIoc.Default.Unregister<IAppSettings>();
+                SimpleIoc.Default.Register<IRepository>(() => repository);
+                SimpleIoc.Default.Register<IAppSettings>(() => settings);
+            });
+            m_Database = m_Phone.Database;
+            m_Controller = m_Phone.Controller;
             AppDataController.Instance.RefreshData();
 
-            var statistics = new RouteStatisticsManager(DispatchProxy.Create<ICurrentModelManager, CoreTests.DefaultsProxy>(), m_Controller, settings, repository,
+            var statistics = new RouteStatisticsManager(DispatchProxy.Create<ICurrentModelManager, CoreTests.DefaultsProxy>(), m_Controller, settings, m_Repository,
                 DispatchProxy.Create<IUserManager, CoreTests.DefaultsProxy>());
-            m_Helper = new MeterSessionHelper(repository, settings, statistics);
+            m_Helper = new MeterSessionHelper(m_Repository, settings, statistics);
         }
 
         public async Task DisposeAsync()
         {
-            m_Controller.Dispose();
-            m_Database.Close();
-            await m_HeadEnd.DisposeAsync();
-            Directory.Delete(m_Dir, true);
+            await m_Phone.DisposeAsync();
         }
 
         // Job: a drive-by read of the endpoint of a loaded route's meter is saved into its meter
@@ -98,7 +75,7 @@ namespace Galrivan.Tests
 
             var delivered = await m_Controller.SynchronizeDataAsync("device-1", false);
             Assert.True(delivered.IsOk, delivered.ErrorMessage);
-            var stored = m_HeadEnd.Store.Query<MeterSession>("SELECT * FROM MeterSession WHERE Id = ?", "route-r100-s1").Single();
+            var stored = m_Phone.HeadEnd.Store.Query<MeterSession>("SELECT * FROM MeterSession WHERE Id = ?", "route-r100-s1").Single();
             Assert.Equal((ReadCodeType.DriveBy, RFReadStatus.ReadSuccessful, "1012", "0000001012", "device-1"),
                 (stored.ReadCode, stored.RFReadStatus, stored.MeterValue, stored.RawRead, stored.DataCollectorID));
             Assert.Equal(51.5, stored.ReadLatitude);

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
-using Galrivan.HeadEnd;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.DataStructures;
 using Galrivan.Mobile.Common.Enumerations;
@@ -45,7 +42,7 @@ namespace Galrivan.Tests
 
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "galrivan-photo-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> m_Navigation = new List<string>();
-        private HeadEndServer m_HeadEnd;
+        private SyncedPhone m_Phone;
         private SqliteDatabaseManager m_Database;
         private DataRepository m_Repository;
         private ServerCommunicationController m_Controller;
@@ -55,46 +52,26 @@ namespace Galrivan.Tests
 
         public async Task InitializeAsync()
         {
-            Directory.CreateDirectory(Path.Combine(m_Dir, "app"));
+            Directory.CreateDirectory(m_Dir);
             Environment.SetEnvironmentVariable("ANDROID_DATA_ROOT", Path.Combine(m_Dir, "phone"));
             AndroidStandIn.Phone.Install(typeof(AndroidSecureSettings).Assembly);
             m_Picture = Path.Combine(m_Dir, "camera.jpg");
             File.WriteAllBytes(m_Picture, Enumerable.Range(0, 300).Select(i => (byte)i).ToArray());
             Environment.SetEnvironmentVariable("PHONE_CAMERA", m_Picture);
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            m_HeadEnd = new HeadEndServer(port, Path.Combine(AppContext.BaseDirectory, "headend-data.json"), Path.Combine(m_Dir, "server"));
-            await m_HeadEnd.StartAsync();
-
             var settings = s_Settings;
-            settings.ServicesUrlString = "http://127.0.0.1:" + port + "/";
-            settings.DeviceId = "device-1";
-            settings.UserName = "jsmith";
             settings.CameraEnabled = true;
-            var osSettings = new DirOSSettings(Path.Combine(m_Dir, "app"));
-            var systemIO = new AndroidSystemIO();
-            if (Logger.Default == null)
-            {
-                var logger = new FileLogger(new DefaultLogFormatter(), new DirOSSettings(Path.GetTempPath()), systemIO, settings);
-                logger.Initialize();
-                Logger.Initialize(logger);
-            }
-            PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
-
-            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
-            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null);
-            var repository = m_Repository = new DataRepository(m_Database, settings);
-            SimpleIoc.Default.Reset();
-            SimpleIoc.Default.Register<IRepository>(() => repository);
-            SimpleIoc.Default.Register<IAppSettings>(() => settings);
-            SimpleIoc.Default.Register<ISystemIO>(() => systemIO);
-
-            Assert.True(await m_Controller.InitializeDatabase(true));
-            Assert.True((await m_Controller.SynchronizeDataAsync("device-1", false)).IsOk);
+            m_Phone = await SyncedPhone.StartAsync(m_Dir, settings, phone =>
+            {
+                var repository = m_Repository = phone.Repository;
+                SimpleIoc.Default.Reset();
+                SimpleIoc.Default.Register<IRepository>(() => repository);
+                SimpleIoc.Default.Register<IAppSettings>(() => settings);
+                SimpleIoc.Default.Register<ISystemIO>(() => phone.SystemIO);
+            });
+            m_Database = m_Phone.Database;
+            m_Controller = m_Phone.Controller;
             AppDataController.Instance.RefreshData();
 
             m_Manager = new CurrentModelManager(m_Repository, settings);
@@ -108,10 +85,7 @@ namespace Galrivan.Tests
         public async Task DisposeAsync()
         {
             Environment.SetEnvironmentVariable("PHONE_CAMERA", null);
-            m_Controller.Dispose();
-            m_Database.Close();
-            await m_HeadEnd.DisposeAsync();
-            Directory.Delete(m_Dir, true);
+            await m_Phone.DisposeAsync();
         }
 
         // Job: a photo taken from the grid is stored for the current meter with the camera's
