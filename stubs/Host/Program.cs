@@ -1,6 +1,7 @@
 // The host program: the phone's touch screen. Starts the MainLauncher activity of the app named on the command
 // line (field: the field app 005, radio: the radio service app 007), runs the phone's main loop and reads
-// commands on stdin: screen, tap <text>, type <entry> <text>, back, wait <ms>, quit.
+// commands on stdin: screen, tap <text>, type <entry> <text>, back, wait <ms>, quit. It prints each binding
+// failure that Xamarin.Forms reports.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -31,6 +32,8 @@ namespace PhoneHost
             catch (Exception e) { Console.Error.WriteLine("cannot load " + Apps[args[0]] + ": " + e.Message); return 1; }
 
             MainLoop.Attach();
+            // Xamarin.Forms reports a binding path that resolves nowhere; the screen shows each as it happens.
+            Xamarin.Forms.Internals.Log.Listeners.Add(new BindingFailures());
             // As on Android, an exception nobody catches on the main thread stops the app.
             Exception crash = null;
             MainLoop.UnhandledException = e => crash = crash ?? e;
@@ -113,6 +116,17 @@ namespace PhoneHost
             Console.Error.WriteLine(e);
             Console.WriteLine("(the app has stopped)");
             return 1;
+        }
+
+        class BindingFailures : Xamarin.Forms.Internals.LogListener
+        {
+            public override void Warning(string category, string message)
+            {
+                if (category != "Binding") return;
+                // "'X' property not found on 'Y', target property: 'Z'" is shown as "binding: 'X' not found on Y".
+                var m = System.Text.RegularExpressions.Regex.Match(message, "^'(.*)' property not found on '(.*)', target property: '(.*)'$");
+                Console.WriteLine("binding: " + (m.Success ? "'" + m.Groups[1].Value + "' not found on " + m.Groups[2].Value + " (" + m.Groups[3].Value + ")" : message));
+            }
         }
 
         static void Report(string error)

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using Android.App;
 using AndroidStandIn;
+using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
@@ -280,13 +281,13 @@ namespace PhoneHost
                     return;
                 }
                 case Entry entry:
-                    Line("entry '" + entry.Placeholder + "'" + Id(entry) + ": " + (entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text));
-                    AddEntry(t => entry.Text = t, entry.Placeholder, entry.AutomationId, entry.StyleId);
+                    Line((entry.IsEnabled && !entry.IsReadOnly ? "" : "(read-only) ") + "entry '" + entry.Placeholder + "'" + Id(entry) + ": " + (entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text));
+                    if (entry.IsEnabled && !entry.IsReadOnly) AddEntry(t => entry.Text = t, entry.Placeholder, entry.AutomationId, entry.StyleId);
                     AddTap(() => entry.SendCompleted(), entry.Placeholder, entry.AutomationId, entry.StyleId);
                     return;
                 case Editor editor:
                     Line("editor '" + editor.Placeholder + "'" + Id(editor) + ": " + editor.Text);
-                    AddEntry(t => editor.Text = t, editor.Placeholder, editor.AutomationId, editor.StyleId);
+                    if (editor.IsEnabled && !editor.IsReadOnly) AddEntry(t => editor.Text = t, editor.Placeholder, editor.AutomationId, editor.StyleId);
                     return;
                 case SearchBar search:
                     Line("search '" + search.Placeholder + "'" + Id(search) + ": " + search.Text);
@@ -315,6 +316,14 @@ namespace PhoneHost
                     Line("switch" + Id(sw) + ": " + (sw.IsToggled ? "on" : "off"));
                     if (sw.IsEnabled) AddTap(() => sw.IsToggled = !sw.IsToggled, sw.AutomationId, sw.StyleId, PreviousLabel());
                     return;
+                case GalrivanCheckBox galrivanBox:
+                {
+                    // The app's own check box: its caption is the checked or unchecked text.
+                    string caption = galrivanBox.Checked ? galrivanBox.CheckedText : galrivanBox.UncheckedText;
+                    Line((m_Row != null ? "" : "check ") + (galrivanBox.Checked ? "[x] " : "[ ] ") + caption);
+                    if (galrivanBox.IsEnabled) AddTap(() => galrivanBox.Checked = !galrivanBox.Checked, caption, galrivanBox.AutomationId, galrivanBox.StyleId);
+                    return;
+                }
                 case CheckBox box:
                     Line("check box" + Id(box) + ": " + (box.IsChecked ? "[x]" : "[ ]"));
                     if (box.IsEnabled) AddTap(() => box.IsChecked = !box.IsChecked, box.AutomationId, box.StyleId, PreviousLabel());
