@@ -62,7 +62,9 @@ namespace Galrivan.Mobile.Radio.AndroidService
             return CommandResultImpl.RunCommand(() =>
             {
                 TwoWayCmdListRec twoWayCommand = null;
-                DateTime twoWayRequestTime = DateTime.Now;
+                // The requests take the last top of the hour in UTC (not a later time, not between hours).
+                DateTime now = DateTime.UtcNow;
+                DateTime twoWayRequestTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc);
 
                 switch (command.ToUpperInvariant())
                 {
