@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Galrivan.Mobile.Common.Enumerations;
@@ -8,6 +9,7 @@ using Android.OS;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.Mobile.Radio;
 using Galrivan.Mobile.Radio.AndroidService;
+using Galrivan.Mobile.Radio.SRead;
 using Xunit;
 
 namespace Galrivan.Tests
@@ -126,6 +128,15 @@ namespace Galrivan.Tests
         public void RadioServiceBoundFromAnotherAppSendsPacketsToTheClientsCallbacks()
         {
             AndroidStandIn.Phone.Install(typeof(SReadService).Assembly);
+            // The field app's simulator configuration on the service's SD card: the service's radio is the simulated
+            // MC3. The service chooses its platform once, when MainActivity is first used (here by GetDriverVersion).
+            string simulator = Path.Combine(Android.App.Application.Context.GetExternalFilesDir(null).AbsolutePath, "Simulator", "ChoiceConnectSimulator.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(simulator));
+            using (var asset = typeof(AndroidSecureSettings).Assembly.GetManifestResourceStream("Assets/ChoiceConnectSimulator.xml"))
+            using (var file = File.Create(simulator))
+            {
+                asset.CopyTo(file);
+            }
             var connection = new Connection();
             var intent = new Intent().SetClassName("galrivan.mobile.radio.androidservice", "galrivan.mobile.radio.androidservice.service");
             Assert.True(Android.App.Application.Context.BindService(intent, connection, Bind.AutoCreate));
@@ -146,6 +157,30 @@ namespace Galrivan.Tests
             ICommandResult refused = radio.AddTwoWayCommand(1, 203, "BOGUS", 0, false);
             Assert.False(refused.Success());
             Assert.Equal("InvalidOperationException Invalid Command BOGUS", refused.GetError());
+
+            try
+            {
+                Assert.True(radio.Connect("Fake01").Success());
+                // The simulator's 100W endpoint 3100002 answers a 24-hourly request.
+                ICommandResult queued = radio.AddTwoWayCommand(3100002, (int)EndpointType.Endpoint100W, "TWENTYFOURHOURLY", 1, false);
+                Assert.Null(queued.GetError());
+                Assert.True(radio.StartRead().Success());
+                var deadline = DateTime.UtcNow.AddSeconds(10);
+                while (!(callbacks.Has(3100001, "SReadPacket") && callbacks.Has(3100002, "TwentyFourHourlyResponsePacket")) && DateTime.UtcNow < deadline)
+                {
+                    System.Threading.Thread.Sleep(20);
+                }
+                Assert.True(radio.StopRead().Success());
+                Assert.True(radio.Disconnect().Success());
+
+                Assert.Equal(1012L, callbacks.Packets.First(p => p.GetEndpointID() == 3100001).GetIndex());
+                Assert.True(callbacks.Has(3100002, "TwentyFourHourlyResponsePacket"));
+            }
+            finally
+            {
+                radio.Disconnect();
+                Galrivan.Mobile.Radio.Communication.SRead.Simulator.FakeSerialPort.ClearExpectedReadings();
+            }
         }
 
         class Connection : Java.Lang.Object, IServiceConnection
@@ -157,8 +192,9 @@ namespace Galrivan.Tests
 
         class Callbacks : IRadioCallbacksStub
         {
-            public readonly System.Collections.Generic.List<IPacket> Packets = new System.Collections.Generic.List<IPacket>();
-            public override void OnPacketReceived(IPacket packet) => Packets.Add(packet);
+            public readonly System.Collections.Concurrent.ConcurrentQueue<IPacket> Packets = new System.Collections.Concurrent.ConcurrentQueue<IPacket>();
+            public override void OnPacketReceived(IPacket packet) => Packets.Enqueue(packet);
+            public bool Has(long endpointId, string packetClass) => Packets.Any(p => p.GetEndpointID() == endpointId && p.GetPacketClass() == packetClass);
         }
     }
 }

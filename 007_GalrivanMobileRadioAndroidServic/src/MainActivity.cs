@@ -1,8 +1,11 @@
 using System;
+using System.IO;
+using System.Xml.Linq;
 using Android.App;
 using Android.OS;
 using Android.Widget;
 using Xamarin.Essentials;
+using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.SRead;
 using Galrivan.Mobile.Radio.SRead.Droid;
 
@@ -14,8 +17,20 @@ namespace Galrivan.Mobile.Radio.AndroidService
         static MainActivity()
         {
             // Runs once before the first MainActivity is used, so the platform is set before
-            // OnCreate builds the self-test summary.
-            PlatformHost.SetPlatform(new PlatformAndroid());
+            // OnCreate builds the self-test summary. A simulator configuration on the SD card
+            // (Simulator/ChoiceConnectSimulator.xml, as the field app keeps its own) makes the radio
+            // the simulated MC3 it describes instead of the phone's Bluetooth radio.
+            string simulator = Path.Combine(Application.Context.GetExternalFilesDir(null).AbsolutePath, "Simulator", "ChoiceConnectSimulator.xml");
+            if (File.Exists(simulator))
+            {
+                FakeSerialPort.ClearExpectedReadings();
+                FakeBlePlatform.LoadConfiguration(XDocument.Load(simulator));
+                PlatformHost.SetPlatform(new FakeBlePlatform());
+            }
+            else
+            {
+                PlatformHost.SetPlatform(new PlatformAndroid());
+            }
         }
 
         protected override void OnCreate(Bundle bundle)

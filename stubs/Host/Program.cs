@@ -1,7 +1,7 @@
 // The host program: the phone's touch screen. Starts the MainLauncher activity of the app named on the command
 // line (field: the field app 005, radio: the radio service app 007), runs the phone's main loop and reads
 // commands on stdin: screen, tap <text>, type <entry> <text>, back, wait <ms>, quit. It prints each binding
-// failure that Xamarin.Forms reports.
+// failure that Xamarin.Forms reports. client: another app that binds the radio service (RadioClient).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -22,9 +22,10 @@ namespace PhoneHost
 
         public static int Main(string[] args)
         {
+            if (args.Length == 1 && args[0] == "client") return RadioClient.Run();
             if (args.Length != 1 || !Apps.ContainsKey(args[0]))
             {
-                Console.Error.WriteLine("usage: Host field|radio   (then commands on stdin: screen, tap <text>, type <entry> <text>, back, wait <ms>, quit)");
+                Console.Error.WriteLine("usage: Host field|radio|client   (then commands on stdin: screen, tap <text>, type <entry> <text>, back, wait <ms>, quit)");
                 return 2;
             }
             Assembly app;
