@@ -128,15 +128,15 @@ namespace Galrivan.Tests
         public void RadioServiceBoundFromAnotherAppSendsPacketsToTheClientsCallbacks()
         {
             AndroidStandIn.Phone.Install(typeof(SReadService).Assembly);
-            // The field app's simulator configuration on the service's SD card: the service's radio is the simulated
-            // MC3. The service chooses its platform once, when MainActivity is first used (here by GetDriverVersion).
+            // A simulator configuration on the service's SD card: the service's radio is the simulated MC3. The service
+            // chooses its platform once, when MainActivity is first used (here by GetDriverVersion).
             string simulator = Path.Combine(Android.App.Application.Context.GetExternalFilesDir(null).AbsolutePath, "Simulator", "ChoiceConnectSimulator.xml");
             Directory.CreateDirectory(Path.GetDirectoryName(simulator));
-            using (var asset = typeof(AndroidSecureSettings).Assembly.GetManifestResourceStream("Assets/ChoiceConnectSimulator.xml"))
-            using (var file = File.Create(simulator))
-            {
-                asset.CopyTo(file);
-            }
+            File.WriteAllText(simulator, "<ChoiceConnectSimulator SpeedFactor=\"1\"><Readings>" +
+                "<Reading><BubbleUp Delay=\"10\" PacketType=\"Scm\" EndpointType=\"Endpoint40W\" EndpointId=\"3100001\" Reading=\"1012\" MsbTamper=\"0\" LsbTamper=\"0\"/></Reading>" +
+                "<Reading><BubbleUp Delay=\"10\" PacketType=\"Scm_Plus\" EndpointType=\"Endpoint100W\" Subtype=\"0\" EndpointId=\"3100002\" Reading=\"1085\" MsbTamper=\"0\" LsbTamper=\"0\"/>" +
+                "<TwentyFourHourly Delay=\"10\" PacketType=\"T25\" Subtype=\"0\" Seqnum=\"1\" HistoricReading=\"1080\" CountRate=\"0\" RolloverCode=\"2\" PComp=\"10000\" " +
+                "IntervalData=\"2,3,1,0,0,0,0,1,4,6,5,3,2,2,3,4,5,6,4,3,2,1,1,0\"/></Reading></Readings></ChoiceConnectSimulator>");
             var connection = new Connection();
             var intent = new Intent().SetClassName("galrivan.mobile.radio.androidservice", "galrivan.mobile.radio.androidservice.service");
             Assert.True(Android.App.Application.Context.BindService(intent, connection, Bind.AutoCreate));
