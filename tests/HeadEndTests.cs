@@ -14,6 +14,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
@@ -59,7 +60,7 @@ namespace Galrivan.Tests
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
 
             m_Database = new SqliteDatabaseManager(systemIO, osSettings);
-            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null);
+            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null, new AuthTokenHelper(new MemorySecureSettings()));
 
             // As the app's start registers them: the upload file asks the app data for the data collector.
             var repository = m_Repository = new DataRepository(m_Database, settings);
@@ -192,7 +193,7 @@ namespace Galrivan.Tests
         {
             Assert.True(await m_Controller.InitializeDatabase(true));
             var settings = NewSettings(FreePort());
-            using (var controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), m_SystemIO, m_OSSettings, null))
+            using (var controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), m_SystemIO, m_OSSettings, null, new AuthTokenHelper(new MemorySecureSettings())))
             {
                 var response = await controller.SynchronizeDataAsync("device-1", false);
                 Assert.False(response.IsOk);
@@ -230,9 +231,10 @@ namespace Galrivan.Tests
             Assert.True(await m_Controller.InitializeDatabase(true));
             var settings = reachable ? m_Settings : NewSettings(FreePort());
             var dialogs = DialogsRecorder.Create();
-            using (var controller = reachable ? m_Controller : new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), m_SystemIO, m_OSSettings, null))
+            using (var controller = reachable ? m_Controller : new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), m_SystemIO, m_OSSettings, null, new AuthTokenHelper(new MemorySecureSettings())))
             {
-                var sync = new SyncDataViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), dialogs, controller, settings, m_Repository);
+                var sync = new SyncDataViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), dialogs, controller, settings, m_Repository,
+                    new LicenseCheck(), new AuthTokenHelper(new MemorySecureSettings()));
 
                 await sync.SynchronizeAsync(false);
 

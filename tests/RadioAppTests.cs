@@ -197,12 +197,20 @@ namespace Galrivan.Tests
         public async Task AnExpiredLicenceIsAskedForAgainFromTheServer(bool available, bool serverAnswers, bool availableAfter, bool passes, int serverCalls)
         {
             var answers = new Queue<bool>(new[] { available, availableAfter });
-            var tokens = Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>> { ["CheckAndSetLicenceAvailability"] = () => answers.Dequeue() }, out _);
+            var tokens = Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>>
+            {
+                ["CheckAndSetLicenceAvailability"] = () => answers.Dequeue(),
+                ["GetLicense"] = () => availableAfter ? "DriveBy" : null,
+            }, out _);
 
-            bool passed = await new LicenseCheck().ExpirationCheck(tokens, Server(serverAnswers, out var server));
+            // Flags set from an earlier licence follow the licence the device holds after the check.
+            var check = new LicenseCheck { DriveByCheck = true };
+
+            bool passed = await check.ExpirationCheck(tokens, Server(serverAnswers, out var server));
 
             Assert.Equal(passes, passed);
             Assert.Equal(serverCalls, server.Calls.Count);
+            Assert.Equal(available || availableAfter, check.DriveByCheck);
         }
     }
 
@@ -242,6 +250,15 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
             SimpleIoc.Default.Register(() => m_Repository);
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
+            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>>
+            {
+                ["GetLicense"] = () => m_Licence,
+                ["CheckAndSetLicenceAvailability"] = () => m_Licence != null,
+            }, out _));
+            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
+            {
+                ["InitializeLicenseInformation"] = () => Task.FromResult(m_Licence != null),
+            }, out _));
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
@@ -259,14 +276,13 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Reset();
         }
 
-        private static Task GiveLicence(string licence)
+        // The licence the device holds, as its token helper and the server give it.
+        private string m_Licence;
+
+        private Task GiveLicence(string licence)
         {
-            var tokens = LicenseCheckTests.Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>> { ["GetLicense"] = () => licence }, out _);
-            var server = LicenseCheckTests.Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
-            {
-                ["InitializeLicenseInformation"] = () => Task.FromResult(true),
-            }, out _);
-            return SimpleIoc.Default.GetInstance<ILicenseCheck>().SetLicenseStatus(tokens, server);
+            m_Licence = licence;
+            return SimpleIoc.Default.GetInstance<ILicenseCheck>().SetLicenseStatus(SimpleIoc.Default.GetInstance<IAuthTokenHelper>(), SimpleIoc.Default.GetInstance<IServerCommunicationController>());
         }
 
         private static void WaitFor(Func<bool> condition)

@@ -181,7 +181,7 @@ namespace Galrivan.Tests
             m_ApplicationManager.Initialize();
             m_Database = new SqliteDatabaseManager(systemIO, osSettings);
             var repository = new DataRepository(m_Database, settings);
-            using (var controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null))
+            using (var controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null, new AuthTokenHelper(new MemorySecureSettings())))
             {
                 Assert.True(await controller.InitializeDatabase(true));
             }

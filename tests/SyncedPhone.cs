@@ -7,6 +7,7 @@ using Galrivan.HeadEnd;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
@@ -60,7 +61,7 @@ namespace Galrivan.Tests
             PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
 
             phone.Database = new SqliteDatabaseManager(systemIO, osSettings);
-            phone.Controller = new ServerCommunicationController(phone.Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null);
+            phone.Controller = new ServerCommunicationController(phone.Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null, new AuthTokenHelper(new MemorySecureSettings()));
             phone.Repository = new DataRepository(phone.Database, settings);
             register(phone);
 

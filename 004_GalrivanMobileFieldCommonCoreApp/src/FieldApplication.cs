@@ -91,13 +91,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
 
         /// <summary>
         /// The logged-on user becomes the current user, and the main menu page replaces the log-on
-        /// page.
+        /// page; the licence is asked for from the server meanwhile (the menu shows its level when
+        /// it opens).
         /// </summary>
         private void OnLogonSuccessful(ILogonSuccessfulEvent logon)
         {
             var repository = SimpleIoc.Default.GetInstance<IRepository>();
             SimpleIoc.Default.GetInstance<IUserManager>().CurrentUser = repository.GetUser(logon.GetCurrentUsername(repository));
             Device.BeginInvokeOnMainThread(() => MainPage = new MainView());
+            SimpleIoc.Default.GetInstance<ILicenseCheck>().SetLicenseStatus(SimpleIoc.Default.GetInstance<IAuthTokenHelper>(), SimpleIoc.Default.GetInstance<IServerCommunicationController>());
         }
 
         /// <summary>

@@ -42,7 +42,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
         /// <summary>
         /// True while the stored licence is still available; otherwise the licence information is
-        /// asked for again from the server and checked once more.
+        /// asked for again from the server, the flags follow what it gives, and it is checked once
+        /// more.
         /// </summary>
         public async Task<bool> ExpirationCheck(IAuthTokenHelper m_AuthTokenHelperLicence, IServerCommunicationController m_ServerCommunicationController)
         {
@@ -50,7 +51,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             {
                 return true;
             }
-            LicenseCommunicationCheck = await m_ServerCommunicationController.InitializeLicenseInformation();
+            await SetLicenseStatus(m_AuthTokenHelperLicence, m_ServerCommunicationController);
             return LicenseCommunicationCheck && m_AuthTokenHelperLicence.CheckAndSetLicenceAvailability();
         }
     }

@@ -1,7 +1,9 @@
 using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Comms.Messages;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
@@ -9,7 +11,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
     /// <summary>
     /// Starts and cancels the radio for the pages: checks that a radio is set up, then the broken
     /// radio mode, the active routes' radio reads and the sessions' frequencies (each may be
-    /// overridden by the user), then starts the radio manager in the mode.
+    /// overridden by the user), then starts the radio manager in the mode, telling the user when
+    /// the licence keeps the sessions' advanced AMR requests from going out with the reads.
     /// </summary>
     public class RadioHelper : IRadioHelper
     {
@@ -17,14 +20,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private readonly IAppSettings m_AppSettings;
         private readonly IDialogs m_Dialogs;
         private readonly ICurrentModelManager m_CurrentModelManager;
+        private readonly ILicenseCheck m_LicenseCheck;
 
         public RadioHelper(IRadioManager radioManager, IAppSettings appSettings, IDialogs dialogs,
-            ICurrentModelManager currentModelManager)
+            ICurrentModelManager currentModelManager, ILicenseCheck licenseCheck)
         {
             m_RadioManager = radioManager;
             m_AppSettings = appSettings;
             m_Dialogs = dialogs;
             m_CurrentModelManager = currentModelManager;
+            m_LicenseCheck = licenseCheck;
         }
 
         public async Task<bool> IsRadioConfigured()
@@ -98,6 +103,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             if (!started)
             {
                 Logger.Default?.Warn(string.Format("RadioHelper: the radio did not start in {0}", mode));
+            }
+            else if (!m_LicenseCheck.ActiveReadCheck
+                && m_RadioManager.EndpointList.Values.SelectMany(sessions => sessions).Any(msi => msi.MeterSession.HasOutstandingRequiredAdvancedAMRs))
+            {
+                // Two-way (advanced AMR) requests need the drive-by plus licence.
+                Logger.Default?.Warn("RadioHelper: advanced AMR requests are not licensed");
+                await m_Dialogs.AlertAsync(string.Format("Advanced AMR requests are not sent: they need the {0} licence.",
+                    EnumHelper.GetEnumDescription<LicenseType>(LicenseType.DriveByPlus)), "Radio");
             }
             return started;
         }

@@ -4,6 +4,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Radio;
@@ -31,6 +32,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private readonly IAppSettings m_AppSettings;
         private readonly IRepository m_Repository;
         private readonly ILicenseCheck m_LicenseCheck;
+        private readonly IAuthTokenHelper m_AuthTokenHelper;
+        private readonly IServerCommunicationController m_ServerCommunicationController;
         private readonly ICurrentLocationManager m_CurrentLocationManager;
         private readonly object m_Lock = new object();
 
@@ -46,12 +49,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private RadioCommandMode m_Mode = RadioCommandMode.Undefined;
 
         public RadioManager(IRadioRegistrar radioRegistrar, IAppSettings appSettings, IRepository repository,
-            ILicenseCheck licenseCheck, ICurrentLocationManager currentLocationManager)
+            ILicenseCheck licenseCheck, ICurrentLocationManager currentLocationManager, IAuthTokenHelper authTokenHelper,
+            IServerCommunicationController serverCommunicationController)
         {
             m_RadioRegistrar = radioRegistrar;
             m_AppSettings = appSettings;
             m_Repository = repository;
             m_LicenseCheck = licenseCheck;
+            m_AuthTokenHelper = authTokenHelper;
+            m_ServerCommunicationController = serverCommunicationController;
             m_CurrentLocationManager = currentLocationManager;
         }
 
@@ -167,6 +173,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
         private async Task<bool> StartAsync(RadioCommandMode mode, bool sendTwoWay)
         {
+            // A licence about to be used is checked for expiry first; the flags then follow what
+            // the server gives.
+            if ((mode == RadioCommandMode.Continuous && m_LicenseCheck.DriveByCheck)
+                || ((mode == RadioCommandMode.ActiveReadEndpoints || sendTwoWay) && m_LicenseCheck.ActiveReadCheck))
+            {
+                await m_LicenseCheck.ExpirationCheck(m_AuthTokenHelper, m_ServerCommunicationController);
+            }
             if ((mode == RadioCommandMode.Continuous && !m_LicenseCheck.DriveByCheck) ||
                 (mode == RadioCommandMode.ActiveReadEndpoints && !m_LicenseCheck.ActiveReadCheck))
             {

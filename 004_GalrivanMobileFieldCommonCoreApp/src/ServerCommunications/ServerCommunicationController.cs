@@ -6,6 +6,7 @@ using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Comms;
 using Galrivan.Mobile.Comms.Messages;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Newtonsoft.Json;
@@ -34,15 +35,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications
         private readonly IIMAServerHttpClient m_HttpClient;
         private readonly ISystemIO m_SystemIO;
         private readonly IOSSettings m_OSSettings;
+        private readonly IAuthTokenHelper m_AuthTokenHelper;
         private CancellationTokenSource m_Cancellation = new CancellationTokenSource();
 
-        public ServerCommunicationController(IDatabaseManager databaseManager, IAppSettings appSettings, IIMAServerHttpClient httpClient, ISystemIO systemIO, IOSSettings oSSettings, IDialogs dialogs)
+        public ServerCommunicationController(IDatabaseManager databaseManager, IAppSettings appSettings, IIMAServerHttpClient httpClient, ISystemIO systemIO, IOSSettings oSSettings, IDialogs dialogs, IAuthTokenHelper authTokenHelper)
         {
             DatabaseManager = databaseManager;
             m_AppSettings = appSettings;
             m_HttpClient = httpClient;
             m_SystemIO = systemIO;
             m_OSSettings = oSSettings;
+            m_AuthTokenHelper = authTokenHelper;
             ClientProcessorFactory.Init(updateProgressDialog => new WebSocketClientProcessor(databaseManager, systemIO, updateProgressDialog ? dialogs : null));
         }
 
@@ -118,12 +121,24 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications
             return RunSession(NewRequest(IMASessionType.UpdateUserData, m_AppSettings.DeviceId), true);
         }
 
+        /// <summary>
+        /// Asks the server for the device's licence (a licence session) and stores the licence it
+        /// gives: its first byte is the licence type, the next two (big-endian) the days it holds
+        /// (ValidPeriod). False when the server gives none.
+        /// </summary>
         public async Task<bool> InitializeLicenseInformation()
         {
-            var processor = ClientProcessorFactory.Create(false);
-            processor.LicenseUpdate = false;
+            // This session's processor keeps the licence it received.
+            var processor = new WebSocketClientProcessor(DatabaseManager, m_SystemIO, null);
             var response = await RunSession(NewRequest(IMASessionType.UpdateLicenseData, m_AppSettings.DeviceId), processor);
-            return response.IsOk && processor.LicenseUpdate;
+            byte[] licence = processor.License?.LicenseType;
+            if (!response.IsOk || !processor.LicenseUpdate || licence == null || licence.Length < 3 || !Enum.IsDefined(typeof(LicenseType), (int)licence[0]))
+            {
+                Logger.Default.Info("No licence from the server: " + response.ErrorMessage);
+                return false;
+            }
+            ValidPeriod = (licence[1] << 8) | licence[2];
+            return m_AuthTokenHelper.SaveLicenseInformation((LicenseType)licence[0], DateTimeOffset.UtcNow.AddDays(ValidPeriod));
         }
 
         public async Task<bool> Heartbeat(IRepository repository, List<GpsBreadcrumb> gpsHistory)

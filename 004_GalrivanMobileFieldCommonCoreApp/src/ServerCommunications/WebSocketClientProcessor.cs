@@ -55,6 +55,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications
 
         public bool LicenseUpdate { get; set; }
 
+        /// <summary>
+        /// The licence the server sent in this session, if any.
+        /// </summary>
+        public LicenseSession License { get; private set; }
+
         public T GetStatus<T>()
         {
             if (Status == null || Status is T)
@@ -143,7 +148,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications
             else if (message.IsObjectOfType(typeof(LicenseSession)))
             {
                 LicenseUpdate = true;
-                Status = message.Object;
+                License = message.GetObject<LicenseSession>();
             }
             else if (typeof(SessionStatus).IsAssignableFrom(message.Type))
             {

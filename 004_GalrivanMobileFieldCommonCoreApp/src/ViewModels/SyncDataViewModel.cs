@@ -10,6 +10,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     using Galrivan.Mobile.Common.DataStructures;
     using Galrivan.Mobile.Common.Repository;
     using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
+    using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
     using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
     using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
     using Galrivan.Mobile.Field.Common.CoreApplication.Properties;
@@ -25,6 +26,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private readonly IServerCommunicationController m_ServerCommunicationController;
         private readonly IAppSettings m_AppSettings;
         private readonly IRepository m_Repository;
+        private readonly ILicenseCheck m_LicenseCheck;
+        private readonly IAuthTokenHelper m_AuthTokenHelper;
 
         private bool m_IsBackgroundSyncRunning;
 
@@ -34,11 +37,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                  IDialogs dialog,
                                  IServerCommunicationController serverCommunicationController,
                                  IAppSettings appSettings,
-                                 IRepository repository) : base(navigationService, telemetryManager, dialog)
+                                 IRepository repository,
+                                 ILicenseCheck licenseCheck,
+                                 IAuthTokenHelper authTokenHelper) : base(navigationService, telemetryManager, dialog)
         {
             m_ServerCommunicationController = serverCommunicationController;
             m_AppSettings = appSettings;
             m_Repository = repository;
+            m_LicenseCheck = licenseCheck;
+            m_AuthTokenHelper = authTokenHelper;
             SyncDataAdd = new RelayCommand(async () => await SynchronizeAsync(false));
             SyncDataDelete = new RelayCommand(async () => await SynchronizeAsync(true));
             ManualLoadCommandAdd = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.ManualLoadDataView));
@@ -112,6 +119,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     RefreshData(m_Repository);
                     AppDataController.Instance.RefreshData();
                     RaisePropertyChanged(nameof(LastSyncText));
+                    // The licence is asked for again after each sync.
+                    await m_LicenseCheck.SetLicenseStatus(m_AuthTokenHelper, m_ServerCommunicationController);
                 }
                 else
                 {
@@ -140,6 +149,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 if (await m_ServerCommunicationController.PushDataAsync())
                 {
                     RaisePropertyChanged(nameof(LastSyncText));
+                    // The licence is asked for again after each sync.
+                    await m_LicenseCheck.SetLicenseStatus(m_AuthTokenHelper, m_ServerCommunicationController);
                 }
                 else
                 {
