@@ -12,6 +12,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
@@ -94,6 +95,8 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IRepository>(() => m_Repository);
             SimpleIoc.Default.Register<ICurrentModelManager>(() => m_Manager);
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
+            SimpleIoc.Default.Register(() => DispatchProxy.Create<IAuthTokenHelper, CoreTests.DefaultsProxy>());
+            SimpleIoc.Default.Register(() => DispatchProxy.Create<IServerCommunicationController, CoreTests.DefaultsProxy>());
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
             SimpleIoc.Default.Register(() => m_Dialogs);
