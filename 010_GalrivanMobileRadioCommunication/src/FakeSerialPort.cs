@@ -33,6 +33,14 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
             public bool Sent { get; set; }
 
+            /// <summary>
+            /// A two-way response: it goes out only once the host has asked its endpoint for it
+            /// (Asked), as an endpoint answers only the command the radio sends it.
+            /// </summary>
+            public bool AwaitsRequest { get; set; }
+
+            public bool Asked { get; set; }
+
             public WakeupTone Tone { get; set; }
 
             public static implicit operator SReadPacket(FakeSReadPacket fake)
@@ -345,7 +353,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
         public static void AddExpectedResponse(SReadPacket packet, int delay)
         {
             // A tone of 0 is passed here, in contrast to the default 0x07 used for readings.
-            PacketsToRead.Add(new FakeSReadPacket(packet, delay, 0));
+            PacketsToRead.Add(new FakeSReadPacket(packet, delay, 0) { AwaitsRequest = true });
             Log.Information(nameof(FakeSerialPort), string.Format("Added response packet; ertID = {0}; pkt type = {1}", packet.EndpointID, packet.PacketType));
         }
 
@@ -569,10 +577,11 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                 // ToList snapshots the due packets so that Sent can be set while iterating. The
                 // static list is still read without a lock while AddExpectedReading may be adding
                 // to it.
-                foreach (var packet in PacketsToRead.Where(item => item.Delay <= elapsedTime && item.Sent == false).ToList())
+                foreach (var packet in PacketsToRead.Where(item => item.Delay <= elapsedTime && item.Sent == false && (!item.AwaitsRequest || item.Asked)).ToList())
                 {
                     SendData(packet.ToByteList());
                     packet.Sent = true;
+                    packet.Asked = false;
                 }
 
                 MySleep(2);
@@ -748,6 +757,13 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                         return;
                     }
                 }
+                else if (subCmd == 0x0D)
+                {
+                    if (ProcessRDCommand(cmd))
+                    {
+                        return;
+                    }
+                }
 
                 throw new InvalidOperationException(string.Format("Unsupported R Command: {0}", (int)subCmd));
             }
@@ -902,6 +918,30 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
             ReadIsOn = true;
 
             Task.Run(() => PacketProcessorCallback());
+            this.SendAck();
+            return true;
+        }
+
+        /// <summary>
+        /// A request for the two-way command list (endpoint id, ERT type, sequence number,
+        /// command): the endpoint's response with that sequence number is sent, once, when the
+        /// reading loop next runs.
+        /// </summary>
+        private bool ProcessRDCommand(List<byte> cmd)
+        {
+            if (cmd[2] != 7)
+            {
+                return false;
+            }
+
+            uint epId = ((uint)cmd[3] << 24) + ((uint)cmd[4] << 16) + ((uint)cmd[5] << 8) + cmd[6];
+            byte seqNum = cmd[8];
+            foreach (var response in PacketsToRead.Where(item => item.AwaitsRequest && item.Packet.EndpointID == epId
+                                                                  && item.Packet.Data[item.Packet.Data.Length - 1] == seqNum).ToList())
+            {
+                response.Asked = true;
+                response.Sent = false;
+            }
             this.SendAck();
             return true;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Galrivan.Mobile.Radio.Diagnostics;
 
 namespace Galrivan.Mobile.Radio.SRead
@@ -7,7 +8,8 @@ namespace Galrivan.Mobile.Radio.SRead
     /// <summary>
     /// The host side of the MC3/IMR radio: opens the platform's SRead port through
     /// SReadSerialPortHandler, reads the versions and radio type, keeps the wake-up transmitter
-    /// settings and the two-way command list, starts (R 22) and stops (R 07) reading, and hands every
+    /// settings and the two-way command list (each request also goes to the radio, R 0D, which sends
+    /// it to its endpoint when it hears it), starts (R 22) and stops (R 07) reading, and hands every
     /// packet the radio sends, decoded, to the data provider.
     /// </summary>
     [CLSCompliant(false)]
@@ -20,6 +22,7 @@ namespace Galrivan.Mobile.Radio.SRead
 
         private static readonly byte[] StartReadCmd = { (byte)'R', 0x22, 0 };
         private static readonly byte[] StopReadCmd = { (byte)'R', 0x07, 0 };
+        private const byte TwoWayCmdListAddSubCmd = 0x0D;
 
         /// <summary>Read modes of the radio.</summary>
         public enum SRRadioMode
@@ -139,6 +142,10 @@ namespace Galrivan.Mobile.Radio.SRead
             dataProvider = provider ?? throw new ArgumentNullException(nameof(provider));
             RadioMode = mode;
             BupDuplicateElim.ClearQueue();
+            foreach (TwoWayCmdListRec rec in TwoWayCmdList)
+            {
+                SendTwoWayRequest(rec);
+            }
             // Reading is on before the command goes out: the radio may send its first packet
             // before the acknowledgement is processed.
             IsReading = true;
@@ -163,7 +170,11 @@ namespace Galrivan.Mobile.Radio.SRead
             IsReading = false;
         }
 
-        /// <summary>Adds a request to the two-way command list.</summary>
+        /// <summary>
+        /// Adds a request to the two-way command list. While reading it goes to the radio at once,
+        /// off the caller's thread (reads arrive on the radio's receive path); otherwise with the
+        /// start of the read.
+        /// </summary>
         public void TwoWayCmdListAddRec(TwoWayCmdListRec rec)
         {
             if (rec == null) { throw new ArgumentNullException(nameof(rec)); }
@@ -171,6 +182,35 @@ namespace Galrivan.Mobile.Radio.SRead
             {
                 twoWayCmdList.Add(rec);
             }
+            if (IsReading && IsConnected)
+            {
+                Task.Run(() =>
+                {
+                    try
+                    {
+                        SendTwoWayRequest(rec);
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error(ModuleName, ex, "Two-way request not sent to the radio", false);
+                    }
+                });
+            }
+        }
+
+        /// <summary>
+        /// The request's record for the radio's two-way command list: endpoint id (big-endian), ERT
+        /// type, sequence number and command.
+        /// </summary>
+        private void SendTwoWayRequest(TwoWayCmdListRec rec)
+        {
+            byte[] cmd =
+            {
+                (byte)'R', TwoWayCmdListAddSubCmd, 7,
+                (byte)(rec.EndpointID >> 24), (byte)(rec.EndpointID >> 16), (byte)(rec.EndpointID >> 8), (byte)rec.EndpointID,
+                rec.ErtType, rec.SeqNum, (byte)rec.CmdType
+            };
+            SendCommand(cmd, "two-way request");
         }
 
         public void TwoWayCmdListClear()
