@@ -1,6 +1,8 @@
 // The radio library's example (not a stand-in): connects to the simulated MC3 radio driven by the
 // app's simulator configuration, prints the decoded bubble-up reads, a two-way response and the GPS
 // fixes from the radio, writes the MC3 log while reading, then replays that log through the simulator.
+// Last, the radio licence (011) checks a read command against a licence file that is missing and
+// against one whose signature is not the licence key's: both are refused.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -12,6 +14,7 @@ using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Diagnostics;
+using Galrivan.Mobile.Radio.License;
 using Galrivan.Mobile.Radio.SRead;
 using Galrivan.Mobile.Radio.SRead.NMEASentences;
 
@@ -79,6 +82,38 @@ await replay.Connect();
 await replay.StartRead();
 Wait(() => replayed >= 6);
 await replay.Disconnect();
+
+// The licence file is looked for in the local application data folder, here one of the example's own.
+string licenceHome = Path.Combine(Path.GetTempPath(), "radio_example_licence");
+Directory.CreateDirectory(licenceHome);
+Environment.SetEnvironmentVariable("XDG_DATA_HOME", licenceHome);
+string licenceFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SignedIMRLicense.xml");
+File.Delete(licenceFile);
+CheckReadCommand("no licence file");
+// A licence granting every command, with a signature (SHA-256 RSA over the whole document) whose
+// value is not one the licence key made.
+File.WriteAllText(licenceFile,
+    "<License><ExpirationDate>01/01/2099</ExpirationDate><GalrivanApp></GalrivanApp>" +
+    "<Signature xmlns=\"http://www.w3.org/2000/09/xmldsig#\"><SignedInfo>" +
+    "<CanonicalizationMethod Algorithm=\"http://www.w3.org/TR/2001/REC-xml-c14n-20010315\" />" +
+    "<SignatureMethod Algorithm=\"http://www.w3.org/2001/04/xmldsig-more#rsa-sha256\" />" +
+    "<Reference URI=\"\"><Transforms><Transform Algorithm=\"http://www.w3.org/2000/09/xmldsig#enveloped-signature\" /></Transforms>" +
+    "<DigestMethod Algorithm=\"http://www.w3.org/2001/04/xmlenc#sha256\" /><DigestValue>" + Convert.ToBase64String(new byte[32]) + "</DigestValue></Reference>" +
+    "</SignedInfo><SignatureValue>" + Convert.ToBase64String(new byte[384]) + "</SignatureValue></Signature></License>");
+CheckReadCommand("licence file not signed by the licence key");
+
+static void CheckReadCommand(string licence)
+{
+    try
+    {
+        LicenseController.GetLicenseService().ValidateReadCommand(nameof(EndpointType.Endpoint100W));
+        Console.WriteLine($"licence Endpoint100W read, {licence}: allowed");
+    }
+    catch (Exception e)
+    {
+        Console.WriteLine($"licence Endpoint100W read, {licence}: refused: {e.Message}");
+    }
+}
 
 static void Wait(Func<bool> done)
 {
