@@ -301,11 +301,12 @@ namespace PhoneHost
                 case Image picture:
                 {
                     // A picture made from data (a stream, e.g. a photo) or a tappable image; not
-                    // the icons of list rows.
+                    // the icons of list rows. A tappable icon with no id is named by its file.
                     var gesture = GestureOf(picture);
                     if (picture.Source == null || m_Row != null || (gesture == null && !(picture.Source is StreamImageSource))) return;
-                    Line("image" + Id(picture));
-                    if (gesture != null) AddTap(gesture, picture.AutomationId, picture.StyleId);
+                    string file = gesture != null && string.IsNullOrEmpty(Id(picture)) ? (picture.Source as FileImageSource)?.File : null;
+                    Line("image" + Id(picture) + (file == null ? "" : " (" + file + ")"));
+                    if (gesture != null) AddTap(gesture, picture.AutomationId, picture.StyleId, file);
                     return;
                 }
                 case ImageButton image:
