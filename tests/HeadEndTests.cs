@@ -36,6 +36,8 @@ namespace Galrivan.Tests
         private SqliteDatabaseManager m_Database;
         private DataRepository m_Repository;
         private ServerCommunicationController m_Controller;
+        // The device's licence store, the one the server controller stores a given licence in.
+        private readonly AuthTokenHelper m_Tokens = new AuthTokenHelper(new MemorySecureSettings());
         private IAppSettings m_Settings;
         private TestOSSettings m_OSSettings;
         private readonly AndroidSystemIO m_SystemIO = new AndroidSystemIO();
@@ -60,7 +62,7 @@ namespace Galrivan.Tests
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
 
             m_Database = new SqliteDatabaseManager(systemIO, osSettings);
-            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null, new AuthTokenHelper(new MemorySecureSettings()));
+            m_Controller = new ServerCommunicationController(m_Database, settings, new IMAServerHttpClient(settings), systemIO, osSettings, null, m_Tokens);
 
             // As the app's start registers them: the upload file asks the app data for the data collector.
             var repository = m_Repository = new DataRepository(m_Database, settings);
@@ -244,6 +246,23 @@ namespace Galrivan.Tests
                 Assert.Equal(reachable ? 0 : 1, alerts.Count(a => a.StartsWith("Synchronize failed: ")));
                 Assert.False(sync.IsLoading);
             }
+        }
+
+        // Job: after a sync the app asks the head-end for its licence; the licence server refuses,
+        // so no licence is stored and every licence flag, even one an earlier licence set, is off.
+        [Fact]
+        public async Task ASyncAsksForTheLicenceAndItsRefusalTurnsTheLicenceFlagsOff()
+        {
+            Assert.True(await m_Controller.InitializeDatabase(true));
+            var licence = new LicenseCheck { LicenseCommunicationCheck = true, DriveByCheck = true, ActiveReadCheck = true, OpticalCheck = true };
+            var sync = new SyncDataViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(),
+                DialogsRecorder.Create(), m_Controller, m_Settings, m_Repository, licence, m_Tokens);
+
+            await sync.SynchronizeAsync(false);
+
+            Assert.Equal(3, m_Repository.GetRoutes().Count);
+            Assert.Equal((false, false, false, false), (licence.LicenseCommunicationCheck, licence.DriveByCheck, licence.ActiveReadCheck, licence.OpticalCheck));
+            Assert.Null(m_Tokens.GetLicense());
         }
 
         // Job: Manual Load on its page loads the typed route; a route the server does not have gives

@@ -11,6 +11,9 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
+using Galrivan.Mobile.Field.Common.CoreApplication.Data;
+using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
@@ -36,10 +39,11 @@ namespace Galrivan.Tests
         private DataRepository m_Repository;
         private ServerCommunicationController m_Controller;
         private MeterSessionHelper m_Helper;
+        private IAppSettings m_Settings;
 
         public async Task InitializeAsync()
         {
-            IAppSettings settings = new AppSettings(new MemorySecureSettings());
+            IAppSettings settings = m_Settings = new AppSettings(new MemorySecureSettings());
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
             m_Phone = await SyncedPhone.StartAsync(m_Dir, settings, phone =>
             {
@@ -155,6 +159,42 @@ namespace Galrivan.Tests
             Assert.Equal(usable, session.AdvancedAMRReads.Count(r => r.IntervalStatus == (int)IntervalStatus.Success));
             Assert.Equal(usable, session.AdvancedAMRReads.Count(r => !string.IsNullOrEmpty(r.RawRead)));
             Assert.Equal(24 - usable - (badInterval < 0 ? 0 : 1), session.AdvancedAMRReads.Count(r => r.IntervalStatus == (int)IntervalStatus.MeterRolloverGain));
+        }
+
+        // Job: the head-end's advanced AMR requests of a radio meter are listed with their state;
+        // after the licence server refused the licence, a read of the meter goes ahead and tells
+        // the user that its requests are not sent.
+        [Fact]
+        public async Task AdvancedAmrRequestsAreListedAndTheLicenceKeepsThemFromTheRead()
+        {
+            var meter = new MeterSessionInfoProxy { MeterSessionId = "route-r100-s3", EndpointId = 3100002, MeterCategory = MeterCategoryType.Water };
+            var model = LicenseCheckTests.Answering<ICurrentModelManager>.With(new Dictionary<string, Func<object>>
+            {
+                ["get_CurrentMeterSessionInfo"] = () => meter,
+                ["get_AtLeastOneActiveRouteHasRFReads"] = () => true,
+            }, out _);
+            var dialogs = HeadEndTests.DialogsRecorder.Create();
+            var list = new AdvancedAMRListViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(),
+                DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), dialogs, m_Repository, model);
+            await list.RefreshDataAsync();
+
+            Assert.Equal(new[] { "Twenty-Four Hourly Reads: No Response", "Time Sync: No Response", "Event Log: Optional" },
+                list.AdvancedAMRs.Select(a => a.RequestTypeName + ": " + a.StatusStamp));
+
+            var licence = new LicenseCheck();
+            await licence.SetLicenseStatus(new AuthTokenHelper(new MemorySecureSettings()), m_Controller);
+            var radio = LicenseCheckTests.Answering<IRadioManager>.With(new Dictionary<string, Func<object>>
+            {
+                ["IsInvalidFrequency"] = () => null,
+                ["ExecuteAsync"] = () => Task.FromResult(true),
+                ["get_EndpointList"] = () => new Dictionary<ulong, List<MeterSessionInfoProxy>> { [3100002] = new List<MeterSessionInfoProxy> { meter } },
+            }, out _);
+            m_Settings.ChoiceConnectRadioName = "MC3 Simulator";
+            m_Settings.ChoiceConnectRadioPort = "Fake01";
+
+            Assert.True(await new RadioHelper(radio, m_Settings, dialogs, model, licence).StartRadio(RadioCommandMode.TargetedRead));
+
+            Assert.Equal(new[] { "Radio: Advanced AMR requests are not sent: they need the Drive-by Plus licence." }, ((HeadEndTests.DialogsRecorder)(object)dialogs).Alerts);
         }
 
         private MeterSessionAdvancedAMR NewRequest(MeterSession session, AdvancedAMRRequestTypes type, AdvancedAMRCommandIdType response)

@@ -242,6 +242,11 @@ namespace Galrivan.Tests
             {
                 EndpointId = 3200001, PassFailCode = PassFailErrorCode.Success, SequenceNumber = 5,
             }.ToPacket(), 10);
+            // The endpoint's answer to a command nobody sent it does not come.
+            FakeSerialPort.AddExpectedResponse(new PassFailPacketBuilder(EndpointType.Endpoint100W, 0)
+            {
+                EndpointId = 3200001, PassFailCode = PassFailErrorCode.Success, SequenceNumber = 6,
+            }.ToPacket(), 5);
 
             await radio.Connect();
             await radio.StartRead();
