@@ -11,6 +11,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Converters;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Optical;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Connectivity;
 using Galrivan.Mobile.Field.Common.CoreApplication.ServerCommunications;
@@ -132,6 +133,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
             SimpleIoc.Default.Register<IViewControlFactory, ViewControlFactory>();
             SimpleIoc.Default.Register<IMissedAlertService, MissedAlertService>();
+            SimpleIoc.Default.Register<IOpticalReadingService, OpticalReadingService>();
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using Android.Content.Res;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Optical;
 using Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation;
 using Galrivan.Mobile.Field.Droid.Helpers;
 using Galrivan.Mobile.Field.Droid.Platform;
@@ -32,6 +33,7 @@ namespace Galrivan.Mobile.Field.Droid
         private ILocalize m_Localize;
         private IBluetoothSocket m_BluetoothSocket;
         private IBluetooth m_Bluetooth;
+        private IOpticalService m_OpticalService;
 
         /// <summary>
         /// assManager is not used by any of the services built here.
@@ -58,6 +60,7 @@ namespace Galrivan.Mobile.Field.Droid
             m_Localize = new Localize();
             m_BluetoothSocket = new BluetoothSocket();
             m_Bluetooth = new Platform.Bluetooth();
+            m_OpticalService = new OpticalService();
         }
 
         #region IApplicationObjects Implementation
@@ -101,6 +104,7 @@ namespace Galrivan.Mobile.Field.Droid
 
         public IBluetoothSocket BluetoothSocket { get { return m_BluetoothSocket; } }
         public IBluetooth Bluetooth { get { return m_Bluetooth; } }
+        public IOpticalService OpticalService { get { return m_OpticalService; } }
 
         #endregion
     }

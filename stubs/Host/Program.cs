@@ -45,6 +45,9 @@ namespace PhoneHost
                 lines.CompleteAdding();
             }) { IsBackground = true };
 
+            // The phone's other program and its devices: the optical service, and the wand when PHONE_WAND is set.
+            Phone.Programs[Galrivan.Stubs.OpticalService.OpticalProbeService.PackageName] = typeof(Galrivan.Stubs.OpticalService.OpticalProbeService).Assembly;
+            Galrivan.Stubs.Wand.PhoneWand.Install();
             try { Phone.Launch(app); }
             catch (Exception e) { crash = e; }
             if (crash != null) return Crashed(crash);

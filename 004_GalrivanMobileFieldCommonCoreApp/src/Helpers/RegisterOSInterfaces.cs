@@ -37,6 +37,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             SimpleIoc.Default.Register(() => m_ApplicationObjects.Localize);
             SimpleIoc.Default.Register(() => m_ApplicationObjects.Bluetooth);
             SimpleIoc.Default.Register(() => m_ApplicationObjects.BluetoothSocket);
+            SimpleIoc.Default.Register(() => m_ApplicationObjects.OpticalService);
         }
     }
 }

@@ -44,5 +44,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         IBluetooth Bluetooth { get; }
 
         IBluetoothSocket BluetoothSocket { get; }
+
+        Optical.IOpticalService OpticalService { get; }
     }
 }

@@ -9,6 +9,9 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Optical;
+using Galrivan.Mobile.Field.Common.CoreApplication.Properties;
+using Galrivan.Mobile.Field.Common.CoreApplication.Wand;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -406,6 +409,129 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 m_RadioHelper.CancelRadio();
                 ThreadHelper.RunOnMainThread(RaiseCurrentMeterSessionChanged);
             }
+        }
+        #endregion
+
+        #region optical and wand read buttons
+        // Read Optical reads the current meter with the optical probe (IOpticalReadingService, which
+        // needs the optical licence). Read Wand stores the reading of the register the Bluetooth wand
+        // is held to as the current meter session's wand read; Unload Wand stores the reads the wand
+        // holds in the unread wand meter sessions of the active routes with their device ids. Both
+        // need a platform that supports the wand and a data collector with the Bluetooth wand.
+        ICommand m_ReadOpticalCommand;
+        ICommand m_ReadWandCommand;
+        ICommand m_UnloadWandCommand;
+
+        public ICommand ReadOpticalCommand => m_ReadOpticalCommand ?? (m_ReadOpticalCommand = new RelayCommand(async () => await ReadOpticalAsync()));
+
+        public ICommand ReadWandCommand => m_ReadWandCommand ?? (m_ReadWandCommand = new RelayCommand(async () => await ReadWandAsync()));
+
+        public ICommand UnloadWandCommand => m_UnloadWandCommand ?? (m_UnloadWandCommand = new RelayCommand(async () => await UnloadWandAsync()));
+
+        BluetoothWand Wand => new BluetoothWand(SimpleIoc.Default.GetInstance<IBluetooth>(), SimpleIoc.Default.GetInstance<IBluetoothSocket>(), AppSettings);
+
+        /// <summary>
+        /// The probe reads the current meter; the screen shows its read or the meter as it is left.
+        /// </summary>
+        internal async Task<OpticalReadingReturnType> ReadOpticalAsync()
+        {
+            OpticalReadingReturnType result = await SimpleIoc.Default.GetInstance<IOpticalReadingService>().ReadOpticalMeter();
+            RaiseCurrentMeterSessionChanged();
+            return result;
+        }
+
+        /// <summary>
+        /// The wand's reading is saved for the current meter session. A device id other than the
+        /// session's is refused and counted as a bad read; once a read failed, the data collector may
+        /// allow the mismatch (WandReads_AllowDeviceIDMismatchAfterFailure), and the reading is saved
+        /// with the wand's device id.
+        /// </summary>
+        internal async Task ReadWandAsync()
+        {
+            MeterSessionInfoProxy info = CurrentModelManager.CurrentMeterSessionInfo;
+            if (info == null || !await IsWandAvailableAsync(info))
+            {
+                return;
+            }
+            WandReading read = await Wand.ReadAsync();
+            if (read.ComError)
+            {
+                await Dialogs.AlertAsync("The wand did not give a reading (" + read.ComErrorCode + ").", Resources.RouteDetailView_Button_ReadWand);
+                return;
+            }
+            MeterSession meterSession = info.MeterSession;
+            bool mismatch = !string.IsNullOrEmpty(meterSession.DeviceID) && read.DeviceID != meterSession.DeviceID;
+            if (mismatch && (meterSession.BadReadCount == 0 ||
+                !dpl.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.WandReads_AllowDeviceIDMismatchAfterFailure)))
+            {
+                meterSession.BadReadCount++;
+                dpl.UpdateMeterSession(meterSession);
+                await Dialogs.AlertAsync(string.Format("The wand read device {0}, not this meter's {1}. Read the meter again.", read.DeviceID, meterSession.DeviceID), "Device ID Mismatch");
+                return;
+            }
+            SaveWandRead(info, read, mismatch);
+            RaiseCurrentMeterSessionChanged();
+        }
+
+        /// <summary>
+        /// Each read the wand holds goes to the unread wand meter session with its device id.
+        /// </summary>
+        async Task UnloadWandAsync()
+        {
+            if (!await IsWandAvailableAsync(CurrentModelManager.CurrentMeterSessionInfo))
+            {
+                return;
+            }
+            List<WandReading> reads = await Wand.UnloadAsync();
+            if (reads.Any(read => read.ComError))
+            {
+                await Dialogs.AlertAsync("The wand could not be unloaded (" + reads.First(read => read.ComError).ComErrorCode + ").", Resources.RouteDetailView_Button_UnloadWand);
+                return;
+            }
+            int saved = 0;
+            foreach (WandReading read in reads)
+            {
+                MeterSessionInfoProxy info = CurrentModelManager.AllMeterSessionInfoProxyList.FirstOrDefault(item => item.ReadMethod == ReadMethod.ScannedRemote
+                    && item.MeterSession.ReadCode == ReadCodeType.Missed && item.MeterSession.DeviceID == read.DeviceID);
+                if (info != null)
+                {
+                    SaveWandRead(info, read, false);
+                    saved++;
+                }
+            }
+            RaiseCurrentMeterSessionChanged();
+            await Dialogs.AlertAsync(string.Format("{0} of {1} wand reads saved; {2} matched no unread wand meter.", saved, reads.Count, reads.Count - saved), Resources.RouteDetailView_Button_UnloadWand);
+        }
+
+        /// <summary>
+        /// The reading formatted to the session's dials and decimals; one whose digits all came
+        /// through is checked against the session's high/low limits.
+        /// </summary>
+        void SaveWandRead(MeterSessionInfoProxy info, WandReading read, bool mismatch)
+        {
+            MeterSession meterSession = info.MeterSession;
+            read.FormattedReading = WalkByController.FormatPreviousReadWithDialsDecimals(read.Reading, meterSession.NumberDials, meterSession.NumberDecimals);
+            bool validate = !read.ReadDigitTypeError;
+            meterSession.ReadCondition = validate
+                ? ReadValidator.GetReadConditionType(info.Meter, meterSession, ReadCalculator.ConvertRead(WalkByController.GetRawRead(read.FormattedReading)))
+                : ReadConditionType.None;
+            SimpleIoc.Default.GetInstance<IMeterSessionHelper>().SaveWandReading(mismatch, read, validate, meterSession);
+            CurrentModelManager.UpdateMeterInformation(info.Meter, meterSession);
+        }
+
+        async Task<bool> IsWandAvailableAsync(MeterSessionInfoProxy info)
+        {
+            if (!WandHelper.IsOSSupported)
+            {
+                await Dialogs.AlertAsync(WandHelper.UnsupportedOSDialogMessage(info?.DisplayId), WandHelper.UnsupportedOSDialogTitle);
+                return false;
+            }
+            if (dpl.DataCollectorCache.DataCollectorInfo?.BlueToothWandEnabled != true)
+            {
+                await Dialogs.AlertAsync("This device has no Bluetooth wand enabled.", Resources.RouteDetailView_Button_ReadWand);
+                return false;
+            }
+            return true;
         }
         #endregion
     }

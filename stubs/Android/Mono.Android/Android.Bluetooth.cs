@@ -1,9 +1,11 @@
-// Stand-in for Mono.Android's Android.Bluetooth: an enabled adapter with no device in range. Discovery and LE
-// scans find nothing, GATT connections fail with a disconnect callback, RFCOMM sockets fail to connect.
+// Stand-in for Mono.Android's Android.Bluetooth: an enabled adapter; the devices in range are the paired stand-in
+// devices of Phone.BluetoothDevices (the wand), none by default. Discovery and LE scans find nothing, GATT
+// connections fail with a disconnect callback, an RFCOMM socket connects only to a device in range.
 // (The radio used here is the project's own simulator, chosen by the radio type setting.)
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -32,7 +34,7 @@ namespace Android.Bluetooth
 
         public bool IsEnabled { get; private set; } = true;
         public bool IsDiscovering { get; private set; }
-        public ICollection<BluetoothDevice> BondedDevices => new List<BluetoothDevice>();
+        public ICollection<BluetoothDevice> BondedDevices => Phone.BluetoothDevices.Keys.Select(address => new BluetoothDevice(address)).ToList();
 
         public bool Enable() { IsEnabled = true; return true; }
 
@@ -78,9 +80,9 @@ namespace Android.Bluetooth
         internal BluetoothDevice(string address) { Address = address; }
 
         public string Address { get; }
-        /// <summary>Null: the device has never been seen.</summary>
-        public string Name => null;
-        public Bond BondState => Bond.None;
+        /// <summary>Null when the device is not in range (it has never been seen).</summary>
+        public string Name => Phone.BluetoothDevices.TryGetValue(Address, out var device) ? device.Name : null;
+        public Bond BondState => Phone.BluetoothDevices.ContainsKey(Address) ? Bond.Bonded : Bond.None;
 
         public bool CreateBond() => false;
 
@@ -152,10 +154,12 @@ namespace Android.Bluetooth
         public bool SetValue(byte[] value) { m_Value = value; return true; }
     }
 
-    /// <summary>An RFCOMM socket to a device that is not in range: Connect fails as Android reports it.</summary>
+    /// <summary>An RFCOMM socket: to a device in range it connects to the device's end of the link; to any other
+    /// device Connect fails as Android reports it.</summary>
     public sealed class BluetoothSocket : Java.Lang.Object
     {
-        internal BluetoothSocket(BluetoothDevice device, UUID uuid) { RemoteDevice = device; }
+        readonly UUID m_Uuid;
+        internal BluetoothSocket(BluetoothDevice device, UUID uuid) { RemoteDevice = device; m_Uuid = uuid; }
 
         public BluetoothDevice RemoteDevice { get; }
         public bool IsConnected { get; private set; }
@@ -164,11 +168,15 @@ namespace Android.Bluetooth
 
         public void Connect()
         {
-            throw new Java.IO.IOException("read failed, socket might closed or timeout, read ret: -1");
+            if (!Phone.BluetoothDevices.TryGetValue(RemoteDevice.Address, out var device))
+                throw new Java.IO.IOException("read failed, socket might closed or timeout, read ret: -1");
+            InputStream = OutputStream = device.Connect(m_Uuid);
+            IsConnected = true;
         }
 
         public void Close()
         {
+            if (IsConnected) InputStream.Dispose();
             IsConnected = false;
             InputStream = null;
             OutputStream = null;

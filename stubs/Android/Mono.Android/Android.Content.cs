@@ -64,12 +64,14 @@ namespace Android.Content
         }
 
         /// <summary>
-        /// Binds to a service of the app, named by class or by its [Service(Name)]. An exported service is bound as
+        /// Binds to a service of the app or of another program installed on the phone (Phone.Programs), named by
+        /// class or by its package and [Service(Name)]. An exported service is bound as
         /// from another app: the connection gets a proxy of its binder, so every call is marshalled through parcels.
         /// </summary>
         public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags)
         {
-            Type type = service.Component ?? Phone.App.GetTypes().FirstOrDefault(t =>
+            Assembly program = service.Package != null && Phone.Programs.TryGetValue(service.Package, out var other) ? other : Phone.App;
+            Type type = service.Component ?? program.GetTypes().FirstOrDefault(t =>
                 t.GetCustomAttribute<ServiceAttribute>()?.Name == service.ClassName);
             if (type == null) return false;
             if (!Phone.RunningServices.TryGetValue(type, out var instance))
@@ -133,8 +135,9 @@ namespace Android.Content
         public string Action { get; set; }
         internal Type Component { get; private set; }
         internal string ClassName { get; private set; }
+        internal string Package { get; private set; }
 
-        public Intent SetClassName(string packageName, string className) { ClassName = className; return this; }
+        public Intent SetClassName(string packageName, string className) { Package = packageName; ClassName = className; return this; }
         public Intent PutExtra(string name, IParcelable value) { m_Extras[name] = value; return this; }
         public IParcelable GetParcelableExtra(string name) => m_Extras.TryGetValue(name, out var v) ? v as IParcelable : null;
     }

@@ -121,6 +121,10 @@ namespace AndroidStandIn
         /// <summary>Receivers registered with Context.RegisterReceiver, and the actions each takes.</summary>
         internal static readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> Receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
         internal static readonly Dictionary<Type, Service> RunningServices = new Dictionary<Type, Service>();
+        /// <summary>Other programs installed on the phone, by package name: the app binds their exported services.</summary>
+        public static readonly Dictionary<string, Assembly> Programs = new Dictionary<string, Assembly>();
+        /// <summary>Bluetooth devices in range and paired with the phone, by address (stand-in devices put themselves here).</summary>
+        public static readonly Dictionary<string, BluetoothDeviceInRange> BluetoothDevices = new Dictionary<string, BluetoothDeviceInRange>();
 
         /// <summary>Installs the app (reads its manifest) and starts its MainLauncher activity.</summary>
         public static Activity Launch(Assembly app)
@@ -230,5 +234,13 @@ namespace AndroidStandIn
                     MainLoop.Post(() => receiver.OnReceive(context, intent), 0);
                 }
         }
+    }
+
+    /// <summary>A Bluetooth device in range of the phone: its name, and its end of each RFCOMM connection to it
+    /// (one stream the phone writes to and reads from).</summary>
+    public abstract class BluetoothDeviceInRange
+    {
+        public abstract string Name { get; }
+        public abstract Stream Connect(Java.Util.UUID service);
     }
 }
