@@ -433,11 +433,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <summary>
         /// The probe reads the current meter; the screen shows its read or the meter as it is left.
         /// </summary>
-        internal async Task<OpticalReadingReturnType> ReadOpticalAsync()
+        async Task ReadOpticalAsync()
         {
-            OpticalReadingReturnType result = await SimpleIoc.Default.GetInstance<IOpticalReadingService>().ReadOpticalMeter();
+            await SimpleIoc.Default.GetInstance<IOpticalReadingService>().ReadOpticalMeter();
             RaiseCurrentMeterSessionChanged();
-            return result;
         }
 
         /// <summary>
@@ -446,7 +445,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// allow the mismatch (WandReads_AllowDeviceIDMismatchAfterFailure), and the reading is saved
         /// with the wand's device id.
         /// </summary>
-        internal async Task ReadWandAsync()
+        public async Task ReadWandAsync()
         {
             MeterSessionInfoProxy info = CurrentModelManager.CurrentMeterSessionInfo;
             if (info == null || !await IsWandAvailableAsync(info))
@@ -460,11 +459,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 return;
             }
             MeterSession meterSession = info.MeterSession;
-            bool mismatch = !string.IsNullOrEmpty(meterSession.DeviceID) && read.DeviceID != meterSession.DeviceID;
-            if (mismatch && (meterSession.BadReadCount == 0 ||
+            // A device id with a digit the wand could not read is saved with its corruption indicator.
+            bool mismatch = !read.IdDigitTypeError && !string.IsNullOrEmpty(meterSession.DeviceID) && read.DeviceID != meterSession.DeviceID;
+            if (mismatch && ((meterSession.BadReadCount ?? 0) == 0 ||
                 !dpl.DataCollectorCache.GetHandheldParameterValue<bool>(DataCollectorParameterNames.WandReads_AllowDeviceIDMismatchAfterFailure)))
             {
-                meterSession.BadReadCount++;
+                meterSession.BadReadCount = (meterSession.BadReadCount ?? 0) + 1;
                 dpl.UpdateMeterSession(meterSession);
                 await Dialogs.AlertAsync(string.Format("The wand read device {0}, not this meter's {1}. Read the meter again.", read.DeviceID, meterSession.DeviceID), "Device ID Mismatch");
                 return;
