@@ -237,7 +237,7 @@ namespace Galrivan.Tests
                 await sync.SynchronizeAsync(false);
 
                 var alerts = ((DialogsRecorder)(object)dialogs).Alerts;
-                Assert.Equal(reachable ? new[] { "R100", "R200", "R300" } : new string[0], m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+                Assert.Equal(reachable ? new[] { "R100", "R200", "R300", "R400" } : new string[0], m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
                 Assert.Equal(reachable, sync.LastSyncText.StartsWith("Last sync: SyncAndAdd"));
                 Assert.Equal(reachable ? 0 : 1, alerts.Count(a => a.StartsWith("Synchronize failed: ")));
                 Assert.False(sync.IsLoading);
@@ -280,14 +280,14 @@ namespace Galrivan.Tests
             delete.SetDeleteRouteList(route.DisplayId, route.FileId, route.Id, true);
             delete.DeleteRoutesCommand.Execute(null);
 
-            Assert.Equal(new[] { "R200", "R300" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+            Assert.Equal(new[] { "R200", "R300", "R400" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
             var restore = new RestoreDeletedRoutesViewModel(navigation, telemetry, DialogsRecorder.Create(), m_Repository);
             var deleted = restore.Routes.Single();
             Assert.Equal(("R100", "Manual", "jsmith"), (deleted.RouteDisplayId, deleted.DeleteMethod, deleted.RouteDeletedByUser));
             restore.PerformSelectAllSelection(true);
             restore.RestoreDeletedRoutesCommand.Execute(null);
 
-            Assert.Equal(new[] { "R100", "R200", "R300" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+            Assert.Equal(new[] { "R100", "R200", "R300", "R400" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
             Assert.Empty(m_Repository.GetDeletedRoutesToRestore());
         }
 
