@@ -90,8 +90,8 @@ namespace Galrivan.Tests
 
             var loaded = await m_Controller.SynchronizeDataAsync("device-1", false);
             Assert.True(loaded.IsOk, loaded.ErrorMessage);
-            Assert.Equal(new[] { "R100", "R200", "R300" }, loaded.RoutesLoaded.OrderBy(r => r));
-            Assert.Equal(8, m_Database.GetCount<MeterSession>());
+            Assert.Equal(new[] { "R100", "R200", "R300", "R400" }, loaded.RoutesLoaded.OrderBy(r => r));
+            Assert.Equal(10, m_Database.GetCount<MeterSession>());
 
             AppDataController.Instance.RefreshData();
             var session = m_Repository.GetMeterSession("route-r100-s1");
@@ -241,7 +241,7 @@ namespace Galrivan.Tests
                 await sync.SynchronizeAsync(false);
 
                 var alerts = ((DialogsRecorder)(object)dialogs).Alerts;
-                Assert.Equal(reachable ? new[] { "R100", "R200", "R300" } : new string[0], m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+                Assert.Equal(reachable ? new[] { "R100", "R200", "R300", "R400" } : new string[0], m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
                 Assert.Equal(reachable, sync.LastSyncText.StartsWith("Last sync: SyncAndAdd"));
                 Assert.Equal(reachable ? 0 : 1, alerts.Count(a => a.StartsWith("Synchronize failed: ")));
                 Assert.False(sync.IsLoading);
@@ -301,14 +301,14 @@ namespace Galrivan.Tests
             delete.SetDeleteRouteList(route.DisplayId, route.FileId, route.Id, true);
             delete.DeleteRoutesCommand.Execute(null);
 
-            Assert.Equal(new[] { "R200", "R300" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+            Assert.Equal(new[] { "R200", "R300", "R400" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
             var restore = new RestoreDeletedRoutesViewModel(navigation, telemetry, DialogsRecorder.Create(), m_Repository);
             var deleted = restore.Routes.Single();
             Assert.Equal(("R100", "Manual", "jsmith"), (deleted.RouteDisplayId, deleted.DeleteMethod, deleted.RouteDeletedByUser));
             restore.PerformSelectAllSelection(true);
             restore.RestoreDeletedRoutesCommand.Execute(null);
 
-            Assert.Equal(new[] { "R100", "R200", "R300" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
+            Assert.Equal(new[] { "R100", "R200", "R300", "R400" }, m_Repository.GetRoutes().Select(r => r.DisplayId).OrderBy(r => r));
             Assert.Empty(m_Repository.GetDeletedRoutesToRestore());
         }
 
