@@ -34,8 +34,9 @@ namespace Galrivan.Tests
         /// <summary>
         /// Starts the head-end and the app's data layer on <paramref name="settings"/>; the test's
         /// services are registered by <paramref name="register"/> before the new install and sync.
+        /// The database is kept where <paramref name="osSettings"/> says (default: the test's folder).
         /// </summary>
-        public static async Task<SyncedPhone> StartAsync(string dir, IAppSettings settings, Action<SyncedPhone> register)
+        public static async Task<SyncedPhone> StartAsync(string dir, IAppSettings settings, Action<SyncedPhone> register, IOSSettings osSettings = null)
         {
             var phone = new SyncedPhone { m_Dir = dir };
             Directory.CreateDirectory(Path.Combine(dir, "app"));
@@ -49,7 +50,7 @@ namespace Galrivan.Tests
             settings.ServicesUrlString = "http://127.0.0.1:" + port + "/";
             settings.DeviceId = "device-1";
             settings.UserName = "jsmith";
-            var osSettings = new DirOSSettings(Path.Combine(dir, "app"));
+            osSettings = osSettings ?? new DirOSSettings(Path.Combine(dir, "app"));
             var systemIO = phone.SystemIO = new AndroidSystemIO();
             if (Logger.Default == null)
             {

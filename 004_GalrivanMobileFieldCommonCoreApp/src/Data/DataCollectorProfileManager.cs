@@ -88,16 +88,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 
             var settingsList = Repository.GetDataCollectorProfiles();
 
-            // An empty or null list leaves IsInitialized false, so every getter after this throws
-            // InvalidOperationException.
+            // An empty or null list (a new install before its first sync) leaves IsInitialized
+            // false, so every getter after this throws InvalidOperationException.
             if (settingsList != null && settingsList.Count > 0)
             {
                 DataCollectorSettings = settingsList;
                 IsInitialized = true;
+                CurrentCollectorSettings = InitializeCurrentUserProfile();
             }
-            // Runs even when nothing was loaded, in which case DCSettingsAll throws here and the
-            // current settings stay unset.
-            CurrentCollectorSettings = InitializeCurrentUserProfile();
         }
 
         /// <summary>

@@ -81,14 +81,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
             InternalInitialize();
 
             var settingsList = Repository.GetDataCollectorRoles();
-            // With no roles loaded the manager stays uninitialized and every public lookup throws.
+            // With no roles loaded (a new install before its first sync) the manager stays
+            // uninitialized and every public lookup throws.
             if (settingsList != null && settingsList.Count > 0)
             {
                 DataCollectorSettings = settingsList;
                 IsInitialized = true;
+                CurrentCollectorSettings = InitializeCurrentUserRole();
             }
-            // Evaluated even when nothing loaded, so DCSettingsAll throws from here in that case.
-            CurrentCollectorSettings = InitializeCurrentUserRole();
         }
         /// <summary>
         /// Method to obtain the DCRole settings for a given user

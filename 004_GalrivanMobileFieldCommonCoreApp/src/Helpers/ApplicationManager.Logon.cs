@@ -10,8 +10,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
     public partial class ApplicationManager
     {
         /// <summary>
-        /// On each log-on the user becomes the settings' user (the data collector profile and role
-        /// managers read it from there) and the user's preferences are read.
+        /// On each log-on the user becomes the settings' user, the data collector role and profile
+        /// managers load the user's role and profile from the database (a restarted app has them
+        /// before any sync) and the user's preferences are read.
         /// </summary>
         partial void RegisterLogon()
         {
@@ -23,6 +24,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             var repository = SimpleIoc.Default.GetInstance<IRepository>();
             var userName = logon.GetCurrentUsername(repository);
             SimpleIoc.Default.GetInstance<IAppSettings>().UserName = userName;
+            DataCollectorRoleManager.Default.Initialize();
+            DataCollectorProfileManager.Default.Initialize();
             CurrentUserPreferences.Default.Initialize(repository, userName);
         }
     }
