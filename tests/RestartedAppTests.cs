@@ -84,6 +84,27 @@ namespace Galrivan.Tests
             Assert.False(DataCollectorProfileManager.Default.GetProfilePropertyValue(ProfilePropertyNames.ConDisconBeep, true));
         }
 
+        // Job: a route opened leaves its first meter current, so the meter list's Surveys finds the
+        // meter's surveys (none here) and says so.
+        [Fact]
+        public void AnOpenedRouteHasACurrentMeterForItsSurveys()
+        {
+            var main = LogOn("jsmith");
+            var routes = (RouteListView)((NavigationPage)main.Detail).CurrentPage;
+            RunUntil(() => routes.ViewModel.Routes.Count > 0);
+
+            routes.ViewModel.RouteTappedCommand.Execute(routes.ViewModel.Routes.Single(route => route.DisplayId == "R300"));
+            RunUntil(() => ((NavigationPage)main.Detail).CurrentPage is RouteDetailListView page && page.BindingContext is RouteDetailListViewModel model && model.CurrentModelManager.RouteDetailLoaded);
+            AndroidStandIn.MainLoop.RunPending();
+            var meterList = (RouteDetailListViewModel)((NavigationPage)main.Detail).CurrentPage.BindingContext;
+
+            Assert.Equal("M-301", meterList.CurrentModelManager.CurrentMeterSessionInfo?.MeterNumber);
+            meterList.ShowRouteSurveyCommand.Execute(null);
+            RunUntil(() => FormsAppCompatActivity.Dialogs.Any());
+            Assert.Equal("No surveys available to display for the selected routes.", FormsAppCompatActivity.Dialogs.Single().Message);
+            FormsAppCompatActivity.Dialogs.Single().Answer("Ok");
+        }
+
         private static MainView LogOn(string userName)
         {
             var logon = FieldApplication.Locator.GetViewModel<LogonViewModel>();

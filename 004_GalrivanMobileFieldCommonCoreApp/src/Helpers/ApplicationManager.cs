@@ -31,10 +31,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         }
 
         /// <summary>
-        /// Opens the log file; called once, before anything logs.
+        /// Opens the log file and notes the main thread (ThreadHelper runs work at once on it and
+        /// queues only work from other threads); called once, on the main thread, before anything
+        /// logs.
         /// </summary>
         public void Initialize()
         {
+            ThreadHelper.Initialize();
             Logger.Initialize(m_Logger);
             m_Logger.Initialize();
             PerformanceTimingManager.Initialize(m_PerformanceTimingManager);
