@@ -6,7 +6,8 @@ using Android.Graphics;
 
 namespace RadialProgress
 {
-    public enum RadialProgressViewStyle { Tiny, Small, Big }
+    /// <summary>The view's styles, in the order of the app's own (CustomRadialProgressView's) styles.</summary>
+    public enum RadialProgressViewStyle { Tiny, Small, Big, BackgroundDrawn, Thin, Thick, Progress, m1000, Gradient }
 
     public class RadialProgressView : Android.Views.View
     {

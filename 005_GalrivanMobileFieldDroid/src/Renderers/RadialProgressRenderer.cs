@@ -56,7 +56,7 @@ namespace Galrivan.Mobile.Field.Droid.Renderers
         {
             base.OnElementChanged(e);
             // A new native view is built on each element change, so a null Element throws here.
-            newView = new RadialProgressView(Context, Element.Minimum, Element.Maximum, Element.RadialProgressViewStyle, LabelTextDelegate)
+            newView = new RadialProgressView(Context, Element.Minimum, Element.Maximum, (RadialProgress.RadialProgressViewStyle)Element.RadialProgressViewStyle, LabelTextDelegate)
             {
                 Value = Element.Value,
                 LabelHidden = Element.LabelHidden,
@@ -78,7 +78,7 @@ namespace Galrivan.Mobile.Field.Droid.Renderers
             int value = Convert.ToInt32(arg * 100);
             switch (Element.RadialProgressTextStyle)
             {
-                case RadialProgressTextStyle.Progress:
+                case RadialProgressTextStyle.Number:
                     return value.ToString("D0");
                 case RadialProgressTextStyle.Percentage:
                     // Percentage style appends a sign, so 46 becomes "46%".
