@@ -260,7 +260,7 @@ namespace Galrivan.Tests
 
             await sync.SynchronizeAsync(false);
 
-            Assert.Equal(3, m_Repository.GetRoutes().Count);
+            Assert.Equal(4, m_Repository.GetRoutes().Count);
             Assert.Equal((false, false, false, false), (licence.LicenseCommunicationCheck, licence.DriveByCheck, licence.ActiveReadCheck, licence.OpticalCheck));
             Assert.Null(m_Tokens.GetLicense());
         }
