@@ -54,7 +54,7 @@ namespace Galrivan.Tests
             page.SaveCommand.Execute(null);
 
             var helper = new RadioHelper(DispatchProxy.Create<IRadioManager, CoreTests.DefaultsProxy>(), m_AppSettings, dialogs,
-                DispatchProxy.Create<ICurrentModelManager, CoreTests.DefaultsProxy>());
+                DispatchProxy.Create<ICurrentModelManager, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ILicenseCheck, CoreTests.DefaultsProxy>());
             Assert.True(await helper.IsRadioConfigured());
             Assert.Empty(calls.Calls);
             var shown = new SettingsViewModel(null, DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), dialogs, m_AppSettings);
@@ -76,7 +76,7 @@ namespace Galrivan.Tests
             page.SaveCommand.Execute(null);
 
             var helper = new RadioHelper(DispatchProxy.Create<IRadioManager, CoreTests.DefaultsProxy>(), m_AppSettings, dialogs,
-                DispatchProxy.Create<ICurrentModelManager, CoreTests.DefaultsProxy>());
+                DispatchProxy.Create<ICurrentModelManager, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ILicenseCheck, CoreTests.DefaultsProxy>());
             Assert.False(await helper.IsRadioConfigured());
             Assert.Equal(new[] { "AlertAsync" }, calls.Calls);
         }

@@ -123,7 +123,7 @@ namespace Galrivan.Tests
         public async Task TheRouteMapPinsTheMetersWithALocationAndListsTheOthers()
         {
             await OpenMeterAsync(1);
-            var map = new MeterMapViewModel(m_NavigationService, Proxy<ITelemetryManager>(), Proxy<IDialogs>(), m_Manager, Proxy<IDriveByState>());
+            var map = new MeterMapViewModel(m_NavigationService, Proxy<ITelemetryManager>(), Proxy<IDialogs>(), m_Manager, Proxy<IDriveByState>(), Proxy<IRadioHelper>());
             map.Initialize(MapMode.Route);
 
             Assert.Equal(new[] { "C1", "C2" }, map.PinLocations.Select(pin => pin.Name));
@@ -148,7 +148,7 @@ namespace Galrivan.Tests
         public async Task ATappedPinCanBeMadeTheCurrentMeter(MapMode mode, int current, string tapped, bool offered)
         {
             await OpenMeterAsync(current);
-            var map = new MeterMapViewModel(m_NavigationService, Proxy<ITelemetryManager>(), Proxy<IDialogs>(), m_Manager, Proxy<IDriveByState>());
+            var map = new MeterMapViewModel(m_NavigationService, Proxy<ITelemetryManager>(), Proxy<IDialogs>(), m_Manager, Proxy<IDriveByState>(), Proxy<IRadioHelper>());
             map.Initialize(mode);
             Assert.Equal(mode == MapMode.Meter ? 1 : 2, map.MeterPins.Count);
 

@@ -68,6 +68,8 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IApplicationVersion, ApplicationVersion>();
             SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
+            SimpleIoc.Default.Register(() => DispatchProxy.Create<IDriveByState, CoreTests.DefaultsProxy>());
+            SimpleIoc.Default.Register(() => DispatchProxy.Create<IRadioHelper, CoreTests.DefaultsProxy>());
             SimpleIoc.Default.Register<IIdentityConnectivityService, IdentityConnectivityService>();
             SimpleIoc.Default.Register<IUserManager, UserManager>();
             SimpleIoc.Default.Register<MainViewModel>();

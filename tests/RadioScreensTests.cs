@@ -53,6 +53,7 @@ namespace Galrivan.Tests
         private readonly IDialogs m_Dialogs;
         private readonly IMobileNavigationService m_Navigation;
         private readonly List<string> m_Navigated = new List<string>();
+        private readonly List<string> m_Display;
 
         public RadioScreensTests()
         {
@@ -78,11 +79,8 @@ namespace Galrivan.Tests
             Assert.True(m_Database.Initialize(updateSchema: true).Result);
             m_Repository = new DataRepository(m_Database, m_AppSettings);
             m_Manager = new CurrentModelManager(m_Repository, m_AppSettings);
-            // The user answers yes to the radio's questions.
-            m_Dialogs = LicenseCheckTests.Answering<IDialogs>.With(new Dictionary<string, Func<object>>
-            {
-                ["ConfirmAsync"] = () => Task.FromResult(true),
-            }, out _);
+            // The user answers yes to the radio's questions; its alerts are kept.
+            m_Dialogs = DispatchProxy.Create<IDialogs, CodesPagesTests.Confirming>();
             m_Navigation = DispatchProxy.Create<IMobileNavigationService, MenuAndRoutesTests.NavigationRecorder>();
             ((MenuAndRoutesTests.NavigationRecorder)(object)m_Navigation).Calls = m_Navigated;
 
@@ -98,6 +96,15 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
             SimpleIoc.Default.Register(() => m_Dialogs);
             SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
+            // The phone's display, held on while reading continuously.
+            var display = LicenseCheckTests.Answering<IDisplayManager>.With(new Dictionary<string, Func<object>>
+            {
+                ["LockDisplayOn"] = () => null,
+                ["ReleaseLockedDisplay"] = () => null,
+            }, out var displayCalls);
+            m_Display = displayCalls.Calls;
+            SimpleIoc.Default.Register(() => display);
+            SimpleIoc.Default.Register<IReadContinuousModeAppManager, ReadContinuousModeAppManager>();
             SimpleIoc.Default.Register<IMeterSessionHelper>(() => new MeterSessionHelper(m_Repository, m_AppSettings,
                 DispatchProxy.Create<IRouteStatisticsManager, CoreTests.DefaultsProxy>()));
             SimpleIoc.Default.Register(() => DispatchProxy.Create<ISurveyHelper, CoreTests.DefaultsProxy>());
@@ -138,7 +145,7 @@ namespace Galrivan.Tests
             SimpleIoc.Default.GetInstance<IRadioHelper>(), null, null, null, SimpleIoc.Default.GetInstance<ILicenseCheck>(), null);
 
         private AlertsViewModel Alerts() => new AlertsViewModel(m_Navigation, Telemetry, m_Dialogs, m_Manager, m_AppSettings,
-            SimpleIoc.Default.GetInstance<IDriveByState>());
+            SimpleIoc.Default.GetInstance<IDriveByState>(), SimpleIoc.Default.GetInstance<IRadioHelper>());
 
         // Job: on the reading screen, Read Endpoint of a walk-by meter reads its endpoint from the
         // radio; the read is stored with the meter's session, appears in incoming reads and radio
@@ -168,6 +175,37 @@ namespace Galrivan.Tests
             var row = Assert.Single(radioReads.FilteredEndpoints, item => item.EndpointID == 3100001);
             Assert.Equal(1012u, row.ReadValue);
             Assert.Equal(RadioState.Stopped, manager.State);
+        }
+
+        // Job: the drive-by item of a list page (incoming reads) reads continuously through the
+        // radio manager only with the drive-by licence, which the licence stand-in never gives:
+        // without it the user is told the radio's refusal; with it (set here) the active routes'
+        // radio meters are read, the display held on, until the item is tapped again.
+        [Fact]
+        public async Task DriveByItemReadsContinuouslyOnlyWithItsLicence()
+        {
+            await LoadRoute();
+            var incoming = IncomingReads();
+            var manager = SimpleIoc.Default.GetInstance<IRadioManager>();
+            var alerts = ((HeadEndTests.DialogsRecorder)(object)m_Dialogs).Alerts;
+
+            incoming.ReadContinuousCommand.Execute(null);
+            WaitFor(() => alerts.Count > 0);
+            Assert.Equal(new[] { "Radio: Continuous is not licensed" }, alerts);
+            Assert.False(manager.IsInRunningState);
+
+            SimpleIoc.Default.GetInstance<ILicenseCheck>().DriveByCheck = true;
+            incoming.ReadContinuousCommand.Execute(null);
+            var missed = m_Manager.AllMeterSessionInfoProxyList.Single(item => item.MeterNumber == "M-1");
+            WaitFor(() => m_Repository.GetMeterSession(missed.MeterSessionId).ReadCode == ReadCodeType.DriveBy);
+            Assert.Equal(DriveByModeState.DriveByStarted, incoming.DrivebyState.CurrentDrivebyState);
+            Assert.Equal("0000001012", m_Repository.GetMeterSession(missed.MeterSessionId).RawRead);
+
+            incoming.ReadContinuousCommand.Execute(null);
+            WaitFor(() => manager.State == RadioState.Stopped);
+            Assert.Equal(DriveByModeState.DriveByStopped, incoming.DrivebyState.CurrentDrivebyState);
+            Assert.Equal(new[] { "LockDisplayOn", "ReleaseLockedDisplay" }, m_Display);
+            Assert.Single(alerts);
         }
 
         // Job: a meter whose read raised an alert is listed on the alerts page; tapping it opens it

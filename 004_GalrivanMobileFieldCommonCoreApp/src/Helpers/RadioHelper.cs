@@ -1,7 +1,10 @@
+using GalaSoft.MvvmLight.Ioc;
+using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Field.Common.Core.Logging;
 using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
@@ -17,14 +20,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private readonly IAppSettings m_AppSettings;
         private readonly IDialogs m_Dialogs;
         private readonly ICurrentModelManager m_CurrentModelManager;
+        private readonly ILicenseCheck m_LicenseCheck;
 
         public RadioHelper(IRadioManager radioManager, IAppSettings appSettings, IDialogs dialogs,
-            ICurrentModelManager currentModelManager)
+            ICurrentModelManager currentModelManager, ILicenseCheck licenseCheck)
         {
             m_RadioManager = radioManager;
             m_AppSettings = appSettings;
             m_Dialogs = dialogs;
             m_CurrentModelManager = currentModelManager;
+            m_LicenseCheck = licenseCheck;
         }
 
         public async Task<bool> IsRadioConfigured()
@@ -70,9 +75,33 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             return await m_Dialogs.ConfirmAsync("No active route has meters read by radio. Read anyway?", "Radio", "Yes", "No");
         }
 
-        public Task<bool> ExecuteAsync(RadioCommandMode requestedMode)
+        /// <summary>
+        /// The pages' drive-by toolbar item: the same tap stops the radio when it reads in the mode;
+        /// otherwise the active routes' radio meters go to the radio manager's endpoint list and the
+        /// radio starts in the mode. While it reads continuously the display is held on.
+        /// </summary>
+        public async Task<bool> ExecuteAsync(RadioCommandMode requestedMode)
         {
-            return StartRadio(requestedMode);
+            if (m_RadioManager.IsInRunningState && m_RadioManager.Mode == requestedMode)
+            {
+                if (m_RadioManager.IsInReadContinuousMode)
+                {
+                    SimpleIoc.Default.GetInstance<IReadContinuousModeAppManager>().DisableAppSleepingManager_ShutDownRadio();
+                }
+                CancelRadio();
+                return false;
+            }
+            foreach (var msi in m_CurrentModelManager.AllMeterSessionInfoProxyList
+                .Where(item => item.ReadMethod == ReadMethod.WalkBy || item.ReadMethod == ReadMethod.DriveBy).ToList())
+            {
+                m_RadioManager.ProcessMSIFromBuffer(msi, requestedMode);
+            }
+            bool started = await StartRadio(requestedMode);
+            if (started && requestedMode == RadioCommandMode.Continuous)
+            {
+                SimpleIoc.Default.GetInstance<IReadContinuousModeAppManager>().EnableAppSleepingManager();
+            }
+            return started;
         }
 
         public async Task<bool> StartRadio(RadioCommandMode mode, bool checkBrokenRadioMode = true,
@@ -95,6 +124,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 return false;
             }
             bool started = await m_RadioManager.ExecuteAsync(mode);
+            if (!started && mode == RadioCommandMode.Continuous && !m_LicenseCheck.DriveByCheck)
+            {
+                // The radio manager refuses drive-by reading without its licence: the user is told.
+                await m_Dialogs.AlertAsync(string.Format("{0} is not licensed", mode), "Radio");
+            }
             if (!started)
             {
                 Logger.Default?.Warn(string.Format("RadioHelper: the radio did not start in {0}", mode));

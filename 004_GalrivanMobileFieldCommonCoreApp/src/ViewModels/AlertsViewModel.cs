@@ -30,7 +30,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public const string ALERTS_FILTER_NAME = "AlertsFilter";
 
         public AlertsViewModel(IMobileNavigationService navigationService, ITelemetryManager telemetryManager, IDialogs dialogs,
-            ICurrentModelManager currentModelManager, IAppSettings appSettings, IDriveByState driveByState)
+            ICurrentModelManager currentModelManager, IAppSettings appSettings, IDriveByState driveByState, IRadioHelper radioHelper)
             : base(navigationService, telemetryManager, dialogs)
         {
             CurrentModelManager = currentModelManager;
@@ -47,6 +47,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             RouteTamperExpandCommand = new RelayCommand(() => RouteTamperPanelOpen = !RouteTamperPanelOpen);
             ValidationExpandCommand = new RelayCommand(() => ValidationPanelOpen = !ValidationPanelOpen);
             TamperExpandCommand = new RelayCommand(() => TamperPanelOpen = !TamperPanelOpen);
+            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous));
         }
 
         public ICurrentModelManager CurrentModelManager { get; }
@@ -55,6 +56,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         public ICommand ApplyFilterCommand { get; }
         public ICommand ClearFilterCommand { get; }
+        public ICommand ReadContinuousCommand { get; }
         public ICommand ApplySearchCommand { get; }
         public ICommand ClearSearchCommand { get; }
         public ICommand AlertsFilterExpandCommand { get; }

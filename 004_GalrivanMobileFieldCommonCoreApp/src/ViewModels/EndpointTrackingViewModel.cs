@@ -83,7 +83,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 RaisePropertyChanged(nameof(FollowGPSLabel));
             });
             MapModeCommand = new RelayCommand(() => MapMode = MapMode == MapType.Street ? MapType.Satellite : MapMode == MapType.Satellite ? MapType.Hybrid : MapType.Street);
-            ReadContinuousCommand = new RelayCommand(async () => await ReadContinuousAsync());
+            ReadContinuousCommand = new RelayCommand(async () => await m_RadioHelper.ExecuteAsync(RadioCommandMode.Continuous));
         }
 
         public IAppSettings AppSettings { get; }
@@ -368,17 +368,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 await m_NavigationService.PushModalAsync(ViewConstants.EndpointTrackingDetailView, meter);
             }
-        }
-
-        /// <summary>Starts drive-by reading, or stops it when it runs.</summary>
-        async Task ReadContinuousAsync()
-        {
-            if (m_RadioManager.IsInRunningState && m_RadioManager.Mode == RadioCommandMode.Continuous)
-            {
-                m_RadioHelper.CancelRadio();
-                return;
-            }
-            await m_RadioHelper.StartRadio(RadioCommandMode.Continuous);
         }
     }
 

@@ -34,7 +34,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private int m_MissingPinCount;
 
         public MeterMapViewModel(IMobileNavigationService navigationService, ITelemetryManager telemetryManager, IDialogs dialog,
-                                 ICurrentModelManager currentModelManager, IDriveByState drivebyState)
+                                 ICurrentModelManager currentModelManager, IDriveByState drivebyState, IRadioHelper radioHelper)
             : base(navigationService, telemetryManager, dialog)
         {
             m_CurrentModelManager = currentModelManager;
@@ -49,6 +49,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             });
             NavigateCommand = new RelayCommand(() => ((MeterPinModel)CurrentSelectedItem).NavigateExternalMapCommand.Execute(null));
             MissingPinsCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MissingPinsView, MissingPinsTimesToNavigateBack));
+            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous));
         }
 
         public IDriveByState DrivebyState { get; }
@@ -92,6 +93,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ICommand MakeCurrentMeter { get; }
         public ICommand NavigateCommand { get; }
         public ICommand MissingPinsCommand { get; }
+        public ICommand ReadContinuousCommand { get; }
 
         /// <summary>
         /// Loads the pins of the mode and asks the page to show them.

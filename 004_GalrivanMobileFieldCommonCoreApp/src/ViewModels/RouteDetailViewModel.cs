@@ -347,7 +347,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ICommand ReadAMRCommand { get; private set; }
         public ICommand ReadAheadCommand { get; private set; }
         public ICommand ReadAnyCommand { get; private set; }
-        public ICommand ReadContinuousCommand { get; private set; }
 
         void InitializeReadButtons(IRadioManager radioManager, IRadioHelper radioHelper)
         {
@@ -356,7 +355,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             ReadAMRCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.TargetedRead));
             ReadAheadCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.ReadAhead));
             ReadAnyCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.ReadAny));
-            ReadContinuousCommand = new RelayCommand(async () => await ReadRadioAsync(RadioCommandMode.Continuous));
         }
 
         /// <summary>

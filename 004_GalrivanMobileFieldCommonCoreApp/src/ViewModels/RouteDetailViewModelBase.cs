@@ -22,8 +22,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
     /// </summary>
     public abstract class RouteDetailViewModelBase : ViewModelBase
     {
-        // The radio, location, control, token and licence services are the subclasses' own; the
-        // base uses the repository, model manager, settings and drive-by state.
+        // The location, control, token and licence services are the subclasses' own; the base uses
+        // the repository, model manager, settings, drive-by state and the radio helper (drive-by).
         protected readonly IRepository dpl;
 
         // Name of the filter (in CurrentModelManager.Filters) whose routes the check list shows
@@ -43,6 +43,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             ApplyFilterCommand = new RelayCommand(async () => await ApplyFilter());
             ClearFilterCommand = new RelayCommand(async () => await ClearFilter());
             FilterExpandCommand = new RelayCommand(ToggleFilterPane);
+            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous));
         }
 
         public ICurrentModelManager CurrentModelManager { get; }
@@ -56,6 +57,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ICommand ClearFilterCommand { get; set; }
 
         public ICommand FilterExpandCommand { get; set; }
+
+        /// <summary>
+        /// The drive-by toolbar item: starts or stops continuous reading.
+        /// </summary>
+        public ICommand ReadContinuousCommand { get; }
 
         string m_Title;
         public string Title

@@ -24,11 +24,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private bool m_NoRouteDataExists;
 
         public RouteListViewModel(IMobileNavigationService navigationService, ITelemetryManager telemetryManager, IDialogs dialog,
-            IRepository repository, ICurrentModelManager currentModelManager)
+            IRepository repository, ICurrentModelManager currentModelManager, IDriveByState driveByState, IRadioHelper radioHelper)
             : base(navigationService, telemetryManager, dialog)
         {
             m_Repository = repository;
             CurrentModelManager = currentModelManager;
+            DrivebyState = driveByState;
+            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous));
             RouteTappedCommand = new RelayCommand<Route>(RouteTapped);
             MultiRouteCommand = new RelayCommand(MultiRoute);
             SelectResequenceByReadOrderCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.ReseqByReadOrderSelectView));
@@ -41,6 +43,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ObservableCollection<Route> Routes { get; } = new ObservableCollection<Route>();
 
         public ICurrentModelManager CurrentModelManager { get; }
+
+        public IDriveByState DrivebyState { get; }
 
         public Route SelectedRoute
         {
@@ -72,6 +76,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public ICommand SelectResequenceByReadOrderCommand { get; }
 
         public ICommand SelectSkipAllMissedReadCommand { get; }
+
+        public ICommand ReadContinuousCommand { get; }
 
         /// <summary>
         /// Reads the routes from the repository and works out each one's progress; a route that is
