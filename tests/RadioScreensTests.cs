@@ -175,6 +175,13 @@ namespace Galrivan.Tests
             var row = Assert.Single(radioReads.FilteredEndpoints, item => item.EndpointID == 3100001);
             Assert.Equal(1012u, row.ReadValue);
             Assert.Equal(RadioState.Stopped, manager.State);
+
+            // Radio Reads opened after the read (a page made anew) lists it too.
+            var later = new ReadResultsViewModel(m_Navigation, Telemetry, m_Dialogs, manager,
+                SimpleIoc.Default.GetInstance<IRadioHelper>(), m_AppSettings, SimpleIoc.Default.GetInstance<ILicenseCheck>());
+            await later.OnAppearing();
+            Assert.Equal(1012u, Assert.Single(later.FilteredEndpoints, item => item.EndpointID == 3100001).ReadValue);
+            Assert.Equal(radioReads.FilterText, later.FilterText);
         }
 
         // Job: the drive-by item of a list page (incoming reads) reads continuously through the

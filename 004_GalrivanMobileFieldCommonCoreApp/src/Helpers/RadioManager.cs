@@ -38,6 +38,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private readonly Dictionary<ulong, List<MeterSessionAdvancedAMR>> m_PendingRequests = new Dictionary<ulong, List<MeterSessionAdvancedAMR>>();
         private readonly Dictionary<string, MeterSessionInfoProxy> m_SentRequests = new Dictionary<string, MeterSessionInfoProxy>();
         private readonly List<MeterSessionInfoProxy> m_ReadSessions = new List<MeterSessionInfoProxy>();
+        private readonly List<RadioRead> m_RadioReads = new List<RadioRead>();
         private HashSet<ulong> m_BupDupElimExclusions = new HashSet<ulong>();
         private CancellationTokenSource m_ReadCycle;
         private bool m_SendTwoWay;
@@ -68,6 +69,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         public RadioType RadioTypeStarted { get; private set; }
 
         public Dictionary<ulong, List<MeterSessionInfoProxy>> EndpointList { get; } = new Dictionary<ulong, List<MeterSessionInfoProxy>>();
+
+        public List<RadioRead> RadioReads
+        {
+            get
+            {
+                lock (m_Lock)
+                {
+                    return m_RadioReads.ToList();
+                }
+            }
+        }
 
         public bool TargetedReadFound { get; private set; }
 
@@ -410,8 +422,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private void Radio_EndpointRead(object sender, HandledEventArgs<ChoiceConnectEndpoint> e)
         {
             var endpoint = e.Data;
-            RadioReadReceived?.Invoke(this, new RadioRead(endpoint));
+            var radioRead = new RadioRead(endpoint);
             ulong key = WalkByRead.GetEndpointKey(endpoint.EndpointId, endpoint.MarketType);
+            lock (m_Lock)
+            {
+                // The pages opened later (radio reads) list what was heard before.
+                m_RadioReads.RemoveAll(read => WalkByRead.GetEndpointKey(read.Endpoint.EndpointId, read.Endpoint.MarketType) == key);
+                m_RadioReads.Add(radioRead);
+            }
+            RadioReadReceived?.Invoke(this, radioRead);
             List<MeterSessionInfoProxy> sessions;
             List<MeterSessionAdvancedAMR> pending = null;
             lock (m_Lock)

@@ -107,5 +107,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Interfaces
         /// Sessions grouped by endpoint id.
         /// </summary>
         Dictionary<ulong, List<MeterSessionInfoProxy>> EndpointList { get; }
+
+        /// <summary>
+        /// The one-way reads heard since the app started, the last of each endpoint, oldest first.
+        /// </summary>
+        List<RadioRead> RadioReads { get; }
     }
 }

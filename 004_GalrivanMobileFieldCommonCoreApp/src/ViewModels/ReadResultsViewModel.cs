@@ -18,8 +18,8 @@ using Xamarin.Forms;
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
     /// <summary>
-    /// Radio Reads: the endpoints the radio hears while this page shows, newest first, one row per
-    /// endpoint, filtered by market type and endpoint id. The toolbar starts and stops the radio
+    /// Radio Reads: the endpoints the radio has heard since the app started, newest first, one row
+    /// per endpoint, filtered by market type and endpoint id. The toolbar starts and stops the radio
     /// (read any), and active reads when the licence allows them.
     /// </summary>
     public class ReadResultsViewModel : ViewModelBase
@@ -103,6 +103,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             await base.OnAppearing();
             m_RadioManager.RadioReadReceived += RadioReadReceived;
             m_RadioManager.PropertyChanged += RadioManager_PropertyChanged;
+            // The page is made anew each time it opens: the reads heard before come first.
+            foreach (var read in m_RadioManager.RadioReads)
+            {
+                RadioReadReceived(this, read);
+            }
             RaiseRadioState();
         }
 
