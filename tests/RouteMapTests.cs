@@ -131,6 +131,26 @@ namespace Galrivan.Tests
             Assert.True(map.ActiveRouteList.All(route => route.Checked) && map.ChildMeterSession.Selected && map.SelectAllChecked);
         }
 
+        // Fault: the map opened before any route is chosen (after a restart) loaded no route, the
+        // route statistics' start on no meter threw and the map's start stopped there; it shows no
+        // pin, and opened again once a route is chosen, the route's located meters.
+        [Fact]
+        public async Task TheMapBeforeARouteIsChosenPinsTheRouteChosenThen()
+        {
+            new RouteStatisticsManager(m_Manager, Proxy<IServerCommunicationController>(), m_AppSettings, m_Repository, Proxy<IUserManager>());
+            m_Manager.ActiveRoutes.Clear();
+
+            var map = NewMap();
+            await map.OnAppearing();
+            Assert.Empty(map.Meters);
+            Assert.False(map.HasItems);
+
+            m_Manager.ActiveRoutes.Add(m_Route1);
+            map = NewMap();
+            await map.OnAppearing();
+            Assert.Equal(new[] { "C1", "C2" }, map.Meters.Select(pin => pin.Name).OrderBy(name => name));
+        }
+
         private MapViewModel NewMap()
         {
             return new MapViewModel(m_NavigationService, m_Repository, m_Manager, m_AppSettings, Proxy<ITelemetryManager>(), Proxy<IDriveByState>(),

@@ -133,8 +133,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             RaiseRoutesChanged();
 
             await FilterItems();
-            StartRouteProcessing();
-            RouteAllItemsLoadedEvent?.Invoke();
+            // With no active route no route starts (its statistics count the loaded meters).
+            if (routes.Count > 0)
+            {
+                StartRouteProcessing();
+                RouteAllItemsLoadedEvent?.Invoke();
+            }
         }
 
         /// <summary>
