@@ -1,4 +1,6 @@
+using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Views;
+using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Common.CoreApplication.Views;
@@ -280,6 +282,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
                 }
 
                 page = null;
+                // The page asked for is already shown: the menu that asked for it closes.
+                Messenger.Default.Send(new MainMenuNavigationCanceledEvent());
             }
         }
 
