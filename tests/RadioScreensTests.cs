@@ -93,8 +93,16 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IRepository>(() => m_Repository);
             SimpleIoc.Default.Register<ICurrentModelManager>(() => m_Manager);
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
-            SimpleIoc.Default.Register(() => DispatchProxy.Create<IAuthTokenHelper, CoreTests.DefaultsProxy>());
-            SimpleIoc.Default.Register(() => DispatchProxy.Create<IServerCommunicationController, CoreTests.DefaultsProxy>());
+            // The licence the device holds, as its token helper and the server give it (none unless a test gives one).
+            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>>
+            {
+                ["GetLicense"] = () => m_Licence,
+                ["CheckAndSetLicenceAvailability"] = () => m_Licence != null,
+            }, out _));
+            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
+            {
+                ["InitializeLicenseInformation"] = () => Task.FromResult(m_Licence != null),
+            }, out _));
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
             SimpleIoc.Default.Register(() => m_Dialogs);
@@ -187,10 +195,13 @@ namespace Galrivan.Tests
             Assert.Equal(radioReads.FilterText, later.FilterText);
         }
 
+        private string m_Licence;
+
         // Job: the drive-by item of a list page (incoming reads) reads continuously through the
         // radio manager only with the drive-by licence, which the licence stand-in never gives:
-        // without it the user is told the radio's refusal; with it (set here) the active routes'
-        // radio meters are read, the display held on, until the item is tapped again.
+        // without it the user is told the radio's refusal; with it (given here through the licence
+        // session) the active routes' radio meters are read, the display held on, until the item
+        // is tapped again.
         [Fact]
         public async Task DriveByItemReadsContinuouslyOnlyWithItsLicence()
         {
@@ -204,7 +215,8 @@ namespace Galrivan.Tests
             Assert.Equal(new[] { "Radio: Continuous is not licensed" }, alerts);
             Assert.False(manager.IsInRunningState);
 
-            SimpleIoc.Default.GetInstance<ILicenseCheck>().DriveByCheck = true;
+            m_Licence = "DriveBy";
+            await SimpleIoc.Default.GetInstance<ILicenseCheck>().SetLicenseStatus(SimpleIoc.Default.GetInstance<IAuthTokenHelper>(), SimpleIoc.Default.GetInstance<IServerCommunicationController>());
             incoming.ReadContinuousCommand.Execute(null);
             var missed = m_Manager.AllMeterSessionInfoProxyList.Single(item => item.MeterNumber == "M-1");
             WaitFor(() => m_Repository.GetMeterSession(missed.MeterSessionId).ReadCode == ReadCodeType.DriveBy);
