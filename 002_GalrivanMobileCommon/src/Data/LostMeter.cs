@@ -199,6 +199,33 @@ namespace Galrivan.Mobile.Common.Data
             }//get
         }//end LostMeterReads
 
+        private bool m_IsHeardNow;
+        /// <summary>
+        /// Not stored. Heard by the radio while the endpoint tracking page shows it; its row is
+        /// marked.
+        /// </summary>
+        [SQLite.Ignore]
+        public bool IsHeardNow
+        {
+            get { return m_IsHeardNow; }
+            set
+            {
+                if (Set(ref m_IsHeardNow, value))
+                {
+                    RaisePropertyChanged(nameof(BackgroundColor));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The row's colour: a meter heard now stands out.
+        /// </summary>
+        [SQLite.Ignore]
+        public Xamarin.Forms.Color BackgroundColor
+        {
+            get { return IsHeardNow ? Xamarin.Forms.Color.LightGreen : Xamarin.Forms.Color.Default; }
+        }
+
         private double? m_Altitude;
         [SQLite.Ignore]
         public double? Altitude

@@ -453,6 +453,13 @@ namespace Galrivan.Mobile.Common.Data
 			}
 		}
 
+		/// <summary>
+		/// Whether the route's row has nothing to show yet: Initialize has not worked out its
+		/// figures, so its progress is not shown.
+		/// </summary>
+		[Ignore]
+		public bool IsModelNull => m_DisplayRouteIdFileId == null;
+
 		public String FirstCustomerAddress
 		{
 			get

@@ -1,7 +1,10 @@
+using System;
+using System.Windows.Input;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
+using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
 {
@@ -16,6 +19,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
         private Meter m_Meter;
         private Customer m_Customer;
         private double? m_DistanceToReader;
+        private bool m_IsCurrent;
+        private ICommand m_NavigateAddressCommand;
 
         public string RouteId { get; set; }
         public string DisplayId { get; set; }
@@ -61,6 +66,80 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
         public string DisplayEndpointId => EndpointId == 0 ? string.Empty : EndpointId.ToString();
 
         /// <summary>
+        /// The row's meter line: the meter number, and the read prompt that tells the meter's
+        /// sessions apart (e.g. "M-101 (Water)").
+        /// </summary>
+        public string MeterSessionLabel => string.IsNullOrEmpty(Prompt) ? MeterNumber : string.Format("{0} ({1})", MeterNumber, Prompt);
+
+        /// <summary>
+        /// Whether this is the meter session the reader is on (the model manager's current one);
+        /// set by the model manager.
+        /// </summary>
+        public bool IsCurrent
+        {
+            get => m_IsCurrent;
+            set
+            {
+                if (Set(ref m_IsCurrent, value))
+                {
+                    RaisePropertyChanged(nameof(BackgroundColor));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The lists mark the current meter session's row.
+        /// </summary>
+        public Color BackgroundColor => IsCurrent ? Color.LightBlue : Color.Default;
+
+        /// <summary>
+        /// The state the row's image shows: read (with an alarm when the meter reported a tamper or
+        /// an alert), skipped, part read, or for a meter not read yet what it waits for (a prompted
+        /// two-way request, a required two-way request, extended or not, a pass-by read), at high
+        /// priority for a must or forced read.
+        /// </summary>
+        public MeterSessionState ImageState
+        {
+            get
+            {
+                switch (ReadStatus)
+                {
+                    case MeterReadStatus.Read:
+                        return HasTamper || !string.IsNullOrEmpty(ListOfAlerts) ? MeterSessionState.ReadAlarm : MeterSessionState.Read;
+                    case MeterReadStatus.Skipped:
+                        return MeterSessionState.Skipped;
+                    case MeterReadStatus.Partial:
+                        return MeterSessionState.Interim;
+                }
+
+                ReadPriorityType priority = MeterSession?.ReadPriority ?? ReadPriorityType.Normal;
+                bool highPriority = priority == ReadPriorityType.Must || priority == ReadPriorityType.Force;
+                if (HasOutstandingPrompted)
+                {
+                    return highPriority ? MeterSessionState.UnreadPriorityManual : MeterSessionState.UnreadManual;
+                }
+                if (HasOutstandingRequiredAdvancedAMRs)
+                {
+                    if (HasOutstandingExtended)
+                    {
+                        return highPriority ? MeterSessionState.UnreadPriorityRequiredExtended2Way : MeterSessionState.UnreadRequiredExtended2Way;
+                    }
+                    return highPriority ? MeterSessionState.UnreadPriorityRequired2Way : MeterSessionState.UnreadRequired2Way;
+                }
+                if (priority == ReadPriorityType.PassBy)
+                {
+                    return MeterSessionState.UnreadPassbyMeter;
+                }
+                return highPriority ? MeterSessionState.UnreadPriority : MeterSessionState.Unread;
+            }
+        }
+
+        /// <summary>
+        /// The row's map button: opens the phone's map on the address given (the row's address).
+        /// </summary>
+        public ICommand NavigateAddressCommand => m_NavigateAddressCommand ?? (m_NavigateAddressCommand = new Command<string>(NavigateAddress));
+
+        /// <summary>
         /// Distance from the reader's position, set by the map and drive-by code; null when unknown.
         /// </summary>
         public double? DistanceToReader
@@ -83,6 +162,18 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
             m_MeterSession = null;
             m_Meter = null;
             m_Customer = null;
+        }
+
+        /// <summary>
+        /// Opens the address in the phone's map application (Android's geo: address search); a row with no address opens nothing.
+        /// </summary>
+        private static void NavigateAddress(string address)
+        {
+            if (string.IsNullOrWhiteSpace(address))
+            {
+                return;
+            }
+            Device.OpenUri(new Uri("geo:0,0?q=" + Uri.EscapeDataString(address)));
         }
 
         private IRepository Repository => m_Repository ?? (m_Repository = SimpleIoc.Default.GetInstance<IRepository>());

@@ -435,6 +435,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     CustomerWasPreviouslyProcessed = IsCustomerProcessed(value.CustomerId);
                     MeterWasPreviouslyProcessed = IsMeterProcessed(value.MeterId);
                 }
+                if (previous != null)
+                {
+                    previous.IsCurrent = false;
+                }
+                if (value != null)
+                {
+                    value.IsCurrent = true;
+                }
                 m_CurrentMeterSessionInfo = value;
                 RaisePropertyChanged(nameof(CurrentMeterSessionInfo));
             }

@@ -70,6 +70,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         #region · UX Properties ·
         public string ChangeMeterTitle { get; }
 
+        /// <summary>
+        /// The model manager, whose current meter session (the old meter) the steps' header shows.
+        /// </summary>
+        public ICurrentModelManager CurrentModelManager => m_currMM;
+
         public ICommand ChangeMeterOkCommand { get; }
 
         public ICommand ChangeMeterCancelCommand { get; }
@@ -117,7 +122,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             set => Set(ref m_SelectedChangeMeterMeterCategory, value);
         }
 
-        public List<ReadMethodsNSHelper> ReadMethodList { get; }
+        /// <summary>
+        /// The read methods a new meter can have (the page's picker binds them both ways).
+        /// </summary>
+        public List<ReadMethodsNSHelper> ReadMethodList { get; set; }
 
         ReadMethodsNSHelper m_SelectedChangeMeterReadMethod;
         public ReadMethodsNSHelper SelectedChangeMeterReadMethod

@@ -235,6 +235,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             TrackingPins.Clear();
             foreach (var meter in query.ToList())
             {
+                meter.IsHeardNow = m_HeardNow.Contains(meter.Id);
                 FilteredLostMeters.Add(meter);
                 var pin = GetPin(meter);
                 if (pin != null)

@@ -267,6 +267,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         internal void ApplySearch()
         {
+            IsSearching = true;
             // clear contents
             m_completedEndpoints.Clear();
             // Both are cleared together to keep the id set in step with the shown list.
@@ -310,6 +311,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
             HasSearchResults = m_completedEndpoints.Count > 0;
             RaisePropertyChanged(() => PanelText);
+            IsSearching = false;
         }
 
         /// <summary>
@@ -428,6 +430,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         void RouteSelectionChange_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             UpdateSelectAllCheckboxSetting();
+            RaisePropertyChanged(nameof(FilterRouteText));
         }
 
         public void PerformSelectAllSelection(bool param)

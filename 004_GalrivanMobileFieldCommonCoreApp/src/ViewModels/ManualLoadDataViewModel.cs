@@ -44,6 +44,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private SplitTypes m_SplitSelection;
         private string m_SplitBegin;
         private string m_SplitEnd;
+        private ObservableCollection<string> m_Routes = new ObservableCollection<string>();
 
         [PreferredConstructor]
         public ManualLoadDataViewModel(IMobileNavigationService navigationService,
@@ -57,17 +58,24 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_AppSettings = appSettings;
             m_Repository = repository;
             AddRouteIdandSetfocusCommand = new RelayCommand<Entry>(entry => SetupRouteListandFocus(RouteId, entry));
-            ManualLoadCommand = new RelayCommand<bool>(async deleteRoutes => await ManualLoadAsync(deleteRoutes));
+            ManualLoadCommand = new RelayCommand<bool>(async deleteRoutes => await ManualLoadAsync(deleteRoutes), deleteRoutes => LoadButtonEnabled);
         }
 
-        public ObservableCollection<string> Routes { get; } = new ObservableCollection<string>();
+        /// <summary>
+        /// The route ids to load (the page's list binds it both ways).
+        /// </summary>
+        public ObservableCollection<string> Routes
+        {
+            get => m_Routes;
+            set => Set(ref m_Routes, value);
+        }
 
         public ICommand AddRouteIdandSetfocusCommand { get; }
 
         /// <summary>
-        /// Loads the routes; its parameter is DeleteRoutes.
+        /// Loads the routes; its parameter is DeleteRoutes. It can run while LoadButtonEnabled.
         /// </summary>
-        public ICommand ManualLoadCommand { get; }
+        public RelayCommand<bool> ManualLoadCommand { get; }
 
         public ImageSource SyncIcon => ImageSourceHelper.FromFile("Refresh.png");
 
@@ -90,6 +98,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         public bool DeleteRoutes => DeleteUnprocessedRoutes;
 
+        /// <summary>
+        /// Whether the routes can be loaded: a route is listed and no load runs. The page's load
+        /// button takes it from ManualLoadCommand.
+        /// </summary>
         public bool LoadButtonEnabled => Routes.Count > 0 && !IsLoading;
 
         public bool IsEditViewVisible
@@ -155,6 +167,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             RaisePropertyChanged(nameof(DeleteButtonEnabled));
             RaisePropertyChanged(nameof(LoadButtonEnabled));
+            ManualLoadCommand.RaiseCanExecuteChanged();
             RaisePropertyChanged(nameof(Title));
         }
 

@@ -105,8 +105,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public ICommand GoToBottomCommand { get; set; }
 
-        // Backing store for the SearchByField property
-        MeterSessionSearchFields m_SearchByField = MeterSessionSearchFields.None;
+        // Backing store for the SearchByField property: the header's search bar searches every
+        // field until another one is chosen
+        MeterSessionSearchFields m_SearchByField = MeterSessionSearchFields.All;
 
 
 		/// <summary>
@@ -273,6 +274,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		/// </summary>
 		internal void ApplySearch()
 		{
+			IsSearching = true;
 			// The collection is created only once and then reloaded, so the view keeps bound to
 			// the same instance.
 			if (MetersToDisplay == null)
@@ -298,6 +300,49 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             if(this.HasSearchResults && !this.MetersToDisplay.MainMeterList.Contains(this.CurrentModelManager.CurrentMeterSessionInfo))
             {
                 this.CurrentModelManager.CurrentMeterSessionInfo = this.MetersToDisplay.MainMeterList[0];
+            }
+            RaisePropertyChanged(nameof(FilterText));
+            IsSearching = false;
+        }
+
+        /// <summary>
+        /// The filter header: what the filter keeps (everything, one status, one category, some
+        /// routes, or several of these), then how many meters the list shows of the active
+        /// routes' meters, for example "Filter: Missed (12 of 40)".
+        /// </summary>
+        public string FilterText
+        {
+            get
+            {
+                Filter filter = this.CurrentModelManager.CurrentFilter;
+                bool allRoutes = this.ActiveRouteList.All(item => item.Checked);
+                bool allStatus = filter == null || filter.MeterStatus == StatusType.All || filter.MeterStatus == StatusType.None;
+                bool allCategories = filter == null || filter.MeterCategory == MeterCategoryFilter.All || filter.MeterCategory == MeterCategoryFilter.None;
+                bool allOthers = filter == null || ((filter.ReadMethod == ReadMethodFilter.AllFilters || filter.ReadMethod == ReadMethodFilter.None) && string.IsNullOrEmpty(filter.SearchText));
+
+                string text;
+                if (allRoutes && allStatus && allCategories && allOthers)
+                {
+                    text = Resources.RouteDetailViewModel_ShowAllPanelTitle;
+                }
+                else if (allRoutes && !allStatus && allCategories && allOthers)
+                {
+                    text = Resources.RouteDetailViewModel_FilterPanelTitle + EnumHelper.GetEnumDescription<StatusType>(filter.MeterStatus) + " ";
+                }
+                else if (allRoutes && allStatus && !allCategories && allOthers)
+                {
+                    text = Resources.RouteDetailViewModel_FilterPanelTitle + EnumHelper.GetEnumDescription<MeterCategoryFilter>(filter.MeterCategory) + " ";
+                }
+                else if (!allRoutes && allStatus && allCategories && allOthers)
+                {
+                    text = Resources.RouteDetailViewModel_FilterPanelTitle + (this.ActiveRouteList.Count(item => item.Checked) == 1 ? Resources.RouteDetailViewModel_Route : Resources.RouteDetailViewModel_Routes);
+                }
+                else
+                {
+                    text = Resources.RouteDetailViewModel_FilterPanelTitle + Resources.RouteDetailViewModel_MultipleFilter;
+                }
+
+                return text + string.Format("({0} of {1})", this.MetersToDisplay?.MainMeterList.Count ?? 0, this.CurrentModelManager.TotalMeterSessionCount);
             }
         }
 
@@ -346,7 +391,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 		/// </summary>
 		internal void ClearSearch()
 		{
-			SearchByField = MeterSessionSearchFields.None;
+			SearchByField = MeterSessionSearchFields.All;
 			SearchByFieldValue = string.Empty;
 
 			ApplySearch();
@@ -551,6 +596,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         void RouteSelectionChange_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             UpdateSelectAllCheckboxSetting();
+            RaisePropertyChanged(nameof(FilterRouteText));
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 {
@@ -136,6 +137,44 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         public bool HasItems => CurrentModelManager.FilteredMeterSessionInfoProxyList.Count > 0;
 
+        bool m_IsSearching;
+        /// <summary>
+        /// Whether the list is being searched (its search and filter applied); the page shows
+        /// "Searching..." meanwhile.
+        /// </summary>
+        public bool IsSearching
+        {
+            get => m_IsSearching;
+            protected set => Set(ref m_IsSearching, value);
+        }
+
+        public string NoFilterResultsText => "No meters match the filter";
+
+        public string NoSearchResultsText => "No meters match the search.";
+
+        /// <summary>
+        /// The arrow of the filter, route and search headers; the page turns it as its panel opens.
+        /// </summary>
+        public ImageSource ToggleArrow => ImageSourceHelper.FromFile("upArrowBig.png");
+
+        /// <summary>
+        /// The routes ticked in the filter's route check list.
+        /// </summary>
+        public string FilterRouteText => RouteNames(ActiveRouteList.Where(item => item.Checked).Select(item => item.Item));
+
+        /// <summary>
+        /// The routes the search looks through: those the applied filter selects.
+        /// </summary>
+        public string SearchRouteText => RouteNames(CurrentModelManager.DeserializedListOfRoutes ?? CurrentModelManager.ActiveRouteIds.ToList());
+
+        /// <summary>
+        /// The active routes among the given route ids, by display id and file id.
+        /// </summary>
+        string RouteNames(System.Collections.Generic.IEnumerable<string> routeIds)
+        {
+            return string.Join(", ", CurrentModelManager.ActiveRoutes.Where(route => routeIds.Contains(route.Id)).Select(route => route.DisplayId + route.FileId));
+        }
+
         /// <summary>
         /// Fills the route check list from the active routes, checked as the named filter selects
         /// them, and makes that filter the one the list's filter applies to.
@@ -238,6 +277,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             RaisePropertyChanged(nameof(MeterSessionSearchField));
             RaisePropertyChanged(nameof(MeterSessionSearchValue));
             RaisePropertyChanged(nameof(HasItems));
+            RaisePropertyChanged(nameof(FilterRouteText));
+            RaisePropertyChanged(nameof(SearchRouteText));
         }
 
         protected void ToggleRoutePanel()

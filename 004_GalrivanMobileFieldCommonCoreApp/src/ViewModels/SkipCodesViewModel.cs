@@ -37,7 +37,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_CurrentModelManager = currentModelManager;
             m_MeterSessionHelper = meterSessionHelper;
 
-            SaveCommand = new RelayCommand(async () => await SaveAsync());
+            // The toolbar's Save is enabled by its command (Xamarin.Forms 5), while a code is chosen.
+            SaveCommand = new RelayCommand(async () => await SaveAsync(), () => IsSkipCodeSelected);
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(IsSkipCodeSelected))
+                {
+                    SaveCommand.RaiseCanExecuteChanged();
+                }
+            };
             CancelCommand = new RelayCommand(() => m_NavigationService.GoBack());
             AddCodes();
         }
