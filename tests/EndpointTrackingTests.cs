@@ -116,11 +116,14 @@ namespace Galrivan.Tests
             await tracking.RefreshAsync();
             Assert.Equal(new uint[] { 3100010, 3100020 }, tracking.FilteredLostMeters.Select(m => m.EndpointId));
             Assert.Single(tracking.TrackingPins);
+            Assert.All(tracking.FilteredLostMeters, m => Assert.Equal(Xamarin.Forms.Color.Default, m.BackgroundColor));
 
             tracking.RadioReadReceived(null, Heard(3100010));
             tracking.RadioReadReceived(null, Heard(3100001));
             var heard = tracking.FilteredLostMeters.Single(m => m.EndpointId == 3100010);
             Assert.Equal(LostMeterState.Heard, heard.State);
+            Assert.Equal(Xamarin.Forms.Color.LightGreen, heard.BackgroundColor);
+            Assert.Equal(Xamarin.Forms.Color.Default, tracking.FilteredLostMeters.Single(m => m.EndpointId == 3100020).BackgroundColor);
             Assert.Equal("98765", heard.Reading);
             Assert.Single(m_Repository.GetLostMeterReads("lost-3100010"));
             Assert.Equal(LostMeterState.Heard, m_Repository.GetLostMeters().Single(m => m.EndpointId == 3100010).State);

@@ -255,6 +255,7 @@ namespace Galrivan.Tests
             var dialogs = DialogsRecorder.Create();
             var manualLoad = new ManualLoadDataViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), dialogs, m_Controller, m_Settings, m_Repository);
             manualLoad.SetupRouteListandFocus(" " + routeId + " ", null);
+            Assert.True(manualLoad.ManualLoadCommand.CanExecute(manualLoad.DeleteRoutes));
 
             await manualLoad.ManualLoadAsync(manualLoad.DeleteRoutes);
 
@@ -262,6 +263,27 @@ namespace Galrivan.Tests
             Assert.Equal(known ? new string[0] : new[] { routeId }, manualLoad.Routes);
             var alerts = ((DialogsRecorder)(object)dialogs).Alerts;
             Assert.Equal(known ? 0 : 1, alerts.Count(a => a.Contains(routeId)));
+            Assert.Equal(!known, manualLoad.LoadButtonEnabled);
+        }
+
+        // Rule: Manual Load lists each typed route once (blanks are no route) and can load only
+        // while a route is listed.
+        [Fact]
+        public void ManualLoadIsEnabledWhileARouteIsListed()
+        {
+            var manualLoad = new ManualLoadDataViewModel(DispatchProxy.Create<IMobileNavigationService, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(), DialogsRecorder.Create(), m_Controller, m_Settings, m_Repository);
+            manualLoad.SetupRouteListandFocus("  ", null);
+            Assert.Empty(manualLoad.Routes);
+            Assert.False(manualLoad.LoadButtonEnabled);
+            Assert.False(manualLoad.ManualLoadCommand.CanExecute(false));
+
+            manualLoad.SetupRouteListandFocus("R100", null);
+            manualLoad.SetupRouteListandFocus(" R100", null);
+            Assert.Equal(new[] { "R100" }, manualLoad.Routes);
+            Assert.True(manualLoad.ManualLoadCommand.CanExecute(false));
+
+            manualLoad.DeleteRouteEntry("R100");
+            Assert.False(manualLoad.ManualLoadCommand.CanExecute(false));
         }
 
         // Job: routes deleted on the delete page leave the route list and are offered on the restore

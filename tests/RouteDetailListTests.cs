@@ -16,6 +16,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using Galrivan.Mobile.Field.Common.CoreApplication.PerformanceTiming;
 using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Droid;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Galrivan.Tests
@@ -105,7 +106,6 @@ namespace Galrivan.Tests
         [InlineData(MeterSessionSearchFields.CustomerAddress, "elm", new[] { "M-2", "M-3" }, false)]
         [InlineData(MeterSessionSearchFields.All, "m-3", new[] { "M-3" }, false)]
         [InlineData(MeterSessionSearchFields.MeterNumber, "zz", new string[0], true)]
-        [InlineData(MeterSessionSearchFields.None, "ann", new[] { "M-1", "M-2", "M-3" }, false)]
         public async Task SearchNarrowsTheList(MeterSessionSearchFields field, string text, string[] expected, bool failed)
         {
             m_Manager.ActiveRoutes.Add(AddRoute());
@@ -122,14 +122,38 @@ namespace Galrivan.Tests
             Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
         }
 
-        // Rule: the status and category pickers of the filter keep the matching meters; the sort
-        // shows the newest read first and toggles back to route order.
+        // Rule: before any field is chosen the search looks in every field; a text found nowhere
+        // empties the list and says so, and the filter header counts what is shown.
+        [Fact]
+        public async Task SearchLooksInEveryFieldUntilOneIsChosen()
+        {
+            m_Manager.ActiveRoutes.Add(AddRoute());
+            await m_MeterList.OnAppearing();
+            Assert.Equal("Show All: (3 of 3)", m_MeterList.FilterText);
+
+            m_MeterList.SearchByFieldValue = "elm";
+            m_MeterList.ApplySearchCommand.Execute(null);
+            Assert.Equal(new[] { "M-2", "M-3" }, Shown());
+            Assert.False(m_MeterList.DisplaySearchFailedMessage);
+
+            m_MeterList.SearchByFieldValue = "zz";
+            m_MeterList.ApplySearchCommand.Execute(null);
+            Assert.Empty(Shown());
+            Assert.True(m_MeterList.DisplaySearchFailedMessage);
+            Assert.Equal("Show All: (0 of 3)", m_MeterList.FilterText);
+            Assert.False(m_MeterList.IsSearching);
+        }
+
+        // Rule: the status and category pickers of the filter keep the matching meters, which the
+        // header names and counts (nothing kept says so); the sort shows the newest read first and
+        // toggles back to route order.
         [Theory]
-        [InlineData(StatusType.Done, MeterCategoryFilter.All, new[] { "M-1", "M-2" })]
-        [InlineData(StatusType.Missed, MeterCategoryFilter.All, new[] { "M-3" })]
-        [InlineData(StatusType.Skipped, MeterCategoryFilter.All, new[] { "M-2" })]
-        [InlineData(StatusType.All, MeterCategoryFilter.Gas, new[] { "M-2" })]
-        public async Task FilterKeepsTheMatchingMeters(StatusType status, MeterCategoryFilter category, string[] expected)
+        [InlineData(StatusType.Done, MeterCategoryFilter.All, new[] { "M-1", "M-2" }, "Filter: Done (2 of 3)")]
+        [InlineData(StatusType.Missed, MeterCategoryFilter.All, new[] { "M-3" }, "Filter: Missed (1 of 3)")]
+        [InlineData(StatusType.Skipped, MeterCategoryFilter.All, new[] { "M-2" }, "Filter: Skipped (1 of 3)")]
+        [InlineData(StatusType.All, MeterCategoryFilter.Gas, new[] { "M-2" }, "Filter: Gas (1 of 3)")]
+        [InlineData(StatusType.Alert, MeterCategoryFilter.Gas, new string[0], "Filter: Multiple (0 of 3)")]
+        public async Task FilterKeepsTheMatchingMeters(StatusType status, MeterCategoryFilter category, string[] expected, string header)
         {
             m_Manager.ActiveRoutes.Add(AddRoute());
             await m_MeterList.OnAppearing();
@@ -140,6 +164,8 @@ namespace Galrivan.Tests
             m_MeterList.ApplyFilterCommand.Execute(null);
 
             Assert.Equal(expected, Shown());
+            Assert.Equal(header, m_MeterList.FilterText);
+            Assert.Equal(expected.Length > 0, m_MeterList.HasItems);
 
             m_MeterList.ClearFilterCommand.Execute(null);
             Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
@@ -158,6 +184,27 @@ namespace Galrivan.Tests
             m_MeterList.CurrentSortByType = SortType.RouteSequence;
             m_MeterList.ApplyFilterCommand.Execute(null);
             Assert.Equal(new[] { "M-1", "M-2", "M-3" }, Shown());
+        }
+
+        // Rule: a row's image tells the meter's state (read, read with an alarm, skipped, unread at
+        // normal or high priority); the current meter's row is marked, and the mark follows the
+        // meter chosen.
+        [Fact]
+        public async Task RowsShowTheirStateAndMarkTheCurrentMeter()
+        {
+            var route = AddRoute();
+            AddMeter(route, 4, "Di", "4 Elm Street", MeterCategoryType.Water, ReadCodeType.Missed, 0, ReadPriorityType.Must);
+            AddMeter(route, 5, "Ed", "5 Elm Street", MeterCategoryType.Water, ReadCodeType.Keyed, 300, tamper: true);
+            m_Manager.ActiveRoutes.Add(route);
+            await m_MeterList.OnAppearing();
+
+            var rows = m_MeterList.MetersToDisplay.MainMeterList.ToList();
+            Assert.Equal(new[] { MeterSessionState.Read, MeterSessionState.Skipped, MeterSessionState.Unread, MeterSessionState.UnreadPriority, MeterSessionState.ReadAlarm },
+                rows.Select(row => row.ImageState));
+            Assert.Equal(new[] { Color.LightBlue, Color.Default, Color.Default, Color.Default, Color.Default }, rows.Select(row => row.BackgroundColor));
+
+            m_MeterList.OnRowSelected(rows[2]);
+            Assert.Equal(new[] { Color.Default, Color.Default, Color.LightBlue, Color.Default, Color.Default }, rows.Select(row => row.BackgroundColor));
         }
 
         private string[] Shown()
@@ -180,13 +227,15 @@ namespace Galrivan.Tests
             return m_Repository.GetRoutes().Single(r => r.Id == route.Id);
         }
 
-        private void AddMeter(Route route, int sequence, string name, string address, MeterCategoryType category, ReadCodeType read, long readTicks)
+        private void AddMeter(Route route, int sequence, string name, string address, MeterCategoryType category, ReadCodeType read, long readTicks,
+            ReadPriorityType priority = ReadPriorityType.Normal, bool tamper = false)
         {
             var customer = new Customer { RouteId = route.Id, FullName = name, FullAddress = address, SequenceNumber = sequence };
             m_Repository.Insert(customer);
             var meter = new Meter { RouteId = route.Id, CustomerId = customer.Id, MeterNumber = "M-" + sequence, GalrivanSequenceNumber = sequence, MeterCategory = category };
             m_Repository.InsertMeter(meter);
-            m_Repository.InsertMeterSession(new MeterSession { RouteId = route.Id, MeterId = meter.Id, ReadCode = read, SequenceNumber = sequence, ReadDateTimeTicks = readTicks });
+            m_Repository.InsertMeterSession(new MeterSession { RouteId = route.Id, MeterId = meter.Id, ReadCode = read, SequenceNumber = sequence, ReadDateTimeTicks = readTicks,
+                ReadPriority = priority, HasTamper = tamper });
         }
     }
 }

@@ -4,6 +4,7 @@ using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Xamarin.Forms;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
@@ -133,6 +134,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
                 return highPriority ? MeterSessionState.UnreadPriority : MeterSessionState.Unread;
             }
         }
+
+        /// <summary>
+        /// The icon of the row's map button.
+        /// </summary>
+        public ImageSource DriveToIcon => ImageSourceHelper.DriveToIcon;
 
         /// <summary>
         /// The row's map button: opens the phone's map on the address given (the row's address).

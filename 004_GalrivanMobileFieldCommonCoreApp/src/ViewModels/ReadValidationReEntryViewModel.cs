@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Ioc;
@@ -119,6 +120,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         public bool IsPhotoRequiredAndNotTaken => IsValidationPhotoRequired && m_Repo.GetMeterPhotoCountByDescription(Model.MeterId, "Validation") == 0;
 
+        /// <summary>
+        /// The meter's validation photo (the newest described "Validation"); null until one is taken.
+        /// </summary>
+        public Photo ValidationPhoto => m_Repo.GetMeterPhotos(Model.MeterId)?.Where(photo => photo.Description == "Validation").OrderBy(photo => photo.DateTimeUTC).LastOrDefault();
+
         public bool PhotoIsUpdating
         {
             get { return m_PhotoIsUpdating; }
@@ -136,6 +142,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             MessengerInstance.Send<HideBackButtonEvent>(new HideBackButtonEvent(true));
             await base.OnAppearing();
             RaisePropertyChanged(nameof(IsPhotoRequiredAndNotTaken));
+            RaisePropertyChanged(nameof(ValidationPhoto));
         }
 
         public override bool OnBackButtonPressed()
