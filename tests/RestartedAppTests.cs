@@ -95,8 +95,8 @@ namespace Galrivan.Tests
 
             routes.ViewModel.RouteTappedCommand.Execute(routes.ViewModel.Routes.Single(route => route.DisplayId == "R300"));
             RunUntil(() => ((NavigationPage)main.Detail).CurrentPage is RouteDetailListView page && page.BindingContext is RouteDetailListViewModel model && model.CurrentModelManager.RouteDetailLoaded);
-            AndroidStandIn.MainLoop.RunPending();
             var meterList = (RouteDetailListViewModel)((NavigationPage)main.Detail).CurrentPage.BindingContext;
+            RunUntil(() => meterList.CurrentModelManager.CurrentMeterSessionInfo != null);
 
             Assert.Equal("M-301", meterList.CurrentModelManager.CurrentMeterSessionInfo?.MeterNumber);
             meterList.ShowRouteSurveyCommand.Execute(null);

@@ -54,8 +54,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication
         public FieldApplication(IApplicationObjects applicationObjects)
         {
             TelemetryHelper = applicationObjects.TelemetryManager;
-            // The app is built on its main (UI) thread: the lists fill there at once, not later.
-            ThreadHelper.Initialize();
 
             // One container per app: a head that builds the app again starts from a clean one.
             SimpleIoc.Default.Reset();
