@@ -12,7 +12,7 @@ namespace Galrivan.HeadEnd
     public class HeadEndStore : IDisposable
     {
         /// <summary>Tables of a route, each keyed to it by RouteId (the Route row's own RouteId is its Id).</summary>
-        public static readonly string[] RouteTables = { "Route", "Customer", "Meter", "MeterSession" };
+        public static readonly string[] RouteTables = { "Route", "Customer", "Meter", "MeterSession", "MeterSessionTOU", "MeterSurveyInfo" };
 
         /// <summary>
         /// Every table of the app's database (the entity classes its database manager creates): a new

@@ -42,6 +42,7 @@ namespace Galrivan.Mobile.Common.Data
         private string m_TroubleCode6;
         private string m_TroubleMessage;
         private string m_DeviceID;
+        private string m_MacAddress;
         private string m_ChangedWandDeviceId;
         private string m_RateID;
         private string m_P4UtilityTypeReadIndicator;
@@ -152,6 +153,11 @@ namespace Galrivan.Mobile.Common.Data
         public string TroubleCode6 { get => m_TroubleCode6; set => Set(ref m_TroubleCode6, value); }
         public string TroubleMessage { get => m_TroubleMessage; set => Set(ref m_TroubleMessage, value); }
         public string DeviceID { get => m_DeviceID; set => Set(ref m_DeviceID, value); }
+
+        /// <summary>
+        /// The Bluetooth MAC address of a meter read directly (Gen5); shown above its read button.
+        /// </summary>
+        public string MacAddress { get => m_MacAddress; set => Set(ref m_MacAddress, value); }
         public string ChangedWandDeviceId { get => m_ChangedWandDeviceId; set => Set(ref m_ChangedWandDeviceId, value); }
         public string RateID { get => m_RateID; set => Set(ref m_RateID, value); }
         public string P4UtilityTypeReadIndicator { get => m_P4UtilityTypeReadIndicator; set => Set(ref m_P4UtilityTypeReadIndicator, value); }
@@ -273,6 +279,18 @@ namespace Galrivan.Mobile.Common.Data
 
         [Ignore]
         public bool IsSkipped => ReadCode == ReadCodeType.Skipped;
+
+        /// <summary>
+        /// A meter the reader may pass by: it is done with Enter (a pass-by read) instead of a reading.
+        /// </summary>
+        [Ignore]
+        public bool IsPassby => ReadPriority == ReadPriorityType.PassBy;
+
+        /// <summary>
+        /// "Skipped: ", the skip code, a space and the code's translation; empty unless skipped.
+        /// </summary>
+        [Ignore]
+        public string SkipReasonMsg => IsSkipped ? "Skipped: " + SkipCode + " " + m_Repository?.CodesCache.TranslateSkipCode(SkipCode) : string.Empty;
 
         [Ignore]
         public bool HasTroubleCode => TroubleCodes.Any(code => !string.IsNullOrEmpty(code));

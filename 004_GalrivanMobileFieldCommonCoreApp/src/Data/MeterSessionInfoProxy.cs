@@ -56,6 +56,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
         public MeterReadStatus ReadStatus => MeterReadStatus;
 
         /// <summary>
+        /// The route's display id and file id, as its route shows them (Route.DisplayRouteIdFileId).
+        /// </summary>
+        public string DisplayRouteIdFileId => DisplayId + FileId;
+
+        /// <summary>
         /// The endpoint id as shown; empty when the meter has no endpoint.
         /// </summary>
         public string DisplayEndpointId => EndpointId == 0 ? string.Empty : EndpointId.ToString();
