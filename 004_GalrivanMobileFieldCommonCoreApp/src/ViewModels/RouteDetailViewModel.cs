@@ -61,6 +61,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             ClearCurrentReadingCommand = new RelayCommand(() => MeterReadTextBoxContents = string.Empty);
             CustomKeyboardDoneCommand = new RelayCommand(async () => await SaveKeyedReadAsync());
             InitializeReadButtons(radioManager, radioHelper);
+            InitializeReadingCommands(licenseCheck);
         }
 
         #region commands
@@ -179,9 +180,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public bool IsMACAddressTextVisible => IsGen5ReadActive;
 
         /// <summary>
-        /// The read entry keyboard shows for a meter read by hand; otherwise only the paging keys.
+        /// The read entry keyboard shows for a meter read by hand (or set to a manual read);
+        /// otherwise only the paging keys.
         /// </summary>
-        public bool IsKeyboardVisible => CurrentReadMethod == ReadMethod.Manual;
+        public bool IsKeyboardVisible => CurrentReadMethod == ReadMethod.Manual || IsManualReadSet;
 
         public bool IsNavigationKeyboardVisible => !IsKeyboardVisible;
 
@@ -195,12 +197,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             CurrentModelManager.CurrentRouteDetails = this;
             ShowMainReadEntry();
             MeterReadKeyboard?.RegisterHardwareKeyboard();
+            m_RadioManager.EndpointRead += RadioReadSaved;
             RaiseCurrentMeterSessionChanged();
         }
 
         public override async Task OnDisappearing()
         {
             MeterReadKeyboard?.UnRegisterHardwareKeyboard();
+            m_RadioManager.EndpointRead -= RadioReadSaved;
             await base.OnDisappearing();
         }
 
@@ -233,6 +237,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 RaisePropertyChanged(name);
             }
+            RaiseReadingCommandsChanged();
         }
 
         /// <summary>
@@ -292,7 +297,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 m_NavigationService.NavigateTo(meterSession.TypeOfReadValidation == ReadValidationType.MeterNumber ? ViewConstants.MeterNumberValidationView : ViewConstants.ReadValidationReEntryView);
                 return;
             }
-            meterSession.ReadCode = ReadCodeType.Keyed;
+            meterSession.ReadCode = IsManualReadSet ? ReadCodeType.KeyedOptical : ReadCodeType.Keyed;
             meterSession.ReadDateTime = DateTimeOffset.Now;
             SimpleIoc.Default.GetInstance<IMeterSessionHelper>().ApplyReadStatistics(meterSession);
             CurrentModelManager.UpdateMeterInformation(info.Meter, meterSession);
@@ -336,6 +341,177 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 chosen.Command.Execute(chosen.CommandParameter);
             }
         }
+
+        #region set manual read, customer supplied read, survey, pass-by and Gen5 reads, back
+        // The menu's Set Manual Read, Customer Supplied Read and Survey, the pass-by meter's Enter
+        // and the Gen5 meter's read button; their texts and visibility follow the current meter.
+        ILicenseCheck m_LicenseCheck;
+
+        public ICommand SetManualReadCommand { get; private set; }
+        public ICommand CustomerSuppliedReadCommand { get; private set; }
+        public ICommand MeterSurveyCommand { get; private set; }
+        public ICommand PassByEnterCommand { get; private set; }
+        public ICommand ReadGenXCommand { get; private set; }
+
+        void InitializeReadingCommands(ILicenseCheck licenseCheck)
+        {
+            m_LicenseCheck = licenseCheck;
+            SetManualReadCommand = new RelayCommand(SetManualRead, () => CanSetManualRead);
+            CustomerSuppliedReadCommand = new RelayCommand(SetCustomerSupplied, () => CurrentMeterSession != null);
+            MeterSurveyCommand = new RelayCommand(async () => await ShowMeterSurveyAsync());
+            PassByEnterCommand = new RelayCommand(async () => await SavePassByReadAsync());
+            ReadGenXCommand = new RelayCommand(async () => await ReadGenXAsync());
+        }
+
+        /// <summary>
+        /// The optical meter is read by keyed entry instead of the probe.
+        /// </summary>
+        public bool IsManualReadSet => CurrentMeterSession?.OverrideOpticalProbeToManual == true;
+
+        public string SetManualCommandText => IsManualReadSet ? "Set Optical Read" : "Set Manual Read";
+
+        /// <summary>
+        /// An optical meter not read yet may be set to a manual read when its reading collects a
+        /// manual read if the probe fails (Meter.OpticalCanReadManual), and set back to the probe.
+        /// </summary>
+        bool CanSetManualRead => IsOpticalReadActive && IsNotProcessed
+            && (IsManualReadSet || CurrentModelManager.CurrentMeterSessionInfo.Meter.OpticalCanReadManual());
+
+        void SetManualRead()
+        {
+            MeterSession meterSession = CurrentMeterSession;
+            meterSession.OverrideOpticalProbeToManual = !IsManualReadSet;
+            dpl.UpdateMeterSession(meterSession);
+            MeterReadTextBoxContents = string.Empty;
+            RaiseReadingCommandsChanged();
+        }
+
+        public string CustomerSuppliedCommandText => CurrentMeterSession?.CustomerSupplied == true ? "Clear Customer Supplied Read" : "Customer Supplied Read";
+
+        /// <summary>
+        /// Marks the current meter's read as supplied by the customer, or clears the mark; the
+        /// reading indicators show it.
+        /// </summary>
+        void SetCustomerSupplied()
+        {
+            MeterSessionInfoProxy info = CurrentModelManager.CurrentMeterSessionInfo;
+            info.MeterSession.CustomerSupplied = !info.MeterSession.CustomerSupplied;
+            dpl.UpdateMeterSession(info.MeterSession);
+            info.RaisePropertyChanged(nameof(MeterSessionInfoProxy.MeterSession));
+            RaiseReadingCommandsChanged();
+        }
+
+        /// <summary>
+        /// The current meter's surveys, which the survey panel (SurveyControl) shows and edits.
+        /// </summary>
+        public SurveyList SurveyModel => CurrentModelManager.CurrentMeterSessionInfo?.Meter.SurveyModel;
+
+        /// <summary>
+        /// Survey: the meter's surveys in the reading area; Complete saves the answers and Cancel
+        /// puts back the ones given before, each returning to the read entry.
+        /// </summary>
+        async Task ShowMeterSurveyAsync()
+        {
+            SurveyList surveys = SurveyModel;
+            if (surveys == null || !surveys.HasSurveysOfType(SurveyDisplayIndicator.Any, CurrentModelManager.ActiveRoutes))
+            {
+                await Dialogs.AlertAsync("No surveys available to display for this meter.", "Surveys", "Ok");
+                return;
+            }
+            var panel = (SurveyControl)m_ControlFactory.GetControlByName(ViewControlFactory.SURVEY_CONTROL);
+            panel.OnDone = async () => { if (await surveys.IsDone()) ShowMainReadEntry(); };
+            panel.OnCancel = async () => { if (await surveys.CanCancel()) ShowMainReadEntry(); };
+            RaisePropertyChanged(nameof(SurveyModel));
+            ReadingPanel = panel;
+        }
+
+        /// <summary>
+        /// Enter shows for a pass-by meter not read yet.
+        /// </summary>
+        public bool IsPassbyReadActive => CurrentMeterSession?.IsPassby == true && IsNotProcessed;
+
+        /// <summary>
+        /// Enter: the pass-by meter is done with a pass-by read, saved as a keyed read is, and the
+        /// next meter session comes up.
+        /// </summary>
+        async Task SavePassByReadAsync()
+        {
+            MeterSessionInfoProxy info = CurrentModelManager.CurrentMeterSessionInfo;
+            if (!IsPassbyReadActive)
+            {
+                return;
+            }
+            MeterSession meterSession = info.MeterSession;
+            meterSession.ReadCode = ReadCodeType.Passby;
+            meterSession.ReadDateTime = DateTimeOffset.Now;
+            SimpleIoc.Default.GetInstance<IMeterSessionHelper>().ApplyReadStatistics(meterSession);
+            CurrentModelManager.UpdateMeterInformation(info.Meter, meterSession);
+
+            await ChangePageAsync(PageChangeType.Next);
+        }
+
+        /// <summary>
+        /// The Gen5 meter's read button (Read Endpoint) reads its endpoint as Read Endpoint does,
+        /// where the Gen5 licence allows it; otherwise the user is told.
+        /// </summary>
+        async Task ReadGenXAsync()
+        {
+            if (!m_LicenseCheck.GenXCheck)
+            {
+                await Dialogs.AlertAsync("This device is not licensed to read Gen5 meters.", "License", "Ok");
+                return;
+            }
+            await ReadRadioAsync(RadioCommandMode.TargetedRead);
+        }
+
+        /// <summary>
+        /// Read Endpoint spans the row unless the radio buttons beside it show (no prompted
+        /// two-way request outstanding, and a radio meter).
+        /// </summary>
+        public bool HasNoOutstandingPromptedAAMRReadsandhasRFAudit => HasNoOutstandingPromptedAAMRReads && (IsReadAheadButtonVisible || IsReadAnyButtonVisible);
+
+        void RaiseReadingCommandsChanged()
+        {
+            foreach (string name in new[] { nameof(SetManualCommandText), nameof(IsKeyboardVisible), nameof(IsNavigationKeyboardVisible),
+                nameof(CustomerSuppliedCommandText), nameof(IsPassbyReadActive), nameof(HasNoOutstandingPromptedAAMRReadsandhasRFAudit) })
+            {
+                RaisePropertyChanged(name);
+            }
+            ((RelayCommand)SetManualReadCommand).RaiseCanExecuteChanged();
+            ((RelayCommand)CustomerSuppliedReadCommand).RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// A radio read saved to any meter (Read Ahead, Read Any) changes the route counts shown;
+        /// one of the current meter shows its read.
+        /// </summary>
+        void RadioReadSaved(object sender, SaveEndpointReadResult result)
+        {
+            if (result.MSIUpdated)
+            {
+                ThreadHelper.RunOnMainThread(() =>
+                {
+                    if (result.EndpointRead.EndpointId == CurrentModelManager.CurrentMeterSessionInfo?.EndpointId)
+                    {
+                        RaiseCurrentMeterSessionChanged();
+                        return;
+                    }
+                    RaisePropertyChanged(nameof(AllActiveRoutesReadMeterSessionCount));
+                    RaisePropertyChanged(nameof(AllActiveRoutesSkippedMeterSessionCount));
+                    RaisePropertyChanged(nameof(AllActiveRoutesMissedMeterSessionCount));
+                });
+            }
+        }
+
+        /// <summary>
+        /// Back from the reading screen (the root of its page) returns to the meter list.
+        /// </summary>
+        public override bool OnBackButtonPressed()
+        {
+            _ = m_NavigationService.NavigateToMeterListAsync();
+            return true;
+        }
+        #endregion
 
         #region radio read buttons
         // Read Endpoint (ReadAMRCommand), Read Ahead, Read Any and drive-by (ReadContinuousCommand):
