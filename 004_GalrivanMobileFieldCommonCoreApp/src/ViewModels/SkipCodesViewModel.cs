@@ -118,6 +118,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
 
             m_MeterSessionHelper.ForceSkipReading(skipCode.Code, Model);
+            // The meter lists and the route counts take the skip.
+            m_CurrentModelManager.UpdateMeterInformation(m_CurrentModelManager.CurrentMeterSessionInfo.Meter, Model);
 
             m_NavigationService.GoBack();
             if ((PromptForTroubleCodes)skipCode.PromptForTroubleCode != PromptForTroubleCodes.None)
