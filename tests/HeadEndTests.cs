@@ -88,7 +88,7 @@ namespace Galrivan.Tests
             var loaded = await m_Controller.SynchronizeDataAsync("device-1", false);
             Assert.True(loaded.IsOk, loaded.ErrorMessage);
             Assert.Equal(new[] { "R100", "R200", "R300" }, loaded.RoutesLoaded.OrderBy(r => r));
-            Assert.Equal(8, m_Database.GetCount<MeterSession>());
+            Assert.Equal(11, m_Database.GetCount<MeterSession>());
 
             AppDataController.Instance.RefreshData();
             var session = m_Repository.GetMeterSession("route-r100-s1");
