@@ -1,17 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
-using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
@@ -21,6 +19,8 @@ using Galrivan.Mobile.Field.Common.CoreApplication.ViewModels;
 using Galrivan.Mobile.Field.Droid;
 using Galrivan.Mobile.Radio.Communication;
 using Galrivan.Mobile.Radio.Communication.SRead;
+using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
+using Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders;
 using Galrivan.Mobile.Radio.SRead;
 using Xunit;
 
@@ -84,8 +84,10 @@ namespace Galrivan.Tests
 
         public async Task DisposeAsync()
         {
+            // The simulated MC3's readings are shared: the radio stops before the next test's loads them.
             var radio = SimpleIoc.Default.GetInstance<IRadioManager>();
             await radio.RequestCancelAsync();
+            await WaitForAsync(() => radio.State == RadioState.Stopped);
             radio.ChoiceConnectRadio?.Disconnect().Wait();
             Toolbelt.DeregisterRadio<IChoiceConnectRadio>();
             Toolbelt.GPSRadio = null;
@@ -251,13 +253,13 @@ namespace Galrivan.Tests
             Assert.Equal(shown, screen.IsPassbyReadActive);
 
             screen.PassByEnterCommand.Execute(null);
-            await WaitForAsync(() => m_Manager.CurrentMeterSessionInfo != proxy);
+            await WaitForAsync(() => !shown || m_Manager.CurrentMeterSessionInfo != proxy);
 
             Assert.Equal(shown, Stored(customer).ReadCode == ReadCodeType.Passby);
             Assert.Equal(shown, m_Manager.CurrentMeterSessionInfo != proxy);
         }
 
-        // Job and rule: the Gen5 meter's read button reads its endpoint through the radio only
+        // Job and rule: the Gen5 meter's read button reads its endpoint (a targeted radio read) only
         // where the Gen5 licence allows it (the licence stand-in never does); otherwise the user
         // is told.
         [Theory]
@@ -266,13 +268,16 @@ namespace Galrivan.Tests
         public async Task TheGen5ReadNeedsItsLicence(bool licensed)
         {
             SimpleIoc.Default.GetInstance<ILicenseCheck>().GenXCheck = licensed;
-            var screen = Open("Claude Shannon");
-            var radio = SimpleIoc.Default.GetInstance<IRadioManager>();
+            m_Manager.CurrentMeterSessionInfo = Proxy("Claude Shannon");
+            var radio = new List<string>();
+            var screen = new RouteDetailViewModel(m_Navigation, m_Repository, m_Manager, m_Settings, DispatchProxy.Create<ITelemetryManager, CoreTests.DefaultsProxy>(),
+                null, null, m_Dialogs, EditPagesTests.Recorder.Create<IRadioManager>(radio), EditPagesTests.Recorder.Create<IRadioHelper>(radio), null, new Controls(), null,
+                SimpleIoc.Default.GetInstance<ILicenseCheck>(), null);
 
             screen.ReadGenXCommand.Execute(null);
-            await WaitForAsync(() => radio.State == RadioState.Started || m_Calls.Any(call => call.StartsWith("AlertAsync")));
+            await WaitForAsync(() => radio.Contains("StartRadio TargetedRead") || m_Calls.Any(call => call.StartsWith("AlertAsync")));
 
-            Assert.Equal(licensed, radio.IsInRunningState && radio.Mode == RadioCommandMode.TargetedRead);
+            Assert.Equal(licensed, radio.Contains("ProcessMSIFromBuffer " + m_Manager.CurrentMeterSessionInfo) && radio.Contains("StartRadio TargetedRead"));
             Assert.Equal(!licensed, m_Calls.Contains("AlertAsync License: This device is not licensed to read Gen5 meters."));
         }
 
@@ -281,12 +286,26 @@ namespace Galrivan.Tests
         [Fact]
         public async Task ReadAheadOfAnotherMeterRefreshesTheCounts()
         {
+            // The simulated MC3 as the app ships it, less its GPS sentences (their queue outlives the test).
+            XDocument simulator;
+            using (var asset = Android.App.Application.Context.Assets.Open("ChoiceConnectSimulator.xml"))
+            {
+                simulator = XDocument.Load(asset);
+            }
+            simulator.Root.Element("NMEASentences")?.Remove();
+            Directory.CreateDirectory(Path.GetDirectoryName(new AndroidRadioRegistrar().Simulator));
+            simulator.Save(new AndroidRadioRegistrar().Simulator);
             var screen = Open("Katherine Johnson");
             await screen.OnAppearing();
             var raised = new List<string>();
             screen.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
 
             screen.ReadAheadCommand.Execute(null);
+            var radio = SimpleIoc.Default.GetInstance<IRadioManager>();
+            await WaitForAsync(() => radio.State == RadioState.Started);
+            // Alan Turing's endpoint is heard (again, should its first bubble-up have gone out
+            // before the radio listened).
+            FakeSerialPort.AddExpectedReading(new ScmPacketBuilder(EndpointType.Endpoint40W) { EndpointId = 3100003, Reading = 2015 }.ToPacket(), 0);
             await WaitForAsync(() => raised.Contains(nameof(RouteDetailViewModel.AllActiveRoutesReadMeterSessionCount)));
 
             Assert.Equal(ReadCodeType.WalkBy, Stored("Alan Turing").ReadCode);
@@ -373,9 +392,9 @@ namespace Galrivan.Tests
             await WaitForAsync(() => screen.MeterReadTextBoxContents == string.Empty);
         }
 
-        private static async Task WaitForAsync(Func<bool> condition)
+        private static async Task WaitForAsync(Func<bool> condition, int seconds = 10)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
+            for (int i = 0; i < seconds * 20 && !condition(); i++)
             {
                 await Task.Delay(50);
             }
