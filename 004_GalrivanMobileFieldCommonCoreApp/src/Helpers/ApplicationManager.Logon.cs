@@ -27,16 +27,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             DataCollectorRoleManager.Default.Initialize();
             DataCollectorProfileManager.Default.Initialize();
             CurrentUserPreferences.Default.Initialize(repository, userName);
-            // The profile and role managers take the user's settings, once a synchronisation has
-            // brought them (a sync reads them again).
-            if (repository.GetDataCollectorProfiles().Count > 0)
-            {
-                DataCollectorProfileManager.Default.Initialize();
-            }
-            if (repository.GetDataCollectorRoles().Count > 0)
-            {
-                DataCollectorRoleManager.Default.Initialize();
-            }
         }
     }
 }
