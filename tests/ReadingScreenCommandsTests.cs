@@ -10,6 +10,7 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
@@ -71,6 +72,8 @@ namespace Galrivan.Tests
                 SimpleIoc.Default.Register<IGeolocator>(() => new Geolocator());
                 SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
                 SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
+                SimpleIoc.Default.Register<IAuthTokenHelper>(() => new AuthTokenHelper(new MemorySecureSettings()));
+                SimpleIoc.Default.Register<IServerCommunicationController>(() => phone.Controller);
                 SimpleIoc.Default.Register<IRadioManager, RadioManager>();
                 SimpleIoc.Default.Register<IRadioHelper, RadioHelper>();
                 SimpleIoc.Default.Register<IMeterSessionHelper>(() => new MeterSessionHelper(repository, settings,
