@@ -154,6 +154,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (page == null) return;
             page.SendAppearing();
+            // The screen gives a page its size (a portrait phone's) when it first comes on.
+            if (page.Width <= 0) page.Layout(new Rectangle(0, 0, 360, 640));
 #pragma warning disable CS0618
             if (page is MasterDetailPage masterDetail)
             {
