@@ -13,6 +13,9 @@ namespace Galrivan.Mobile.Radio.AndroidService
         public override IBinder OnBind(Intent intent)
         {
             Log.Debug(TAG, "OnBind");
+            // The radio platform is set by MainActivity's static constructor, which a client app
+            // binding the service never starts otherwise.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(MainActivity).TypeHandle);
 
             return new AndroidServiceImpl();            
         }
