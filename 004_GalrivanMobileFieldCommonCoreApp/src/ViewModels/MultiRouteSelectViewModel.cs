@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using Galrivan.Mobile.Common.Repository;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
@@ -19,12 +20,20 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private bool m_SelectAllChecked;
 
         public MultiRouteSelectViewModel(IMobileNavigationService navigationService, ITelemetryManager telemetryManager, IDialogs dialog,
-            IRepository repository, ICurrentModelManager currentModelManager)
+            IRepository repository, ICurrentModelManager currentModelManager, IRadioHelper radioHelper)
             : base(navigationService, telemetryManager, dialog)
         {
             m_Repository = repository;
             m_CurrentModelManager = currentModelManager;
-            StartWalkByCommand = new RelayCommand(StartWalkBy);
+            StartWalkByCommand = new RelayCommand(() => StartWalkBy());
+            // Drive-by works the ticked routes as walk-by does, then reads them continuously by radio.
+            StartDriveByCommand = new RelayCommand(async () =>
+            {
+                if (StartWalkBy())
+                {
+                    await radioHelper.ExecuteAsync(RadioCommandMode.Continuous);
+                }
+            });
         }
 
         public ObservableCollection<RouteViewModel> Routes { get; } = new ObservableCollection<RouteViewModel>();
@@ -41,6 +50,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         public bool IsDriveByEnabled => Routes.Any(route => route.IsSelected && route.Model.HasRFReads);
 
         public ICommand StartWalkByCommand { get; }
+
+        public ICommand StartDriveByCommand { get; }
 
         public override async Task OnAppearing()
         {
@@ -67,14 +78,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         }
 
         /// <summary>
-        /// The ticked routes become the active routes, and their meters are shown.
+        /// The ticked routes become the active routes, and their meters are shown; false when none
+        /// is ticked.
         /// </summary>
-        private void StartWalkBy()
+        private bool StartWalkBy()
         {
             var selected = Routes.Where(route => route.IsSelected).Select(route => route.Model).ToList();
             if (!selected.Any())
             {
-                return;
+                return false;
             }
 
             m_CurrentModelManager.ClearActiveRoutes();
@@ -85,6 +97,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             m_TelemetryManager.TrackEvent("Walk-by started");
             m_NavigationService.UpdateDetail(UpdateDetailViews.MeterList);
+            return true;
         }
     }
 }
