@@ -287,6 +287,12 @@ namespace Galrivan.Mobile.Common.Data
         public bool IsPassby => ReadPriority == ReadPriorityType.PassBy;
 
         /// <summary>
+        /// The prompt shown with the read (e.g. Water, kWh), as the meter session view model gives it.
+        /// </summary>
+        [Ignore]
+        public string ReadPrompt => Prompt;
+
+        /// <summary>
         /// "Skipped: ", the skip code, a space and the code's translation; empty unless skipped.
         /// </summary>
         [Ignore]
