@@ -327,8 +327,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         void Search()
         {
-            m_NavigationService.ThroSearch = true;
-            m_NavigationService.UpdateDetail(ViewConstants.RouteDetailListView, true);
+            _ = m_NavigationService.NavigateToMeterListAsync();
         }
 
         /// <summary>
