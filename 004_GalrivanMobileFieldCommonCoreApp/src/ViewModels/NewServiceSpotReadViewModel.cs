@@ -472,15 +472,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 RaisePropertyChanged("AdvAMRDateOption");
             }
         }
-        public int AdvAMRRequestChannelNewService
+        public AdvancedAMRRequestChannel AdvAMRRequestChannelNewService
         {
             get
             {
-                return NewMeterSessionAdvAMR.RequestedChannel;
+                return (AdvancedAMRRequestChannel)NewMeterSessionAdvAMR.RequestedChannel;
             }
             set
             {
-                NewMeterSessionAdvAMR.RequestedChannel = value;
+                NewMeterSessionAdvAMR.RequestedChannel = (int)value;
             }
         }
         public List<ReadTypeCode> ReadTypeCodes { get; private set; }
