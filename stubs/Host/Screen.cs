@@ -26,6 +26,7 @@ namespace PhoneHost
         readonly List<string> m_Lines = new List<string>();
         readonly List<Target> m_Taps = new List<Target>();
         readonly List<Target> m_Entries = new List<Target>();
+        readonly Dictionary<string, int> m_Files = new Dictionary<string, int>();
         int m_Indent;
         List<string> m_Row;
 
@@ -122,7 +123,7 @@ namespace PhoneHost
 
         void Walk()
         {
-            m_Lines.Clear(); m_Taps.Clear(); m_Entries.Clear(); m_Indent = 0; m_Row = null;
+            m_Lines.Clear(); m_Taps.Clear(); m_Entries.Clear(); m_Files.Clear(); m_Indent = 0; m_Row = null;
             var activity = Phone.CurrentActivity;
             if (activity == null) { Line("(the app has ended)"); return; }
             string label = activity.GetType().GetCustomAttribute<ActivityAttribute>()?.Label ?? Phone.Label;
@@ -305,6 +306,8 @@ namespace PhoneHost
                     var gesture = GestureOf(picture);
                     if (picture.Source == null || m_Row != null || (gesture == null && !(picture.Source is StreamImageSource))) return;
                     string file = gesture != null && string.IsNullOrEmpty(Id(picture)) ? (picture.Source as FileImageSource)?.File : null;
+                    // A second icon of the same file is named file#2, and so on.
+                    if (file != null && (m_Files[file] = m_Files.TryGetValue(file, out int seen) ? seen + 1 : 1) > 1) file += "#" + m_Files[file];
                     Line("image" + Id(picture) + (file == null ? "" : " (" + file + ")"));
                     if (gesture != null) AddTap(gesture, picture.AutomationId, picture.StyleId, file);
                     return;
