@@ -10,6 +10,7 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Repository;
 using Galrivan.Mobile.Field.Common.Core.Logging;
+using Galrivan.Mobile.Field.Common.CoreApplication.AppControllers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Auth;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Galrivan.Mobile.Field.Common.CoreApplication.Data;
@@ -79,6 +80,9 @@ namespace Galrivan.Tests
                 SimpleIoc.Default.Register<IMeterSessionHelper>(() => new MeterSessionHelper(repository, settings,
                     DispatchProxy.Create<IRouteStatisticsManager, CoreTests.DefaultsProxy>()));
             });
+            // The app's data controller (a singleton) reads this phone's database, not the closed one
+            // of an earlier test: a radio read is formatted through its endpoint translations.
+            AppDataController.Instance.RefreshData();
             m_Navigation = EditPagesTests.Recorder.Create<IMobileNavigationService>(m_Calls);
             m_Manager = new CurrentModelManager(m_Repository, settings);
             m_Manager.ActiveRoutes.Add(m_Repository.GetRoutes().Single(route => route.Id == "route-r200"));
