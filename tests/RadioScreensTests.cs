@@ -320,6 +320,8 @@ namespace Galrivan.Tests
 
             alerts.AlertsRelationship = relationship;
             alerts.RouteAlertsList.Single().Checked = routeTicked;
+            // A garbage collection while the page is shown leaves its commands working.
+            GC.Collect();
             alerts.ApplyFilterCommand.Execute(null);
 
             Assert.Equal(expected, alerts.MetersToDisplay.MainMeterList.Select(item => item.MeterNumber).OrderBy(x => x).ToArray());
