@@ -55,12 +55,6 @@ namespace Galrivan.Tests
             // The earlier run's role and profile managers ended with its process.
             typeof(DataCollectorRoleManager).GetField("m_DataCollectorRoleManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(DataCollectorProfileManager).GetField("m_DataCollectorProfileManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-
-            Messenger.Reset();
-            FormsInitialized.SetValue(null, false);
-            AndroidStandIn.MainLoop.Attach();
-            AndroidStandIn.Phone.Launch(typeof(MainActivity).Assembly);
-            RunUntil(() => AndroidStandIn.Phone.CurrentActivity is MainActivity && Application.Current?.MainPage is NavigationPage);
         }
 
         public async Task DisposeAsync()
@@ -105,8 +99,19 @@ namespace Galrivan.Tests
             FormsAppCompatActivity.Dialogs.Single().Answer("Ok");
         }
 
+        /// <summary>
+        /// Launches the app and logs on, on the test's thread, which then drives the phone's main
+        /// loop: the app takes the thread it starts on for its main thread, and the set-up may run
+        /// on another (from there the meter list's reloads were only queued, so an opened route's
+        /// list was still empty when it chose the current meter).
+        /// </summary>
         private static MainView LogOn(string userName)
         {
+            Messenger.Reset();
+            FormsInitialized.SetValue(null, false);
+            AndroidStandIn.MainLoop.Attach();
+            AndroidStandIn.Phone.Launch(typeof(MainActivity).Assembly);
+            RunUntil(() => AndroidStandIn.Phone.CurrentActivity is MainActivity && Application.Current?.MainPage is NavigationPage);
             var logon = FieldApplication.Locator.GetViewModel<LogonViewModel>();
             logon.UserName = userName;
             logon.SignOnCommand.Execute(null);
