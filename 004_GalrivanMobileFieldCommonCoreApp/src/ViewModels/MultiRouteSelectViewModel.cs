@@ -26,14 +26,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_Repository = repository;
             m_CurrentModelManager = currentModelManager;
             StartWalkByCommand = new RelayCommand(() => StartWalkBy());
-            // Drive-by works the ticked routes as walk-by does, then reads them continuously by radio.
+            // Drive-by works the ticked routes as walk-by does, then reads them continuously by radio
+            // (kept alive: the command holds its closure, not this view model).
             StartDriveByCommand = new RelayCommand(async () =>
             {
                 if (StartWalkBy())
                 {
                     await radioHelper.ExecuteAsync(RadioCommandMode.Continuous);
                 }
-            });
+            }, keepTargetAlive: true);
         }
 
         public ObservableCollection<RouteViewModel> Routes { get; } = new ObservableCollection<RouteViewModel>();
