@@ -1,3 +1,4 @@
+using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Common.Interfaces;
@@ -104,6 +105,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 SimpleIoc.Default.GetInstance<IReadContinuousModeAppManager>().EnableAppSleepingManager();
             }
             return started;
+        }
+
+        /// <summary>
+        /// The pages' drive-by toolbar command (ExecuteAsync in continuous mode). Kept alive: MvvmLight
+        /// holds a command's target only weakly, and nothing else holds this closure.
+        /// </summary>
+        public static RelayCommand DriveByCommand(IRadioHelper radioHelper)
+        {
+            return new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous), keepTargetAlive: true);
         }
 
         public async Task<bool> StartRadio(RadioCommandMode mode, bool checkBrokenRadioMode = true,

@@ -47,9 +47,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             RouteTamperExpandCommand = new RelayCommand(() => RouteTamperPanelOpen = !RouteTamperPanelOpen);
             ValidationExpandCommand = new RelayCommand(() => ValidationPanelOpen = !ValidationPanelOpen);
             TamperExpandCommand = new RelayCommand(() => TamperPanelOpen = !TamperPanelOpen);
-            // Kept alive: this closure (it holds radioHelper) is also the target of the constructor's other
-            // commands, which MvvmLight holds only weakly; else a garbage collection would silence them all.
-            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous), keepTargetAlive: true);
+            ReadContinuousCommand = RadioHelper.DriveByCommand(radioHelper);
         }
 
         public ICurrentModelManager CurrentModelManager { get; }

@@ -83,7 +83,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 RaisePropertyChanged(nameof(FollowGPSLabel));
             });
             MapModeCommand = new RelayCommand(() => MapMode = MapMode == MapType.Street ? MapType.Satellite : MapMode == MapType.Satellite ? MapType.Hybrid : MapType.Street);
-            ReadContinuousCommand = new RelayCommand(async () => await m_RadioHelper.ExecuteAsync(RadioCommandMode.Continuous));
+            ReadContinuousCommand = RadioHelper.DriveByCommand(m_RadioHelper);
         }
 
         public IAppSettings AppSettings { get; }

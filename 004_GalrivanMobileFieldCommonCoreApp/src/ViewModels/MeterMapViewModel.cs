@@ -49,9 +49,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             });
             NavigateCommand = new RelayCommand(() => ((MeterPinModel)CurrentSelectedItem).NavigateExternalMapCommand.Execute(null));
             MissingPinsCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MissingPinsView, MissingPinsTimesToNavigateBack));
-            // Kept alive: this closure (it holds radioHelper) is also the target of the constructor's other
-            // commands, which MvvmLight holds only weakly; else a garbage collection would silence them all.
-            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous), keepTargetAlive: true);
+            ReadContinuousCommand = RadioHelper.DriveByCommand(radioHelper);
         }
 
         public IDriveByState DrivebyState { get; }

@@ -300,7 +300,18 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 m_NavigationService.NavigateTo(meterSession.TypeOfReadValidation == ReadValidationType.MeterNumber ? ViewConstants.MeterNumberValidationView : ViewConstants.ReadValidationReEntryView);
                 return;
             }
-            meterSession.ReadCode = IsManualReadSet ? ReadCodeType.KeyedOptical : ReadCodeType.Keyed;
+            await SaveReadAsync(info, IsManualReadSet ? ReadCodeType.KeyedOptical : ReadCodeType.Keyed);
+        }
+
+        /// <summary>
+        /// The read is stamped with its code and time, the best read of the session is worked out
+        /// and saved (IMeterSessionHelper), the meter list takes it, and the next meter session
+        /// comes up.
+        /// </summary>
+        async Task SaveReadAsync(MeterSessionInfoProxy info, ReadCodeType readCode)
+        {
+            MeterSession meterSession = info.MeterSession;
+            meterSession.ReadCode = readCode;
             meterSession.ReadDateTime = DateTimeOffset.Now;
             SimpleIoc.Default.GetInstance<IMeterSessionHelper>().ApplyReadStatistics(meterSession);
             CurrentModelManager.UpdateMeterInformation(info.Meter, meterSession);
@@ -443,13 +454,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 return;
             }
-            MeterSession meterSession = info.MeterSession;
-            meterSession.ReadCode = ReadCodeType.Passby;
-            meterSession.ReadDateTime = DateTimeOffset.Now;
-            SimpleIoc.Default.GetInstance<IMeterSessionHelper>().ApplyReadStatistics(meterSession);
-            CurrentModelManager.UpdateMeterInformation(info.Meter, meterSession);
-
-            await ChangePageAsync(PageChangeType.Next);
+            await SaveReadAsync(info, ReadCodeType.Passby);
         }
 
         /// <summary>

@@ -44,9 +44,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             ApplyFilterCommand = new RelayCommand(async () => await ApplyFilter());
             ClearFilterCommand = new RelayCommand(async () => await ClearFilter());
             FilterExpandCommand = new RelayCommand(ToggleFilterPane);
-            // Kept alive: this closure (it holds radioHelper) is also the target of the constructor's other
-            // commands, which MvvmLight holds only weakly; else a garbage collection would silence them all.
-            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous), keepTargetAlive: true);
+            ReadContinuousCommand = RadioHelper.DriveByCommand(radioHelper);
         }
 
         public ICurrentModelManager CurrentModelManager { get; }

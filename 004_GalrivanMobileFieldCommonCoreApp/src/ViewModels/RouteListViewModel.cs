@@ -30,9 +30,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             m_Repository = repository;
             CurrentModelManager = currentModelManager;
             DrivebyState = driveByState;
-            // Kept alive: this closure (it holds radioHelper) is also the target of the constructor's other
-            // commands, which MvvmLight holds only weakly; else a garbage collection would silence them all.
-            ReadContinuousCommand = new RelayCommand(async () => await radioHelper.ExecuteAsync(RadioCommandMode.Continuous), keepTargetAlive: true);
+            ReadContinuousCommand = RadioHelper.DriveByCommand(radioHelper);
             RouteTappedCommand = new RelayCommand<Route>(RouteTapped);
             MultiRouteCommand = new RelayCommand(MultiRoute);
             SelectResequenceByReadOrderCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.ReseqByReadOrderSelectView));
