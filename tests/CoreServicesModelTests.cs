@@ -38,13 +38,7 @@ namespace Galrivan.Tests
             Logger.Initialize(logger);
             Xamarin.Forms.Device.PlatformServices = System.Reflection.DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
 
-            // A new install starts from a copy of the server's schema template, empty.sqlite.
-            Directory.CreateDirectory(osSettings.DataPath);
-            var templatePath = Path.Combine(osSettings.DataPath, "empty.sqlite");
-            File.WriteAllBytes(templatePath, new byte[0]);
-            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
-            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
-            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Database = EmptyDatabase.Open(osSettings, systemIO);
             m_Repository = new DataRepository(m_Database, appSettings);
             SimpleIoc.Default.Reset();
             SimpleIoc.Default.Register<IRepository>(() => m_Repository);

@@ -108,7 +108,6 @@ namespace Galrivan.Tests
         private DataRepository Repository()
         {
             var osSettings = new DirOSSettings(m_Dir);
-            Directory.CreateDirectory(osSettings.DataPath);
             if (Logger.Default == null)
             {
                 var logger = new FileLogger(new DefaultLogFormatter(), new DirOSSettings(Path.GetTempPath()), new AndroidSystemIO(), m_AppSettings);
@@ -117,10 +116,7 @@ namespace Galrivan.Tests
             }
             PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
-            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
-            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
-            m_Database = new SqliteDatabaseManager(new AndroidSystemIO(), osSettings);
-            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Database = EmptyDatabase.Open(osSettings, new AndroidSystemIO());
             return new DataRepository(m_Database, m_AppSettings);
         }
 

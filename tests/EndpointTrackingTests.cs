@@ -52,11 +52,7 @@ namespace Galrivan.Tests
             PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
             ThreadHelper.Initialize();
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, RadioScreensTests.InlineMainThread>();
-            Directory.CreateDirectory(osSettings.DataPath);
-            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
-            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
-            m_Database = new SqliteDatabaseManager(new AndroidSystemIO(), osSettings);
-            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Database = EmptyDatabase.Open(osSettings, new AndroidSystemIO());
             m_Repository = new DataRepository(m_Database, m_AppSettings);
             m_Dialogs = LicenseCheckTests.Answering<IDialogs>.With(new Dictionary<string, Func<object>>
             {

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 using Galrivan.Mobile.Common.Interfaces;
+using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Xunit;
 
 namespace Galrivan.Tests
 {
@@ -27,5 +29,22 @@ namespace Galrivan.Tests
         public string SDCardPath => DataPath;
         public string BackupPath => Path.Combine(DataPath, "Backups");
         public int MaximumBackups => 3;
+    }
+
+    /// <summary>
+    /// The app's database on a phone with no data yet: empty at the settings' path, beside the schema
+    /// template (empty.sqlite), and opened with its schema made.
+    /// </summary>
+    internal static class EmptyDatabase
+    {
+        public static SqliteDatabaseManager Open(IOSSettings osSettings, ISystemIO systemIO)
+        {
+            Directory.CreateDirectory(osSettings.DataPath);
+            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
+            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
+            var database = new SqliteDatabaseManager(systemIO, osSettings);
+            Assert.True(database.Initialize(updateSchema: true).Result);
+            return database;
+        }
     }
 }

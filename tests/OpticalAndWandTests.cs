@@ -54,11 +54,7 @@ namespace Galrivan.Tests
             Logger.Initialize(logger);
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
 
-            Directory.CreateDirectory(m_OSSettings.DataPath);
-            File.WriteAllBytes(Path.Combine(m_OSSettings.DataPath, "empty.sqlite"), new byte[0]);
-            File.WriteAllBytes(m_OSSettings.DatabasePath, new byte[0]);
-            m_Database = new SqliteDatabaseManager(systemIO, m_OSSettings);
-            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Database = EmptyDatabase.Open(m_OSSettings, systemIO);
             m_Repository = new DataRepository(m_Database, m_AppSettings);
             m_Manager = new CurrentModelManager(m_Repository, m_AppSettings);
             m_Dialogs = DispatchProxy.Create<IDialogs, Dialogs>();

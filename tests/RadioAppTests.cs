@@ -165,6 +165,23 @@ namespace Galrivan.Tests
             }
         }
 
+        /// <summary>
+        /// Registers the device's token helper and the server as the licence check asks them: the
+        /// licence the device holds is the one <paramref name="licence"/> gives at the time (none while null).
+        /// </summary>
+        internal static void RegisterLicence(Func<string> licence)
+        {
+            SimpleIoc.Default.Register(() => Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>>
+            {
+                ["GetLicense"] = () => licence(),
+                ["CheckAndSetLicenceAvailability"] = () => licence() != null,
+            }, out _));
+            SimpleIoc.Default.Register(() => Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
+            {
+                ["InitializeLicenseInformation"] = () => Task.FromResult(licence() != null),
+            }, out _));
+        }
+
         private static IServerCommunicationController Server(bool answers, out Answering<IServerCommunicationController> calls)
         {
             return Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
@@ -236,11 +253,7 @@ namespace Galrivan.Tests
             logger.Initialize();
             Logger.Initialize(logger);
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
-            Directory.CreateDirectory(osSettings.DataPath);
-            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
-            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
-            m_Database = new SqliteDatabaseManager(new AndroidSystemIO(), osSettings);
-            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Database = EmptyDatabase.Open(osSettings, new AndroidSystemIO());
             m_Repository = new DataRepository(m_Database, appSettings);
 
             SimpleIoc.Default.Reset();
@@ -250,15 +263,7 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<ICurrentLocationManager, CurrentLocationManager>();
             SimpleIoc.Default.Register(() => m_Repository);
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
-            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>>
-            {
-                ["GetLicense"] = () => m_Licence,
-                ["CheckAndSetLicenceAvailability"] = () => m_Licence != null,
-            }, out _));
-            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
-            {
-                ["InitializeLicenseInformation"] = () => Task.FromResult(m_Licence != null),
-            }, out _));
+            LicenseCheckTests.RegisterLicence(() => m_Licence);
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<ICurrentModelManager, CurrentModelManager>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();

@@ -73,11 +73,7 @@ namespace Galrivan.Tests
             PerformanceTimingManager.Initialize(new GalrivanPerformanceTimingManager());
             ThreadHelper.Initialize();
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, InlineMainThread>();
-            Directory.CreateDirectory(osSettings.DataPath);
-            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
-            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
-            m_Database = new SqliteDatabaseManager(new AndroidSystemIO(), osSettings);
-            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Database = EmptyDatabase.Open(osSettings, new AndroidSystemIO());
             m_Repository = new DataRepository(m_Database, m_AppSettings);
             m_Manager = new CurrentModelManager(m_Repository, m_AppSettings);
             // The user answers yes to the radio's questions; its alerts are kept.
@@ -93,16 +89,7 @@ namespace Galrivan.Tests
             SimpleIoc.Default.Register<IRepository>(() => m_Repository);
             SimpleIoc.Default.Register<ICurrentModelManager>(() => m_Manager);
             SimpleIoc.Default.Register<ILicenseCheck, LicenseCheck>();
-            // The licence the device holds, as its token helper and the server give it (none unless a test gives one).
-            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IAuthTokenHelper>.With(new Dictionary<string, Func<object>>
-            {
-                ["GetLicense"] = () => m_Licence,
-                ["CheckAndSetLicenceAvailability"] = () => m_Licence != null,
-            }, out _));
-            SimpleIoc.Default.Register(() => LicenseCheckTests.Answering<IServerCommunicationController>.With(new Dictionary<string, Func<object>>
-            {
-                ["InitializeLicenseInformation"] = () => Task.FromResult(m_Licence != null),
-            }, out _));
+            LicenseCheckTests.RegisterLicence(() => m_Licence);
             SimpleIoc.Default.Register<IRadioManager, RadioManager>();
             SimpleIoc.Default.Register<IDriveByState, DriveByState>();
             SimpleIoc.Default.Register(() => m_Dialogs);

@@ -45,11 +45,7 @@ namespace Galrivan.Tests
             Logger.Initialize(logger);
             Xamarin.Forms.Device.PlatformServices = DispatchProxy.Create<Xamarin.Forms.Internals.IPlatformServices, CoreTests.AndroidPlatformProxy>();
 
-            Directory.CreateDirectory(osSettings.DataPath);
-            File.WriteAllBytes(Path.Combine(osSettings.DataPath, "empty.sqlite"), new byte[0]);
-            File.WriteAllBytes(osSettings.DatabasePath, new byte[0]);
-            m_Database = new SqliteDatabaseManager(systemIO, osSettings);
-            Assert.True(m_Database.Initialize(updateSchema: true).Result);
+            m_Database = EmptyDatabase.Open(osSettings, systemIO);
             m_Repository = new DataRepository(m_Database, m_AppSettings);
             m_Manager = new CurrentModelManager(m_Repository, m_AppSettings);
             SimpleIoc.Default.Reset();
