@@ -3,12 +3,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Android.App;
 using AndroidStandIn;
 using Galrivan.Mobile.Field.Common.CoreApplication.Controls;
 using Xamarin.Forms;
+using Xamarin.Forms.Maps;
 using Xamarin.Forms.Platform.Android;
 using AView = Android.Views.View;
 using AWidget = Android.Widget;
@@ -27,6 +29,7 @@ namespace PhoneHost
         readonly List<Target> m_Taps = new List<Target>();
         readonly List<Target> m_Entries = new List<Target>();
         readonly Dictionary<string, int> m_Files = new Dictionary<string, int>();
+        readonly List<Map> m_Maps = new List<Map>();
         int m_Indent;
         List<string> m_Row;
 
@@ -37,10 +40,20 @@ namespace PhoneHost
             Console.WriteLine();
         }
 
-        /// <summary>Taps the button, toolbar item, menu or list row, switch, tab or dialog button named text.</summary>
+        /// <summary>Taps the button, toolbar item, menu or list row, switch, tab, map pin or dialog button named
+        /// text; "map latitude,longitude" taps the map at that position.</summary>
         public string Tap(string text)
         {
             Walk();
+            var at = text.StartsWith("map ", StringComparison.OrdinalIgnoreCase) ? text.Substring(4).Split(',') : null;
+            if (at != null && at.Length == 2 && double.TryParse(at[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double latitude)
+                && double.TryParse(at[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double longitude))
+            {
+                if (m_Maps.Count == 0) return "no map on the screen";
+                // The renderer reports a tap to the app's map as its tap command; a plain map does nothing with it.
+                (m_Maps[0] as GalrivanMap)?.OnMapTapped(new Position(latitude, longitude));
+                return null;
+            }
             var target = Find(m_Taps, text);
             if (target == null) return "nothing to tap named '" + text + "'";
             target.Act(null);
@@ -123,7 +136,7 @@ namespace PhoneHost
 
         void Walk()
         {
-            m_Lines.Clear(); m_Taps.Clear(); m_Entries.Clear(); m_Files.Clear(); m_Indent = 0; m_Row = null;
+            m_Lines.Clear(); m_Taps.Clear(); m_Entries.Clear(); m_Files.Clear(); m_Maps.Clear(); m_Indent = 0; m_Row = null;
             var activity = Phone.CurrentActivity;
             if (activity == null) { Line("(the app has ended)"); return; }
             string label = activity.GetType().GetCustomAttribute<ActivityAttribute>()?.Label ?? Phone.Label;
@@ -166,7 +179,7 @@ namespace PhoneHost
             WalkPage(main, new List<ToolbarItem>());
             foreach (var modal in modals)
             {
-                m_Taps.Clear(); m_Entries.Clear();
+                m_Taps.Clear(); m_Entries.Clear(); m_Maps.Clear();
                 Line("popup:");
                 m_Indent++;
                 WalkPage(modal, new List<ToolbarItem>());
@@ -174,7 +187,7 @@ namespace PhoneHost
             }
             foreach (var popup in RgPopupStack())
             {
-                m_Taps.Clear(); m_Entries.Clear();
+                m_Taps.Clear(); m_Entries.Clear(); m_Maps.Clear();
                 Line("popup:");
                 m_Indent++;
                 WalkPage(popup, new List<ToolbarItem>());
@@ -182,7 +195,7 @@ namespace PhoneHost
             }
             if (dialogs.Count > 0)
             {
-                m_Taps.Clear(); m_Entries.Clear();
+                m_Taps.Clear(); m_Entries.Clear(); m_Maps.Clear();
                 foreach (var d in dialogs) WalkDialog(d);
             }
         }
@@ -283,12 +296,12 @@ namespace PhoneHost
                 }
                 case Entry entry:
                     Line((entry.IsEnabled && !entry.IsReadOnly ? "" : "(read-only) ") + "entry '" + entry.Placeholder + "'" + Id(entry) + ": " + (entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text));
-                    if (entry.IsEnabled && !entry.IsReadOnly) AddEntry(t => entry.Text = t, entry.Placeholder, entry.AutomationId, entry.StyleId);
+                    if (entry.IsEnabled && !entry.IsReadOnly) AddEntry(t => entry.Text = t, entry.Placeholder, entry.AutomationId, entry.StyleId, Unnamed(entry, entry.Placeholder));
                     AddTap(() => entry.SendCompleted(), entry.Placeholder, entry.AutomationId, entry.StyleId);
                     return;
                 case Editor editor:
                     Line("editor '" + editor.Placeholder + "'" + Id(editor) + ": " + editor.Text);
-                    if (editor.IsEnabled && !editor.IsReadOnly) AddEntry(t => editor.Text = t, editor.Placeholder, editor.AutomationId, editor.StyleId);
+                    if (editor.IsEnabled && !editor.IsReadOnly) AddEntry(t => editor.Text = t, editor.Placeholder, editor.AutomationId, editor.StyleId, Unnamed(editor, editor.Placeholder));
                     return;
                 case SearchBar search:
                     Line("search '" + search.Placeholder + "'" + Id(search) + ": " + search.Text);
@@ -333,9 +346,11 @@ namespace PhoneHost
                     if (box.IsEnabled) AddTap(() => box.IsChecked = !box.IsChecked, box.AutomationId, box.StyleId, PreviousLabel());
                     return;
                 case Picker picker:
-                    Line("picker '" + picker.Title + "'" + Id(picker) + ": " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : ""));
+                    // A tap on a picker opens its choices; the screen shows them after the choice made.
+                    Line("picker '" + picker.Title + "'" + Id(picker) + ": " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "")
+                        + "  {" + string.Join(" | ", picker.Items) + "}");
                     AddEntry(t => picker.SelectedIndex = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, t, StringComparison.OrdinalIgnoreCase))),
-                        picker.Title, picker.AutomationId, picker.StyleId);
+                        picker.Title, picker.AutomationId, picker.StyleId, Unnamed(picker, picker.Title));
                     return;
                 case DatePicker date:
                     Line("date" + Id(date) + ": " + date.Date.ToString(date.Format ?? "d"));
@@ -346,6 +361,9 @@ namespace PhoneHost
                     return;
                 case ActivityIndicator busy:
                     if (busy.IsRunning) Line("(busy)");
+                    return;
+                case Map map:
+                    WalkMap(map);
                     return;
                 case ListView list:
                     WalkList(list);
@@ -358,6 +376,42 @@ namespace PhoneHost
                     return;
             }
             foreach (var child in ((IElementController)element).LogicalChildren) WalkElement(child);
+        }
+
+        /// <summary>A field with no placeholder or title, automation id or x:Name is named by the label before it.</summary>
+        string Unnamed(Element field, string placeholder) =>
+            string.IsNullOrWhiteSpace(placeholder) && string.IsNullOrEmpty(Id(field)) ? PreviousLabel() : null;
+
+        /// <summary>The map's pins (a meter map's renderer draws its bound meters); a tap on a pin does what
+        /// the app binds to it: the pin's Clicked, or a meter map's MeterClickCommand with the meter.</summary>
+        void WalkMap(Map map)
+        {
+            m_Maps.Add(map);
+            Line("map" + Id(map) + ":");
+            m_Indent++;
+            int count = 0;
+            if (map is MeterMap meterMap)
+            {
+                foreach (var meter in meterMap.Meters?.ToList() ?? new List<Galrivan.Mobile.Field.Common.CoreApplication.Data.MeterPinModel>())
+                {
+                    var command = meterMap.MeterClickCommand;
+                    PinLine(meter.Name, meter.Address, meter.Latitude, meter.Longitude, () => { if (command != null && command.CanExecute(meter)) command.Execute(meter); });
+                    count++;
+                }
+            }
+            else
+            {
+                foreach (var pin in map.Pins.ToList()) { PinLine(pin.Label, pin.Address, pin.Position.Latitude, pin.Position.Longitude, pin.SendMarkerClick); count++; }
+            }
+            if (count == 0) Line("(no pins)");
+            m_Indent--;
+        }
+
+        void PinLine(string label, string address, double latitude, double longitude, Action tapped)
+        {
+            Line("pin: " + label + (string.IsNullOrEmpty(address) ? "" : " | " + address) + " | "
+                + latitude.ToString("0.######", CultureInfo.InvariantCulture) + "," + longitude.ToString("0.######", CultureInfo.InvariantCulture));
+            AddTap(tapped, label);
         }
 
         string PreviousLabel()

@@ -53,5 +53,13 @@ namespace Xamarin.Forms.Maps
         /// Raised when the pin is tapped.
         /// </summary>
         public event EventHandler Clicked;
+
+        /// <summary>
+        /// The renderer's report of a tap on the pin's marker.
+        /// </summary>
+        public void SendMarkerClick()
+        {
+            Clicked?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

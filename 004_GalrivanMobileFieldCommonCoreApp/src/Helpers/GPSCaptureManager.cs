@@ -375,6 +375,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             RaisePropertyChanged(nameof(GPSCaptureUndoButtonText));
             RaisePropertyChanged(nameof(IsCaptureEnabled));
             RaisePropertyChanged(nameof(SelectLocationEnabled));
+            RaisePropertyChanged(nameof(SelectLocationButtonText));
             RaisePropertyChanged(nameof(IsSaveButton2Visible));
         }
         #endregion

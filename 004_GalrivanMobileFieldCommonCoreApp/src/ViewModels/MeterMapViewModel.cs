@@ -10,6 +10,7 @@ using Galrivan.Mobile.Field.Common.CoreApplication.Events;
 using Galrivan.Mobile.Field.Common.CoreApplication.Extensions;
 using Galrivan.Mobile.Field.Common.CoreApplication.Helpers;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
+using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
@@ -123,7 +124,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 MapDistance = Distance.FromMiles(Helpers.MapHelper.GetGreatestDistanceBetweenCenterPinAndOtherPinsInMiles(centerPin, MeterPins.ToPins()));
             }
             IsLoading = false;
-            Messenger.Default.Send(new UpdatePinsEvent());
+            // The page starts listening for it only after this returns, so the main loop sends it.
+            Device.BeginInvokeOnMainThread(() => Messenger.Default.Send(new UpdatePinsEvent()));
         }
 
         /// <summary>

@@ -103,7 +103,14 @@ namespace Xamarin.Forms.Platform.Android
                 Appear(application.MainPage);
             };
             application.ModalPushing += (sender, e) => Top(application)?.SendDisappearing();
-            application.ModalPushed += (sender, e) => Appear(e.Modal);
+            // A modal or popup page is shown too (once: a page pushed again keeps its first hearing of its
+            // navigation events), so its alerts go out at once instead of waiting for a renderer.
+            application.ModalPushed += (sender, e) =>
+            {
+                foreach (var page in new[] { e.Modal }.Concat(e.Modal.Descendants().OfType<Page>()))
+                    if (!(bool)s_IsPlatformEnabled.GetValue(page)) Show(page);
+                Appear(e.Modal);
+            };
             application.ModalPopped += (sender, e) => { e.Modal.SendDisappearing(); Appear(Top(application)); };
             Appear(application.MainPage);
             application.SendStart();
