@@ -349,7 +349,8 @@ namespace PhoneHost
                     // A tap on a picker opens its choices; the screen shows them after the choice made.
                     Line("picker '" + picker.Title + "'" + Id(picker) + ": " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "")
                         + "  {" + string.Join(" | ", picker.Items) + "}");
-                    AddEntry(t => picker.SelectedIndex = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, t, StringComparison.OrdinalIgnoreCase))),
+                    AddEntry(t => picker.SelectedIndex = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, t, StringComparison.OrdinalIgnoreCase))
+                        ?? throw new ArgumentException("the picker has no choice '" + t + "'")),
                         picker.Title, picker.AutomationId, picker.StyleId, Unnamed(picker, picker.Title));
                     return;
                 case DatePicker date:

@@ -103,8 +103,8 @@ namespace Xamarin.Forms.Platform.Android
                 Appear(application.MainPage);
             };
             application.ModalPushing += (sender, e) => Top(application)?.SendDisappearing();
-            // A modal or popup page is shown too (once: a page pushed again keeps its first hearing of its
-            // navigation events), so its alerts go out at once instead of waiting for a renderer.
+            // A modal or popup page (and what it holds) is shown too, unless it was shown before, so its
+            // alerts go out at once.
             application.ModalPushed += (sender, e) =>
             {
                 foreach (var page in new[] { e.Modal }.Concat(e.Modal.Descendants().OfType<Page>()))
