@@ -113,11 +113,6 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         public ImageSource MissedAlertListIcon => ImageSourceHelper.FromFile("Alarms.png");
 
-        /// <summary>
-        /// The routes the filter selects.
-        /// </summary>
-        public string FilterRouteText => string.Join(", ", ActiveRouteList.Where(item => item.Checked).Select(item => item.Description));
-
         public MapOrientation MapOrientation
         {
             get => m_MapOrientation;
