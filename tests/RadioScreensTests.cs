@@ -199,7 +199,7 @@ namespace Galrivan.Tests
 
             incoming.ReadContinuousCommand.Execute(null);
             WaitFor(() => alerts.Count > 0);
-            Assert.Equal(new[] { "Radio: Continuous is not licensed" }, alerts);
+            Assert.Equal(new[] { "Radio: Drive-by is not licensed" }, alerts);
             Assert.False(manager.IsInRunningState);
 
             m_Licence = "DriveBy";

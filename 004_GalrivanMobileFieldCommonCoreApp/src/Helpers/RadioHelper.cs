@@ -139,7 +139,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             if (!started && mode == RadioCommandMode.Continuous && !m_LicenseCheck.DriveByCheck)
             {
                 // The radio manager refuses drive-by reading without its licence: the user is told.
-                await m_Dialogs.AlertAsync(string.Format("{0} is not licensed", mode), "Radio");
+                await m_Dialogs.AlertAsync("Drive-by is not licensed", "Radio");
             }
             if (!started)
             {
