@@ -225,7 +225,7 @@ namespace Galrivan.Tests
 
             Assert.False(screen.ReadingPanel is SurveyControl);
             Assert.Equal(alert != null, m_Calls.Contains("AlertAsync " + alert));
-            Assert.Equal(SurveyResults.NotPerformed, m_Repository.GetAll<MeterSurveyInfo>().Single().SurveyResult);
+            Assert.Equal(SurveyResults.NotPerformed, m_Repository.GetAll<MeterSurveyInfo>().Single(item => item.MeterId == "route-r200-m3").SurveyResult);
         }
 
         // Job: Enter on the pass-by meter saves its pass-by read; the next meter comes up and the
