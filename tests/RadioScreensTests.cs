@@ -238,6 +238,28 @@ namespace Galrivan.Tests
             Assert.Equal(new[] { "UpdateDetail RouteDetailView" }, m_Navigated);
         }
 
+        // Rule: a radio read whose endpoint reports a tamper the app decodes for its type (the
+        // simulator's 60W 3100005, its cable cut), on a session told to notify on tamper, lists
+        // the meter on the alerts page with that tamper.
+        [Fact]
+        public async Task ATamperHeardByTheRadioIsListedWithIt()
+        {
+            await LoadRoute();
+            AddMeter(m_Manager.ActiveRoutes.Single(), 5, ReadMethod.WalkBy, 3100005, ReadCodeType.Missed);
+            await m_Manager.LoadAllItems(true);
+            m_Manager.CurrentMeterSessionInfo = m_Manager.AllMeterSessionInfoProxyList.Single(item => item.MeterNumber == "M-5");
+            m_Manager.CurrentMeterSessionInfo.MeterSession.NotifyOnTamperDetection = true;
+
+            ReadingScreen().ReadAMRCommand.Execute(null);
+            var manager = SimpleIoc.Default.GetInstance<IRadioManager>();
+            WaitFor(() => manager.TargetedReadFound && manager.State == RadioState.Stopped);
+            var alerts = Alerts();
+            await alerts.OnAppearing();
+
+            Assert.Equal(new[] { "M-5" }, alerts.MetersToDisplay.MainMeterList.Select(item => item.MeterNumber).ToArray());
+            Assert.Equal(new[] { "Detached" }, alerts.TamperList.Select(item => item.Item).ToArray());
+        }
+
         // Rule: the reading screen's read modes start the radio only as the licence allows:
         // drive-by (continuous) needs the drive-by licence, which the licence stand-in never
         // gives; Read Any and Read Ahead start it, and the same button stops it again.

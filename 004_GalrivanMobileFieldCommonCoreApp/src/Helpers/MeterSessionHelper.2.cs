@@ -167,6 +167,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
                         var tampers = IdentifyTampers(endpointRead.EndpointType, ms.ExtendedEndpointTypeReceived, sCommRead.Reading.PacketType, sCommRead.Reading.PhysicalTamper, sCommRead.Reading.EncoderTamper, ms, endpointRead.DeviceClass);
                         ms.HasTamper = tampers.Count > 0;
+                        ms.Alerts = string.Join(Environment.NewLine, tampers);
                     }
 
                     //Raw reads will have "." removed in ConvertWalkByRead
@@ -300,7 +301,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                 break;
                         }
                         break;
-                    case EndpointType.TransmitWaterWithPresence://13
+                    case EndpointType.Endpoint60W://13
                         check(TamperType.ReverseFlow, t => t == 1, Resources.Tamper_ReverseFlow);
                         check(TamperType.LeakDetected, t => t == 1, Resources.Tamper_Leak);
                         check(TamperType.CutCable, t => t != ms.PreviousTamper2, Resources.Tamper_Detached);
