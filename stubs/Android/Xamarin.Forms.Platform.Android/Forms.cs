@@ -140,9 +140,11 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     if (e.PropertyName == nameof(MasterDetailPage.Detail)) masterDetail.Detail?.SendDisappearing();
                 };
+                // A new detail page appears once its renderer is on the screen, after the code that set it has run.
                 masterDetail.PropertyChanged += (sender, e) =>
                 {
-                    if (e.PropertyName == nameof(MasterDetailPage.Detail)) Appear(masterDetail.Detail);
+                    var detail = masterDetail.Detail;
+                    if (e.PropertyName == nameof(MasterDetailPage.Detail)) Device.BeginInvokeOnMainThread(() => { if (masterDetail.Detail == detail) Appear(detail); });
                 };
             }
 #pragma warning restore CS0618
