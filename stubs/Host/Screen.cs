@@ -296,12 +296,12 @@ namespace PhoneHost
                 }
                 case Entry entry:
                     Line((entry.IsEnabled && !entry.IsReadOnly ? "" : "(read-only) ") + "entry '" + entry.Placeholder + "'" + Id(entry) + ": " + (entry.IsPassword ? new string('*', (entry.Text ?? "").Length) : entry.Text));
-                    if (entry.IsEnabled && !entry.IsReadOnly) AddEntry(t => entry.Text = t, entry.Placeholder, entry.AutomationId, entry.StyleId, Unnamed(entry, entry.Placeholder));
+                    if (entry.IsEnabled && !entry.IsReadOnly) AddEntry(t => entry.Text = t, entry.Placeholder, entry.AutomationId, entry.StyleId, PreviousLabel());
                     AddTap(() => entry.SendCompleted(), entry.Placeholder, entry.AutomationId, entry.StyleId);
                     return;
                 case Editor editor:
                     Line("editor '" + editor.Placeholder + "'" + Id(editor) + ": " + editor.Text);
-                    if (editor.IsEnabled && !editor.IsReadOnly) AddEntry(t => editor.Text = t, editor.Placeholder, editor.AutomationId, editor.StyleId, Unnamed(editor, editor.Placeholder));
+                    if (editor.IsEnabled && !editor.IsReadOnly) AddEntry(t => editor.Text = t, editor.Placeholder, editor.AutomationId, editor.StyleId, PreviousLabel());
                     return;
                 case SearchBar search:
                     Line("search '" + search.Placeholder + "'" + Id(search) + ": " + search.Text);
@@ -351,7 +351,7 @@ namespace PhoneHost
                         + "  {" + string.Join(" | ", picker.Items) + "}");
                     AddEntry(t => picker.SelectedIndex = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, t, StringComparison.OrdinalIgnoreCase))
                         ?? throw new ArgumentException("the picker has no choice '" + t + "'")),
-                        picker.Title, picker.AutomationId, picker.StyleId, Unnamed(picker, picker.Title));
+                        picker.Title, picker.AutomationId, picker.StyleId, PreviousLabel());
                     return;
                 case DatePicker date:
                     Line("date" + Id(date) + ": " + date.Date.ToString(date.Format ?? "d"));
@@ -378,10 +378,6 @@ namespace PhoneHost
             }
             foreach (var child in ((IElementController)element).LogicalChildren) WalkElement(child);
         }
-
-        /// <summary>A field with no placeholder or title, automation id or x:Name is named by the label before it.</summary>
-        string Unnamed(Element field, string placeholder) =>
-            string.IsNullOrWhiteSpace(placeholder) && string.IsNullOrEmpty(Id(field)) ? PreviousLabel() : null;
 
         /// <summary>The map's pins (a meter map's renderer draws its bound meters); a tap on a pin does what
         /// the app binds to it: the pin's Clicked, or a meter map's MeterClickCommand with the meter.</summary>
