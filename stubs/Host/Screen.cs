@@ -326,9 +326,13 @@ namespace PhoneHost
                     return;
                 }
                 case ImageButton image:
-                    Line("button: [" + (image.AutomationId ?? image.StyleId ?? "image") + "]");
-                    if (image.IsEnabled) AddTap(() => image.SendClicked(), image.AutomationId, image.StyleId);
+                {
+                    // An image button with no id is named by its picture's file, as tappable images are.
+                    string name = image.AutomationId ?? image.StyleId ?? (image.Source as FileImageSource)?.File ?? "image";
+                    Line("button: [" + name + "]");
+                    if (image.IsEnabled) AddTap(() => image.SendClicked(), name);
                     return;
+                }
                 case Switch sw:
                     Line("switch" + Id(sw) + ": " + (sw.IsToggled ? "on" : "off"));
                     if (sw.IsEnabled) AddTap(() => sw.IsToggled = !sw.IsToggled, sw.AutomationId, sw.StyleId, PreviousLabel());
