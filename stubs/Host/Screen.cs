@@ -390,21 +390,18 @@ namespace PhoneHost
             m_Maps.Add(map);
             Line("map" + Id(map) + ":");
             m_Indent++;
-            int count = 0;
+            int lines = m_Lines.Count;
             if (map is MeterMap meterMap)
             {
-                foreach (var meter in meterMap.Meters?.ToList() ?? new List<Galrivan.Mobile.Field.Common.CoreApplication.Data.MeterPinModel>())
-                {
-                    var command = meterMap.MeterClickCommand;
+                var command = meterMap.MeterClickCommand;
+                foreach (var meter in meterMap.Meters ?? Enumerable.Empty<Galrivan.Mobile.Field.Common.CoreApplication.Data.MeterPinModel>())
                     PinLine(meter.Name, meter.Address, meter.Latitude, meter.Longitude, () => { if (command != null && command.CanExecute(meter)) command.Execute(meter); });
-                    count++;
-                }
             }
             else
             {
-                foreach (var pin in map.Pins.ToList()) { PinLine(pin.Label, pin.Address, pin.Position.Latitude, pin.Position.Longitude, pin.SendMarkerClick); count++; }
+                foreach (var pin in map.Pins) PinLine(pin.Label, pin.Address, pin.Position.Latitude, pin.Position.Longitude, pin.SendMarkerClick);
             }
-            if (count == 0) Line("(no pins)");
+            if (m_Lines.Count == lines) Line("(no pins)");
             m_Indent--;
         }
 

@@ -143,8 +143,9 @@ namespace Xamarin.Forms.Platform.Android
                 // A new detail page appears once its renderer is on the screen, after the code that set it has run.
                 masterDetail.PropertyChanged += (sender, e) =>
                 {
+                    if (e.PropertyName != nameof(MasterDetailPage.Detail)) return;
                     var detail = masterDetail.Detail;
-                    if (e.PropertyName == nameof(MasterDetailPage.Detail)) Device.BeginInvokeOnMainThread(() => { if (masterDetail.Detail == detail) Appear(detail); });
+                    Device.BeginInvokeOnMainThread(() => { if (masterDetail.Detail == detail) Appear(detail); });
                 };
             }
 #pragma warning restore CS0618
