@@ -4,6 +4,7 @@ using Galrivan.Mobile.Common.Interfaces;
 using Galrivan.Mobile.Common.Repository;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Galrivan.Mobile.Common.Data
@@ -130,9 +131,13 @@ namespace Galrivan.Mobile.Common.Data
             var value = CurrentCollectorSettings.FirstOrDefault(r => r.ProfilePropertyName == ppName);
             if (value != null)
             {
-                // A value that failed conversion comes back as null, so the cast throws for a
-                // value type T instead of returning defaultValue.
-                return (T)ConvertProfilePropertyToValue(value);
+                // A value that failed conversion, or whose type is not T, falls back to
+                // defaultValue; an Integer value is also read as an enum T.
+                var converted = ConvertProfilePropertyToValue(value);
+                if (converted is T || (converted is int && typeof(T).IsEnum))
+                {
+                    return (T)converted;
+                }
             }
 
             return defaultValue;
@@ -169,12 +174,12 @@ namespace Galrivan.Mobile.Common.Data
                 switch (dcProfile.ProfilePropertyType)
                 {
                     case DataCollectorParameterType.Boolean:
-                        // Convert uses the current culture, so "1.5" can fail as a Float where the
-                        // decimal separator is a comma.
                         theValue = Convert.ToBoolean(dcProfile.ProfilePropertyValue);
                         break;
                     case DataCollectorParameterType.Float:
-                        theValue = Convert.ToDouble(dcProfile.ProfilePropertyValue);
+                        // Float text is read with the invariant culture, so a dot is always the
+                        // decimal separator.
+                        theValue = Convert.ToDouble(dcProfile.ProfilePropertyValue, CultureInfo.InvariantCulture);
                         break;
                     case DataCollectorParameterType.Integer:
                         theValue = Convert.ToInt32(dcProfile.ProfilePropertyValue);
