@@ -46,7 +46,7 @@ namespace Galrivan.Mobile.Common.Data
 			Latitude = latitude;
 			Longitude = longitude;
 			IsActiveReader = isActiveReader;
-			DateAddedUtcTicks = DateTime.Now.Ticks; //Current time
+			DateAddedUtcTicks = DateTime.UtcNow.Ticks; //Current time
 			DeviceID = deviceID;
 		}
 
