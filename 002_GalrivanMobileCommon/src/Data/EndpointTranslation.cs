@@ -30,13 +30,13 @@ namespace Galrivan.Mobile.Common.Data
         }
 
         /// <summary>
-        /// Starts with empty Code and Translation. Only the checked state is taken from the
+        /// Takes Code and Translation from the given code, and the checked state from the
         /// arguments.
         /// </summary>
         public EndpointTranslation(ICode code, bool isChecked)
         {
-            Code = string.Empty;
-            Translation = string.Empty;
+            Code = code.Code;
+            Translation = code.Translation;
             Checked = isChecked;
         }
 
