@@ -102,7 +102,7 @@ namespace Galrivan.Mobile.Common.Data
                 // The list is derived from the JSON text, for example "[\"R1\",\"R2\"]" gives two
                 // routes. Assigning SelectedRoutesList does not rewrite this string, and this path
                 // raises no list change notice.
-                m_selectedRoutesList = JsonConvert.DeserializeObject<List<string>>(m_selectedRoutes);
+                m_selectedRoutesList = JsonConvert.DeserializeObject<List<string>>(m_selectedRoutes ?? string.Empty);
             }
         }
 
