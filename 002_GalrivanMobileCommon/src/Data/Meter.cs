@@ -26,7 +26,7 @@ namespace Galrivan.Mobile.Common.Data
         {
             // The survey model is only created when both services are registered in the container.
             // Instances created without them, such as ones materialised by SQLite-net before
-            // registration, get no survey model.
+            // registration, get theirs on first read of SurveyModel.
             if (SimpleIoc.Default.IsRegistered<ISurveyHelper>() && SimpleIoc.Default.IsRegistered<IRepository>())
             {
                 SurveyModel = new SurveyList(this, SimpleIoc.Default.GetInstance<ISurveyHelper>(), SimpleIoc.Default.GetInstance<IRepository>());
@@ -1051,7 +1051,7 @@ namespace Galrivan.Mobile.Common.Data
         {
             // Survey data is saved before the meter row is updated, and both go through the same
             // repository.
-            SurveyModel.SaveSurveyData();
+            SurveyModel?.SaveSurveyData();
             m_Repository.UpdateMeter(this);
         }
 
@@ -1155,7 +1155,7 @@ namespace Galrivan.Mobile.Common.Data
         }
 
         /// <summary>
-        /// The setter is private; the model is assigned only in the constructor.
+        /// The setter is private; the model is assigned in the constructor, or on first read once both services are registered.
         /// </summary>
         public SurveyList SurveyModel
         {
@@ -1163,7 +1163,11 @@ namespace Galrivan.Mobile.Common.Data
             {
                 // The survey list is built lazily on first read, so every meter a page loads does
                 // not pay for survey setup.
-                if (m_SurveyModel.m_AllMeterSurveys == null)
+                if (m_SurveyModel == null && SimpleIoc.Default.IsRegistered<ISurveyHelper>() && SimpleIoc.Default.IsRegistered<IRepository>())
+                {
+                    m_SurveyModel = new SurveyList(this, SimpleIoc.Default.GetInstance<ISurveyHelper>(), SimpleIoc.Default.GetInstance<IRepository>());
+                }
+                if (m_SurveyModel != null && m_SurveyModel.m_AllMeterSurveys == null)
                 {
                     m_SurveyModel.SetupAllMeterSurveys();
                 }
