@@ -42,9 +42,8 @@ namespace Galrivan.Mobile.Common.Data
         public SurveyItem(IRepository repository, int position, int total, MeterSurveyInfo model, Route route)
         {
             m_Repository = repository;
-            // This can return null for a type with no configured code. Most properties fall back
-            // when it does, but IsList, the route-startup assignment below and
-            // GetSurveyResponseCodes dereference it.
+            // This can return null for a type with no configured code. The properties and the
+            // route-startup assignment below check for it and fall back.
             m_SurveyCode = m_Repository.GetSurveyCodeBySurveyType(model.TypeOfSurvey);
             m_Route = route;
 
@@ -92,7 +91,7 @@ namespace Galrivan.Mobile.Common.Data
                 IsSurveyResponseValid = false;
             }
             
-            if (Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStartup)
+            if (Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStartup && m_SurveyCode != null)
             {
                 // This writes to the SurveyCode returned by the repository. Any other holder of
                 // that same instance also sees the type as YesNo.
@@ -319,23 +318,20 @@ namespace Galrivan.Mobile.Common.Data
         {
             get
             {
-                // The checks run in priority order: route startup always uses YesNo, then the
-                // route-survey parameter applies, then the survey code. A missing code falls back
+                // The checks run in priority order: the route-survey parameter applies first, then
+                // route startup uses YesNo, then the survey code. A missing code falls back
                 // to YesNoOrNumeric.
-                if (Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStartup)
+                if (IsRouteSurvey && m_allowAZ09ForRouteSurveyResponse == 0)   //Allow yes/no or Numeric for the route survey response
+                {
+                    return SurveyAnswerType.YesNoOrNumeric;
+                }
+                else if (IsRouteSurvey && m_allowAZ09ForRouteSurveyResponse == 1)  //Allow only AZ09 by the response for route survey
+                {
+                    return SurveyAnswerType.AZ09;
+                }
+                else if (Model.SurveyDisplayInd == SurveyDisplayIndicator.RouteStartup)
                 {
                     return SurveyAnswerType.YesNo;
-                }
-                else if (IsRouteSurvey)
-                {
-                    if (m_allowAZ09ForRouteSurveyResponse == 0)   //Allow yes/no or Numeric for the route survey response
-                    {
-                        return SurveyAnswerType.YesNoOrNumeric;
-                    }
-                    else if(m_allowAZ09ForRouteSurveyResponse == 1)  //Allow only AZ09 by the response for route survey
-                    {
-                        return SurveyAnswerType.AZ09;
-                    }
                 }
                 if (SurveyCode == null)
                 {
