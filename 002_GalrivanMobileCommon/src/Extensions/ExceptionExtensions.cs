@@ -20,7 +20,7 @@ namespace Galrivan.Mobile.Common.Extensions
             {
                 foreach (var exception in (e as AggregateException).Flatten().InnerExceptions)
                 {
-                    result = GetMessage(exception, separator);
+                    result += (result.Length == 0 ? string.Empty : separator) + GetMessage(exception, separator);
                 }
             }
             else
