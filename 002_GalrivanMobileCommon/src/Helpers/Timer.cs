@@ -50,6 +50,8 @@ namespace Galrivan.Mobile.Common.Helpers
         {
             // Cancelling first stops the delayed continuation, so the callback runs only once,
             // here, and not again when the delay ends.
+            if (_callback == null || IsCancellationRequested)
+                return;
             Cancel();
             _callback();
         }
