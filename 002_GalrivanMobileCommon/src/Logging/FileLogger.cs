@@ -39,6 +39,11 @@ namespace Galrivan.Mobile.Common.Logging
         Stream m_Stream;
 
 		/// <summary>
+		/// The path of the file that m_Stream was opened on.
+		/// </summary>
+        string m_StreamPath;
+
+		/// <summary>
 		/// The m_ I log formatter.
 		/// </summary>
         readonly ILogFormatter m_ILogFormatter;
@@ -181,6 +186,7 @@ namespace Galrivan.Mobile.Common.Logging
         Stream CreateStream()
         {
             string path = Path.Combine(LogFileDirectory, LogFileName);
+            m_StreamPath = path;
 			// Append mode continues an existing file for the same day after a restart.
 			// FileShare.Read lets the file be read while it is open.
 			return m_SystemIO.CreateStream (path, Enumerations.FileMode.Append, Enumerations.FileAccess.Write, Enumerations.FileShare.Read);
@@ -617,15 +623,15 @@ namespace Galrivan.Mobile.Common.Logging
             // yyyyMMdd_2.log, and so on.
             bool isFileNameUnique = false;
             int i = 0;
+            string origName = m_StreamPath ?? Path.Combine(LogFileDirectory, LogFileName);
             
             while (!isFileNameUnique)
             {
                 i++;
-                string newName = Path.Combine(LogFileDirectory, String.Format("{0}_{1}.log", Path.GetFileNameWithoutExtension(LogFileName), i));
+                string newName = Path.Combine(LogFileDirectory, String.Format("{0}_{1}.log", Path.GetFileNameWithoutExtension(origName), i));
                 
                 if (!m_SystemIO.FileExists(newName))
                 {
-                    string origName = Path.Combine(LogFileDirectory, LogFileName);
                     // The file must not be held open by m_Stream while it is moved. The rollover
                     // in WriteMessage closes the stream before calling this.
                     m_SystemIO.FileMove(origName, newName);
