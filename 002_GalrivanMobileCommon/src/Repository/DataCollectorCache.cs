@@ -2,6 +2,7 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Galrivan.Mobile.Common.Repository
@@ -108,9 +109,9 @@ namespace Galrivan.Mobile.Common.Repository
                         convertedValue = Convert.ToBoolean(hhcParam.ParameterValue);
                         break;
                     case DataCollectorParameterType.Float:
-                        // Parsing uses the current culture, so a decimal separator that differs
-                        // from the device locale fails or misreads.
-                        convertedValue = Convert.ToDouble(hhcParam.ParameterValue);
+                        // Parsing uses the invariant culture, so the stored value is read with a
+                        // dot decimal separator whatever the device locale.
+                        convertedValue = Convert.ToDouble(hhcParam.ParameterValue, CultureInfo.InvariantCulture);
                         break;
                     case DataCollectorParameterType.Integer:
                         convertedValue = Convert.ToInt32(hhcParam.ParameterValue);
