@@ -527,9 +527,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
             HandheldParameters parameter = DataCollectorParameters?.FirstOrDefault(r => r.ParameterName == parameterName);
             if (parameter != null)
             {
-                // A parameter that is present but fails to convert gives null cast to T; this does
-                // not fall back to defaultValue.
-                return ConvertHHCParamToValue<T>(parameter);
+                // A parameter that is present but fails to convert to a value type falls back to
+                // defaultValue.
+                try
+                {
+                    return ConvertHHCParamToValue<T>(parameter);
+                }
+                catch (NullReferenceException)
+                {
+                    return defaultValue;
+                }
             }
             return defaultValue;
         }
