@@ -47,6 +47,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls.ChangeMeter
 
             #region Customer Additional Information
             var customerInfo = new StackLayout();
+            customerInfo.SetBinding(VisualElement.IsVisibleProperty, "IsCollectCustomerAdditionalInfo");
             var customerInfoTitle = new Label();
             customerInfoTitle.SetBinding(Label.TextProperty, "ChangeMeterCustomerAdditionalInformationLabel");
             customerInfoTitle.SetDynamicResource(VisualElement.StyleProperty, "Heading");
