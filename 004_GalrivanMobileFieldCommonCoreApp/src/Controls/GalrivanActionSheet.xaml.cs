@@ -24,6 +24,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             Justification = "Disposed in CloseDialogReturnSelection")]
         CancellationTokenRegistration? m_cancellationTokenRegistration;
         TaskCompletionSource<string> m_Tcs;
+        bool m_IsShown;
 
 
         /// <summary>
@@ -32,8 +33,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         /// <returns>Returns the response chosen by the user, or an empty string if the dialog was cancelled.</returns>
         public async Task<string> Show()
         {
-            // A new source each time Show runs; the sheet is meant to be shown once per instance.
-            m_Tcs = new TaskCompletionSource<string>();
+            // Cancelled before the first Show: complete without pushing the sheet.
+            if (!m_IsShown && m_Tcs.Task.IsCompleted)
+                return await m_Tcs.Task;
+
+            // A new source each later time Show runs; the sheet is meant to be shown once per instance.
+            if (m_IsShown)
+                m_Tcs = new TaskCompletionSource<string>();
+            m_IsShown = true;
             await Navigation.PushPopupAsync(this);
 
             // Completes with the tapped button's text, or an empty string when the token cancels
@@ -72,6 +79,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
 
             // When no token is given the registration stays null and only a button tap can close
             // the sheet.
+            m_Tcs = new TaskCompletionSource<string>();
             m_cancellationTokenRegistration = cancelToken?.Register(() => { Cancel(); });
         }
 
@@ -128,7 +136,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         void CloseDialogReturnSelection(string selection)
         {
             // The pop is not awaited, so the result is set while the close animation still runs.
-            Navigation.PopPopupAsync(true);
+            if (m_IsShown)
+                Navigation.PopPopupAsync(true);
 
             m_cancellationTokenRegistration?.Dispose();
 
