@@ -32,9 +32,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         /// </summary>
         private void OnItemTapped(object sender, ItemTappedEventArgs e)
         {
-            // CanExecute receives the whole event args while Execute receives only the item, so a
-            // command must accept both forms.
-            if (e.Item != null && ItemClickCommand != null && ItemClickCommand.CanExecute(e))
+            // CanExecute and Execute both receive the tapped item.
+            if (e.Item != null && ItemClickCommand != null && ItemClickCommand.CanExecute(e.Item))
             {
                 ItemClickCommand.Execute(e.Item);
                 // Clearing the selection lets the same row be tapped again and leaves no
