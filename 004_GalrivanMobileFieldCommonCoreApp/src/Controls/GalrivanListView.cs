@@ -31,9 +31,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
         /// </summary>
         private void OnItemTapped(object sender, ItemTappedEventArgs e)
         {
-            // CanExecute is passed the event args but Execute gets e.Item; commands must handle
-            // both.
-            if (e.Item != null && ItemClickCommand != null && ItemClickCommand.CanExecute(e))
+            // CanExecute and Execute are both passed e.Item.
+            if (e.Item != null && ItemClickCommand != null && ItemClickCommand.CanExecute(e.Item))
             {
                 ItemClickCommand.Execute(e.Item);
                 // Keeps the tapped item selected after the command, unlike
