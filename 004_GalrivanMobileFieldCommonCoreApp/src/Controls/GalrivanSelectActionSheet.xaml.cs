@@ -14,6 +14,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
     {
         private CancellationTokenRegistration? m_cancellationTokenRegistration;
 
+        private CancellationToken? m_cancelToken;
+
         private static Color TITLE_BACKGROUND_COLOR = Color.FromHex("03415F");
         private static Color TITLE_TEXT_COLOR = Color.White;
         private static NamedSize TITLE_FONTSIZE = NamedSize.Medium;
@@ -28,6 +30,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             m_Tcs = new TaskCompletionSource<string>();
 
             await Navigation.PushPopupAsync(this);
+
+            // Registered once m_Tcs exists and the popup is shown, so an already cancelled token
+            // closes it at once with an empty string.
+            m_cancellationTokenRegistration = m_cancelToken?.Register(() =>
+            {
+                //If Cancel was fired by the mobile
+                CancelFromToken();
+            });
 
             //When the user click on Cancel (even if this code was triggered from here), the 'Navigation.PopPopupAsync' will be triggered from CloseDialogReturnSelection
 
@@ -60,12 +70,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             }
 
             // A cancelled token closes the popup with an empty string. When no token is given,
-            // nothing is registered and only the buttons can close it.
-            m_cancellationTokenRegistration = cancelToken?.Register(() =>
-            {
-                //If Cancel was fired by the mobile
-                CancelFromToken();
-            });
+            // nothing is registered and only the buttons can close it. The token is registered in Show.
+            m_cancelToken = cancelToken;
         }
 
         protected override void OnSizeAllocated(double width, double height)
