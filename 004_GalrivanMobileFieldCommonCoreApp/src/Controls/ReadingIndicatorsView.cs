@@ -204,7 +204,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
 
             // Each broken-mode check pairs the meter's read method with its app setting, so a
             // broken mode shows only for meters that need that tool.
-            if (isOpticalProbeRequiredAndEnabled && appSettings.BrokenWandModeEnabled)
+            if (isHandheldRequiredAndEnabled && appSettings.BrokenWandModeEnabled)
             {
                 this._AMRIcon.Source = _BWM;
             }
@@ -212,7 +212,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Controls
             {
                 this._AMRIcon.Source = _BRM;
             }
-            else if (isHandheldRequiredAndEnabled && appSettings.BrokenOpticalProbeModeEnabled)
+            else if (isOpticalProbeRequiredAndEnabled && appSettings.BrokenOpticalProbeModeEnabled)
             {
                 this._AMRIcon.Source = _BrokenOpticalProbeMode;
             }
