@@ -168,11 +168,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
                 // / 2 = 8 (integer division), so it rounds up to 34. Point.X 24 leaves remainder 7
                 // and rounds down to 17.
                 int iconSize = GetPadding() + ICON_SIZE;
-                // The absolute value makes the remainder positive even for negative coordinates. A
-                // negative Point.X is still moved toward the next smaller-magnitude point, not
-                // rounded symmetrically.
-                double xModulus = Math.Abs(Point.X % iconSize);
-                double yModulus = Math.Abs(Point.Y % iconSize);
+                // Adding iconSize before the second modulus keeps the remainder in [0, iconSize)
+                // even for negative coordinates, so subtracting it always lands on a grid point
+                // at or below Point.
+                double xModulus = ((Point.X % iconSize) + iconSize) % iconSize;
+                double yModulus = ((Point.Y % iconSize) + iconSize) % iconSize;
                 Point nearestPoint = new Point();
 
                 if (xModulus >= iconSize / 2)
