@@ -68,12 +68,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
             // Address throws on either path.
             if (Device.RuntimePlatform == Device.iOS)
             {
-                // Spaces become '+' for the query string; no other characters are escaped.
-                Device.OpenUri(new Uri(string.Format("http://maps.apple.com/?q={0}", Address.Replace(' ', '+'))));
+                // Spaces become '+' for the query string; other reserved characters are percent-encoded.
+                Device.OpenUri(new Uri(string.Format("http://maps.apple.com/?q={0}", Uri.EscapeDataString(Address).Replace("%20", "+"))));
             }
             else if (Device.RuntimePlatform == Device.Android)
             {
-                Device.OpenUri(new Uri("geo:0,0?q=" + Uri.EscapeUriString(Address)));
+                Device.OpenUri(new Uri("geo:0,0?q=" + Uri.EscapeDataString(Address)));
             }
         }
 
