@@ -27,6 +27,7 @@ namespace Galrivan.Mobile.Field.Common.Core.Logging
 		private readonly int MAX_LOG_FILE_SIZE_BYTES = 1048576; // 1MB
 		private readonly ISystemIO m_SystemIO;
 		private Stream m_Stream;
+		private string m_CurrentLogFileName;
 		private readonly ILogFormatter m_ILogFormatter;
 		private readonly IOSSettings m_OSSettings;
 		private readonly object m_LockObject = new object();
@@ -150,7 +151,8 @@ namespace Galrivan.Mobile.Field.Common.Core.Logging
         /// <returns>Stream for log file.</returns>
         private Stream CreateStream()
 		{
-			string filePath = Path.Combine(LogFileDirectory, LogFileName);
+			m_CurrentLogFileName = LogFileName;
+			string filePath = Path.Combine(LogFileDirectory, m_CurrentLogFileName);
 			// Append keeps earlier entries from the same day; read sharing lets the file be read
 			// while it is still open for writing.
 			return m_SystemIO.CreateStream(filePath, Galrivan.Mobile.Common.Enumerations.FileMode.Append, Galrivan.Mobile.Common.Enumerations.FileAccess.Write, Galrivan.Mobile.Common.Enumerations.FileShare.Read);
@@ -639,15 +641,16 @@ namespace Galrivan.Mobile.Field.Common.Core.Logging
             // becomes 20240101_2.log.
             var isRenamed = false;
             int i = 0;
+            var currentFileName = m_CurrentLogFileName ?? LogFileName;
             while (!isRenamed)
             {
                 i += 1;
-                // The name is recomputed from the current date, so a rollover just after midnight
-                // targets the new day's file name rather than the open one.
-                var newFileName = Path.Combine(LogFileDirectory, string.Format("{0}_{1}.log", Path.GetFileNameWithoutExtension(LogFileName), i));
+                // The name is the one the stream was opened with, so a rollover just after midnight
+                // still targets the file that was being written.
+                var newFileName = Path.Combine(LogFileDirectory, string.Format("{0}_{1}.log", Path.GetFileNameWithoutExtension(currentFileName), i));
                 if (!m_SystemIO.FileExists(newFileName))
                 {
-                    m_SystemIO.FileMove(Path.Combine(LogFileDirectory, LogFileName), newFileName);
+                    m_SystemIO.FileMove(Path.Combine(LogFileDirectory, currentFileName), newFileName);
                     isRenamed = true;
                 }
             }
