@@ -144,7 +144,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 // here.
                 if (m_EPKeys.ContainsKey(key))
                 {
-                    if (m_Buffer.ContainsKey(key))
+                    if (m_Buffer.ContainsKey(key) && m_Buffer[key].Id == m_EPKeys[key])
                     {
                         read = m_Buffer[key];
                         if (clearFlag)
@@ -193,7 +193,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
                 if (m_EPKeys.ContainsKey(key))
                 {
-                    if (m_Buffer.ContainsKey(key))
+                    if (m_Buffer.ContainsKey(key) && m_Buffer[key].Id == m_EPKeys[key])
                     {
                         read = m_Buffer[key];
                         m_EPKeys.Remove(key);
@@ -248,6 +248,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 //Protect duplicates in buffer and database
                 if ((!m_EPKeys.ContainsKey(ep_key) && !isActiveReader) || (!m_ActiveReaderEPKeys.ContainsKey(ep_key) && isActiveReader))
                 {
+                    if (m_Buffer.ContainsKey(ep_key))
+                    {
+                        m_Db.InsertAll(m_Buffer.Values, true);
+                        m_Buffer.Clear();
+                    }
+
                     var read = new EndpointRead(endpoint, this.UserName, latitude, longitude, deviceID, isActiveReader);
 
                     if (isActiveReader)
@@ -258,8 +264,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     {
                         m_EPKeys.Add(ep_key, read.Id);
                     }
-                    // The buffer has a single key per endpoint, so adding both kinds before a save
-                    // throws on the duplicate key and leaves only the first one buffered.
+                    // The buffer has a single key per endpoint, so a read of the other kind already
+                    // buffered for this endpoint is written to the database first.
                     m_Buffer.Add(ep_key, read);
 
                     // Only the first add starts the timer, so all reads added within the next 30
@@ -360,14 +366,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     }
                     
 
-                    // Not reached when the insert fails, so TimerStarted stays true, no new timer
-                    // starts and the reads wait in the buffer.
+                    // When the insert fails the flag is reset in the catch, and the reads wait in
+                    // the buffer for the next timer.
                     TimerStarted = false;
                 }
             }
             catch (Exception e)
             {
                 Logger.Default.Error("Error saving endpoint buffer reads to database " + e.Message);
+                TimerStarted = false;
             }
         }
 
