@@ -15,7 +15,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         public bool CanChangeDescription(string description, Photo photo, Meter meter, IRepository m_Repository, IDialogs dialogs, Interfaces.ICurrentModelManager m_CurrentModelManager)
         {
             string requiredDescription;
-            switch (description)
+            switch (photo.Description)
             {
                 case "As Found Meter":
                 case "As Left Meter":
@@ -44,10 +44,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     return true;
             }
 
-            // Blocks the change only when this photo has a different label from the required one
-            // and the meter has exactly one photo with the required label. Example: relabeling one
+            // Blocks the change only when this photo has the required label, the new label differs
+            // from it, and the meter has exactly one photo with the required label. Example: relabeling one
             // of two "Skip" photos passes, because the count is 2.
-            if (!string.Equals(description, requiredDescription) && m_Repository.GetMeterPhotoCountByDescription(photo.MeterId, requiredDescription) == 1)
+            if (string.Equals(photo.Description, requiredDescription) && !string.Equals(description, requiredDescription) && m_Repository.GetMeterPhotoCountByDescription(photo.MeterId, requiredDescription) == 1)
             {
                 dialogs.AlertAsync($"One \"{requiredDescription}\" photo must remain for this meter.", "Cannot Change Description", "Ok", false, false, false);
                 return false;
