@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
 
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 {
@@ -45,6 +46,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 {
                     Items.Add(i);
                 }
+                OnPropertyChanged(new PropertyChangedEventArgs("Count"));
+                OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             }
             catch (Exception)
