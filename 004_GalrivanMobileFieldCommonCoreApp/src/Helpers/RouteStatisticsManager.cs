@@ -410,11 +410,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                     pauseStart.ElapsedTime = (long)Math.Round((pauseStart.EventDateTime.Value - m_FirstRead).TotalSeconds);
                                 } else
                                 {
-                                    // Indexes routeStartDateTime directly, so this throws
-                                    // KeyNotFoundException if StartRoute was not seen by this
-                                    // instance for this route and user, for example after the app
-                                    // restarts mid-route.
-                                    pauseStart.ElapsedTime = (long)Math.Round((pauseStart.EventDateTime.Value - routeStartDateTime[routeId + m_appSettings.UserName]).TotalSeconds);
+                                    // Uses the in-memory start for this route and user when
+                                    // present, otherwise the stored StartRoute time, for example
+                                    // after the app restarts mid-route.
+                                    DateTime routeStart;
+                                    if (!routeStartDateTime.TryGetValue(routeId + m_appSettings.UserName, out routeStart))
+                                    {
+                                        routeStart = startDate;
+                                    }
+                                    pauseStart.ElapsedTime = (long)Math.Round((pauseStart.EventDateTime.Value - routeStart).TotalSeconds);
                                 }
                                 m_Repo.InsertUserStatistic(pauseStart);
                             }
