@@ -168,6 +168,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                 object firstObj = param.FieldFunc.Compile().Invoke(first);
                 object secondObj = param.FieldFunc.Compile().Invoke(second);
 
+                if (firstObj != null && secondObj == null)
+                {
+                    result = param.SortOrder != SortOrder.Ascending ? -1 : 1;
+                    break;
+                }
+
                 // Convert object into integer and compare the values.
                 if (firstObj != null && firstObj.GetType() == typeof(int))
                 {
@@ -320,8 +326,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
 
         protected override void SetItem(int index, T item)
         {
-            // A set becomes a sorted insert, so the old item at that index stays and the list
-            // grows by one.
+            // A set removes the old item and then does a sorted insert of the new one.
+            base.RemoveItem(index);
             InsertItem(index, item);
         }
 
