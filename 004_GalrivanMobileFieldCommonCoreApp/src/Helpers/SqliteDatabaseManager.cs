@@ -586,6 +586,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     }
                     command = m_CurrentDatabase.CreateCommand("DROP TABLE DeltaFile.MeterSessionIds");
                     command.ExecuteNonQuery();
+                    if (includeOOR)
+                    {
+                        command = m_CurrentDatabase.CreateCommand($"INSERT INTO DeltaFile.{nameof(EndpointRead)} SELECT * FROM {nameof(EndpointRead)}");
+                        numberInserted = command.ExecuteNonQuery();
+                        Logger.Default.Info(string.Format("Inserted {0} rows into {1}", numberInserted, nameof(EndpointRead)));
+                        hasStuffToExtract = hasStuffToExtract || numberInserted > 0;
+                    }
                     m_CurrentDatabase.Commit();
                 }
                 catch (Exception e)
@@ -1117,6 +1124,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     m_CurrentDatabase.CreateCommand("DELETE FROM GGRDValveStatusOutput WHERE GGRDValveStatusOutput.RouteId = ? ", route.Id).ExecuteNonQuery();
                     m_CurrentDatabase.CreateCommand("DELETE FROM SecureSessionKey WHERE SecureSessionKey.RouteId = ? ", route.Id).ExecuteNonQuery();
                     m_CurrentDatabase.CreateCommand("DELETE FROM GenXIntervalData WHERE GenXIntervalData.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM LeakSensorOutputReading WHERE LeakSensorOutputReading.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM GenXIntervalConfig WHERE GenXIntervalConfig.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM GenXRegisterRead WHERE GenXRegisterRead.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM GenXScalarConfig WHERE GenXScalarConfig.RouteId = ? ", route.Id).ExecuteNonQuery();
                     m_CurrentDatabase.Commit();
                     Logger.Default.Info("Deleted route " + route.DisplayId + route.FileId);
                     //Delete Load Profile String
