@@ -40,14 +40,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Mapping
 
             double dotProducts0 = (pos.Longitude - CornerA.Longitude) * (aux1) + (pos.Latitude - CornerA.Latitude) * (aux2);
             // A negative dot product means the position lies behind A along edge AB.
-            if (dotProducts0 < 0)
+            if (dotProducts0 < 0 || dotProducts0 > aux1 * aux1 + aux2 * aux2)
                 return false;
 
             double dotProducts1 = (pos.Longitude - CornerA.Longitude) * (aux3) + (pos.Latitude - CornerA.Latitude) * (aux4);
-            if (dotProducts1 < 0)
+            if (dotProducts1 < 0 || dotProducts1 > aux3 * aux3 + aux4 * aux4)
                 return false;
 
-            // Only the two sides meeting at A are tested, so points beyond B or D still count as
+            // Both projections lie within their edges, so the position is
             // inside.
             return true;
         }
