@@ -1993,7 +1993,7 @@ FROM Route AS R
             switch (filterType)
             {
                 case StatusType.Failed:
-                    queryString += string.Format(" AND (MeterReadStatus = {0} OR MeterReadStatus = {1})", IconYellow, IconGreen);
+                    queryString += string.Format(" AND MeterReadStatus = {0}", IconYellow);
                     break;
 
                 case StatusType.NotDone:
