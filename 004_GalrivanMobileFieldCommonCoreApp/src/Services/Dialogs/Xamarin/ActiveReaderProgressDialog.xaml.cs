@@ -80,6 +80,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Dialogs.Xamarin
         {
             Cancel.Clicked -= CancelClicked;
             await Navigation.PopPopupAsync(true);
+            _closeTask?.TrySetResult(0);
         }
     }
 }
