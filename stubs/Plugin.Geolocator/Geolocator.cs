@@ -105,6 +105,8 @@ namespace Plugin.Geolocator.Abstractions
         public double Longitude { get; set; }
         public double Altitude { get; set; }
         public double Accuracy { get; set; }
+        public double Heading { get; set; }
+        public double Speed { get; set; }
     }
 
     public class ListenerSettings { }

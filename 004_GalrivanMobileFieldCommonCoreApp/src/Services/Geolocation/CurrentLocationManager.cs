@@ -43,7 +43,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
         }
 
         /// <summary>
-        /// When the last position came in (the geolocator's positions carry no time of their own).
+        /// When the last position came in, by this phone's clock.
         /// </summary>
         public DateTimeOffset LastKnownPositionDateTimeUTC
         {

@@ -70,42 +70,41 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
         }
 
         /// <summary>
-        /// Each overload blocks the calling thread on .Result until a fix arrives, then wraps the
-        /// value in a completed task, so awaiting these does not free the caller. A failed lookup
-        /// surfaces as an AggregateException thrown here, not as a faulted task.
+        /// Each overload awaits the platform lookup and adapts the result, so the caller is not
+        /// blocked. A failed lookup surfaces as a faulted task.
         /// </summary>
-        public Task<Position> GetPositionAsync(TimeSpan timeout)
+        public async Task<Position> GetPositionAsync(TimeSpan timeout)
         {
-            return Task.FromResult(PositionAdapter(m_Geolocator.GetPositionAsync(timeout).Result));
+            return PositionAdapter(await m_Geolocator.GetPositionAsync(timeout));
         }
 
-        public Task<Position> GetPositionAsync(TimeSpan timeout, bool includeHeading)
+        public async Task<Position> GetPositionAsync(TimeSpan timeout, bool includeHeading)
         {
-            return Task.FromResult(PositionAdapter(m_Geolocator.GetPositionAsync(timeout, null, includeHeading).Result));
+            return PositionAdapter(await m_Geolocator.GetPositionAsync(timeout, null, includeHeading));
         }
 
         /// <summary>
         /// With no timeout given, the wait ends only when the platform returns a fix or the token
         /// is cancelled.
         /// </summary>
-        public Task<Position> GetPositionAsync(System.Threading.CancellationToken cancelToken)
+        public async Task<Position> GetPositionAsync(System.Threading.CancellationToken cancelToken)
         {
-            return Task.FromResult(PositionAdapter(m_Geolocator.GetPositionAsync(null, cancelToken).Result));
+            return PositionAdapter(await m_Geolocator.GetPositionAsync(null, cancelToken));
         }
 
-        public Task<Position> GetPositionAsync(System.Threading.CancellationToken cancelToken, bool includeHeading)
+        public async Task<Position> GetPositionAsync(System.Threading.CancellationToken cancelToken, bool includeHeading)
         {
-            return Task.FromResult(PositionAdapter(m_Geolocator.GetPositionAsync(null, cancelToken, includeHeading).Result));
+            return PositionAdapter(await m_Geolocator.GetPositionAsync(null, cancelToken, includeHeading));
         }
 
-        public Task<Position> GetPositionAsync(TimeSpan timeout, System.Threading.CancellationToken cancelToken)
+        public async Task<Position> GetPositionAsync(TimeSpan timeout, System.Threading.CancellationToken cancelToken)
         {
-            return Task.FromResult(PositionAdapter(m_Geolocator.GetPositionAsync(timeout, cancelToken).Result));
+            return PositionAdapter(await m_Geolocator.GetPositionAsync(timeout, cancelToken));
         }
 
-        public Task<Position> GetPositionAsync(TimeSpan timeout, System.Threading.CancellationToken cancelToken, bool includeHeading)
+        public async Task<Position> GetPositionAsync(TimeSpan timeout, System.Threading.CancellationToken cancelToken, bool includeHeading)
         {
-            return Task.FromResult(PositionAdapter(m_Geolocator.GetPositionAsync(timeout, cancelToken, includeHeading).Result));
+            return PositionAdapter(await m_Geolocator.GetPositionAsync(timeout, cancelToken, includeHeading));
         }
 
         public void StartListening(TimeSpan minTime, double minDistance)
@@ -127,12 +126,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
             m_Geolocator.StopListeningAsync();
         }
         /// <summary>
-        /// Only latitude, longitude, altitude and accuracy are copied; Timestamp, Heading and Speed
-        /// on the result stay at their defaults even when heading was requested.
+        /// Latitude, longitude, altitude, accuracy, timestamp, heading and speed are copied from
+        /// the platform position.
         /// </summary>
         private Position PositionAdapter(Plugin.Geolocator.Abstractions.Position position)
         {
-            return new Position() { Latitude = position.Latitude, Longitude = position.Longitude, Altitude = position.Altitude, Accuracy = position.Accuracy };
+            return new Position() { Latitude = position.Latitude, Longitude = position.Longitude, Altitude = position.Altitude, Accuracy = position.Accuracy, Timestamp = position.Timestamp, Heading = position.Heading, Speed = position.Speed };
         }
 
         /// <summary>

@@ -3,8 +3,8 @@ using System;
 namespace Galrivan.Mobile.Field.Common.CoreApplication.Services.Geolocation
 {
     /// <summary>
-    /// Location value used by the app. When built from a platform fix, only the position and
-    /// accuracy fields are filled in; the nullable members can be null when no value is present.
+    /// Location value used by the app; the nullable members can be null when no value is
+    /// present.
     /// </summary>
     public class Position
     {
