@@ -28,7 +28,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <returns>int</returns>
         public int GetHashCode(MeterSessionInfoProxy obj)
         {
-            return obj.Customer.Id.GetHashCode();
+            return obj.CustomerId.GetHashCode();
         }
     }
 }
