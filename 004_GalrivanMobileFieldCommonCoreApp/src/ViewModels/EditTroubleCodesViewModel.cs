@@ -181,6 +181,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <param name="e">e</param>
         private void EditTroubleCodesViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            var ownsGuard = !IsCurrentItemChanging;
             try
             {
                 // Setting a code property inside this handler raises PropertyChanged again. This
@@ -293,18 +294,20 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     }
 
                     // The configured length is already enforced in the TroubleMessage setter. This
-                    // clamps again to DEFAULT_TROUBLE_MSG_LENGTH (40), whatever the configured
-                    // length is.
-                    if (string.Equals(e.PropertyName, nameof(TroubleMessage), StringComparison.OrdinalIgnoreCase) && Model.TroubleMessage.Length > DEFAULT_TROUBLE_MSG_LENGTH)
+                    // clamps again to the configured length.
+                    if (string.Equals(e.PropertyName, nameof(TroubleMessage), StringComparison.OrdinalIgnoreCase) && Model.TroubleMessage.Length > m_TroubleMessageLength)
                     {
                         NotificationHelper.Alert(true, true, true, SoundFileType.Stop);
-                        TroubleMessage = TroubleMessage.Substring(0, DEFAULT_TROUBLE_MSG_LENGTH);
+                        TroubleMessage = TroubleMessage.Substring(0, m_TroubleMessageLength);
                     }
                 }
             }
             finally
             {
-                IsCurrentItemChanging = false;
+                if (ownsGuard)
+                {
+                    IsCurrentItemChanging = false;
+                }
             }
         }
 
@@ -340,12 +343,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         private void CheckUncheckInvalidCodes()
         {
             // The first pass unchecks codes that no entry holds. The second checks codes that an
-            // entry holds. Only the second pass marks the view model dirty.
+            // entry holds. Both passes mark the view model dirty when they change a code.
             foreach (var code in Codes)
             {
                 if (code.Checked && !m_CurrentCodes.Any(x => string.Equals(x.Item2, code.Code, StringComparison.OrdinalIgnoreCase)))
                 {
                     code.Checked = false;
+                    IsDirty = true;
                 }
             }
 
@@ -615,6 +619,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// <param name="e">Property change event</param>
         internal void TroubleCode_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            var ownsGuard = !IsCurrentItemChanging;
             try
             {
                 // This reacts only to user checkbox changes. Changes made while
@@ -648,7 +653,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             finally
             {
-                IsCurrentItemChanging = false;
+                if (ownsGuard)
+                {
+                    IsCurrentItemChanging = false;
+                }
             }
         }
 
