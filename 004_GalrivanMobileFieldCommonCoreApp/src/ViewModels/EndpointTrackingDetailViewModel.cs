@@ -304,10 +304,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         /// </summary>
         private void ResetLatLongs()
         {
-            DisplayLatitude = "";
-            DisplayLongitude = "";
             this.Model.Latitude = 0;
             this.Model.Longitude = 0;
+            DisplayLatitude = "";
+            DisplayLongitude = "";
         }
 
         public string DisplayLatitude
@@ -423,22 +423,24 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 } 
             }
 
-            // Compares against the DisplayLatitude getter, which outside Located yields the
-            // estimated latitude; that value can be stored as the assigned latitude.
-            if (this.Model.AssignedLatitude != DisplayLatitude)
+            // Outside Located the display getters yield the estimated position, so the entered
+            // values are compared instead and an untouched assignment stays as it was.
+            var latitude = DisplayState == LostMeterState.Located ? DisplayLatitude : m_DisplayLatitude;
+            var longitude = DisplayState == LostMeterState.Located ? DisplayLongitude : m_DisplayLongitude;
+            if (this.Model.AssignedLatitude != latitude)
             {
-                if (!(Model.AssignedLatitude == null && DisplayLatitude == ""))
+                if (!(Model.AssignedLatitude == null && latitude == ""))
                 {
-                    this.Model.AssignedLatitude = DisplayLatitude;
+                    this.Model.AssignedLatitude = latitude;
                     result = true;
                 }
             }
 
-            if (this.Model.AssignedLongitude != DisplayLongitude)
+            if (this.Model.AssignedLongitude != longitude)
             {
-                if (!(Model.AssignedLongitude == null && DisplayLongitude == ""))
+                if (!(Model.AssignedLongitude == null && longitude == ""))
                 {
-                    this.Model.AssignedLongitude = DisplayLongitude;
+                    this.Model.AssignedLongitude = longitude;
                     result = true;
                 }
             }
