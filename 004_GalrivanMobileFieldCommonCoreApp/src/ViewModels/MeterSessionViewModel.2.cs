@@ -36,9 +36,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 				// not null, after SetResponseValuesAndStatus has set its own time.
 				advAMR.ReadingDateTimeUTC = timeOfRead.Value;
 			}
-			// The readings list can be empty. Only the first entry is used here, whatever its
-			// status, and it replaces the read chosen by SetResponseValuesAndStatus.
-			if (response.Readings.Count > 0)
+			// The readings list can be empty. The first entry is used here, whatever its
+			// status, only when SetResponseValuesAndStatus found no good read.
+			if (response.Readings.Count > 0 && string.IsNullOrEmpty(advAMR.RawRead))
 			{
 				advAMR.RawRead = Convert.ToString(response.Readings[0].DcRawRead);
 				advAMR.RawSecondaryRead = Convert.ToString(response.Readings[0].AcRawRead);
