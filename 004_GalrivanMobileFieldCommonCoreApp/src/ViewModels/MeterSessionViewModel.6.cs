@@ -329,8 +329,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     if (endpointRead.EndpointType == EndpointType.Electric100TCP || endpointRead.EndpointType == EndpointType.Electric200TCP)
                     {
                         MeterSessionAdvancedAMR meterSessionAdvAMR = AdvancedAMRs.Where(item => item.AssociatedEndpointId == Model.EndpointId).FirstOrDefault();
-                        meterSessionAdvAMR.StatusCode = AdvAMRStatusCode.Success;
-                        m_Repository.UpdateMeterSessionAdvancedAMR(AdvancedAMRs.Where(item => item.AssociatedEndpointId == Model.EndpointId).FirstOrDefault());
+                        if (meterSessionAdvAMR != null)
+                        {
+                            meterSessionAdvAMR.StatusCode = AdvAMRStatusCode.Success;
+                            m_Repository.UpdateMeterSessionAdvancedAMR(meterSessionAdvAMR);
+                        }
 
                         // TCP endpoints receive a fixed tamper value in both fields. HasTamper is
                         // not recomputed on this path, so it keeps its previous value.
