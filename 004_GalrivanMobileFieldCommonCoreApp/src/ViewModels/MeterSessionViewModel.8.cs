@@ -364,17 +364,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             response.MeterSessionAdvAMRId == advAMR.Id && response.MeterSessionId == advAMR.MeterSessionId).ToList());
                     }
 
-                    if (advAMR.RequestType == AdvancedAMRRequestTypes.OW4RadioDoorCheckMultiple
-                        || advAMR.RequestType == AdvancedAMRRequestTypes.OW4RadioDoorCheck)
+                    if (advAMR.RequestType == AdvancedAMRRequestTypes.DemandResetMultiple
+                        || advAMR.RequestType == AdvancedAMRRequestTypes.DemandReset)
                     {
-						// Door check requests record a pass/fail reply as a failed demand reset
+						// Demand reset requests record a pass/fail reply as a failed demand reset
 						// result.
 						ProcessFailedDemandResetResponse(advAMR, passFailResonse);
 						m_Repository.InsertDemandResults(DemandResults.Where(response =>
 					    	response.MeterSessionAdvAMRId == advAMR.Id && response.MeterSessionId == advAMR.MeterSessionId).ToList());
                     }
 
-                    // Runs for every pass/fail reply after the leak sensor and door check handling
+                    // Runs for every pass/fail reply after the leak sensor and demand reset handling
                     // above.
                     ProcessPassFailResponse(advAMR, passFailResonse);
                 }
