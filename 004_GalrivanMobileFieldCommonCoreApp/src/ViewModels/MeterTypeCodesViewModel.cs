@@ -62,6 +62,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         #endregion
         void MeterTypeCodesViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            bool setFlag = false;
             try
             {
                 // This flag is shared with MeterTypeCode_PropertyChanged. While one handler is
@@ -70,6 +71,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 if (!IsCurrentItemChanging)
                 {
                     IsCurrentItemChanging = true;
+                    setFlag = true;
                     switch (e.PropertyName)
                     {
                         case "EnteredCode":
@@ -91,9 +93,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             finally
             {
-                // The flag is always cleared here, even if this call did not set it. A handler
-                // that runs inside another handler therefore ends the outer guard early.
-                IsCurrentItemChanging = false;
+                // The flag is cleared here only if this call set it, so a handler that runs
+                // inside another handler does not end the outer guard early.
+                if (setFlag)
+                {
+                    IsCurrentItemChanging = false;
+                }
             }
         }
         
@@ -266,11 +271,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         internal void MeterTypeCode_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            bool setFlag = false;
             try
             {
                 if (e.PropertyName.Equals("Checked") && !IsCurrentItemChanging)
                 {
                     IsCurrentItemChanging = true;
+                    setFlag = true;
                     MeterTypeCode item = (MeterTypeCode)sender;
 
                     if (!string.IsNullOrWhiteSpace(item.Code))
@@ -289,7 +296,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             finally
             {
-                IsCurrentItemChanging = false;
+                if (setFlag)
+                {
+                    IsCurrentItemChanging = false;
+                }
             }
         }
 
