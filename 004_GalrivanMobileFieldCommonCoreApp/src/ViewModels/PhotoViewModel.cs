@@ -201,7 +201,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     // A count of 1 means this is the only stored photo with the required
                     // description. Changing it would leave none, so the change is refused. Keeping
                     // the required value is always allowed.
-                    if (!string.Equals(description, meterPhotoDescription) &&
+                    if (string.Equals(originalDescription, meterPhotoDescription) &&
+                        !string.Equals(description, meterPhotoDescription) &&
                         m_Repository.GetMeterPhotoCountByDescription(Model.MeterId, meterPhotoDescription) == 1) //this is the last meter photo of this kind
                     {
                         // The alert is shown without awaiting it, and false is returned at once.
