@@ -480,8 +480,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             this.MeterSessionSearchField = this.CurrentModelManager.CurrentFilter.SearchField;
             this.MeterSessionSearchValue = this.CurrentModelManager.CurrentFilter.SearchText;
 
-            // The handler is added on every appearance but never removed in OnDisappearing, so
-            // repeated appearances attach it more than once.
+            // The handler is added on every appearance and removed again in OnDisappearing, so
+            // it is attached only once at a time.
             this.CurrentModelManager.FilteredMeterSessionInfoProxyList.CollectionChanged += MeterListChanged;
 
             FireFilterPropertyChange();
@@ -580,6 +580,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 wrapper.PropertyChanged -= RouteSelectionChange_PropertyChanged;
             }
+
+            this.CurrentModelManager.FilteredMeterSessionInfoProxyList.CollectionChanged -= MeterListChanged;
         }
 
         void rvm_PropertyChanged(object sender, PropertyChangedEventArgs e)
