@@ -77,8 +77,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             try
             {
                 // Codes and meter sessions load off the UI thread while the loading dialog is
-                // shown. An exception here is rethrown before HideLoading runs, so the dialog
-                // stays up on failure.
+                // shown. On an exception the dialog is hidden and the page stays on route
+                // selection.
                 await Task.Run(() =>
                 {
                     AddCodes();
@@ -87,7 +87,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             catch (Exception)
             {
-                throw;
+                Dialogs.HideLoading();
+                return;
             }
 
             //to switch between Route_Selection_Control and Skip_Code_selecion_Control
@@ -444,10 +445,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
             catch (Exception)
             {
-                throw;
+                Dialogs.HideLoading();
+                return;
             }
-            // Loading is hidden and the page is left only after a successful apply; a thrown
-            // exception skips both.
+            // The page is left only after a successful apply; on an exception loading is hidden
+            // and the page stays.
             Dialogs.HideLoading();
             m_NavigationService.GoBack();
         }
