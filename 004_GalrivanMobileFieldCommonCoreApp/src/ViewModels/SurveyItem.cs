@@ -76,7 +76,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 IsSurveyResponseValid = false;
             }
 
-            if(Model.SurveyDisplayInd == SurveyDisplayIndicator.Route)
+            if(Model.SurveyDisplayInd == SurveyDisplayIndicator.Route && m_SurveyCode != null)
             {
                 // Changes the SurveyCode object itself. Its TypeOfAnswer reads, such as IsYesNo
                 // and MaxResponseLength, then agree with the TypeOfAnswer property, which reports
@@ -412,7 +412,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
 
         #region YesNoNumeric
         /// <summary>
-        /// Route surveys always take the yes/no/digit keypad, whatever the survey code says.
+        /// Route surveys take the yes/no/digit keypad, whatever the survey code says, unless shown on a Route display.
         /// </summary>
         public bool IsYesNoNumeric
         {
@@ -420,7 +420,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 if (IsRouteSurvey)
                 {
-                    return true;
+                    return TypeOfAnswer == SurveyAnswerType.YesNoNumeric;
                 }
 
                 if (SurveyCode == null)
@@ -510,7 +510,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 if (IsRouteSurvey)
                 {
-                    return false;
+                    return TypeOfAnswer == SurveyAnswerType.YesNo;
                 }
 
                 if (SurveyCode == null)
