@@ -29,6 +29,18 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             StartCountDownTimer();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            timer?.Start();
+        }
+
+        protected override void OnDisappearing()
+        {
+            timer?.Stop();
+            base.OnDisappearing();
+        }
+
         public void StartCountDownTimer()
         {
             timer = new System.Timers.Timer();
