@@ -19,11 +19,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         public ChangeMeterView()
         {
             InitializeComponent();
-            // Registered in the constructor but unregistered in OnDisappearing, so after the page
-            // disappears and reappears on the same instance it no longer receives
-            // HideBackButtonEvent.
+            // Registered in the constructor, unregistered in OnDisappearing and registered again
+            // in OnAppearing, so the same instance keeps receiving HideBackButtonEvent when shown.
             Messenger.Default.Register<HideBackButtonEvent>(this, (action) => HideBackButton(action));
 
+        }
+
+        protected override void OnAppearing()
+        {
+            Messenger.Default.Unregister<HideBackButtonEvent>(this);
+            Messenger.Default.Register<HideBackButtonEvent>(this, (action) => HideBackButton(action));
+            base.OnAppearing();
         }
 
         protected override void OnDisappearing()
