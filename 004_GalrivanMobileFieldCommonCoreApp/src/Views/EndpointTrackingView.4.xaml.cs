@@ -40,12 +40,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 
                 // The first row holds the image and signal text; the second holds only the
                 // separator, spanning both columns.
-                gridView.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridLengthUnitType.Auto) });
-                gridView.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridLengthUnitType.Auto) });
-                gridView.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridLengthUnitType.Auto) });
+                gridView.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
+                gridView.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Auto) });
+                gridView.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Auto) });
                 // The star column gives the label whatever width the 32-unit image leaves, and
                 // tail truncation cuts long text there.
-                gridView.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridLengthUnitType.Star) });
+                gridView.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
 
                 var image = new Image { AutomationId = "mapImage", WidthRequest = 32, HeightRequest = 32, VerticalOptions = LayoutOptions.Center };
 
