@@ -112,10 +112,17 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
       this.LastPinTappedTime = DateTime.UtcNow;
     }
 
+    protected override void OnAppearing()
+    {
+      base.OnAppearing();
+      Messenger.Default.Unregister<UpdatePinsEvent>(this);
+      Messenger.Default.Register<UpdatePinsEvent>(this, action => this.UpdatePins(action));
+    }
+
     protected override void OnDisappearing()
     {
       base.OnDisappearing();
-      // Registered in the constructor but removed here, so a page shown again no longer receives
+      // Removed here and registered again in OnAppearing, so a page shown again still receives
       // pin updates.
       Messenger.Default.Unregister<UpdatePinsEvent>(this);
     }
