@@ -94,6 +94,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             base.OnAppearing();
 
             NavigationPage.SetHasNavigationBar(this, true);
+            Messenger.Default.Unregister<PanelShowHideEvent>(this);
+            Messenger.Default.Register<PanelShowHideEvent>(this, action => PanelAnimation(action));
             // Bring both arrows in line with the stored panel states each time the page appears,
             // because panel events may not have arrived while it was hidden.
             PanelAnimation(new PanelShowHideEvent(PanelType.Filter));
