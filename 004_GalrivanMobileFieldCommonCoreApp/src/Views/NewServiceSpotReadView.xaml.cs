@@ -25,11 +25,18 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             Messenger.Default.Register<HideBackButtonEvent>(this, (action) => HideBackButton(action));
         }
 
+        protected override void OnAppearing()
+        {
+            Messenger.Default.Unregister<HideBackButtonEvent>(this);
+            Messenger.Default.Register<HideBackButtonEvent>(this, (action) => HideBackButton(action));
+            base.OnAppearing();
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Registration happens only in the constructor, so once the page is hidden it stops
-            // receiving HideBackButtonEvent, even if it is shown again later.
+            // The page stops receiving HideBackButtonEvent while hidden; OnAppearing registers
+            // it again when it is shown later.
             Messenger.Default.Unregister<HideBackButtonEvent>(this);
         }
 
