@@ -22,13 +22,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
                 return toolBarItems;
 
             // A virtual radio keeps the button even without an MC3 name. If the name is empty but
-            // the type is virtual, the next branch's StartsWith throws on a null name.
+            // the type is virtual, the next branch skips StartsWith on the empty name.
             if ((string.IsNullOrEmpty(appSettings.ChoiceConnectRadioName) || !appSettings.ChoiceConnectRadioName.StartsWith("MC3")) && appSettings.ChoiceConnectRadioType != RadioType.Virtual.ToString())     //DriveBy only supported by MC3x.
             {
                 var toolbarItem = toolBarItems.SingleOrDefault(x => string.Equals(x.AutomationId, "DriveByToolBarItem"));
                 toolBarItems.Remove(toolbarItem);
             }
-            else if ((appSettings.ChoiceConnectRadioName.StartsWith("MC3")) && (appSettings.ChoiceConnectRadioType == RadioType.TestIT.ToString() && (Device.RuntimePlatform != Device.UWP)))
+            else if (!string.IsNullOrEmpty(appSettings.ChoiceConnectRadioName) && (appSettings.ChoiceConnectRadioName.StartsWith("MC3")) && (appSettings.ChoiceConnectRadioType == RadioType.TestIT.ToString() && (Device.RuntimePlatform != Device.UWP)))
             { //In drive by test mode remove drive by toolbar item due to possible conflicts with TestIT toolbar item
                 var toolbarItem = toolBarItems.SingleOrDefault(x => string.Equals(x.AutomationId, "DriveByToolBarItem"));
                 toolBarItems.Remove(toolbarItem);
