@@ -106,9 +106,8 @@ namespace Galrivan.Mobile.Field.Droid
             }
             else
             {
-                // OpenOrCreate does not truncate: writing fewer bytes than an existing file holds
-                // leaves its old tail in place.
-                return CreateStream(filename, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None);
+                // Create truncates an existing file, so no old tail remains after a shorter write.
+                return CreateStream(filename, FileMode.Create, FileAccess.Write, FileShare.None);
             }
         }
 
