@@ -128,7 +128,7 @@ namespace Galrivan.Mobile.Field.Droid.Extensions
                     }
                 case Keycode.DpadUp:
                     {
-                        returnKey = Key.Left;
+                        returnKey = Key.Up;
                         break;
                     }
                 case Keycode.Escape:
