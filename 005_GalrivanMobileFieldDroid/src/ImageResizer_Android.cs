@@ -22,6 +22,8 @@ namespace Galrivan.Mobile.Field.Droid
                 // Quality 100 keeps the most detail, so the returned JPEG may be larger than the
                 // input.
                 resizedImage.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
+                resizedImage.Recycle();
+                originalImage.Recycle();
 
                 return ms.ToArray();
             }
@@ -40,6 +42,8 @@ namespace Galrivan.Mobile.Field.Droid
             using (IO.MemoryStream ms = new IO.MemoryStream())
             {
                 resizedImage.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
+                resizedImage.Recycle();
+                originalImage.Recycle();
 
                 return ms.ToArray();
             }

@@ -49,7 +49,7 @@ namespace Android.Graphics
     /// <summary>RGBA pixels.</summary>
     public sealed class Bitmap : Java.Lang.Object
     {
-        readonly byte[] m_Pixels;
+        byte[] m_Pixels;
         Bitmap(int width, int height, byte[] pixels) { Width = width; Height = height; m_Pixels = pixels; }
 
         public int Width { get; }
@@ -104,6 +104,9 @@ namespace Android.Graphics
                 writer.WriteJpg(m_Pixels, Width, Height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
             return true;
         }
+
+        /// <summary>Frees the pixels; the bitmap cannot be drawn or compressed after.</summary>
+        public void Recycle() { m_Pixels = null; }
     }
 
     public static class BitmapFactory
