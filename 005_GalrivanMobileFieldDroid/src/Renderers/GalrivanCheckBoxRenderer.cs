@@ -40,6 +40,11 @@ namespace Galrivan.Mobile.Field.Droid.Renderers
                 SetNativeControl(checkbox);
             }
             
+            if (e.NewElement == null)
+            {
+                return;
+            }
+
             //Set the initial value.
             Control.Text = e.NewElement.Checked ? e.NewElement.CheckedText : e.NewElement.UncheckedText;
             // The caption and checked state follow the element's Checked value.
