@@ -2533,7 +2533,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.CheckProgram
                      return false;
             }
          }
-         else if (EndpointType == EndpointType.Ratino)
+         else if (EndpointType == EndpointType._100NL)
          {
             switch (paramName)
             {
