@@ -180,9 +180,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         {
             get
             {
-                // Exactly 959 intervals means hourly; any other count means 15-minute, whatever
-                // the packet's IntervalLength says.
-                if (Intervals.Count == 959)
+                // Follows the packet's IntervalLength, as the interval timestamps do: only the
+                // 15-minute length means 15-minute; every other value means hourly.
+                if (Response.IntervalLength != IntervalType.FifteenMinute)
                 {
                     return IntervalType.Hourly;
                 }
