@@ -845,6 +845,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                                 }
                                 FakeSerialPort.AddExpectedResponse(new TableReadRowPacketBuilder(endpointType, subType)
                                     {
+                                        IsSecureFormat = isSecure,
                                         EndpointId = uid,
                                         Rownum = rownum,
                                         IntervalCountData = intervalCountData,
