@@ -62,7 +62,11 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
             if (connection_state != ConnectionState.Connected)
             {
                 connection_state = ConnectionState.Connecting;
-                BytesToRead = 0;
+                lock (RxBufferLock)
+                {
+                    ReadBuffer.Clear();
+                    BytesToRead = 0;
+                }
                 IsOpen = true;
                 connection_state = ConnectionState.Connected;
 
