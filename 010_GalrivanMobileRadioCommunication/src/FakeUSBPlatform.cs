@@ -264,9 +264,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
             XElement xElementNMEASentences = new XElement("NMEASentences");
 
             // Sentences are sorted and measured from the earliest timestamp, so every delay is
-            // zero or more. An empty list makes Min throw InvalidOperationException.
-            DateTime startTime = nmeaSentences.Min(x => x.Item1);
-            DateTime endTime = nmeaSentences.Max(x => x.Item1);
+            // zero or more. An empty list gives default times and adds no sentences.
+            DateTime startTime = nmeaSentences.Select(x => x.Item1).DefaultIfEmpty().Min();
+            DateTime endTime = nmeaSentences.Select(x => x.Item1).DefaultIfEmpty().Max();
 
             foreach (Tuple<DateTime, string> item in nmeaSentences.OrderBy(x => x.Item1))
             {
