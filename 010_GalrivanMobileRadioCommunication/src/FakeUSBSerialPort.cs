@@ -234,15 +234,16 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
         private async void StartHeartbeatThreadAsync()
         {
+            var source = HeartbeatCancellationSource;
             SendHeartBeat();
 
-            while (!HeartbeatCancellationSource.IsCancellationRequested)
+            while (!source.IsCancellationRequested)
             {
                 try
                 {
-                    await Task.Delay((int)MC3.HeartbeatPeriod, HeartbeatCancellationSource.Token).ContinueWith((x,state) => {
+                    await Task.Delay((int)MC3.HeartbeatPeriod, source.Token).ContinueWith((x,state) => {
                         SendHeartBeat();
-                    }, null, HeartbeatCancellationSource.Token);                    
+                    }, null, source.Token);
                 }
                 catch (OperationCanceledException oce)
                 {
