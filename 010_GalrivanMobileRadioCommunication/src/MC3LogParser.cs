@@ -158,7 +158,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                             case "$GPRMC":
                                 //system time, latitude, longitude, sentence status (A == valid/locked, V == void/acquiring), fix quality, speed, heading, date, magnetic heading
                                 
-                                if (sentenceParts[2] == "A")
+                                if (sentenceParts.Length >= 7 && sentenceParts[2] == "A")
                                 {
                                     double lat = 0;
                                     double lon = 0;
@@ -328,9 +328,10 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                     ERTData.SecurityAttributes = br.ReadByte();
                     ERTData.Tamper = br.ReadBytes(2);
                     
-                    // 0x9A carries no consumption bytes here, so the reading comes out as zero.
+                    // 0x9A consumption bytes are skipped, so the reading comes out as zero.
                     if (ERTData.MessageId == 0x9A)
                     {
+                        br.ReadBytes(4);
                         ERTData.RawConsumption = new byte[4];
                     }
                     else
@@ -465,7 +466,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
                             byte[] unknown3 = br.ReadBytes(2);
                         }
-                        else if (ERTData.MessageId == 0xA7 || ERTData.MessageId == 0xA9)
+                        if (ERTData.MessageId == 0xA7 || ERTData.MessageId == 0xA9)
                         {
                             ERTData.CBC_MAC = br.ReadBytes(4);
                         }
