@@ -383,8 +383,7 @@ namespace Galrivan.Mobile.Radio.SRead
 					}
                     // The callback can report Disconnected while the connect attempt is still
                     // inside the 5 second window. A fresh ConnectGatt is issued each time this
-                    // happens, so one Open may create several GATT clients. bt_gatt keeps only the
-                    // last one.
+                    // happens, after the previous GATT client is closed.
                     if( conn_state == ConnectionState.Disconnected )
                     {
                         conn_state = ConnectionState.Connecting;
@@ -396,6 +395,7 @@ namespace Galrivan.Mobile.Radio.SRead
                             {
                                 conn_state = ConnectionState.Connecting;
 
+                                bt_gatt?.Close();
                                 bt_gatt = BtDevice.ConnectGatt(Application.Context, false, gatt_callback);
                             }
                         }
@@ -1519,7 +1519,7 @@ namespace Galrivan.Mobile.Radio.SRead
 				    {
 				        try
 				        {
-				            Port.DataReceived(this);
+				            Port.DataReceived(Port);
 				        }
 				        catch (Exception e)
 				        {
@@ -1536,9 +1536,9 @@ namespace Galrivan.Mobile.Radio.SRead
 
 			public override void OnDescriptorWrite(BluetoothGatt gatt, BluetoothGattDescriptor descriptor, GattStatus status)
 			{
-				// This is set whatever the status is, so a failed descriptor write still ends the
-				// wait in RxThread as if it succeeded.
-				Port.descriptor_written = true;
+				// This is set only on success, so a failed descriptor write lets the wait in
+				// RxThread time out and polling stays in use.
+				Port.descriptor_written = status == GattStatus.Success;
 
 				Galrivan.Mobile.Radio.Diagnostics.Log.Information("AndroidBLESerialPort", "descriptor written");
 			}
