@@ -320,15 +320,16 @@ namespace Galrivan.Mobile.Radio.SRead
                 catch (Exception ex)
                 {
                     Log.Error("AndroidBTSerialPort RxThread", ex, "Exception reading from socket");
+                    System.Threading.Thread.Sleep(300);
                 }
             }
             Log.Information("AndroidBTSerialPort", "RxThread terminating");
         }
         
         /// <summary>
-        /// Blocks until the disconnect broadcast sets Closed, or for at most 10 s, polling every 30
-        /// ms. The receiver is unregistered only after that, so the broadcast can still be
-        /// delivered.
+        /// Off the main thread, blocks until the disconnect broadcast sets Disconnected, or for at
+        /// most 10 s, polling every 30 ms. On the main thread, where the broadcast cannot run, it
+        /// sets Disconnected without waiting. The receiver is unregistered only after that.
         /// </summary>
         public void Close()
         {
@@ -358,7 +359,9 @@ namespace Galrivan.Mobile.Radio.SRead
             }
 
             long t0 = SystemClock.ElapsedRealtime();
-            while (true)
+            bool onMainThread = Looper.MyLooper() == Looper.MainLooper;
+            if (onMainThread) conn_state = ConnectionState.Disconnected;
+            while (!onMainThread)
             {
                 System.Threading.Thread.Sleep(30);
                 if (conn_state == ConnectionState.Disconnected) break;
