@@ -79,9 +79,10 @@ namespace Galrivan.Mobile.Radio.SRead
             DateTime requestedDayOnlyDate = todayDateTimeOnlyDate;
             if (requestedDayToRead != null)
             {
-                // The requested date is cut to its calendar date without conversion to UTC, so a
-                // local time near midnight can count as a different day.
-                requestedDayOnlyDate = new DateTime(requestedDayToRead.Value.Year, requestedDayToRead.Value.Month, requestedDayToRead.Value.Day); 
+                // A local requested time is converted to UTC before it is cut to its calendar date,
+                // so it is compared with the UTC date of today.
+                DateTime requestedDay = requestedDayToRead.Value.Kind == DateTimeKind.Local ? requestedDayToRead.Value.ToUniversalTime() : requestedDayToRead.Value;
+                requestedDayOnlyDate = new DateTime(requestedDay.Year, requestedDay.Month, requestedDay.Day); 
             }
 
             if (requestedDayOnlyDate > todayDateTimeOnlyDate)
