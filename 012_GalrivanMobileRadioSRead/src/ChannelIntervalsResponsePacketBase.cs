@@ -171,7 +171,7 @@ namespace Galrivan.Mobile.Radio.SRead
             }
             catch
             {
-                Diagnostics.Log.Error("GenericChannelIntervalsResponse", "Gen intrvl pkt has invalid data type: " + data[PayloadStartIndex].ToString());
+                Diagnostics.Log.Error("GenericChannelIntervalsResponse", "Gen intrvl pkt has invalid data type index: " + PayloadStartIndex.ToString());
                 return;
             }
 
