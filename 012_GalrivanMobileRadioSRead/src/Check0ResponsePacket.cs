@@ -13,12 +13,12 @@ namespace Galrivan.Mobile.Radio.SRead
         internal Check0ResponsePacket(byte[] data)
             : base(data)
         {
-            // The first payload byte is the request type, and it is also element 0 of encoderData,
-            // so encoderData is indexed from the payload start.
+            // The first payload byte is the request type, so encoderData starts at the byte
+            // after it.
             var requestType = data[PayloadStartIndex];
             byte[] encoderData = null;
 
-            encoderData = data.Skip(PayloadStartIndex).ToArray();
+            encoderData = data.Skip(PayloadStartIndex + 1).ToArray();
 
             // Make sure this is response for a Check 0 request, which is what we're expecting
             if (requestType != (byte)0)
