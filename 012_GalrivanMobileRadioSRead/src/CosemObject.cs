@@ -123,8 +123,8 @@ namespace Galrivan.Mobile.Radio.SRead
                     this.CosemClassId = cosemClassId;
 
                     ulong cosemInstanceId = 0x00000000;
-                    cosemInstanceId = (uint) (data[dataIndex++] << 8);
-                    cosemInstanceId |= (ulong) (data[dataIndex++]);
+                    cosemInstanceId = ((ulong) data[dataIndex++]) << 40;
+                    cosemInstanceId |= ((ulong) data[dataIndex++]) << 32;
                     cosemInstanceId |= (uint) (data[dataIndex++] << 24);
                     cosemInstanceId |= (uint) (data[dataIndex++] << 16);
                     cosemInstanceId |= (uint) (data[dataIndex++] << 8);
