@@ -35,9 +35,9 @@ namespace Galrivan.Mobile.Radio.SRead
         {
             var rtn = new XElement("Event");
             rtn.Add(new XAttribute("EventType", EventLog.ToString()));
-            // The timestamp uses the general format of the current culture, so the XML text
-            // differs from device to device.
-            rtn.Add(new XAttribute("Timestamp", EventTime.ToString("G", System.Globalization.CultureInfo.CurrentCulture)));
+            // The timestamp uses the general format of the invariant culture, so the XML text
+            // is the same from device to device.
+            rtn.Add(new XAttribute("Timestamp", EventTime.ToString("G", System.Globalization.CultureInfo.InvariantCulture)));
             return rtn;
         }
     }
