@@ -97,14 +97,13 @@ namespace Galrivan.Mobile.Radio.SRead
         {
             if (nmeaSentence.IsValid)
             {
-                // This check and the one at the top of PacketSendTask are not atomic, so two
-                // sentences arriving together can both start a task; the later one returns at once
-                // when it sees the flag set.
+                // Callers hold RxDataProcessorLock, and the flag is set here before the task
+                // starts, so only one sender task runs at a time.
                 if (this.PacketSendTaskIsRunning == false)
                 {
                     try
                     {
-                        this.PacketSendTaskIsRunning = false;
+                        this.PacketSendTaskIsRunning = true;
                         Task.Run(() =>
                         {
                             this.PacketSendTask();
@@ -124,13 +123,8 @@ namespace Galrivan.Mobile.Radio.SRead
 
         private void PacketSendTask()
         {
-            if (this.PacketSendTaskIsRunning)
-            {
-                return;
-            }
-
-            // The flag is set only once the task is running, which leaves a short window in which
-            // another task can be started.
+            // The flag is already set by the caller before this task starts, so no other task
+            // can be started while this one runs.
             this.PacketSendTaskIsRunning = true;
             while (this.PacketSendTaskEnabled)
             {
