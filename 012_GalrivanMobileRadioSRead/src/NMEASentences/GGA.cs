@@ -1,6 +1,7 @@
 #region Using Directives
 
 using System;
+using System.Globalization;
 
 using Galrivan.Mobile.Radio.SRead.NMEASentences;
 
@@ -92,12 +93,12 @@ namespace Galrivan.Mobile.Radio.SRead.NMEASentences
                     }
 
                     double tempDouble;
-                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.GGA_HDOP], out tempDouble))
+                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.GGA_HDOP], NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         this.HDOP = tempDouble;
                     }
 
-                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.GGA_Altitude], out tempDouble))
+                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.GGA_Altitude], NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         this.Altitude = tempDouble;
                     }
