@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Galrivan.Mobile.Radio.SRead.NMEASentences;
 
@@ -84,26 +85,26 @@ namespace Galrivan.Mobile.Radio.SRead.NMEASentences
                     this.FixStatus = NmeaArr[(int)NMEAElementIdx.RMC_IsFixAvailable].Equals("A") ? FixStatus.Active : FixStatus.Void;
 
                     double tempDouble;
-                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_LatitudeDegrees], out tempDouble))
+                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_LatitudeDegrees], NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         this.LatitudeDegrees = tempDouble;
                     }
                     this.LatitudeDirection = NmeaArr[(int)NMEAElementIdx.RMC_LatitudeDirection].ToDirection();
 
-                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_LongitudeDegrees], out tempDouble))
+                    if (Double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_LongitudeDegrees], NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         this.LongitudeDegrees = tempDouble;
                     }
                     this.LongitudeDirection = NmeaArr[(int)NMEAElementIdx.RMC_LongitudeDirection].ToDirection();
 
-                    if (double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_SpeedInMph], out tempDouble))
+                    if (double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_SpeedInMph], NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         // RMC reports knots; 1 knot = 1.1507771555 mph. For example, 22.4 knots is
                         // about 25.78 mph.
                         this.SpeedInMph =  tempDouble * 1.1507771555;
                     }
 
-                    if (double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_HeadingInDegrees], out tempDouble))
+                    if (double.TryParse(NmeaArr[(int)NMEAElementIdx.RMC_HeadingInDegrees], NumberStyles.Float, CultureInfo.InvariantCulture, out tempDouble))
                     {
                         this.HeadingInDegrees = tempDouble;
                     }
