@@ -376,7 +376,7 @@ namespace Galrivan.Mobile.Radio.SRead
         {
             // The buffer is cleared first so leftover bytes from an earlier pass-through session
             // are not read as replies.
-            PassThruBuffer.Clear();
+            lock (PassThruBuffer) { PassThruBuffer.Clear(); }
             // Only the receive half moves to pass-through; transmit framing is kept. A mode that
             // is already pass-through on receive stays unchanged.
             if (SerialFramingMode == SerialFramingProtocolState.TxPassThrough_RxSlipFraming)
@@ -801,7 +801,7 @@ namespace Galrivan.Mobile.Radio.SRead
                             if (RetByte >= 0)
                             {
                                 byte newChar = (byte)RetByte;
-                                PassThruBuffer.Enqueue(newChar);
+                                lock (PassThruBuffer) { PassThruBuffer.Enqueue(newChar); }
                             }
                         }
                         return;
@@ -917,16 +917,19 @@ namespace Galrivan.Mobile.Radio.SRead
                             try
                             {
                                 UnfilteredPacketReceived?.Invoke(UnslippedByte, receiverPosition);
-                                AckNakPackets.Enqueue(UnslippedByte);
+                                lock (AckNakPackets) { AckNakPackets.Enqueue(UnslippedByte); }
                                 Log.Information(LogSourcePrefix + "_RxDataProcessor", () => string.Format("ack/nak rcvd: {0}", UnslippedByte.ToHexString(false)), false);
                                 if (IsMCReceiver)
                                 {
                                     MC3Log.WriteMC3LogBytes(MC3LogSourceFromRcvr, UnslippedByte);
                                 }
                                 //Trim the queue if necessary to prevent a memory leak
-                                if (AckNakPackets.Count > MAX_ACKNAK_QUEUE)
+                                lock (AckNakPackets)
                                 {
-                                    AckNakPackets.Dequeue();
+                                    if (AckNakPackets.Count > MAX_ACKNAK_QUEUE)
+                                    {
+                                        AckNakPackets.Dequeue();
+                                    }
                                 }
                             }
                             catch (Exception ex)
@@ -1139,7 +1142,7 @@ namespace Galrivan.Mobile.Radio.SRead
                 // packet WaitForAck sees is taken as the reply to this command. Holding
                 // RadioCmdLockObj keeps a second command from clearing or taking this command's
                 // reply.
-                AckNakPackets.Clear();
+                lock (AckNakPackets) { AckNakPackets.Clear(); }
                 SendBytesToReceiver(Cmd, permitRadioMessageLog);
                 byte[] RetPacket = WaitForAck(TimeoutMs);
                 if (permitRadioMessageLog)
@@ -1182,12 +1185,18 @@ namespace Galrivan.Mobile.Radio.SRead
                 // The poll interval reuses MAX_ACKNAK_QUEUE, so the ack queue is checked about
                 // every 10 ms; changing the queue limit also changes this interval.
                 MySleep(MAX_ACKNAK_QUEUE);
-                // AckNakPackets is filled on the receive thread with no lock shared with this
-                // loop, so the count check and the dequeue here depend on only one reader draining
-                // the queue at a time.
-                if (AckNakPackets.Count > 0)
+                // AckNakPackets is filled on the receive thread, so the count check and the
+                // dequeue here are made under the queue's lock.
+                byte[] pkt = null;
+                lock (AckNakPackets)
                 {
-                    byte[] pkt = AckNakPackets.Dequeue();
+                    if (AckNakPackets.Count > 0)
+                    {
+                        pkt = AckNakPackets.Dequeue();
+                    }
+                }
+                if (pkt != null)
+                {
                     if (pkt.Length == 0)
                     {
                         continue;
@@ -1215,12 +1224,16 @@ namespace Galrivan.Mobile.Radio.SRead
                 }
                 MySleep(2);
             }
-            if (PassThruBuffer.Count == 0)
+            byte rcvdByte;
+            lock (PassThruBuffer)
             {
-                return null;
-            }
+                if (PassThruBuffer.Count == 0)
+                {
+                    return null;
+                }
 
-            byte rcvdByte = PassThruBuffer.Dequeue();
+                rcvdByte = PassThruBuffer.Dequeue();
+            }
             Log.Verbose(LogSourcePrefix + "_WaitForPassThruByte", "received " + rcvdByte.ToString("x2"));
             return rcvdByte;
 
