@@ -62,12 +62,12 @@ namespace Galrivan.Mobile.Radio.SRead
 					partialConsumption = this.partialIntervalValue;
 				uint rollover = (uint)RolloverCode.GetTranslatedRolloverCode();
 				int temp = partialConsumption * PulseConstant / 100;
-				this.PrePartialConsumption = EndConsumption - (uint)temp;
-				while (PrePartialConsumption < 0)
+				long prePartial = (long)EndConsumption - temp;
+				while (prePartial < 0)
 				{
-					PrePartialConsumption += rollover;
+					prePartial += rollover;
 				}
-				PrePartialConsumption %= rollover;
+				this.PrePartialConsumption = (uint)(prePartial % rollover);
 			}
 			for (int x = 0; x < this.NumOfIntervals - 1; x++)
 			{
