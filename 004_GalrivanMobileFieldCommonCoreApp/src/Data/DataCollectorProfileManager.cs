@@ -4,6 +4,7 @@ using Galrivan.Mobile.Common.Enumerations;
 using Galrivan.Mobile.Field.Common.CoreApplication.Interfaces;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Galrivan.Mobile.Common.Repository;
 
@@ -144,10 +145,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
             var passedProperty = CurrentCollectorSettings.FirstOrDefault(r => r.ProfilePropertyName == ppName);
             if (passedProperty != null)
             {
-                // The cast must match the stored type: Bool gives bool, Double double, Int int,
-                // String string. A failed conversion gives null, so for a value type T the cast
-                // throws instead of falling back to defaultValue.
-                return (T)ConvertProfilePropertyToValue(passedProperty);
+                // Bool gives bool, Double double, Int int (or an enum T), String string. A failed
+                // conversion, or a value whose type is not T, falls back to defaultValue.
+                var converted = ConvertProfilePropertyToValue(passedProperty);
+                if (converted is T || (converted is int && typeof(T).IsEnum))
+                {
+                    return (T)converted;
+                }
             }
             return defaultValue;
         }
@@ -182,12 +186,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Data
                 switch (dcProfile.ProfilePropertyType)
                 {
                     case DataCollectorParameterType.Boolean:
-                        // Convert parsing uses the current culture, so a value like 1,5 or 1.5
-                        // parses differently per device locale.
                         returnValue = Convert.ToBoolean(dcProfile.ProfilePropertyValue);
                         break;
                     case DataCollectorParameterType.Float:
-                        returnValue = Convert.ToDouble(dcProfile.ProfilePropertyValue);
+                        // Float text is read with the invariant culture, so a dot is always the
+                        // decimal separator.
+                        returnValue = Convert.ToDouble(dcProfile.ProfilePropertyValue, CultureInfo.InvariantCulture);
                         break;
                     case DataCollectorParameterType.Integer:
                         returnValue = Convert.ToInt32(dcProfile.ProfilePropertyValue);
