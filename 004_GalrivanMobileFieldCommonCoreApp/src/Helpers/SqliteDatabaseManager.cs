@@ -788,9 +788,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         public int RemoveExpiredReads()
         {
             // Reads added before local midnight of yesterday are removed. Example: run at 10:00 on
-            // the 5th, anything added before 00:00 on the 4th is deleted. The cutoff is local
-            // time, while the column name suggests UTC ticks.
-            DateTime expiredTime = DateTime.Now.AddDays(-1).Date;
+            // the 5th, anything added before 00:00 on the 4th is deleted. The local cutoff is
+            // compared in UTC ticks, as the column holds them.
+            DateTime expiredTime = DateTime.Now.AddDays(-1).Date.ToUniversalTime();
 
             long expiredTicks = expiredTime.Ticks;
 
