@@ -34,8 +34,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         {            
             Cancel();           
             // The callback runs right here on the caller's thread even though the pending delay
-            // was just cancelled.
-            _callback();
+            // was just cancelled; before Start there is none to run.
+            _callback?.Invoke();
         }
 
         public void Dispose()
