@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
@@ -618,7 +619,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
                     case Galrivan.Mobile.Common.Enumerations.DataCollectorParameterType.Float:
                         // Decimal parameters come back as double, so T must be double; asking for
                         // decimal makes the cast below throw.
-                        parameterValue = Convert.ToDouble(hhcParam.ParameterValue);
+                        parameterValue = Convert.ToDouble(hhcParam.ParameterValue, CultureInfo.InvariantCulture);
                         break;
                     case Galrivan.Mobile.Common.Enumerations.DataCollectorParameterType.Integer:
                         parameterValue = Convert.ToInt32(hhcParam.ParameterValue);
