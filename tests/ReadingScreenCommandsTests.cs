@@ -206,6 +206,20 @@ namespace Galrivan.Tests
             Assert.Equal((SurveyResults.Passed, "Cover cracked"), (stored.SurveyResult, stored.SurveyFreeformResponse));
         }
 
+        // Rule: a route survey asked at route start-up, which has no survey code of its own, takes
+        // the yes/no or digit answer its keypad offers.
+        [Fact]
+        public void RouteStartupRouteSurveyTakesItsAnswer()
+        {
+            var route = m_Repository.GetRoutes().Single(item => item.DisplayId == "R200");
+            var info = new MeterSurveyInfo { RouteId = route.Id, TypeOfSurvey = SurveyType.RouteSurvey1, SurveyDisplayInd = SurveyDisplayIndicator.RouteStartup };
+            var survey = new SurveyItem(m_Repository, 1, 1, info, route);
+
+            Assert.True(survey.IsYesNoNumeric);
+            survey.YesNoNumericResponse = YesNoNumeric.Yes;
+            Assert.Equal("Y", info.SurveyResponse);
+        }
+
         // Rule: a meter with no surveys says so and keeps the read entry; Cancel leaves the
         // answers as they were.
         [Theory]
