@@ -140,6 +140,32 @@ namespace Galrivan.Tests
             Assert.Equal(new[] { SoundFileType.Warning }, audio.Played);
         }
 
+        // Rule: a log file that passes its size limit after midnight is rolled over under the day
+        // it was opened on, and logging goes on in the new day's file.
+        [Fact]
+        public void LogRolledOverAfterMidnightKeepsItsDayAndLoggingGoesOn()
+        {
+            var appSettings = new AppSettings(new AndroidSecureSettings()) { LoggingLevel = (int)Galrivan.Mobile.Common.Logging.LogLevel.Debug };
+            var logger = new DatedFileLogger(new AndroidSettings(), new AndroidSystemIO(), appSettings) { Day = "20240101" };
+            logger.Initialize();
+            logger.Info(new string('x', 1100000));
+            logger.Day = "20240102";
+            logger.Info("after midnight");
+            logger.CloseStream();
+
+            Assert.True(File.Exists(Path.Combine(logger.LogFileDirectory, "20240101_1.log")));
+            Assert.Contains("after midnight", File.ReadAllText(Path.Combine(logger.LogFileDirectory, "20240102.log")));
+        }
+
+        /// <summary>The file logger on a day the test chooses.</summary>
+        private class DatedFileLogger : FileLogger
+        {
+            public string Day;
+            public DatedFileLogger(IOSSettings osSettings, Galrivan.Mobile.Common.Interfaces.ISystemIO systemIO, IAppSettings appSettings)
+                : base(new DefaultLogFormatter(), osSettings, systemIO, appSettings) { }
+            public override string LogFileName => Day + ".log";
+        }
+
         private class FakeVibrate : IVibrate
         {
             public void Vibrate(int milliseconds) { }
