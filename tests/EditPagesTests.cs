@@ -92,6 +92,21 @@ namespace Galrivan.Tests
             Assert.Contains("PopModalAsync False", m_Calls);
         }
 
+        // Rule: after the app restarts mid-route, a break taken before any read is stored, timed
+        // from the route's stored start.
+        [Fact]
+        public async Task BreakAfterARestartMidRouteIsStored()
+        {
+            m_Repository.InsertUserStatistic(new UserStatistics { EventType = UserStatisticsType.StartOfRoute, RouteId = RouteId, UserName = m_Settings.UserName, EventDateTime = DateTime.Now.AddMinutes(-30) });
+            await OpenRouteAt("route-r100-m1");
+            new RouteStatisticsManager(m_Manager, m_Controller, m_Settings, m_Repository, DispatchProxy.Create<IUserManager, CoreTests.DefaultsProxy>());
+
+            new BreakViewModel(m_Navigation, m_Manager, Telemetry(), m_Dialogs, m_Repository, null);
+
+            var pause = m_Database.GetWhere<UserStatistics>(item => item.RouteId == RouteId && item.EventType == UserStatisticsType.PauseWork).Single();
+            Assert.InRange(pause.ElapsedTime, 1790, 1810);
+        }
+
         // Rule: a break comment keeps its first 40 characters and sounds the stop tone.
         [Fact]
         public async Task BreakCommentIsCutToFortyCharacters()
