@@ -153,8 +153,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     if (endpointRead.EndpointType == EndpointType.Electric100TCP || endpointRead.EndpointType == EndpointType.Electric200TCP)
                     {
                         MeterSessionAdvancedAMR meterSessionAdvAMR = m_Repository.GetMeterSessionAdvancedAMRByMeterSessionId(ms.Id).Where(item => item.AssociatedEndpointId == ms.EndpointId).FirstOrDefault();
-                        meterSessionAdvAMR.StatusCode = AdvAMRStatusCode.Success;
-                        m_Repository.UpdateMeterSessionAdvancedAMR(meterSessionAdvAMR);
+                        if (meterSessionAdvAMR != null)
+                        {
+                            meterSessionAdvAMR.StatusCode = AdvAMRStatusCode.Success;
+                            m_Repository.UpdateMeterSessionAdvancedAMR(meterSessionAdvAMR);
+                        }
 
                         // TCP endpoints receive a fixed tamper value in both fields.
                         ms.Tamper1 = 0x10;
@@ -456,6 +459,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     {
                         ProcessLeakSensor100WResponse(advAMR, passFailResponse, ms);
                         m_Repository.InsertLeakSensorOutputs(ofThisRequest(ms.LeakSensorOutputs));
+                    }
+                    if (advAMR.RequestType == AdvancedAMRRequestTypes.ResetDemand)
+                    {
+                        ProcessFailedDemandResetResponse(advAMR, passFailResponse, ms);
+                        m_Repository.InsertDemandResults(ofThisRequest(ms.DemandResults));
                     }
                     advAMR.EndpointTypeResponse = (int)passFailResponse.EndpointType;
                     advAMR.CollectionDateTimeOffset = passFailResponse.CollectionTimeUTC.ToLocalTime();
