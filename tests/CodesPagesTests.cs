@@ -117,6 +117,26 @@ namespace Galrivan.Tests
             Assert.Equal(stored, StoredSession(1).TroubleCode1);
         }
 
+        // Job: a stored trouble code the user deletes from its entry is stored cleared when the
+        // page is left.
+        [Fact]
+        public async Task ATroubleCodeDeletedFromItsEntryIsStoredCleared()
+        {
+            await OpenMeterAsync(1);
+            var page = new EditTroubleCodesViewModel(m_NavigationService, m_Repository, m_Manager, Proxy<ITelemetryManager>(), m_Dialogs, Proxy<IRadioHelper>());
+            page.TroubleCodes.Single(code => code.Code == "02").Checked = true;
+            await page.OnDisappearing();
+            Assert.Equal("02", m_Database.Get<MeterSession>(StoredSession(1).Id).TroubleCode1);
+
+            page = new EditTroubleCodesViewModel(m_NavigationService, m_Repository, m_Manager, Proxy<ITelemetryManager>(), m_Dialogs, Proxy<IRadioHelper>());
+            await page.OnAppearing();
+            page.FirstCode = "0";
+            page.FirstCode = string.Empty;
+            await page.OnDisappearing();
+
+            Assert.Equal("", m_Database.Get<MeterSession>(StoredSession(1).Id).TroubleCode1);
+        }
+
         // Job: the codes page opens the editor on read instruction codes (1) or meter location
         // codes (2); a code typed there is checked in the list, shows its translation and is
         // stored with the meter when the editor is left.
