@@ -141,6 +141,23 @@ namespace Galrivan.Tests
             Assert.Equal(-122.25, double.Parse(stored.AssignedLongitude));
         }
 
+        // Rule: the detail of an estimated meter saved without edits leaves its assigned position
+        // as it was; the estimate does not become the assigned position.
+        [Fact]
+        public async Task AnEstimatedMeterSavedUnchangedKeepsItsAssignedPosition()
+        {
+            var tracking = Tracking();
+            await tracking.RefreshAsync();
+            var estimated = tracking.FilteredLostMeters.Single(m => m.EndpointId == 3100020);
+
+            var detail = new EndpointTrackingDetailViewModel(m_Navigation, m_Repository, Telemetry, m_Dialogs, null, null, null) { Model = estimated };
+            typeof(EndpointTrackingDetailViewModel).GetMethod("SetDisplayValuesToModelValues", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(detail, null);
+            await detail.Save();
+
+            var stored = m_Repository.GetLostMeters().Single(m => m.EndpointId == 3100020);
+            Assert.Equal((LostMeterState.Estimated, null, null), (stored.State, stored.AssignedLatitude, stored.AssignedLongitude));
+        }
+
         [Theory]
         [InlineData(LostMeterStateFilter.All, MeterCategoryFilter.All, "", new uint[] { 3100010, 3100020 })]
         [InlineData(LostMeterStateFilter.NotHeard, MeterCategoryFilter.All, "", new uint[] { 3100010 })]
