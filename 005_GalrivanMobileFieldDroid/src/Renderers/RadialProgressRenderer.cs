@@ -55,7 +55,12 @@ namespace Galrivan.Mobile.Field.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<CustomRadialProgressView> e)
         {
             base.OnElementChanged(e);
-            // A new native view is built on each element change, so a null Element throws here.
+            if (e.NewElement == null)
+            {
+                return;
+            }
+
+            // A new native view is built on each element change.
             newView = new RadialProgressView(Context, Element.Minimum, Element.Maximum, (RadialProgress.RadialProgressViewStyle)Element.RadialProgressViewStyle, LabelTextDelegate)
             {
                 Value = Element.Value,
