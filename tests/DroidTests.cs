@@ -124,6 +124,14 @@ namespace Galrivan.Tests
             }
         }
 
+        [Theory]
+        [InlineData(Android.Views.Keycode.DpadUp, Key.Up)]
+        [InlineData(Android.Views.Keycode.DpadDown, Key.Down)]
+        public void DpadKeysReachThePagesAsTheirOwnDirection(Android.Views.Keycode keycode, Key expected)
+        {
+            Assert.Equal(expected, Galrivan.Mobile.Field.Droid.Extensions.AndroidKeycodeExtensions.ToIMAKey(keycode));
+        }
+
         [Fact]
         public void RadioServiceBoundFromAnotherAppSendsPacketsToTheClientsCallbacks()
         {
