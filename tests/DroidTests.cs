@@ -133,6 +133,25 @@ namespace Galrivan.Tests
         }
 
         [Fact]
+        public void SystemIOWriteStreamReplacesALongerFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "droid-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "route R100 and R200");
+            try
+            {
+                using (var stream = new AndroidSystemIO().GetWriteStream(file))
+                {
+                    stream.Write(Encoding.ASCII.GetBytes("R300"), 0, 4);
+                }
+                Assert.Equal("R300", File.ReadAllText(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void RadioServiceBoundFromAnotherAppSendsPacketsToTheClientsCallbacks()
         {
             AndroidStandIn.Phone.Install(typeof(SReadService).Assembly);
