@@ -109,9 +109,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
         #region Private Variables
 
-        private List<byte> ReadBuffer = new List<byte>();
+        protected List<byte> ReadBuffer = new List<byte>();
 
-        private object RxBufferLock = new object();
+        protected object RxBufferLock = new object();
 
         protected bool passThruMode;
 
@@ -525,7 +525,11 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
             passThruMode = false;
             connection_state = ConnectionState.Connecting;
-            BytesToRead = 0;
+            lock (RxBufferLock)
+            {
+                ReadBuffer.Clear();
+                BytesToRead = 0;
+            }
             IsOpen = true;
             connection_state = ConnectionState.Connected;
             FirmwareRevision = "00.70";
