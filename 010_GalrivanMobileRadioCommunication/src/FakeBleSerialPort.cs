@@ -168,7 +168,11 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                 throw new Exception("OpenShouldFail is set to true.");
             }
 
-            BytesToRead = 0;
+            lock (RxBufferLock)
+            {
+                ReadBuffer.Clear();
+                BytesToRead = 0;
+            }
             IsOpen = true;
             connection_state = ConnectionState.Connected;
 
