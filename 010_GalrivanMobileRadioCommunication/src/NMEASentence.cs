@@ -13,14 +13,19 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
         public string Sentence { get; set; }
 
         /// <summary>
-        /// Swaps time, date and checksum for placeholder tokens to be filled at replay time. RMC
-        /// needs at least 13 fields and GGA at least 15, or indexing throws. For RMC the first two
-        /// characters of field 12 are kept ahead of the checksum token.
+        /// Swaps time, date and checksum for placeholder tokens to be filled at replay time. A
+        /// sentence of fewer than 13 fields, or a GGA of fewer than 15, is returned unchanged. For
+        /// RMC the first two characters of field 12 are kept ahead of the checksum token.
         /// </summary>
         public static string GetSimulatedSentence(string sentence)
         {
             string[] sentenceParts = sentence.Split(',');
             
+            if (sentenceParts.Length < (sentenceParts[0].ToLowerInvariant().Contains("gpgga") ? 15 : 13))
+            {
+                return sentence;
+            }
+
             sentenceParts[1] = "__UTCTIME__.00";
 
             if (sentenceParts[0].ToLowerInvariant().Contains("gprmc"))
