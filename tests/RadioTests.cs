@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -9,6 +11,7 @@ using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders;
+using Galrivan.Mobile.Radio.Diagnostics;
 using Galrivan.Mobile.Radio.SRead;
 using Galrivan.Mobile.Radio.SRead.NMEASentences;
 using Xunit;
@@ -259,5 +262,29 @@ namespace Galrivan.Tests
             Assert.Equal(PassFailErrorCode.Success, passFail.PassFailCode);
             Assert.Equal(3200001u, answer.Endpoint.EndpointId);
         }
+
+        [Fact]
+        public void LogParseKeepsItsReadsPastACutShortGpsSentence()
+        {
+            var at = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc);
+            var entries = new[]
+            {
+                new Mc3LogEntry { MessageSource = 8, Data = Encoding.ASCII.GetBytes("$GPRMC,123519"), TimeOccurred = at },
+                new Mc3LogEntry
+                {
+                    MessageSource = 1, TimeOccurred = at.AddSeconds(1),
+                    Data = new byte[] { 0x68, 15, 0x8A, 0x1E, 0x0B, 0x00, 0x2F, 0x4D, 0x61, 0x00, 0x00, 0x10, 0xE1, 0x00, 0x00, 0x12, 0x34 },
+                },
+            };
+            var parser = new MC3LogParser("field.mc3", path => entries, bytes => Encoding.ASCII.GetString(bytes));
+            var nmeaSentences = new List<Tuple<DateTime, string>>();
+
+            var reads = parser.ParseForReads(ref nmeaSentences);
+
+            MC3LogRead read = Assert.Single(Assert.Single(reads).Value);
+            Assert.Equal(3100001u, read.EndpointId);
+            Assert.Equal(4321, read.RawReading);
+        }
+
     }
 }
