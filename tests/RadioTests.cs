@@ -286,5 +286,20 @@ namespace Galrivan.Tests
             Assert.Equal(4321, read.RawReading);
         }
 
+        [Fact]
+        public void BadAuthScmPlusLogPacketTakesItsSignalFromTheCorrelator()
+        {
+            var bytes = new byte[36];
+            bytes[0] = 0x9A;
+            bytes[2] = 0x0B;
+            bytes[30] = 100;  // correlation peak
+            bytes[33] = 0x03; // AC RSSI 1000, -80 dB
+            bytes[34] = 0xE8;
+
+            MC3LogRead read = new MC3LogParser("field.mc3", null, null).ParseSCMPlusBytes(0x9A, bytes);
+
+            Assert.Equal(PacketType.Unauthenticated_Scm_Plus, read.PacketType);
+            Assert.Equal(-80, read.RSSI);
+        }
     }
 }
