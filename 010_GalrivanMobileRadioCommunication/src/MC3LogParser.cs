@@ -165,8 +165,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
                                     // If parsing fails, the value becomes 0, which then converts
                                     // to a position of 0.
-                                    double.TryParse(sentenceParts[3], out lat);
-                                    double.TryParse(sentenceParts[5], out lon);
+                                    double.TryParse(sentenceParts[3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lat);
+                                    double.TryParse(sentenceParts[5], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lon);
                                     
                                     //The lat and long are in the form ddmm.mmmm (degrees followed by minutes)
 
