@@ -87,7 +87,7 @@ namespace Galrivan.Mobile.Radio.SRead
                         {
                             try
                             {
-                                SerialPortHandler.PassThruBuffer.Clear();
+                                lock (SerialPortHandler.PassThruBuffer) { SerialPortHandler.PassThruBuffer.Clear(); }
                                 SerialPortHandler.SendBytesToReceiver(blockbuf, true);
                                 byte? xmfResponse = SerialPortHandler.WaitForPassThruByte(5000);
 
@@ -315,7 +315,7 @@ namespace Galrivan.Mobile.Radio.SRead
                 {
                     //done! send the EOT
                     byte[] cmd = { EOT };
-                    SerialPortHandler.PassThruBuffer.Clear();
+                    lock (SerialPortHandler.PassThruBuffer) { SerialPortHandler.PassThruBuffer.Clear(); }
                     Log.Information("SReadRadio_ErtListDnld", "Sending EOT");
                     SerialPortHandler.SendBytesToReceiver(cmd, true);
                     rxCh = SerialPortHandler.WaitForPassThruByte(2000);
