@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -209,6 +210,28 @@ namespace Galrivan.Tests
             Assert.Equal(3707.3345, fix.LatitudeDegrees);
             Assert.Equal(Direction.West, fix.LongitudeDirection);
             Assert.Equal(new DateTime(2013, 1, 18, 13, 53, 39), fix.FixDateTimeUTC);
+        }
+
+        [Fact]
+        public void NmeaNumbersKeepTheirDecimalPointUnderACommaDecimalCulture()
+        {
+            var before = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var rmc = Assert.IsType<RMC>(NMEASentenceFactory.GetNMEASentence("$GPRMC,135339.000,A,3707.3345,N,12209.4481,W,6.249,121.06,180113,,,A*46"));
+                var gga = Assert.IsType<GGA>(NMEASentenceFactory.GetNMEASentence("$GPGGA,024852.000,3702.4392,N,12208.4335,W,2,12,0.65,-23.8,M,-26.4,M,,0000*4F"));
+
+                Assert.Equal(3707.3345, rmc.LatitudeDegrees);
+                Assert.Equal(12209.4481, rmc.LongitudeDegrees);
+                Assert.Equal(121.06, rmc.HeadingInDegrees);
+                Assert.Equal(0.65, gga.HDOP);
+                Assert.Equal(-23.8, gga.Altitude);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
         }
 
         [Theory]
