@@ -128,6 +128,39 @@ namespace Galrivan.Tests
             Assert.Equal(100000u - 10 - 20, response.Intervals[2].Read);
         }
 
+        [Fact]
+        public void TableReadIntervalsPrePartialConsumptionWrapsBackPastARolloverOfTheEndReading()
+        {
+            int[] counts = new int[960];
+            counts[0] = 30;
+            var builder = new PlainTableReadChannelIntervalPacketBuilder
+            {
+                EndpointId = 888, DataType = IntervalDataType.SixteenBitHourly, RolloverCodeValue = RolloverCode.SixDials,
+                PulseConstant = 100, EnergyConsumption = 10, IntervalLength = IntervalType.Hourly, IntervalCountData = counts,
+                EndpointTime = DateTime.UtcNow,
+            };
+
+            var packet = Assert.IsType<TableReadChannelIntervalsResponsePacket>(builder.ToPacket());
+
+            // The register rolled over to 10 during the partial interval of 30.
+            Assert.Equal(999980u, packet.PrePartialConsumption);
+        }
+
+        /// <summary>The table-read builder with the plain two-way header that the decoder reads.</summary>
+        private class PlainTableReadChannelIntervalPacketBuilder : TableReadChannelIntervalPacketBuilder
+        {
+            public PlainTableReadChannelIntervalPacketBuilder() : base(EndpointType.CentronBridge, 0) { IsLongFormat = false; }
+
+            protected override void BuildPacketData(PacketBuilder<TableReadChannelIntervalsResponsePacket> builder)
+            {
+                base.BuildPacketData(builder);
+                // The builder writes a nine-byte long-format lead; the decoder reads the six-byte
+                // plain one: count, packet type (T25), length, two spare bytes, uplink message number.
+                PacketData.RemoveRange(1, 9);
+                PacketData.InsertRange(1, new byte[] { 0x3D, 0x82, 0x1D, 0x00, 0x00, 0x29 });
+            }
+        }
+
         [Theory]
         [InlineData(PassFailErrorCode.Success)]
         [InlineData(PassFailErrorCode.ParameterOutOfRange)]
