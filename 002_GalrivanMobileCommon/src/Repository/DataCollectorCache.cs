@@ -75,15 +75,22 @@ namespace Galrivan.Mobile.Common.Repository
         }
 
         /// <summary>
-        /// Returns defaultValue only when the parameter row is absent; a present row whose value
-        /// fails conversion goes through ConvertHHCParamToValue instead.
+        /// Returns defaultValue when the parameter row is absent, or when a present row's value
+        /// fails to convert to a value type.
         /// </summary>
         public T GetHandheldParameterValue<T>(DataCollectorParameterNames parameterName, T defaultValue = default(T))
         {
             var hhcParam = this.DataCollectorParameters?.FirstOrDefault(r => r.ParameterName == parameterName);
             if (hhcParam != null)
             {
-                return this.ConvertHHCParamToValue<T>(hhcParam);
+                try
+                {
+                    return this.ConvertHHCParamToValue<T>(hhcParam);
+                }
+                catch (NullReferenceException)
+                {
+                    return defaultValue;
+                }
             }
             else
             {
