@@ -186,6 +186,24 @@ namespace Galrivan.Tests
             Assert.Equal("Customer Supplied Read", screen.CustomerSuppliedCommandText);
         }
 
+        // Rule: a broken-mode icon shows only on a meter read with that tool: broken optical probe
+        // mode on the optical meter, not broken wand mode.
+        [Theory]
+        [InlineData(true, false, "BrokenProbeMode.png")]
+        [InlineData(false, true, null)]
+        public void TheBrokenModeIconShowsOnTheMetersThatNeedThatTool(bool brokenProbe, bool brokenWand, string shown)
+        {
+            m_Settings.BrokenOpticalProbeModeEnabled = brokenProbe;
+            m_Settings.BrokenWandModeEnabled = brokenWand;
+            var screen = Open("Margaret Hamilton");
+            var indicators = new ReadingIndicatorsView { BindingContext = screen };
+            indicators.MeterSessionProxy = m_Manager.CurrentMeterSessionInfo;
+            var icon = ((Xamarin.Forms.Grid)indicators.Children.Single()).Children.OfType<Xamarin.Forms.Image>()
+                .Single(image => Xamarin.Forms.Grid.GetColumn(image) == 10);
+
+            Assert.Equal(shown, icon.IsVisible ? (icon.Source as Xamarin.Forms.FileImageSource)?.File : null);
+        }
+
         // Job: Survey shows the meter's surveys in the reading area; Complete saves the answers and
         // the read entry comes back.
         [Fact]
