@@ -156,6 +156,16 @@ namespace Galrivan.Tests
             Assert.Equal(alert, ((HeadEndTests.DialogsRecorder)(object)dialogs).Alerts.SingleOrDefault());
         }
 
+        // A photo limit stored with no number in it counts as unset: the limit is the default 12.
+        [Fact]
+        public void AnUnreadablePhotoLimitFallsBackToTheDefault()
+        {
+            m_Repository.Insert(new HandheldParameters { ParameterName = DataCollectorParameterNames.Photos_MaximumPhotosPerMeter, ParameterType = DataCollectorParameterType.Integer, ParameterValue = "" });
+            m_Repository.RefreshData();
+
+            Assert.Equal(12, PhotoGridViewModel.MaxPhotos(m_Repository));
+        }
+
         // Delete keeps the last photo of a kind the meter still requires: "As Found Meter" when
         // the meter prompts for a photo before the read, "Skip" when the session's skip code asks
         // for one, "Validation" when the profile requires it for a manual read; a second photo of
