@@ -124,6 +124,33 @@ namespace Galrivan.Tests
             }
         }
 
+        [Theory]
+        [InlineData(Android.Views.Keycode.DpadUp, Key.Up)]
+        [InlineData(Android.Views.Keycode.DpadDown, Key.Down)]
+        public void DpadKeysReachThePagesAsTheirOwnDirection(Android.Views.Keycode keycode, Key expected)
+        {
+            Assert.Equal(expected, Galrivan.Mobile.Field.Droid.Extensions.AndroidKeycodeExtensions.ToIMAKey(keycode));
+        }
+
+        [Fact]
+        public void SystemIOWriteStreamReplacesALongerFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "droid-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(file, "route R100 and R200");
+            try
+            {
+                using (var stream = new AndroidSystemIO().GetWriteStream(file))
+                {
+                    stream.Write(Encoding.ASCII.GetBytes("R300"), 0, 4);
+                }
+                Assert.Equal("R300", File.ReadAllText(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void RadioServiceBoundFromAnotherAppSendsPacketsToTheClientsCallbacks()
         {

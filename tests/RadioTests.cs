@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -9,6 +12,7 @@ using Galrivan.Mobile.Radio.Communication.SRead;
 using Galrivan.Mobile.Radio.Communication.SRead.Endpoints;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator;
 using Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders;
+using Galrivan.Mobile.Radio.Diagnostics;
 using Galrivan.Mobile.Radio.SRead;
 using Galrivan.Mobile.Radio.SRead.NMEASentences;
 using Xunit;
@@ -124,6 +128,39 @@ namespace Galrivan.Tests
             Assert.Equal(100000u - 10 - 20, response.Intervals[2].Read);
         }
 
+        [Fact]
+        public void TableReadIntervalsPrePartialConsumptionWrapsBackPastARolloverOfTheEndReading()
+        {
+            int[] counts = new int[960];
+            counts[0] = 30;
+            var builder = new PlainTableReadChannelIntervalPacketBuilder
+            {
+                EndpointId = 888, DataType = IntervalDataType.SixteenBitHourly, RolloverCodeValue = RolloverCode.SixDials,
+                PulseConstant = 100, EnergyConsumption = 10, IntervalLength = IntervalType.Hourly, IntervalCountData = counts,
+                EndpointTime = DateTime.UtcNow,
+            };
+
+            var packet = Assert.IsType<TableReadChannelIntervalsResponsePacket>(builder.ToPacket());
+
+            // The register rolled over to 10 during the partial interval of 30.
+            Assert.Equal(999980u, packet.PrePartialConsumption);
+        }
+
+        /// <summary>The table-read builder with the plain two-way header that the decoder reads.</summary>
+        private class PlainTableReadChannelIntervalPacketBuilder : TableReadChannelIntervalPacketBuilder
+        {
+            public PlainTableReadChannelIntervalPacketBuilder() : base(EndpointType.CentronBridge, 0) { IsLongFormat = false; }
+
+            protected override void BuildPacketData(PacketBuilder<TableReadChannelIntervalsResponsePacket> builder)
+            {
+                base.BuildPacketData(builder);
+                // The builder writes a nine-byte long-format lead; the decoder reads the six-byte
+                // plain one: count, packet type (T25), length, two spare bytes, uplink message number.
+                PacketData.RemoveRange(1, 9);
+                PacketData.InsertRange(1, new byte[] { 0x3D, 0x82, 0x1D, 0x00, 0x00, 0x29 });
+            }
+        }
+
         [Theory]
         [InlineData(PassFailErrorCode.Success)]
         [InlineData(PassFailErrorCode.ParameterOutOfRange)]
@@ -208,6 +245,28 @@ namespace Galrivan.Tests
             Assert.Equal(new DateTime(2013, 1, 18, 13, 53, 39), fix.FixDateTimeUTC);
         }
 
+        [Fact]
+        public void NmeaNumbersKeepTheirDecimalPointUnderACommaDecimalCulture()
+        {
+            var before = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var rmc = Assert.IsType<RMC>(NMEASentenceFactory.GetNMEASentence("$GPRMC,135339.000,A,3707.3345,N,12209.4481,W,6.249,121.06,180113,,,A*46"));
+                var gga = Assert.IsType<GGA>(NMEASentenceFactory.GetNMEASentence("$GPGGA,024852.000,3702.4392,N,12208.4335,W,2,12,0.65,-23.8,M,-26.4,M,,0000*4F"));
+
+                Assert.Equal(3707.3345, rmc.LatitudeDegrees);
+                Assert.Equal(12209.4481, rmc.LongitudeDegrees);
+                Assert.Equal(121.06, rmc.HeadingInDegrees);
+                Assert.Equal(0.65, gga.HDOP);
+                Assert.Equal(-23.8, gga.Altitude);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
+        }
+
         [Theory]
         [InlineData(MarketType.Water, null, new uint[] { 41, 42 })]
         [InlineData(MarketType.Gas, null, new uint[] { 43 })]
@@ -258,6 +317,45 @@ namespace Galrivan.Tests
             Assert.Same(request, passFail.Request);
             Assert.Equal(PassFailErrorCode.Success, passFail.PassFailCode);
             Assert.Equal(3200001u, answer.Endpoint.EndpointId);
+        }
+
+        [Fact]
+        public void LogParseKeepsItsReadsPastACutShortGpsSentence()
+        {
+            var at = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc);
+            var entries = new[]
+            {
+                new Mc3LogEntry { MessageSource = 8, Data = Encoding.ASCII.GetBytes("$GPRMC,123519"), TimeOccurred = at },
+                new Mc3LogEntry
+                {
+                    MessageSource = 1, TimeOccurred = at.AddSeconds(1),
+                    Data = new byte[] { 0x68, 15, 0x8A, 0x1E, 0x0B, 0x00, 0x2F, 0x4D, 0x61, 0x00, 0x00, 0x10, 0xE1, 0x00, 0x00, 0x12, 0x34 },
+                },
+            };
+            var parser = new MC3LogParser("field.mc3", path => entries, bytes => Encoding.ASCII.GetString(bytes));
+            var nmeaSentences = new List<Tuple<DateTime, string>>();
+
+            var reads = parser.ParseForReads(ref nmeaSentences);
+
+            MC3LogRead read = Assert.Single(Assert.Single(reads).Value);
+            Assert.Equal(3100001u, read.EndpointId);
+            Assert.Equal(4321, read.RawReading);
+        }
+
+        [Fact]
+        public void BadAuthScmPlusLogPacketTakesItsSignalFromTheCorrelator()
+        {
+            var bytes = new byte[36];
+            bytes[0] = 0x9A;
+            bytes[2] = 0x0B;
+            bytes[30] = 100;  // correlation peak
+            bytes[33] = 0x03; // AC RSSI 1000, -80 dB
+            bytes[34] = 0xE8;
+
+            MC3LogRead read = new MC3LogParser("field.mc3", null, null).ParseSCMPlusBytes(0x9A, bytes);
+
+            Assert.Equal(PacketType.Unauthenticated_Scm_Plus, read.PacketType);
+            Assert.Equal(-80, read.RSSI);
         }
     }
 }

@@ -186,6 +186,24 @@ namespace Galrivan.Tests
             Assert.Equal("Customer Supplied Read", screen.CustomerSuppliedCommandText);
         }
 
+        // Rule: a broken-mode icon shows only on a meter read with that tool: broken optical probe
+        // mode on the optical meter, not broken wand mode.
+        [Theory]
+        [InlineData(true, false, "BrokenProbeMode.png")]
+        [InlineData(false, true, null)]
+        public void TheBrokenModeIconShowsOnTheMetersThatNeedThatTool(bool brokenProbe, bool brokenWand, string shown)
+        {
+            m_Settings.BrokenOpticalProbeModeEnabled = brokenProbe;
+            m_Settings.BrokenWandModeEnabled = brokenWand;
+            var screen = Open("Margaret Hamilton");
+            var indicators = new ReadingIndicatorsView { BindingContext = screen };
+            indicators.MeterSessionProxy = m_Manager.CurrentMeterSessionInfo;
+            var icon = ((Xamarin.Forms.Grid)indicators.Children.Single()).Children.OfType<Xamarin.Forms.Image>()
+                .Single(image => Xamarin.Forms.Grid.GetColumn(image) == 10);
+
+            Assert.Equal(shown, icon.IsVisible ? (icon.Source as Xamarin.Forms.FileImageSource)?.File : null);
+        }
+
         // Job: Survey shows the meter's surveys in the reading area; Complete saves the answers and
         // the read entry comes back.
         [Fact]
@@ -204,6 +222,20 @@ namespace Galrivan.Tests
             Assert.IsType<ReadingDialog>(screen.ReadingPanel);
             var stored = m_Repository.GetAll<MeterSurveyInfo>().Single(item => item.MeterId == "route-r200-m3");
             Assert.Equal((SurveyResults.Passed, "Cover cracked"), (stored.SurveyResult, stored.SurveyFreeformResponse));
+        }
+
+        // Rule: a route survey asked at route start-up, which has no survey code of its own, takes
+        // the yes/no or digit answer its keypad offers.
+        [Fact]
+        public void RouteStartupRouteSurveyTakesItsAnswer()
+        {
+            var route = m_Repository.GetRoutes().Single(item => item.DisplayId == "R200");
+            var info = new MeterSurveyInfo { RouteId = route.Id, TypeOfSurvey = SurveyType.RouteSurvey1, SurveyDisplayInd = SurveyDisplayIndicator.RouteStartup };
+            var survey = new SurveyItem(m_Repository, 1, 1, info, route);
+
+            Assert.True(survey.IsYesNoNumeric);
+            survey.YesNoNumericResponse = YesNoNumeric.Yes;
+            Assert.Equal("Y", info.SurveyResponse);
         }
 
         // Rule: a meter with no surveys says so and keeps the read entry; Cancel leaves the

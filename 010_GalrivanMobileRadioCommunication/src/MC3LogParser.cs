@@ -158,15 +158,15 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                             case "$GPRMC":
                                 //system time, latitude, longitude, sentence status (A == valid/locked, V == void/acquiring), fix quality, speed, heading, date, magnetic heading
                                 
-                                if (sentenceParts[2] == "A")
+                                if (sentenceParts.Length >= 7 && sentenceParts[2] == "A")
                                 {
                                     double lat = 0;
                                     double lon = 0;
 
                                     // If parsing fails, the value becomes 0, which then converts
                                     // to a position of 0.
-                                    double.TryParse(sentenceParts[3], out lat);
-                                    double.TryParse(sentenceParts[5], out lon);
+                                    double.TryParse(sentenceParts[3], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lat);
+                                    double.TryParse(sentenceParts[5], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lon);
                                     
                                     //The lat and long are in the form ddmm.mmmm (degrees followed by minutes)
 
@@ -328,9 +328,10 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                     ERTData.SecurityAttributes = br.ReadByte();
                     ERTData.Tamper = br.ReadBytes(2);
                     
-                    // 0x9A carries no consumption bytes here, so the reading comes out as zero.
+                    // 0x9A consumption bytes are skipped, so the reading comes out as zero.
                     if (ERTData.MessageId == 0x9A)
                     {
+                        br.ReadBytes(4);
                         ERTData.RawConsumption = new byte[4];
                     }
                     else
@@ -465,7 +466,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
                             byte[] unknown3 = br.ReadBytes(2);
                         }
-                        else if (ERTData.MessageId == 0xA7 || ERTData.MessageId == 0xA9)
+                        if (ERTData.MessageId == 0xA7 || ERTData.MessageId == 0xA9)
                         {
                             ERTData.CBC_MAC = br.ReadBytes(4);
                         }

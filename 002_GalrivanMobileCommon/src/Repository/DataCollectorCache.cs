@@ -2,6 +2,7 @@ using Galrivan.Mobile.Common.Data;
 using Galrivan.Mobile.Common.Enumerations;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Galrivan.Mobile.Common.Repository
@@ -74,15 +75,22 @@ namespace Galrivan.Mobile.Common.Repository
         }
 
         /// <summary>
-        /// Returns defaultValue only when the parameter row is absent; a present row whose value
-        /// fails conversion goes through ConvertHHCParamToValue instead.
+        /// Returns defaultValue when the parameter row is absent, or when a present row's value
+        /// fails to convert to a value type.
         /// </summary>
         public T GetHandheldParameterValue<T>(DataCollectorParameterNames parameterName, T defaultValue = default(T))
         {
             var hhcParam = this.DataCollectorParameters?.FirstOrDefault(r => r.ParameterName == parameterName);
             if (hhcParam != null)
             {
-                return this.ConvertHHCParamToValue<T>(hhcParam);
+                try
+                {
+                    return this.ConvertHHCParamToValue<T>(hhcParam);
+                }
+                catch (NullReferenceException)
+                {
+                    return defaultValue;
+                }
             }
             else
             {
@@ -108,9 +116,9 @@ namespace Galrivan.Mobile.Common.Repository
                         convertedValue = Convert.ToBoolean(hhcParam.ParameterValue);
                         break;
                     case DataCollectorParameterType.Float:
-                        // Parsing uses the current culture, so a decimal separator that differs
-                        // from the device locale fails or misreads.
-                        convertedValue = Convert.ToDouble(hhcParam.ParameterValue);
+                        // Parsing uses the invariant culture, so the stored value is read with a
+                        // dot decimal separator whatever the device locale.
+                        convertedValue = Convert.ToDouble(hhcParam.ParameterValue, CultureInfo.InvariantCulture);
                         break;
                     case DataCollectorParameterType.Integer:
                         convertedValue = Convert.ToInt32(hhcParam.ParameterValue);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;
@@ -527,9 +528,16 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
             HandheldParameters parameter = DataCollectorParameters?.FirstOrDefault(r => r.ParameterName == parameterName);
             if (parameter != null)
             {
-                // A parameter that is present but fails to convert gives null cast to T; this does
-                // not fall back to defaultValue.
-                return ConvertHHCParamToValue<T>(parameter);
+                // A parameter that is present but fails to convert to a value type falls back to
+                // defaultValue.
+                try
+                {
+                    return ConvertHHCParamToValue<T>(parameter);
+                }
+                catch (NullReferenceException)
+                {
+                    return defaultValue;
+                }
             }
             return defaultValue;
         }
@@ -611,7 +619,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.AppControllers
                     case Galrivan.Mobile.Common.Enumerations.DataCollectorParameterType.Float:
                         // Decimal parameters come back as double, so T must be double; asking for
                         // decimal makes the cast below throw.
-                        parameterValue = Convert.ToDouble(hhcParam.ParameterValue);
+                        parameterValue = Convert.ToDouble(hhcParam.ParameterValue, CultureInfo.InvariantCulture);
                         break;
                     case Galrivan.Mobile.Common.Enumerations.DataCollectorParameterType.Integer:
                         parameterValue = Convert.ToInt32(hhcParam.ParameterValue);

@@ -586,6 +586,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     }
                     command = m_CurrentDatabase.CreateCommand("DROP TABLE DeltaFile.MeterSessionIds");
                     command.ExecuteNonQuery();
+                    if (includeOOR)
+                    {
+                        command = m_CurrentDatabase.CreateCommand($"INSERT INTO DeltaFile.{nameof(EndpointRead)} SELECT * FROM {nameof(EndpointRead)}");
+                        numberInserted = command.ExecuteNonQuery();
+                        Logger.Default.Info(string.Format("Inserted {0} rows into {1}", numberInserted, nameof(EndpointRead)));
+                        hasStuffToExtract = hasStuffToExtract || numberInserted > 0;
+                    }
                     m_CurrentDatabase.Commit();
                 }
                 catch (Exception e)
@@ -781,9 +788,9 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         public int RemoveExpiredReads()
         {
             // Reads added before local midnight of yesterday are removed. Example: run at 10:00 on
-            // the 5th, anything added before 00:00 on the 4th is deleted. The cutoff is local
-            // time, while the column name suggests UTC ticks.
-            DateTime expiredTime = DateTime.Now.AddDays(-1).Date;
+            // the 5th, anything added before 00:00 on the 4th is deleted. The local cutoff is
+            // compared in UTC ticks, as the column holds them.
+            DateTime expiredTime = DateTime.Now.AddDays(-1).Date.ToUniversalTime();
 
             long expiredTicks = expiredTime.Ticks;
 
@@ -1117,6 +1124,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                     m_CurrentDatabase.CreateCommand("DELETE FROM GGRDValveStatusOutput WHERE GGRDValveStatusOutput.RouteId = ? ", route.Id).ExecuteNonQuery();
                     m_CurrentDatabase.CreateCommand("DELETE FROM SecureSessionKey WHERE SecureSessionKey.RouteId = ? ", route.Id).ExecuteNonQuery();
                     m_CurrentDatabase.CreateCommand("DELETE FROM GenXIntervalData WHERE GenXIntervalData.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM LeakSensorOutputReading WHERE LeakSensorOutputReading.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM GenXIntervalConfig WHERE GenXIntervalConfig.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM GenXRegisterRead WHERE GenXRegisterRead.RouteId = ? ", route.Id).ExecuteNonQuery();
+                    m_CurrentDatabase.CreateCommand("DELETE FROM GenXScalarConfig WHERE GenXScalarConfig.RouteId = ? ", route.Id).ExecuteNonQuery();
                     m_CurrentDatabase.Commit();
                     Logger.Default.Info("Deleted route " + route.DisplayId + route.FileId);
                     //Delete Load Profile String
