@@ -198,7 +198,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             Codes.SetBinding(ListView.ItemsSourceProperty, "ActiveRouteList");
             Codes.RowHeight = new OnPlatform<int> { Android = 40, WinPhone = 35, iOS = 40 };
 
-            var routeTemplateLoader = new bq();
+            var routeTemplateLoader = new RouteFilterItemTemplate();
             var routeTemplate = new DataTemplate(routeTemplateLoader.LoadDataTemplate);
             routeTemplateLoader.parentValues = new object[] { routeTemplate, Codes, routeGrid, FilterLayout, filterScroll, rootLayout, this };
             routeTemplateLoader.root = this;
@@ -507,7 +507,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             };
             EndpointList.SetBinding(ItemsView.ItemsSourceProperty, "EndpointCollection");
 
-            var endpointTemplateLoader = new br();
+            var endpointTemplateLoader = new EndpointItemTemplate();
             var endpointTemplate = new DataTemplate(endpointTemplateLoader.LoadDataTemplate);
             endpointTemplateLoader.parentValues = new object[] { endpointTemplate, EndpointList, rootLayout, this };
             endpointTemplateLoader.root = this;

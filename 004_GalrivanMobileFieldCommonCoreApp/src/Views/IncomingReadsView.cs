@@ -9,7 +9,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
 {
 	public partial class IncomingReadsView : TelemetryContentPage<IncomingReadsViewModel>
 	{
-		private sealed partial class br
+		private sealed partial class EndpointItemTemplate
 		{
 			internal object[] parentValues;
 			internal IncomingReadsView root;

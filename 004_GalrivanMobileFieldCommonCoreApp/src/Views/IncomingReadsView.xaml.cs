@@ -90,7 +90,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         /// <summary>
         /// The route filter list's rows (CreateCodeCell).
         /// </summary>
-        private sealed class bq
+        private sealed class RouteFilterItemTemplate
         {
             internal object[] parentValues;
             internal IncomingReadsView root;

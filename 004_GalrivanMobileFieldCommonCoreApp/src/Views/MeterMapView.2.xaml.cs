@@ -512,7 +512,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
             AlertingMetersList = new GalrivanListView { StyleId = "AlertingMetersList" };
             AlertingMetersList.SetBinding(ListView.ItemsSourceProperty, "AlertingMetersList");
             AlertingMetersList.SetBinding(GalrivanListView.ItemClickCommandProperty, "ItemClickedCommand");
-            AlertingMetersList.ItemTemplate = new DataTemplate(new ca().LoadDataTemplate);
+            AlertingMetersList.ItemTemplate = new DataTemplate(new AlertingMeterItemTemplate().LoadDataTemplate);
             meterListLayout.Children.Add(AlertingMetersList);
 
             MeterListSection.Children.Add(meterListLayout);

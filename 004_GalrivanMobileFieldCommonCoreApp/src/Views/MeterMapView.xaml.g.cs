@@ -4,7 +4,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views {
     
     public partial class MeterMapView : Galrivan.Mobile.Field.Common.CoreApplication.Controls.GalrivanContentPage<Galrivan.Mobile.Field.Common.CoreApplication.ViewModels.MapViewModel> {
         
-        private sealed partial class ca {
+        private sealed partial class AlertingMeterItemTemplate {
             
             internal object LoadDataTemplate() {
                 global::Xamarin.Forms.ViewCell cell = new global::Xamarin.Forms.ViewCell();
