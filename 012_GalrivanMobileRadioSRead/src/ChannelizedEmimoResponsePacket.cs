@@ -173,7 +173,7 @@ namespace Galrivan.Mobile.Radio.SRead
 
             int cmdXmtTimeSec = (errTime.Minute * 60) + errTime.Second;
 
-            #region WA Offset Randomization for Issue 96569
+            #region WA Offset Randomization
             if (cEmimo_rqst.SetTimeInErt)
             {
                 if (readTimeSec > cmdXmtTimeSec)

@@ -2,7 +2,7 @@ namespace Galrivan.Mobile.Radio.SRead
 {
     /// <summary>   Flow settings subcommand request. </summary>
     ///
-    /// <remarks>   AIM GEO Issue 493: used for command codes for General Geo Request (0x29) send, </remarks>
+    /// <remarks>   AIM GEO: used for command codes for General Geo Request (0x29) send, </remarks>
 
     public enum FlowSettingsSubcommandRequest
     {

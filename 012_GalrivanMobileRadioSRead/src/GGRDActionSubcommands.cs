@@ -2,7 +2,7 @@ namespace Galrivan.Mobile.Radio.SRead
 {
     /// <summary>   Sub commands available for ILSG Request. </summary>
     ///
-    /// <remarks>   AIM GEO Issue 493 used as response subcommands </remarks>
+    /// <remarks>   AIM GEO: used as response subcommands </remarks>
 
     public enum GGRDActionSubcommands
     {

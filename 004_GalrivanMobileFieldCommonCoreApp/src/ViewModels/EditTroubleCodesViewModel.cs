@@ -506,7 +506,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         }
 
         /// <summary>
-        /// Apply trouble codes for Active customer - MOSIO-4275
+        /// Apply trouble codes for Active customer
         /// </summary>
         /// <param name="codes"></param>
         /// <param name="message"></param>

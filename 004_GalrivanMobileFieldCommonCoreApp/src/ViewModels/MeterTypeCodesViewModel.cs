@@ -77,7 +77,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                         case "EnteredCode":
                             if (!IsValidCharacter(EnteredCode))
                             { 
-                                //E2E#3523 Beep/buzz with invalid entries
+                                //Beep/buzz with invalid entries
                                 Galrivan.Mobile.Field.Common.CoreApplication.Helpers.NotificationHelper.Alert(true, true, true, SoundFileType.Stop);
                                 // Drops the last character, which is only correct when the entry
                                 // grew by one keystroke. Setting EnteredCode raises
@@ -169,7 +169,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // Codes must hold at least one item here, since Max on an empty sequence throws.
             int maxLength = Codes.Max(x => x.Code.Length);
 
-            //E2E#3520 Handle when val length is 1 greater than max code length
+            //Handle when val length is 1 greater than max code length
             if (val.Length > maxLength) { return false; }
 
             // Checks only the last typed character against the same position in any code, not the

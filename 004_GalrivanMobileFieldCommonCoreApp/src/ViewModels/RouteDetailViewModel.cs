@@ -43,7 +43,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             DisplayConfig = new DisplayConfigurationManager(currentModelManager, repository);
             AccountInfoCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CustomerInfoView));
             MeterInfoCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.MeterInfoView));
-            ChangeMeterCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.ChangeMeterView)); // change meter (job 24)
+            ChangeMeterCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.ChangeMeterView));
             ShowCodesCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.CodesView));
             ShowTroubleCodesCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.EditTroubleCodesView));
             SkipReadingCommand = new RelayCommand(() => m_NavigationService.NavigateTo(ViewConstants.SkipCodesView));
@@ -70,7 +70,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         #region commands
         public ICommand AccountInfoCommand { get; }
         public ICommand MeterInfoCommand { get; }
-        public ICommand ChangeMeterCommand { get; } // change meter (job 24)
+        public ICommand ChangeMeterCommand { get; }
         public ICommand ShowCodesCommand { get; }
         public ICommand ShowTroubleCodesCommand { get; }
         public ICommand SkipReadingCommand { get; }

@@ -23,7 +23,7 @@ namespace Galrivan.Mobile.Field.Droid.Renderers
         {
             base.OnElementChanged(e);
 
-            //IDFNEW-1467 - Remember you can ONLY inherit from 1 NATIVE ANDROID LAYOUT at a time.
+            //Remember you can ONLY inherit from 1 NATIVE ANDROID LAYOUT at a time.
         }
 
         /// <summary>

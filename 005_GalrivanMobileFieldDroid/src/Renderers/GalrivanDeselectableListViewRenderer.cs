@@ -16,7 +16,6 @@ namespace Galrivan.Mobile.Field.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.ListView> e)
         {
             base.OnElementChanged(e);
-            //IDFNEW-4953
             Control.SetSelector(Resource.Drawable.item_list_selector);
             // The handler is added on every element change.
             Control.ItemClick += Control_ItemClick;

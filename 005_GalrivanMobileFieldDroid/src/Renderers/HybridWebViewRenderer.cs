@@ -39,7 +39,7 @@ namespace Galrivan.Mobile.Field.Droid.Renderers
                 // Passing true also removes cached disk files, not just memory.
                 this.Control.ClearCache(true);
 
-                //IDFNEW-4943: Power Search scan from main page no longer logging in - Clear the Http Cache so new credentials will be sent
+                //Clear the Http Cache so new credentials will be sent
                 WebViewDatabase.GetInstance(this.Control.Context).ClearHttpAuthUsernamePassword();
                 // Stored logins and form data are cleared so the page sends freshly entered
                 // credentials.
