@@ -37,7 +37,7 @@ namespace Galrivan.Mobile.Field.Droid
             matrix.PostRotate(rotation);
             // Filtering is on here, unlike the resize, so rotated pixels are smoothed; 90 or 270
             // swaps width and height.
-            Bitmap resizedImage = Bitmap.CreateBitmap(originalImage, 0, 0, (int)originalImage.Width, (int)originalImage.Height, matrix, true);
+            Bitmap resizedImage = Bitmap.CreateBitmap(originalImage, 0, 0, originalImage.Width, originalImage.Height, matrix, true);
 
             using (IO.MemoryStream ms = new IO.MemoryStream())
             {

@@ -824,7 +824,7 @@ namespace Galrivan.Mobile.Common.Data
 
                 foreach (INestedCodes code in GroupedCodes)
                 {
-                    height += (float)40;
+                    height += 40;
 
                     if (code.ExpandCodesFlag)
                     {

@@ -607,7 +607,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private void ProcessMIMOResponse(MeterSessionAdvancedAMR advAMR, TwoWayResponse response, uint reading, DateTime readingDateTime, uint tamper1, uint tamper2)
         {
             // uint.MaxValue from the endpoint is stored as the raw read "-1".
-            SetMIMOResponseStatus(advAMR, response, reading == uint.MaxValue ? ((int)-1).ToString() : reading.ToString(), AdvancedAMRCommandIdType.MIMO);
+            SetMIMOResponseStatus(advAMR, response, reading == uint.MaxValue ? (-1).ToString() : reading.ToString(), AdvancedAMRCommandIdType.MIMO);
             advAMR.ReadingDateTimeUTC = readingDateTime;
             advAMR.Tamper1 = (int)tamper1;
             advAMR.Tamper2 = (int)tamper2;
@@ -616,7 +616,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         private void ProcessEMIMOResponse(MeterSessionAdvancedAMR advAMR, Emimo100WResponse emimoResponse)
         {
             SetMIMOResponseStatus(advAMR, emimoResponse,
-                emimoResponse.EmimoReading == uint.MaxValue ? ((int)-1).ToString() : emimoResponse.EmimoReading.ToString(),
+                emimoResponse.EmimoReading == uint.MaxValue ? (-1).ToString() : emimoResponse.EmimoReading.ToString(),
                 AdvancedAMRCommandIdType.ExtendedMIMO);
             // A reading time other than the one requested fails the command's check.
             if (advAMR.RequestedDateTimeUTC != null && emimoResponse.EmimoReadingDateTime != advAMR.RequestedDateTimeUTC.GetValueOrDefault())
@@ -659,7 +659,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             // When no interval produced a row, the raw read becomes "-1".
             if (!ms.AdvancedAMRReads.Any())
             {
-                advAMR.RawRead = ((int)-1).ToString();
+                advAMR.RawRead = (-1).ToString();
             }
 
             SetFormattedIntervalStartReadFromAMR(advAMR, endpointBaseType,
@@ -679,7 +679,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
             if (response is IIntervalResponse intervalResponse)
             {
                 advAMR.RawRead = intervalResponse.HistoricReading == uint.MaxValue
-                    ? ((int)-1).ToString()
+                    ? (-1).ToString()
                     : intervalResponse.HistoricReading.ToString();
                 advAMR.ReadingDateTimeUTC = intervalResponse.HistoricReadingDateTime;
                 // RolloverDials is computed from the endpoint type set above.
@@ -691,7 +691,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                         break;
                     case IIntervalResponseCentronBridge intervalBridge:
                         // Phase 1 bridges get pressure compensation 10000 and all other bridges get 1.
-                        advAMR.PressureCompensation = intervalBridge.IsPhase1 ? (uint)10000 : (uint)1;
+                        advAMR.PressureCompensation = intervalBridge.IsPhase1 ? 10000u : 1u;
                         advAMR.EnergyType = intervalBridge.EnergyType;
                         break;
                 }

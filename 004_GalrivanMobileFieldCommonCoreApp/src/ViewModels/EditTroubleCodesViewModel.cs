@@ -125,8 +125,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             }
 
             // This counts the listed codes that start with the typed text and are already checked.
-            var codeCount = Codes.Count(x => ((ICode)x).Code.StartsWith(code, StringComparison.OrdinalIgnoreCase) && ((ICode)x).Checked);
-            var groupedCodesCount = Codes.Count(x => ((ICode)x).Code.StartsWith(code, StringComparison.OrdinalIgnoreCase));
+            var codeCount = Codes.Count(x => x.Code.StartsWith(code, StringComparison.OrdinalIgnoreCase) && x.Checked);
+            var groupedCodesCount = Codes.Count(x => x.Code.StartsWith(code, StringComparison.OrdinalIgnoreCase));
 
             // The result is true only when every listed code starting with the typed text is
             // already checked. For example, with A1 and A2 both checked, typing "A" gives 2 >= 2.
@@ -152,7 +152,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             var maxCodeLength = 2;
             if (Codes != null && Codes.Count > 0)
             {
-                maxCodeLength = Codes.Max(x => ((ICode)x).Code.Length);
+                maxCodeLength = Codes.Max(x => x.Code.Length);
             }
 
             NotificationHelper.Alert(true, true, true, SoundFileType.Stop);
@@ -320,11 +320,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             var showAllListCodes = false;
 
             // If no code matches exactly, keep the filter active
-            showAllListCodes = Codes.Where(x => string.Equals(((ICode)x).Code, newValue, StringComparison.OrdinalIgnoreCase)).SingleOrDefault() == null;
+            showAllListCodes = Codes.Where(x => string.Equals(x.Code, newValue, StringComparison.OrdinalIgnoreCase)).SingleOrDefault() == null;
             // If the code was just the first char, also keep the filter active as long as we have at least 2 trouble codes starting with that char
             if (!showAllListCodes && newValue.Length == 1)
             {
-                showAllListCodes = Codes.Count(x => ((ICode)x).Code.StartsWith(newValue, StringComparison.OrdinalIgnoreCase)) > 1;
+                showAllListCodes = Codes.Count(x => x.Code.StartsWith(newValue, StringComparison.OrdinalIgnoreCase)) > 1;
             }
 
             if (showAllListCodes)
@@ -390,11 +390,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                 return true;
             if(Codes.Count>0)
             {
-                var maxCodeLength = Codes.Max(x =>((ICode)x).Code.Length);
+                var maxCodeLength = Codes.Max(x =>x.Code.Length);
                 // Only the last character is compared, at the same position, with any code long
                 // enough. Earlier characters were checked as they were typed. For example, with
                 // codes "AB" and "CD", "AD" passes because "CD" has D second.
-                return val.Length <= maxCodeLength && Codes.Any(x => ((ICode)x).Code.Length >= val.Length && (Char.ToUpper(((ICode)x).Code[val.Length - 1]) == Char.ToUpper(val[val.Length - 1])));
+                return val.Length <= maxCodeLength && Codes.Any(x => x.Code.Length >= val.Length && (Char.ToUpper(x.Code[val.Length - 1]) == Char.ToUpper(val[val.Length - 1])));
             }
             else
             {
@@ -685,32 +685,32 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             // Entries that are not an exact listed code are emptied before any save on leaving the
             // page.
-            if (!Codes.Any(x => string.Equals(((ICode)x).Code, FirstCode, StringComparison.OrdinalIgnoreCase)))
+            if (!Codes.Any(x => string.Equals(x.Code, FirstCode, StringComparison.OrdinalIgnoreCase)))
             {
                 FirstCode = string.Empty;
             }
 
-            if (!Codes.Any(x => string.Equals(((ICode)x).Code, SecondCode, StringComparison.OrdinalIgnoreCase)))
+            if (!Codes.Any(x => string.Equals(x.Code, SecondCode, StringComparison.OrdinalIgnoreCase)))
             {
                 SecondCode = string.Empty;
             }
 
-            if (!Codes.Any(x => string.Equals(((ICode)x).Code, ThirdCode, StringComparison.OrdinalIgnoreCase)))
+            if (!Codes.Any(x => string.Equals(x.Code, ThirdCode, StringComparison.OrdinalIgnoreCase)))
             {
                 ThirdCode = string.Empty;
             }
 
-            if (!Codes.Any(x => string.Equals(((ICode)x).Code, FourthCode, StringComparison.OrdinalIgnoreCase)))
+            if (!Codes.Any(x => string.Equals(x.Code, FourthCode, StringComparison.OrdinalIgnoreCase)))
             {
                 FourthCode = string.Empty;
             }
 
-            if (!Codes.Any(x => string.Equals(((ICode)x).Code, FifthCode, StringComparison.OrdinalIgnoreCase)))
+            if (!Codes.Any(x => string.Equals(x.Code, FifthCode, StringComparison.OrdinalIgnoreCase)))
             {
                 FifthCode = string.Empty;
             }
 
-            if (!Codes.Any(x => string.Equals(((ICode)x).Code, SixthCode, StringComparison.OrdinalIgnoreCase)))
+            if (!Codes.Any(x => string.Equals(x.Code, SixthCode, StringComparison.OrdinalIgnoreCase)))
             {
                 SixthCode = string.Empty;
             }

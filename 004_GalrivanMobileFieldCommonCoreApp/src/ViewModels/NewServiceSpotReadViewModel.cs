@@ -984,7 +984,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             meterSessionAdvAMR.RequestedDateTimeTicks = sentDate.Ticks.ToString();
             meterSessionAdvAMR.RequestedLocalDateTimeTicks = sentDate.Ticks.ToString();
             meterSessionAdvAMR.ResetEndpointDateTimeFlag = false;
-            meterSessionAdvAMR.SequenceNumber = (byte)1;
+            meterSessionAdvAMR.SequenceNumber = 1;
             //Do not change above "Ticks.ToString()"
 
             meterSessionAdvAMR.CommandFormat = AdvAMRCommandFormat.ANSI;

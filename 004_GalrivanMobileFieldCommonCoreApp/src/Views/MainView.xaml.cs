@@ -111,7 +111,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Views
         {
             // Setting the selection first keeps the two-way SelectedItem binding in step before
             // the entry's command runs.
-            ViewModel.SelectedMenuItem = (MenuItem)e.Item as MenuItem;
+            ViewModel.SelectedMenuItem = e.Item as MenuItem;
             ViewModel.SelectedMenuItem.Command.Execute(null);
         }
         #endregion// Event Handlers

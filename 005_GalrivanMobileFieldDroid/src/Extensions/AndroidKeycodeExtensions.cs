@@ -7,7 +7,7 @@ namespace Galrivan.Mobile.Field.Droid.Extensions
     {
         public static Key ToIMAKey(this Keycode keycode)
         {
-            Key returnKey = (Key)0;
+            Key returnKey = Key.Undefined;
 
             switch (keycode)
             {
