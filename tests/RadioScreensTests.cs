@@ -182,6 +182,14 @@ namespace Galrivan.Tests
             Assert.Equal(radioReads.FilterText, later.FilterText);
         }
 
+        // Rule: the incoming reads page reads its header as it binds, before it appears; right
+        // after log-on no meter list has set the current filter yet.
+        [Fact]
+        public void IncomingReadsHeaderIsReadBeforeAnyMeterListSetsTheFilter()
+        {
+            Assert.EndsWith("(0 of 0)", IncomingReads().PanelText);
+        }
+
         private string m_Licence;
 
         // Job: the drive-by item of a list page (incoming reads) reads continuously through the

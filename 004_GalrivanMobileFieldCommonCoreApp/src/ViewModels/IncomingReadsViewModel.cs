@@ -80,6 +80,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             // Route filter list is keyed by the same name used in OnAppearing, so both refer to
             // one stored filter.
             SetRouteFilterList(INCOMINGLIST_FILTER_NAME);
+            CurrentModelManager.SetCurrentFilter(INCOMINGLIST_FILTER_NAME, StatusType.Incoming, MeterSessionSearchFields.All, "",
+                MeterCategoryFilter.All, ReadMethodFilter.AllFilters, SortType.RouteSequence).Wait();
         }
 		
 		public RelayCommand ClearSearchCommand { get; set; }
