@@ -168,11 +168,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
                 throw new Exception("OpenShouldFail is set to true.");
             }
 
-            lock (RxBufferLock)
-            {
-                ReadBuffer.Clear();
-                BytesToRead = 0;
-            }
+            ClearReadBuffer();
             IsOpen = true;
             connection_state = ConnectionState.Connected;
 

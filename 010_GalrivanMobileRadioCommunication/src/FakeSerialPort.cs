@@ -109,9 +109,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
         #region Private Variables
 
-        protected List<byte> ReadBuffer = new List<byte>();
+        private List<byte> ReadBuffer = new List<byte>();
 
-        protected object RxBufferLock = new object();
+        private object RxBufferLock = new object();
 
         protected bool passThruMode;
 
@@ -525,11 +525,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
 
             passThruMode = false;
             connection_state = ConnectionState.Connecting;
-            lock (RxBufferLock)
-            {
-                ReadBuffer.Clear();
-                BytesToRead = 0;
-            }
+            ClearReadBuffer();
             IsOpen = true;
             connection_state = ConnectionState.Connected;
             FirmwareRevision = "00.70";
@@ -647,6 +643,18 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
         }
 
         public DateTime LastRxTime { get; set; }
+
+        /// <summary>
+        /// Drops the bytes left unread from before, so a reopened port starts empty.
+        /// </summary>
+        protected void ClearReadBuffer()
+        {
+            lock (RxBufferLock)
+            {
+                ReadBuffer.Clear();
+                BytesToRead = 0;
+            }
+        }
 
         public void DiscardInBuffer()
         {
