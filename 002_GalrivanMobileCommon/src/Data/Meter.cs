@@ -27,10 +27,20 @@ namespace Galrivan.Mobile.Common.Data
             // The survey model is only created when both services are registered in the container.
             // Instances created without them, such as ones materialised by SQLite-net before
             // registration, get theirs on first read of SurveyModel.
+            SurveyModel = NewSurveyModel();
+        }
+
+        /// <summary>
+        /// A survey list for this meter, or null while the survey helper or the repository is not
+        /// registered.
+        /// </summary>
+        private SurveyList NewSurveyModel()
+        {
             if (SimpleIoc.Default.IsRegistered<ISurveyHelper>() && SimpleIoc.Default.IsRegistered<IRepository>())
             {
-                SurveyModel = new SurveyList(this, SimpleIoc.Default.GetInstance<ISurveyHelper>(), SimpleIoc.Default.GetInstance<IRepository>());
+                return new SurveyList(this, SimpleIoc.Default.GetInstance<ISurveyHelper>(), SimpleIoc.Default.GetInstance<IRepository>());
             }
+            return null;
         }
 
         #region Fields
@@ -1163,9 +1173,9 @@ namespace Galrivan.Mobile.Common.Data
             {
                 // The survey list is built lazily on first read, so every meter a page loads does
                 // not pay for survey setup.
-                if (m_SurveyModel == null && SimpleIoc.Default.IsRegistered<ISurveyHelper>() && SimpleIoc.Default.IsRegistered<IRepository>())
+                if (m_SurveyModel == null)
                 {
-                    m_SurveyModel = new SurveyList(this, SimpleIoc.Default.GetInstance<ISurveyHelper>(), SimpleIoc.Default.GetInstance<IRepository>());
+                    m_SurveyModel = NewSurveyModel();
                 }
                 if (m_SurveyModel != null && m_SurveyModel.m_AllMeterSurveys == null)
                 {
