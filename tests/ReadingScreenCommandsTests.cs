@@ -238,6 +238,23 @@ namespace Galrivan.Tests
             Assert.Equal("Y", info.SurveyResponse);
         }
 
+        // Rule: R400's start-up survey shown again (after another route and back) shows the answer
+        // the user gave it, kept for the route though not yet saved with the meter.
+        [Fact]
+        public async Task RouteStartupSurveyShownAgainKeepsTheGivenAnswer()
+        {
+            var routes = m_Repository.GetRoutes().Where(item => item.DisplayId == "R400").ToList();
+            var helper = (ISurveyHelper)Activator.CreateInstance(typeof(ISurveyHelper).Assembly.GetType(typeof(ISurveyHelper).Namespace + ".SurveyHelper"));
+            var first = new SurveyList(Proxy("Alan Turing").Meter, helper, m_Repository);
+            Assert.True(first.HasSurveysOfType(SurveyDisplayIndicator.RouteStartup, routes));
+            first.MeterSurveys.Single().YesNoResponse = YesNo.Yes;
+            Assert.True(await first.IsDone());
+
+            var again = new SurveyList(Proxy("Alan Turing").Meter, helper, m_Repository);
+            Assert.True(again.HasSurveysOfType(SurveyDisplayIndicator.RouteStartup, routes));
+            Assert.Equal(YesNo.Yes, again.MeterSurveys.Single().YesNoResponse);
+        }
+
         // Rule: a meter with no surveys says so and keeps the read entry; Cancel leaves the
         // answers as they were.
         [Theory]

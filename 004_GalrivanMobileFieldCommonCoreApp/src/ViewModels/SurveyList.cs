@@ -185,10 +185,10 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                                 foreach (var item in filteredMeterSurveys)
                                 {
                                     // Answers already given for a route (from the helper, keyed by
-                                    // RouteId) are reapplied only when the stored item already has
-                                    // a result; an item still at NoResult keeps its stored
-                                    // response.
-                                    if (item.SurveyResult != SurveyResults.NotPerformed)
+                                    // RouteId) are reapplied, as in the Any case, to an item still
+                                    // at NotPerformed; an item with a stored result keeps its
+                                    // stored response.
+                                    if (item.SurveyResult == SurveyResults.NotPerformed)
                                     {
                                         if (m_surveyHelper.RouteStartupSurveyFreeformResponse.ContainsKey(item.RouteId))
                                             item.SurveyFreeformResponse = m_surveyHelper.RouteStartupSurveyFreeformResponse[item.RouteId];
