@@ -88,6 +88,23 @@ namespace Galrivan.Tests
             Assert.Equal(ReadCodeType.Keyed, m_Repository.GetMeterSession(proxy.MeterSessionId).ReadCode);
         }
 
+        // A read saved while the filter searches by endpoint id keeps a meter with no endpoint out
+        // of the list, as the search itself does.
+        [Fact]
+        public async Task ASavedReadOfAMeterWithNoEndpointStaysOutOfAnEndpointSearch()
+        {
+            await AddRoutesAndLoad();
+            await m_Manager.SetCurrentFilter("meters", StatusType.All, MeterSessionSearchFields.EndpointID, "1", MeterCategoryFilter.All, ReadMethodFilter.None, SortType.RouteSequence);
+            Assert.Empty(m_Manager.FilteredMeterSessionInfoProxyList);
+
+            var proxy = m_Manager.AllMeterSessionInfoProxyList.First(p => p.MeterNumber == "M-1");
+            var session = m_Repository.GetMeterSession(proxy.MeterSessionId);
+            session.ReadCode = ReadCodeType.Keyed;
+            m_Manager.UpdateMeterInformation(m_Repository.GetMeter(proxy.MeterId), session);
+
+            Assert.Empty(m_Manager.FilteredMeterSessionInfoProxyList);
+        }
+
         /// <summary>
         /// R1: customer A with M-1 (missed) and M-2 (skipped), B with M-3 (keyed), C with M-4 (walk-by);
         /// R2: D with M-5 (missed) on Elm Street, both active; R3 is not.

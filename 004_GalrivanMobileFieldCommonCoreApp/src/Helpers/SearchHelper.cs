@@ -175,17 +175,13 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
         /// <returns>true if search criteria specified is met</returns>
         public static bool MatchesSearch(MeterSessionInfoProxy meterSession, MeterSessionSearchFields searchField, string searchString)
         {
-            // The default result is inverted from SetSearchFilter: a blank search, the None field,
-            // or a null field all return true here, so sessions missing data are kept rather than
-            // dropped.
+            // A blank search or the None field returns true; a null field, or an endpoint id of 0,
+            // does not match, as in SetSearchFilter.
             if (!string.IsNullOrWhiteSpace(searchString))
             {
                 switch (searchField)
                 {
                     case MeterSessionSearchFields.All:
-                        // When any required field is null, control falls through to the final
-                        // return true, which includes the session instead of excluding it as
-                        // SetSearchFilter does.
                         if (meterSession.FullAddress != null && meterSession.FullName != null && meterSession.MeterNumber != null)
                         {
                             return meterSession.FullAddress.ToLower().Contains(searchString.ToLower()) || 
@@ -194,7 +190,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                                 meterSession.EndpointId.ToString().ToLower().Contains(searchString.ToLower());
                         }
 
-                        break;
+                        return false;
 
                     case MeterSessionSearchFields.CustomerAddress:
                         if (meterSession.FullAddress != null)
@@ -202,7 +198,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                             return meterSession.FullAddress.ToLower().Contains(searchString.ToLower());
                         }
 
-                        break;
+                        return false;
 
                     case MeterSessionSearchFields.CustomerName:
                         if (meterSession.FullName != null)
@@ -210,7 +206,7 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                             return meterSession.FullName.ToLower().Contains(searchString.ToLower());
                         }
 
-                        break;
+                        return false;
 
                     case MeterSessionSearchFields.MeterNumber:
                         if (meterSession.MeterNumber != null)
@@ -218,17 +214,15 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.Helpers
                             return meterSession.MeterNumber.ToLower().Contains(searchString.ToLower());
                         }
 
-                        break;
+                        return false;
 
                     case MeterSessionSearchFields.EndpointID:
-                        // An EndpointId of 0 falls through to true, which includes the session;
-                        // the query filter excludes such sessions.
                         if (meterSession.EndpointId != 0)
                         {
                             return meterSession.EndpointId.ToString().ToLower().Contains(searchString.ToLower());
                         }
 
-                        break;
+                        return false;
                 }
             }
 
