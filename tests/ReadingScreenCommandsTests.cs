@@ -142,13 +142,15 @@ namespace Galrivan.Tests
         }
 
         // Rule: only an unread optical meter whose reading is collected by hand when the probe
-        // fails may be set to a manual read.
+        // fails may be set to a manual read, also when another optical session of the meter,
+        // listed before it, is read already.
         [Theory]
         [InlineData("Margaret Hamilton", true, false, true)]
         [InlineData("Margaret Hamilton", false, false, false)]
         [InlineData("Margaret Hamilton", true, true, false)]
         [InlineData("Katherine Johnson", true, false, false)]
-        public void SetManualReadOnlyWhereTheProbeMayFailOverToAKeyedRead(string customer, bool failOver, bool read, bool allowed)
+        [InlineData("Margaret Hamilton", true, false, true, true)]
+        public void SetManualReadOnlyWhereTheProbeMayFailOverToAKeyedRead(string customer, bool failOver, bool read, bool allowed, bool otherSessionRead = false)
         {
             var tou = m_Repository.GetMeterSessionTOUsByMeterSessionId("route-r200-s5").Single();
             tou.CollectManuallyIfProbeFails = failOver;
@@ -159,6 +161,10 @@ namespace Galrivan.Tests
             }
 
             var screen = Open(customer);
+            if (otherSessionRead)
+            {
+                Proxy(customer).Meter.MeterMeterSessions.Insert(0, new MeterSession { ReadMethod = ReadMethod.Optical, ReadCode = ReadCodeType.Optical });
+            }
 
             Assert.Equal(allowed, screen.SetManualReadCommand.CanExecute(null));
         }

@@ -1200,8 +1200,8 @@ namespace Galrivan.Mobile.Common.Data
             // Returns false when there are no sessions or no optical sessions.
             bool returnVal = false;
 
-            // Sessions are visited in list order. The first optical session that is already
-            // processed ends the search, so optical sessions after it are never checked.
+            // Sessions are visited in list order; an optical session already processed is passed
+            // over, so a later unprocessed one is still checked.
             foreach (MeterSession x in MeterMeterSessions)
             {
                 if (x.ReadMethod == ReadMethod.Optical || x.ReadMethod == ReadMethod.OpticalTOU)
@@ -1221,10 +1221,8 @@ namespace Galrivan.Mobile.Common.Data
                     } 
                     else
                     {
-                        // Stops at a processed optical session even if an earlier non-optical
-                        // session was skipped over. The result stays false unless an earlier
-                        // unprocessed optical session already qualified.
-                        break;
+                        // A processed optical session does not end the search.
+                        continue;
                     }
                 }
 

@@ -587,11 +587,11 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             {
                 if (meterSession.Model.ReadMethod == ReadMethod.Optical || meterSession.Model.ReadMethod == ReadMethod.OpticalTOU)
                 {
-                    // The first optical or AMRDirect session that is already processed ends the
-                    // whole search with false, even if a later session would allow a manual read.
+                    // An optical session that is already processed is passed over; a later
+                    // session may still allow a manual read.
                     if (meterSession.IsMSINotProcessed == false)
                     {
-                        break;
+                        continue;
                     }
 
                     // Only the first TOU row of the session is checked for
