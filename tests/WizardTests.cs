@@ -192,6 +192,28 @@ namespace Galrivan.Tests
             Assert.DoesNotContain("UpdateDetail RouteDetailView", m_Calls);
         }
 
+        // Rule: the read method picker shows the session's method, so a walk-by read chosen on the
+        // meter step is still walk-by after Previous from the read step and Next again.
+        [Fact]
+        public async Task ReadMethodStaysAfterGoingBackToTheMeterStep()
+        {
+            var wizard = NewWizard();
+            wizard.FirstButtonCommand.Execute(null);
+            wizard.SecondButtonCommand.Execute(null);
+            wizard.NewMeterMeterNumber = "NS-3";
+            wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == ReadMethod.WalkBy);
+            wizard.SecondButtonCommand.Execute(null);
+            wizard.FirstButtonCommand.Execute(null);
+
+            Assert.Equal(ReadMethod.WalkBy, wizard.ReadMethodOnNewService.RMethod);
+            wizard.SecondButtonCommand.Execute(null);
+            wizard.EndpointIDNewService = "3100099";
+            wizard.SecondButtonCommand.Execute(null);
+            var meter = m_Database.GetWhere<Meter>(item => item.MeterNumber == "NS-3").Single();
+            var session = m_Database.GetWhere<MeterSession>(item => item.MeterId == meter.Id).Single();
+            Assert.Equal((ReadMethod.WalkBy, 3100099u), (session.ReadMethod, session.EndpointId));
+        }
+
         // Rule: the start buttons follow the user's roles (new service: create new service; spot
         // read: create ad hoc); a refused one only alerts.
         [Theory]

@@ -418,9 +418,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
         {
             get
             {
-                // The first offered method is reported as the current one, not the session's
-                // stored method.
-                return m_ReadMethodsCurrent.Where(m => m.Used).FirstOrDefault();
+                // The session's stored method is reported as the current one, when it is offered.
+                return m_ReadMethodsCurrent.Where(m => m.Used).FirstOrDefault(m => m.RMethod == NewMeterSession.ReadMethod);
             }
             set
             {
