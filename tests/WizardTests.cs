@@ -214,6 +214,42 @@ namespace Galrivan.Tests
             Assert.Equal((ReadMethod.WalkBy, 3100099u), (session.ReadMethod, session.EndpointId));
         }
 
+        // Rule: a walk-by read's request time is the device's local time: two hours back on a
+        // device ten hours east of UTC is a past time, stored as picked (and in UTC), not now.
+        [Fact]
+        public async Task RequestTimeIsTakenAsDeviceTime()
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT-10");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                var wizard = NewWizard();
+                wizard.FirstButtonCommand.Execute(null);
+                wizard.SecondButtonCommand.Execute(null);
+                wizard.NewMeterMeterNumber = "NS-4";
+                wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == ReadMethod.WalkBy);
+                wizard.SecondButtonCommand.Execute(null);
+                wizard.EndpointIDNewService = "3100099";
+                wizard.AdvAMRRequestTypeOnNewService = AdvancedAMRRequestTypes.TwentyFourHourlyReads;
+                DateTime picked = DateTime.Now.AddHours(-2);
+                picked = new DateTime(picked.Year, picked.Month, picked.Day, picked.Hour, picked.Minute, 0);
+                wizard.NewMeterSessionAdvAMRRequestDate = picked.Date;
+                wizard.NewMeterSessionAdvAMRRequestTime = picked.TimeOfDay;
+                wizard.SecondButtonCommand.Execute(null);
+
+                var meter = m_Database.GetWhere<Meter>(item => item.MeterNumber == "NS-4").Single();
+                var session = m_Database.GetWhere<MeterSession>(item => item.MeterId == meter.Id).Single();
+                var request = m_Database.GetWhere<MeterSessionAdvancedAMR>(item => item.MeterSessionId == session.Id).Single();
+                Assert.Equal((picked.ToUniversalTime().Ticks.ToString(), picked.Ticks.ToString()), (request.RequestedDateTimeTicks, request.RequestedLocalDateTimeTicks));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
         // Rule: the start buttons follow the user's roles (new service: create new service; spot
         // read: create ad hoc); a refused one only alerts.
         [Theory]

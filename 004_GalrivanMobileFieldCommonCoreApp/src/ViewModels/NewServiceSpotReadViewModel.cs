@@ -1637,14 +1637,14 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                             currentMeterSessionAdvAMR.AssociatedEndpointId = ms.EndpointId;
 
                             // The stored ticks were written from a DateTime with unspecified kind.
-                            // This reads them back as a plain wall-clock value, before deciding
-                            // how to treat them as UTC or local.
+                            // This reads them back as a plain wall-clock value: the device's local
+                            // time, as the request was made and picked.
                             DateTime requestedDateWithOffset = new DateTime(Convert.ToInt64(currentMeterSessionAdvAMR.RequestedDateTimeTicks));
                             // A request time that is now or in the future cannot be served yet. It
                             // is replaced by the start of the current UTC hour. For example, at
                             // 14:37 UTC the request becomes 14:00 UTC, and the local ticks are
                             // that hour converted to device time.
-                            if (requestedDateWithOffset >= DateTime.UtcNow)
+                            if (requestedDateWithOffset >= DateTime.Now)
                             {
                                 DateTime currentHourUTC = new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, DateTime.UtcNow.Hour, 0, 0);
                                 currentMeterSessionAdvAMR.RequestedDateTimeTicks = currentHourUTC.Ticks.ToString();
