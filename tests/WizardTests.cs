@@ -250,6 +250,45 @@ namespace Galrivan.Tests
             }
         }
 
+        // Rule: with read item lists, the meter is stored with its session and one per read item
+        // once, also after Next again past an alert on the meter step, or after going back to
+        // it from the read step.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task ReadItemSessionsAreAddedOnce(bool back)
+        {
+            m_Repository.Insert(new HandheldParameters { Id = "ril", ParameterName = DataCollectorParameterNames.NewService_UseRIL, ParameterType = DataCollectorParameterType.Boolean, ParameterValue = "True" });
+            var list = new ReadItemList { ReadItemListID = "RIL1", MeterType = "W1", SupportKeyedRead = true, SupportWalkByRead = true };
+            m_Repository.Insert(list);
+            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL1", TextPrompt = "KWH", Dials = 5, ReadType = "01" });
+            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL1", TextPrompt = "KVAR", Dials = 5, ReadType = "01" });
+            var wizard = NewWizard();
+            wizard.FirstButtonCommand.Execute(null);
+            wizard.SecondButtonCommand.Execute(null);
+            wizard.MeterTypeNewService = "Water 5/8 in";
+            wizard.SelectedReadItemList = list;
+            wizard.NewMeterMeterNumber = back ? "NS-5" : "";
+            if (back)
+            {
+                wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == ReadMethod.WalkBy);
+                wizard.SecondButtonCommand.Execute(null);
+                wizard.FirstButtonCommand.Execute(null);
+                wizard.SecondButtonCommand.Execute(null);
+                wizard.EndpointIDNewService = "3100099";
+            }
+            else
+            {
+                wizard.SecondButtonCommand.Execute(null);
+                Assert.Contains(m_Calls, call => call.StartsWith("AlertAsync"));
+                wizard.NewMeterMeterNumber = "NS-5";
+            }
+            wizard.SecondButtonCommand.Execute(null);
+
+            var meter = m_Database.GetWhere<Meter>(item => item.MeterNumber == "NS-5").Single();
+            Assert.Equal(new[] { 1, 2, 3 }, m_Database.GetWhere<MeterSession>(item => item.MeterId == meter.Id).Select(session => session.SequenceNumber).OrderBy(number => number));
+        }
+
         // Rule: the start buttons follow the user's roles (new service: create new service; spot
         // read: create ad hoc); a refused one only alerts.
         [Theory]

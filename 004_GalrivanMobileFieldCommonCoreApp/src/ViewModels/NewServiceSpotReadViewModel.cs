@@ -816,6 +816,12 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
             //Get the MeterSession that was created in CreateNewMeterSessions(); 
             //there is only one MeterSession record created at that point.
             mainMeterSession = NewMeterSessions.First();
+            // What an earlier pass added (Next again after an alert, or after going back) is
+            // dropped first, so its sessions, requests and TOU rows are not added twice.
+            NewMeterSessions.RemoveRange(1, NewMeterSessions.Count - 1);
+            NewMeterSessionAdvAMRs.RemoveRange(1, NewMeterSessionAdvAMRs.Count - 1);
+            NewMeterSessionTOUs?.Clear();
+            m_meterSessionSequenceNum = mainMeterSession.SequenceNumber + 1;
 
             //We have established that we are at the MeterSessionTable Record level. 
             //On RIL, there is no way to determine what level of Meter Session we are at yet 
@@ -1519,8 +1525,8 @@ namespace Galrivan.Mobile.Field.Common.CoreApplication.ViewModels
                     }
                     else
                     {
-                        // AddRILMeterSessions appends sessions each time the meter step is left
-                        // forwards. Rebuilding here stops a second pass from doubling them.
+                        // Going back from the GPS step starts the sessions again from one fresh
+                        // session.
                         ClearPreviousMeterSessionRecords(true);
                         await ShowMeterInfoControl(flowDirection);
                     }
