@@ -210,6 +210,19 @@ namespace Galrivan.Tests
             }
         }
 
+        [Theory]
+        [InlineData("TWENTYFOURHOURLY", TwoWayCmdListRec.TwoWayCommandType._24H)]
+        [InlineData("CB2READMETERDATA", TwoWayCmdListRec.TwoWayCommandType.READ_METER_DATA)]
+        public void RadioServiceQueuesTheTwoWayCommandItsNameAsksFor(string command, TwoWayCmdListRec.TwoWayCommandType expected)
+        {
+            // The service's radio (internal to the service app) around a driver whose command list the test reads.
+            var driver = new SReadRadio(CommunicationType.BlueToothLowEnergy);
+            var radio = (IRadio)Activator.CreateInstance(typeof(SReadService).Assembly.GetType("Galrivan.Mobile.Radio.AndroidService.RadioImpl", true), driver, null);
+
+            Assert.True(radio.AddTwoWayCommand(3100002, (int)EndpointType.Endpoint100W, command, 2, false).Success());
+            Assert.Equal(expected, Assert.Single(driver.TwoWayCmdList).CmdType);
+        }
+
         class Connection : Java.Lang.Object, IServiceConnection
         {
             public IBinder Binder { get; private set; }

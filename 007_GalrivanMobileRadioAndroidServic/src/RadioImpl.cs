@@ -62,7 +62,7 @@ namespace Galrivan.Mobile.Radio.AndroidService
             return CommandResultImpl.RunCommand(() =>
             {
                 TwoWayCmdListRec twoWayCommand = null;
-                // The requests take the last top of the hour in UTC (not a later time, not between hours).
+                // The 24-hourly request takes the last top of the hour in UTC (not a later time, not between hours).
                 DateTime now = DateTime.UtcNow;
                 DateTime twoWayRequestTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc);
 
@@ -72,7 +72,7 @@ namespace Galrivan.Mobile.Radio.AndroidService
                         twoWayCommand = new TwentyFourHourlyRequest((uint)endpointId, (EndpointType)endpointType, (byte)seqNum, twoWayRequestTime, setTimeInEndpoint);
                         break;
                     case "CB2READMETERDATA":
-                        twoWayCommand = new TwentyFourHourlyRequest((uint)endpointId, (EndpointType)endpointType, (byte)seqNum, twoWayRequestTime, setTimeInEndpoint);
+                        twoWayCommand = new CB2ReadMeterDataRequest((uint)endpointId, (EndpointType)endpointType, (byte)seqNum, setTimeInEndpoint, CB2ReadMeterDataSubCommand.RegisterData, 0);
                         break;
                 }
 
