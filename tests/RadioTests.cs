@@ -96,6 +96,7 @@ namespace Galrivan.Tests
 
             Assert.IsType(expected, endpoint);
             Assert.Equal(1234567u, endpoint.EndpointId);
+            Assert.Equal((byte)type, ((ISupportExtendedTypes)endpoint).ExtendedType);
             Assert.Contains("\"Data\":[104,22,170,", endpoint.ToJson());
         }
 

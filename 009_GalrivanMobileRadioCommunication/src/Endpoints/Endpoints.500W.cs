@@ -54,7 +54,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         /// </returns>
         public EndpointReading Parse(SReadPacket packet, DateTime? collectionTime)
         {
-            // The 500W Parse leaves ExtendedType untouched, so it stays at its default here.
+            // The extended type is set only through Parse. Until then it stays 0.
+            ExtendedType = packet.EndpointType;
             Reading = new EndpointReading500W(packet, collectionTime);
             return Reading;
         }
