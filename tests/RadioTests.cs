@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -159,6 +160,41 @@ namespace Galrivan.Tests
                 // plain one: count, packet type (T25), length, two spare bytes, uplink message number.
                 PacketData.RemoveRange(1, 9);
                 PacketData.InsertRange(1, new byte[] { 0x3D, 0x82, 0x1D, 0x00, 0x00, 0x29 });
+            }
+        }
+
+        [Fact]
+        public void ChannelIntervalsResponseReportsTheIntervalLengthItsTimesStepBy()
+        {
+            DateTime now = DateTime.UtcNow;
+            DateTime requested = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc).AddHours(-1);
+            var packet = (TwentyFourHourlyChannelIntervalsResponsePacket)new ThirteenHourChannelIntervalPacketBuilder { EndpointId = 889, EndpointTime = now }.ToPacket();
+            // As the radio library does with an answer (internal there): the requested time from the request, then the response.
+            typeof(TwentyFourHourlyChannelIntervalsResponsePacket).GetMethod("CalcReadingConsumptionTime", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(packet, new object[] { new TwentyFourHourlyChannelIntervalRequest(889, EndpointType.CentronBridge, 4, requested, false, 1, 0) });
+            var response = (TwentyFourHourlyChannelIntervalsCentronBridgeResponse)Activator.CreateInstance(typeof(TwentyFourHourlyChannelIntervalsCentronBridgeResponse),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { packet }, null);
+
+            Assert.Equal(13, response.Intervals.Count);
+            Assert.Equal(TimeSpan.FromHours(1), response.Intervals[0].ReadDateTime - response.Intervals[1].ReadDateTime);
+            Assert.Equal(IntervalType.Hourly, response.IntervalType);
+        }
+
+        /// <summary>An hourly channel-interval answer that carries 13 hours: the builder's 24 counts cut after the 13th.</summary>
+        private class ThirteenHourChannelIntervalPacketBuilder : TwentyFourHourChannelIntervalPacketBuilder
+        {
+            public ThirteenHourChannelIntervalPacketBuilder() : base(EndpointType.CentronBridge, 6, IntervalDataType.SixteenBitHourly)
+            {
+                IsLongFormat = false;
+                IntervalLength = IntervalType.Hourly;
+                IntervalCountData = Enumerable.Range(1, 24).ToArray();
+            }
+
+            protected override void BuildPacketData(PacketBuilder<TwentyFourHourlyChannelIntervalsResponsePacket> builder)
+            {
+                base.BuildPacketData(builder);
+                // The counts, two bytes each, follow the 22 bytes of lead, endpoint and interval header.
+                PacketData.RemoveRange(22 + 13 * 2, 11 * 2);
             }
         }
 

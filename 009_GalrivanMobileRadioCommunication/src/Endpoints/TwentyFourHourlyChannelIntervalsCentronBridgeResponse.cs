@@ -182,9 +182,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Endpoints
         {
             get
             {
-                // Guessed from the count: exactly 24 intervals means hourly, and any other count
-                // means 15-minute, even if the packet's IntervalLength says otherwise.
-                if (Intervals.Count == 24)
+                // Follows the packet's IntervalLength, as the interval timestamps do: only the
+                // 15-minute length means 15-minute; every other value means hourly.
+                if (Response.IntervalLength != IntervalType.FifteenMinute)
                 {
                     return IntervalType.Hourly;
                 }
