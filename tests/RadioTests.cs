@@ -199,6 +199,30 @@ namespace Galrivan.Tests
         }
 
         [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void OpenWayLeakSensorLongFrameLengthsCountItsBytes(bool secure)
+        {
+            var builder = new OpenWayLeakSensorFrameBuilder { EndpointId = 999, IsSecureFormat = secure, LeakSensorData = new ulong[80] };
+
+            builder.ToPacket();
+            byte[] data = builder.PacketData.ToArray();
+
+            // The radio's framing keeps a long frame only when its length (bytes 1-2) counts the bytes
+            // after it; the message length (bytes 5-6) counts from byte 7 up to the CRC16.
+            Assert.Equal(data.Length - 3, (data[1] << 8) | data[2]);
+            Assert.Equal(data.Length - 21, (data[5] << 8) | data[6]);
+        }
+
+        /// <summary>The leak sensor builder's long frame as built; the decoder reads short frames only.</summary>
+        private class OpenWayLeakSensorFrameBuilder : OpenWayLeakSensorPacketBuilder
+        {
+            public OpenWayLeakSensorFrameBuilder() : base(EndpointType.Endpoint100W, 0) { }
+
+            protected override OpenWayLeakSensorResponsePacket BuildPacket(byte[] packetData) => null;
+        }
+
+        [Theory]
         [InlineData(PassFailErrorCode.Success)]
         [InlineData(PassFailErrorCode.ParameterOutOfRange)]
         public void PassFailResponseCarriesTheEndpointsVerdict(PassFailErrorCode code)

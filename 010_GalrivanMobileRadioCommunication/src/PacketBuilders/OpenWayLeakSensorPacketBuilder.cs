@@ -35,7 +35,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
 
             if (IsSecureFormat)
             {
-                builder.Append(new byte[] { 0x00, 0xF2, 0x98, 0x7D, 0x00, 0xE0,
+                builder.Append(new byte[] { 0x02, 0x3A, 0x98, 0x7D, 0x02, 0x28,
                                             0x1F, 0xDE, 0x29 });
             }
             else
