@@ -163,7 +163,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
                     .AppendTimeReference32(EndpointTime)
                     .Append((ushort)2)	// PCP client entity ID = 0x0002
                     .Append(PayloadData)
-                    .AppendCrc32()
+                    .AppendCbcMac()
                     .AppendCrc32()
                     .AppendCrc16()
                     .AppendDiagnosticData();
