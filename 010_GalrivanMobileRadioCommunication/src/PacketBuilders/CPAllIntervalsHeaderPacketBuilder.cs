@@ -39,7 +39,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
                     .Append((byte)DeviceClass)
                     .Append(ReadingDateTime.ToRelativeTimeReference32())
                     .Append(DeviceId)
-                    .AppendCrc32()
+                    .AppendCbcMac()
                     .AppendCrc32()
                     .AppendCrc16()
                     .AppendDiagnosticData();
