@@ -31,8 +31,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
         {
             if (IsSecureFormat)
             {
-                // The secure frame carries a 32-bit time right after the id and two CRC32s in a
-                // row. The plain frame puts a time reference after the reading and has one CRC32.
+                // The secure frame carries a 32-bit time right after the id and a CBC-MAC before
+                // its CRC32. The plain frame puts a time reference after the reading and has no MAC.
                 builder.Append(new byte[] { 0x2E, 0x98, 0x5D, 0x1E, 0x78, 0x14 })
                        .AppendEndpointType(this.EndpointType, this.Subtype)
                        .AppendEndpointId(this.EndpointId)
@@ -44,7 +44,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
                                       ((PressureCompensationFactor & 0x10000) >> 16)))
                        .Append((UInt16)(PressureCompensationFactor & 0xFFFF))
                        .AppendReading(Reading)
-                       .AppendCrc32()
+                       .AppendCbcMac()
                        .AppendCrc32()
                        .AppendCrc16()
                        .AppendDiagnosticData();
