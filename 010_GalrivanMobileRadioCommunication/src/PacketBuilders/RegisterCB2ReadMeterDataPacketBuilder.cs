@@ -124,9 +124,8 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
 
             if (IsSecureFormat)
             {
-                // The secure layout uses a 4-byte CRC32 placeholder here instead of AppendCbcMac;
-                // both write the same bytes.
-                builder.AppendCrc32();
+                // The secure layout carries the 4-byte CBC-MAC placeholder ahead of the CRCs.
+                builder.AppendCbcMac();
             }
 
 
