@@ -381,6 +381,33 @@ namespace Galrivan.Tests
         }
 
         [Fact]
+        public async Task ReadStartedAgainAfterEveryPacketWentOutStillSendsTheAnswerAskedFor()
+        {
+            var radio = SimulatedRadio();
+            var reads = new ConcurrentQueue<ChoiceConnectEndpoint>();
+            var responses = new ConcurrentQueue<TwoWayResponseReceivedEventArgs>();
+            radio.EndpointRead += (s, e) => reads.Enqueue(e.Data);
+            radio.TwoWayResponseReceived += (s, e) => responses.Enqueue(e);
+            FakeSerialPort.AddExpectedReading(new ScmPacketBuilder(EndpointType.Endpoint40W) { EndpointId = 3200001 }.ToPacket(), 10);
+
+            await radio.Connect();
+            await radio.StartRead();
+            WaitFor(() => reads.Count >= 1);
+            await radio.StopRead();
+            await radio.StartRead();
+            FakeSerialPort.AddExpectedResponse(new PassFailPacketBuilder(EndpointType.Endpoint100W, 0)
+            {
+                EndpointId = 3200002, PassFailCode = PassFailErrorCode.Success, SequenceNumber = 7,
+            }.ToPacket(), 10);
+            radio.Add(new TimeSyncRequest(3200002, EndpointType.Endpoint100W, 7, true));
+            WaitFor(() => responses.Count >= 1);
+            await radio.Disconnect();
+
+            Assert.Single(reads);
+            Assert.Equal(3200002u, Assert.Single(responses).Endpoint.EndpointId);
+        }
+
+        [Fact]
         public void LogParseKeepsItsReadsPastACutShortGpsSentence()
         {
             var at = new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc);

@@ -564,9 +564,9 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator
             // Figure out when the last packet should be sent out
             if (PacketsToRead.Any(item => item.Sent))
             {
-                // Some (but not all) packets may already have been sent if we're being asked to send more:
+                // Some (or all) packets may already have been sent if we're being asked to send more:
                 // Counter already sent ones from the threshold time.
-                expectedTimeMs = PacketsToRead.Where(item => !item.Sent).Min(x => x.Delay);
+                expectedTimeMs = PacketsToRead.Where(item => !item.Sent).Select(x => x.Delay).DefaultIfEmpty().Min();
             }
 
             int startTime = Environment.TickCount;
