@@ -239,6 +239,24 @@ namespace Galrivan.Tests
             Assert.Equal(3, response.SequenceNumber);
             Assert.Equal(4242u, response.EndpointID);
         }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SimulatedTwoWayAnswersCarryTheirFormatAndLengthsInTheHeader(bool secure)
+        {
+            var events = Enumerable.Range(0, 16).Select(i => (ushort)(((int)EventLog.Leak << 10) | i)).ToArray();
+            EventLogResponsePacket eventLog = new EventLogPacketBuilder(EndpointType.Endpoint100W, 0) { IsSecureFormat = secure, EventLogData = events };
+
+            Assert.All(new SReadPacket[] { eventLog }, packet =>
+            {
+                Assert.Equal(secure, packet.IsSecureFormat);
+                // Byte 1 counts the bytes after it; byte 4 the same less the sixteen it leaves out.
+                Assert.Equal(packet.Data.Length - 2, packet.Data[1]);
+                Assert.Equal(packet.Data.Length - 18, packet.Data[4]);
+            });
+            Assert.Equal(Enumerable.Repeat(EventLog.Leak, 16), eventLog.EventLogData.Select(e => e.EventLog));
+        }
     }
 
     [Collection("RadioProcessState")]

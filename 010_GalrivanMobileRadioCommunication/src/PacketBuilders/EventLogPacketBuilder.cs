@@ -24,7 +24,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
             {
                 // The secure header also carries a 32-bit endpoint time and a 16-bit value after
                 // the id, which the plain header omits.
-                builder.Append(new byte[] { 0x46, 0x82, 0x1D, 0x36, 0x00, 0x4E }).
+                builder.Append(new byte[] { 0x46, 0x98, 0x5D, 0x36, 0x00, 0x4E }).
                     AppendEndpointType(EndpointType, Subtype).
                     AppendEndpointId(EndpointId).AppendTimeReference32(EndpointTime).
                     Append((UInt16)2);
