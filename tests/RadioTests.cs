@@ -246,9 +246,14 @@ namespace Galrivan.Tests
         public void SimulatedTwoWayAnswersCarryTheirFormatAndLengthsInTheHeader(bool secure)
         {
             var events = Enumerable.Range(0, 16).Select(i => (ushort)(((int)EventLog.Leak << 10) | i)).ToArray();
+            var leaks = Enumerable.Range(1, 20).Select(i => (uint)i * 100).ToArray();
             EventLogResponsePacket eventLog = new EventLogPacketBuilder(EndpointType.Endpoint100W, 0) { IsSecureFormat = secure, EventLogData = events };
+            TwentyDayLeakSensorResponsePacket leak = new TwentyDayLeakSensorPacketBuilder(EndpointType.Endpoint100W, 0)
+            {
+                IsSecureFormat = secure, LeakSensorData = leaks, LeakSensorHardwareVersion = 2, LeakSensorFirmwareVersion = 3,
+            };
 
-            Assert.All(new SReadPacket[] { eventLog }, packet =>
+            Assert.All(new SReadPacket[] { eventLog, leak }, packet =>
             {
                 Assert.Equal(secure, packet.IsSecureFormat);
                 // Byte 1 counts the bytes after it; byte 4 the same less the sixteen it leaves out.
@@ -256,6 +261,8 @@ namespace Galrivan.Tests
                 Assert.Equal(packet.Data.Length - 18, packet.Data[4]);
             });
             Assert.Equal(Enumerable.Repeat(EventLog.Leak, 16), eventLog.EventLogData.Select(e => e.EventLog));
+            Assert.Equal(leaks, leak.LeakSensorData);
+            Assert.Equal(3, leak.LeakSensorFirmwareVersion);
         }
     }
 

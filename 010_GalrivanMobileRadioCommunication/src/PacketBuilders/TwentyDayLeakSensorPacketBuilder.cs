@@ -34,7 +34,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
             {
                 // The length bytes are fixed for a 20-entry history. Secure is 8 longer to cover
                 // the time reference, the 0x0002 word and the MAC layout.
-                builder.Append(new byte[] { 0x79, 0x82, 0x1D, 0x69, 0x00, 0x1F })
+                builder.Append(new byte[] { 0x79, 0x98, 0x5D, 0x69, 0x00, 0x1F })
                        .AppendEndpointType(this.EndpointType, this.Subtype)
                        .AppendEndpointId(this.EndpointId)
                        .AppendTimeReference32(this.EndpointTime)
