@@ -252,8 +252,9 @@ namespace Galrivan.Tests
             {
                 IsSecureFormat = secure, LeakSensorData = leaks, LeakSensorHardwareVersion = 2, LeakSensorFirmwareVersion = 3,
             };
+            UnsupportedCmdResponsePacket unsupported = new UnsupportedCmdPacketBuilder(EndpointType.Endpoint100W, 0) { IsSecureFormat = secure, DownlinkMessageNum = 0x21 };
 
-            Assert.All(new SReadPacket[] { eventLog, leak }, packet =>
+            Assert.All(new SReadPacket[] { eventLog, leak, unsupported }, packet =>
             {
                 Assert.Equal(secure, packet.IsSecureFormat);
                 // Byte 1 counts the bytes after it; byte 4 the same less the sixteen it leaves out.
@@ -263,6 +264,7 @@ namespace Galrivan.Tests
             Assert.Equal(Enumerable.Repeat(EventLog.Leak, 16), eventLog.EventLogData.Select(e => e.EventLog));
             Assert.Equal(leaks, leak.LeakSensorData);
             Assert.Equal(3, leak.LeakSensorFirmwareVersion);
+            Assert.Equal(0x21, unsupported.DownlinkMessageNum);
         }
     }
 

@@ -26,7 +26,7 @@ namespace Galrivan.Mobile.Radio.Communication.SRead.Simulator.PacketBuilders
             if (IsSecureFormat)
             {
                 builder
-                    .Append(0x27, 0x98, 0x5D, 0x1D, 0x00, 0x9C)
+                    .Append(0x27, 0x98, 0x5D, 0x17, 0x00, 0x9C)
                     .AppendEndpointType(EndpointType, Subtype)
                     .AppendEndpointId(EndpointId)
                     .AppendTimeReference32(EndpointTime)
