@@ -178,12 +178,7 @@ namespace Galrivan.Tests
         [InlineData("NS-2", ReadMethod.WalkBy, "abc")]
         public async Task WizardStepsRefuseMissingEntries(string meterNumber, ReadMethod method, string endpoint)
         {
-            var wizard = NewWizard();
-            wizard.FirstButtonCommand.Execute(null);
-            wizard.SecondButtonCommand.Execute(null);
-            wizard.NewMeterMeterNumber = meterNumber;
-            wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == method);
-            wizard.SecondButtonCommand.Execute(null);
+            var wizard = WizardPastMeterStep(meterNumber, method);
             wizard.EndpointIDNewService = endpoint;
             wizard.SecondButtonCommand.Execute(null);
 
@@ -197,12 +192,7 @@ namespace Galrivan.Tests
         [Fact]
         public async Task ReadMethodStaysAfterGoingBackToTheMeterStep()
         {
-            var wizard = NewWizard();
-            wizard.FirstButtonCommand.Execute(null);
-            wizard.SecondButtonCommand.Execute(null);
-            wizard.NewMeterMeterNumber = "NS-3";
-            wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == ReadMethod.WalkBy);
-            wizard.SecondButtonCommand.Execute(null);
+            var wizard = WizardPastMeterStep("NS-3", ReadMethod.WalkBy);
             wizard.FirstButtonCommand.Execute(null);
 
             Assert.Equal(ReadMethod.WalkBy, wizard.ReadMethodOnNewService.RMethod);
@@ -224,12 +214,7 @@ namespace Galrivan.Tests
             TimeZoneInfo.ClearCachedData();
             try
             {
-                var wizard = NewWizard();
-                wizard.FirstButtonCommand.Execute(null);
-                wizard.SecondButtonCommand.Execute(null);
-                wizard.NewMeterMeterNumber = "NS-4";
-                wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == ReadMethod.WalkBy);
-                wizard.SecondButtonCommand.Execute(null);
+                var wizard = WizardPastMeterStep("NS-4", ReadMethod.WalkBy);
                 wizard.EndpointIDNewService = "3100099";
                 wizard.AdvAMRRequestTypeOnNewService = AdvancedAMRRequestTypes.TwentyFourHourlyReads;
                 DateTime picked = DateTime.Now.AddHours(-2);
@@ -332,6 +317,18 @@ namespace Galrivan.Tests
         {
             return new NewServiceSpotReadViewModel(DispatchProxy.Create<ICurrentLocationManager, CoreTests.DefaultsProxy>(), DispatchProxy.Create<ISettingsNavigator, CoreTests.DefaultsProxy>(),
                 m_Repository, m_Manager, m_Navigation, new ViewControlFactory(), Telemetry(), m_Dialogs);
+        }
+
+        /// <summary>A new service wizard past its customer step and Next on its meter step, with this meter number and read method.</summary>
+        private NewServiceSpotReadViewModel WizardPastMeterStep(string meterNumber, ReadMethod method)
+        {
+            var wizard = NewWizard();
+            wizard.FirstButtonCommand.Execute(null);
+            wizard.SecondButtonCommand.Execute(null);
+            wizard.NewMeterMeterNumber = meterNumber;
+            wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == method);
+            wizard.SecondButtonCommand.Execute(null);
+            return wizard;
         }
 
         private async Task<MeterInfoViewModel> OpenMeterInfo(string meterId)
