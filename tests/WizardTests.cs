@@ -274,6 +274,37 @@ namespace Galrivan.Tests
             Assert.Equal(new[] { 1, 2, 3 }, m_Database.GetWhere<MeterSession>(item => item.MeterId == meter.Id).Select(session => session.SequenceNumber).OrderBy(number => number));
         }
 
+        // Rule: an optical read item list's TOU rows are stored once per item, also after going
+        // back from the GPS step, which starts the sessions again, and choosing the list again.
+        [Fact]
+        public async Task ReadItemTOUsAreStoredOnceAfterGoingBackFromTheGpsStep()
+        {
+            m_Repository.Insert(new HandheldParameters { Id = "ril", ParameterName = DataCollectorParameterNames.NewService_UseRIL, ParameterType = DataCollectorParameterType.Boolean, ParameterValue = "True" });
+            m_Repository.Insert(new HandheldParameters { Id = "gps", ParameterName = DataCollectorParameterNames.NewService_CollectGPSCoordinates, ParameterType = DataCollectorParameterType.Boolean, ParameterValue = "True" });
+            var list = new ReadItemList { ReadItemListID = "RIL2", MeterType = "W1", SupportOpticalRead = true };
+            m_Repository.Insert(list);
+            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL2", TextPrompt = "KWH", Dials = 5, ReadType = "01" });
+            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL2", TextPrompt = "KVAR", Dials = 5, ReadType = "01" });
+            var wizard = NewWizard();
+            wizard.FirstButtonCommand.Execute(null);
+            wizard.SecondButtonCommand.Execute(null);
+            wizard.MeterTypeNewService = "Water 5/8 in";
+            wizard.NewMeterMeterNumber = "NS-6";
+            for (int pass = 0; pass < 2; pass++)
+            {
+                wizard.SelectedReadItemList = list;
+                wizard.ReadMethodOnNewService = wizard.ReadMethodsCurrent.Single(item => item.RMethod == ReadMethod.Optical);
+                wizard.SecondButtonCommand.Execute(null);
+                if (pass == 0)
+                    wizard.FirstButtonCommand.Execute(null);
+            }
+            wizard.SecondButtonCommand.Execute(null);
+
+            var meter = m_Database.GetWhere<Meter>(item => item.MeterNumber == "NS-6").Single();
+            var sessions = m_Database.GetWhere<MeterSession>(item => item.MeterId == meter.Id).Select(session => session.Id);
+            Assert.Equal(sessions.OrderBy(id => id), m_Database.GetWhere<MeterSessionTOU>(item => item.MeterId == meter.Id).Select(tou => tou.MeterSessionInputId).OrderBy(id => id));
+        }
+
         // Rule: the start buttons follow the user's roles (new service: create new service; spot
         // read: create ad hoc); a refused one only alerts.
         [Theory]
