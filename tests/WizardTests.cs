@@ -243,15 +243,8 @@ namespace Galrivan.Tests
         [InlineData(true)]
         public async Task ReadItemSessionsAreAddedOnce(bool back)
         {
-            m_Repository.Insert(new HandheldParameters { Id = "ril", ParameterName = DataCollectorParameterNames.NewService_UseRIL, ParameterType = DataCollectorParameterType.Boolean, ParameterValue = "True" });
             var list = new ReadItemList { ReadItemListID = "RIL1", MeterType = "W1", SupportKeyedRead = true, SupportWalkByRead = true };
-            m_Repository.Insert(list);
-            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL1", TextPrompt = "KWH", Dials = 5, ReadType = "01" });
-            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL1", TextPrompt = "KVAR", Dials = 5, ReadType = "01" });
-            var wizard = NewWizard();
-            wizard.FirstButtonCommand.Execute(null);
-            wizard.SecondButtonCommand.Execute(null);
-            wizard.MeterTypeNewService = "Water 5/8 in";
+            var wizard = WizardAtMeterStepWithReadItemList(list);
             wizard.SelectedReadItemList = list;
             wizard.NewMeterMeterNumber = back ? "NS-5" : "";
             if (back)
@@ -279,16 +272,9 @@ namespace Galrivan.Tests
         [Fact]
         public async Task ReadItemTOUsAreStoredOnceAfterGoingBackFromTheGpsStep()
         {
-            m_Repository.Insert(new HandheldParameters { Id = "ril", ParameterName = DataCollectorParameterNames.NewService_UseRIL, ParameterType = DataCollectorParameterType.Boolean, ParameterValue = "True" });
             m_Repository.Insert(new HandheldParameters { Id = "gps", ParameterName = DataCollectorParameterNames.NewService_CollectGPSCoordinates, ParameterType = DataCollectorParameterType.Boolean, ParameterValue = "True" });
             var list = new ReadItemList { ReadItemListID = "RIL2", MeterType = "W1", SupportOpticalRead = true };
-            m_Repository.Insert(list);
-            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL2", TextPrompt = "KWH", Dials = 5, ReadType = "01" });
-            m_Repository.Insert(new ReadItem { ReadItemListID = "RIL2", TextPrompt = "KVAR", Dials = 5, ReadType = "01" });
-            var wizard = NewWizard();
-            wizard.FirstButtonCommand.Execute(null);
-            wizard.SecondButtonCommand.Execute(null);
-            wizard.MeterTypeNewService = "Water 5/8 in";
+            var wizard = WizardAtMeterStepWithReadItemList(list);
             wizard.NewMeterMeterNumber = "NS-6";
             for (int pass = 0; pass < 2; pass++)
             {
@@ -351,6 +337,21 @@ namespace Galrivan.Tests
         }
 
         /// <summary>A new service wizard past its customer step and Next on its meter step, with this meter number and read method.</summary>
+        // Read item lists on, the list stored with two read items, and the wizard on the meter
+        // step with a meter type of the list.
+        private NewServiceSpotReadViewModel WizardAtMeterStepWithReadItemList(ReadItemList list)
+        {
+            m_Repository.Insert(new HandheldParameters { Id = "ril", ParameterName = DataCollectorParameterNames.NewService_UseRIL, ParameterType = DataCollectorParameterType.Boolean, ParameterValue = "True" });
+            m_Repository.Insert(list);
+            m_Repository.Insert(new ReadItem { ReadItemListID = list.ReadItemListID, TextPrompt = "KWH", Dials = 5, ReadType = "01" });
+            m_Repository.Insert(new ReadItem { ReadItemListID = list.ReadItemListID, TextPrompt = "KVAR", Dials = 5, ReadType = "01" });
+            var wizard = NewWizard();
+            wizard.FirstButtonCommand.Execute(null);
+            wizard.SecondButtonCommand.Execute(null);
+            wizard.MeterTypeNewService = "Water 5/8 in";
+            return wizard;
+        }
+
         private NewServiceSpotReadViewModel WizardPastMeterStep(string meterNumber, ReadMethod method)
         {
             var wizard = NewWizard();
